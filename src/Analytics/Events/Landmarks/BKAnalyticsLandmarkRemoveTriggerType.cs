@@ -1,0 +1,8 @@
+namespace BoardKings.Analytics.Events.Landmarks
+{
+    public enum BKAnalyticsLandmarkRemoveTriggerType
+    {
+        LandmarkMenu,
+        LandmarkQuest,
+    }
+}

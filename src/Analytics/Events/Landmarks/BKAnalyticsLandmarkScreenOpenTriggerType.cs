@@ -1,0 +1,12 @@
+namespace BoardKings.Analytics.Events.Landmarks
+{
+    public enum BKAnalyticsLandmarkScreenOpenTriggerType
+    {
+        MenuBar,
+
+        BuildingPress,
+        PromotionPopup,
+        BottomPanel,
+        Board
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.Analytics
+{
+    public enum InviteSourceType
+    {
+        Menu,
+        PromotionPopup,
+        Main
+    }
+}

@@ -1,0 +1,11 @@
+namespace BoardKings.Board
+{
+    /// <summary>
+    /// Regular is 0 and is the default board type.
+    /// </summary>
+    public enum BoardType
+    {
+        Regular,
+        Transition
+    }
+}

@@ -1,0 +1,11 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Board.Signals
+{
+    /// <summary>
+    /// Raised without arguments when board data changes.
+    /// </summary>
+    public class BoardDataUpdatedSignal : Signal
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace BoardKings.Building.BuildingLoader.AssetBundles
+{
+    /// <summary>
+    /// Distinguishes regular building bundles from dependency building bundles.
+    /// </summary>
+    public enum AssetBundleType
+    {
+        RegularBuildings,
+        DependencyBuildings
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace BoardKings.Building
+{
+	public class PoolableRubbleModel
+	{
+		public GameObject Rubble
+		{
+			get;
+			set;
+		}
+
+		public int Id
+		{
+			get;
+			set;
+		}
+	}
+}

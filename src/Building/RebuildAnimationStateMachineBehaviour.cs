@@ -1,0 +1,8 @@
+using BoardKings.Utils.Animation;
+
+namespace BoardKings.Building
+{
+	public class RebuildAnimationStateMachineBehaviour : BasicAnimationState
+	{
+	}
+}

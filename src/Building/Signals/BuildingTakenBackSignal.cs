@@ -1,0 +1,9 @@
+using BoardKings.Player;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Building.Signals
+{
+	public class BuildingTakenBackSignal : Signal<int, BasePlayer>
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.Cutscenes.Action
+{
+    public enum BunnyAnimationType
+    {
+        Idle,
+        Talk
+    }
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.DependencyBunnies
+{
+    public enum MayorChatType
+    {
+        CurrentLayout,
+        NextLayout
+    }
+}

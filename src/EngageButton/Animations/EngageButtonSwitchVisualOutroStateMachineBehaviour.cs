@@ -1,0 +1,6 @@
+namespace BoardKings.EngageButton.Animations
+{
+	public class EngageButtonSwitchVisualOutroStateMachineBehaviour : EngageButtonSwitchVisualBaseStateMachineBehaviour
+	{
+	}
+}

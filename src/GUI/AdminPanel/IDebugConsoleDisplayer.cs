@@ -1,0 +1,9 @@
+using BoardKings.Game.DisplayManager;
+
+namespace BoardKings.GUI.AdminPanel
+{
+    public interface IDebugConsoleDisplayer : IDisplayer
+    {
+        void ToggleVisibility();
+    }
+}

@@ -1,0 +1,11 @@
+namespace BoardKings.GUI.BottomPanel
+{
+    public enum BottomPanelViewType
+    {
+        None,
+        All,
+        Inventory,
+        Landmarks,
+        Missions
+    }
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.GUI.BottomPanel.ComingSoon
+{
+    public enum ComingSoonType
+    {
+        Gatcha,
+        Landmarks,
+    }
+}

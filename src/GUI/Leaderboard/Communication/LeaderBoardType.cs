@@ -1,0 +1,11 @@
+namespace BoardKings.GUI.Leaderboard.Communication {
+  /// <summary>
+  /// Kinds of leaderboard that can be requested and displayed.
+  /// </summary>
+  public enum LeaderBoardType {
+    Global,
+    Regional,
+    Friends,
+    Tournament,
+  }
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.GUI.Popup
+{
+    /// <summary>
+    /// No behaviour of its own.
+    /// </summary>
+    public class PopupLandmarkUnlockedView : PopupView
+    {
+    }
+}

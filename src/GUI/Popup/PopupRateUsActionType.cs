@@ -1,0 +1,10 @@
+namespace BoardKings.GUI.Popup {
+  /// <summary>
+  /// Choices offered by the rate-us popups.
+  /// </summary>
+  public enum PopupRateUsActionType {
+    Support,
+    Close,
+    Store
+  }
+}

@@ -1,0 +1,19 @@
+namespace BoardKings.GUI.ResourceChangeIndicator {
+  /// <summary>
+  /// Resource kinds for change indicators; values start at 1, so 0 is not a member.
+  /// </summary>
+  public enum ResourceType {
+    Keys = 1,
+    Gems = 2,
+    Energy = 3,
+    Population = 4,
+    Cops = 5,
+    TournamentItem = 6,
+    Theme = 7,
+    Avatar = 8,
+    Dice = 9,
+    Blank = 10,
+    LayoutItem = 11,
+    Landmark = 12,
+  }
+}

@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Game.Communication.Signals
+{
+	public class CheckConnectivitySignal : Signal
+	{
+		public CheckConnectivitySignal() { }
+	}
+}

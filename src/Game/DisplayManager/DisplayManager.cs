@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using BoardKings.Logs;
+using MideRel.Extensions;
+using MideRel.Logs;
+using MideRel.Utils;
+
+namespace BoardKings.Game.DisplayManager
+{
+    /// <summary>
+    /// Lends one shared display per registered type to a single borrower at a time. Misuse is
+    /// logged as a warning rather than thrown.
+    /// </summary>
+    public class DisplayManager : IDisplayManager
+    {
+        private const string BORROW_WARNING_FORMAT = "{0} tried to borrow {1} which is already borrowed";
+        private const string RETURN_WARNING_FORMAT = "{0} tried to return a non borrowed instance of {1}";
+        private const string REREGISTER_WARNING_FORMAT = "Unable to re-register {0} while borrowed by {1}";
+
+        [Inject] public IBKLoggingService BKLoggingService { get; private set; }
+
+        private readonly Dictionary<Type, IDisplayer> _managedDisplays = new Dictionary<Type, IDisplayer>();
+        private readonly Dictionary<Type, IDisplayBorrower> _borrowedInstances = new Dictionary<Type, IDisplayBorrower>();
+
+        public void RegisterDisplayer<T>(T displayer) where T : class, IDisplayer
+        {
+            ArgumentValidator.AssertNotNull(displayer, nameof(displayer));
+
+            Type type = typeof(T);
+            IDisplayBorrower borrower = null;
+
+            // Replacing a display while it is lent out is refused, so the current borrower keeps
+            // the instance it holds.
+            if (_borrowedInstances.TryGetValue(type, out borrower))
+            {
+                BKLoggingService.Log(string.Format(REREGISTER_WARNING_FORMAT, type,
+                    borrower.GetType().Name),
+                    LogLevelType.Warn);
+                return;
+            }
+
+            _managedDisplays[typeof(T)] = displayer;
+        }
+
+        public T BorrowDisplayer<T>(IDisplayBorrower borrower) where T : class, IDisplayer
+        {
+            ArgumentValidator.AssertNotNull(borrower, nameof(borrower));
+
+            Type type = typeof(T);
+            // A second borrower gets null, so callers must handle null.
+            if (_borrowedInstances.ContainsKey(type))
+            {
+                BKLoggingService.Log(string.Format(BORROW_WARNING_FORMAT, borrower, type.Name), LogLevelType.Warn);
+                return null;
+            }
+
+            _borrowedInstances[type] = borrower;
+            // The borrow is recorded before the lookup, so an unregistered type throws
+            // KeyNotFoundException and leaves the type marked as borrowed.
+            return _managedDisplays[type] as T;
+        }
+
+        public void ReturnDisplayer<T>(T displayer, IDisplayBorrower borrower) where T : class, IDisplayer
+        {
+            ArgumentValidator.AssertNotNull(displayer, nameof(displayer));
+            ArgumentValidator.AssertNotNull(borrower, nameof(borrower));
+
+            Type type = typeof(T);
+            IDisplayBorrower storedBorrower = null;
+            // Ownership is not checked: any borrower can release a type borrowed by another.
+            if (!_borrowedInstances.TryGetValue(type, out storedBorrower))
+            {
+                BKLoggingService.Log(string.Format(RETURN_WARNING_FORMAT, borrower, type.Name), LogLevelType.Warn);
+                return;
+            }
+            
+            _borrowedInstances.Remove(type);
+        }
+
+        /// <summary>
+        /// Borrow, use and return in one call. If the display is already lent, the action receives
+        /// null, and the return then fails the null check on the displayer.
+        /// </summary>
+        public void UseDisplayer<T>(IDisplayBorrower borrower, Action<T> useAction) where T : class, IDisplayer
+        {
+            T displayer = BorrowDisplayer<T>(borrower);
+            useAction.SafeInvoke(displayer);
+            ReturnDisplayer(displayer, borrower);
+        }
+    }
+}

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BoardKings.Building;
+using BoardKings.Economy;
+using BoardKings.LevelUp.Communication;
+using BoardKings.Localization.LocalizationData;
+using BoardKings.Tutorial;
+using BoardKings.Unit.Data;
+using MideRel.Extensions;
+using RSG;
+using UnityEngine;
+
+namespace BoardKings.Game.ServerMock.Server
+{
+	public class MockBuildingUpgradeHandler
+	{
+		private const int NEXT_BUNNY_SCORE_AFTER_UPGRADE = 300;
+
+		/// <summary>
+		/// Converts the first CityUpgrade quest to a NewLayout quest, or adds a NewLayout quest if
+		/// none exists, then picks random board tiles to hold quest items until the board has
+		/// enough.
+		/// </summary>
+		public static void HandleMockLayoutQuest(MockConfiguration config, MockServerPlayerData playerData)
+		{
+			if (!config.LayoutQuestMockConfiguration.EnableLayoutQuest)
+			{
+				return;
+			}
+
+			// Only the first CityUpgrade quest is converted; any later ones keep their type.
+			BuildingUpgradeData buildingUpgradeData = playerData.CurrentQuests.Find(delegate(BuildingUpgradeData q)
+				{
+					return q.QuestType == QuestType.CityUpgrade;
+				});
+			if (buildingUpgradeData != null)
+			{
+				buildingUpgradeData.QuestType = QuestType.NewLayout;
+				buildingUpgradeData.QuestItemsBalance = config.LayoutQuestMockConfiguration.ItemsStartWith;
+				buildingUpgradeData.QuestItemsRequired = config.LayoutQuestMockConfiguration.ItemsRequired;
+				// Price scales with items required, e.g. 6 items give 300 premium currency.
+				buildingUpgradeData.Price = new BKResource {PremiumCurrency = (config.LayoutQuestMockConfiguration.ItemsRequired*50)};
+				buildingUpgradeData.Enabled = true;
+			}
+
+			// Searched again so a quest converted above and one already in the list are handled
+			// alike.
+			buildingUpgradeData = playerData.CurrentQuests.Find(delegate(BuildingUpgradeData q)
+				{
+					return q.QuestType == QuestType.NewLayout;
+				});
+
+			if (buildingUpgradeData == null)
+			{
+				buildingUpgradeData = new BuildingUpgradeData()
+				{
+					QuestType = QuestType.NewLayout,
+					QuestItemsBalance = config.LayoutQuestMockConfiguration.ItemsStartWith,
+					QuestItemsRequired = config.LayoutQuestMockConfiguration.ItemsRequired,
+					Price = new BKResource { PremiumCurrency = (config.LayoutQuestMockConfiguration.ItemsRequired*50) },
+					Enabled = true
+				};
+				playerData.CurrentQuests.Add(buildingUpgradeData);
+			}
+
+			if (playerData.LocalLayoutQuestTiles == null)
+			{
+				playerData.LocalLayoutQuestTiles = new List<int>();
+			}
+
+			// Tiles picked on earlier calls count toward the target, so repeated calls top up
+			// rather than add more.
+			int idealTileCount = playerData.LocalLayoutQuestTiles.Count;
+			// Never more than the remaining items: with 10 required, 7 held and ItemsPerBoard 5,
+			// only 3 tiles are wanted. Zero or negative leaves the list unchanged.
+			int toAdd = Mathf.Min(config.LayoutQuestMockConfiguration.ItemsPerBoard, buildingUpgradeData.QuestItemsRequired - buildingUpgradeData.QuestItemsBalance);
+			int maxTilePickTry = 20;
+			// Picks are capped at 20 tries, so a board with few Tile buildings can end with fewer
+			// tiles than wanted.
+			for (int i = 0; idealTileCount < toAdd && i < maxTilePickTry; i++)
+			{
+				int randomTile = UnityEngine.Random.Range(0, playerData.BoardData.Tiles.Count);
+				var pathTile = playerData.BoardData.Tiles[randomTile];
+
+				var building = playerData.BoardData.Buildings[(int) pathTile.LinkedBuildingIndex];
+				// Non-Tile buildings and tiles already picked use up a try without adding one.
+				if (building.Type != BuildingType.Tile || playerData.LocalLayoutQuestTiles.Contains(randomTile))
+				{
+					continue;
+				}
+
+				playerData.LocalLayoutQuestTiles.Add(randomTile);
+				idealTileCount++;
+
+			}
+		}
+
+		private static byte? GetCurrentSkinId(List<byte> unlockedThemes)
+		{
+			// A theme id is returned only when exactly one theme is unlocked; null or several give
+			// null.
+			if (!unlockedThemes.IsNullOrEmpty() && unlockedThemes.Count == 1)
+			{
+				return unlockedThemes[0];
+			}
+
+			return null;
+		}
+
+		private static int GetMissingGems(long playerKeys, long priceKeys, float premiumExchangeRatio)
+		{
+			long missingKeys = priceKeys - playerKeys;
+			// Rounds up so a partial gem still counts, e.g. 25 missing keys at ratio 10 give 3
+			// gems.
+			return (int) Mathf.Ceil(missingKeys / premiumExchangeRatio);
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using BoardKings.Logs;
+using BoardKings.Player;
+using MideRel.Delegates;
+using MideRel.External.Newtonsofot.Json;
+using strange.extensions.signal.impl;
+using TMPro;
+
+namespace BoardKings.Game.Signals
+{
+    /// <summary>
+    /// Carries no payload; listeners only learn that a reconnect was requested.
+    /// </summary>
+    public class ReconnectSignal : Signal
+    {
+        
+    }
+}

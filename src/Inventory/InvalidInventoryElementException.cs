@@ -1,0 +1,11 @@
+using System;
+
+namespace BoardKings.Inventory {
+	
+	public class InvalidInventoryElementException : Exception {
+
+		public InvalidInventoryElementException(string message) : base(message) 
+		{
+		}
+	}
+}

@@ -1,0 +1,7 @@
+using BoardKings.GUI.Base;
+
+namespace BoardKings.Inventory {
+	
+	public class InventoryBadgeView : BaseBadgeView {
+	}
+}

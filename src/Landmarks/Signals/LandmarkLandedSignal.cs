@@ -1,0 +1,11 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Landmarks.Signals
+{
+    /// <summary>
+    /// The int payload identifies the landed landmark to listeners.
+    /// </summary>
+    public class LandmarkLandedSignal : Signal<int>
+    {
+    }
+}

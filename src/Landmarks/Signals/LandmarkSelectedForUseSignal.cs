@@ -1,0 +1,11 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Landmarks.Signals
+{
+    /// <summary>
+    /// The int payload identifies the landmark chosen for use.
+    /// </summary>
+    public class LandmarkSelectedForUseSignal : Signal<int>
+    {
+    }
+}

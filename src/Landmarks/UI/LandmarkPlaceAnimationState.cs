@@ -1,0 +1,11 @@
+namespace BoardKings.Landmarks.UI
+{
+    /// <summary>
+    /// Hovering precedes Landing during placement.
+    /// </summary>
+    public enum LandmarkPlaceAnimationState
+    {
+        Hovering,
+        Landing
+    }
+}

@@ -1,0 +1,12 @@
+namespace BoardKings.LayoutGame
+{
+    /// <summary>
+    /// ChooseOne pairs with RequestChooseOneOperationResult and HitOrMiss with
+    /// RequestHitOrMissOperationResult.
+    /// </summary>
+    public enum LayoutGameType
+    {
+        ChooseOne,
+        HitOrMiss
+    }
+}

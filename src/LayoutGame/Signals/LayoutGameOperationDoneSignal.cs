@@ -1,0 +1,12 @@
+using strange.extensions.signal.impl;
+using BoardKings.Board.Operations;
+
+namespace BoardKings.LayoutGame.Signals {
+    /// <summary>
+    /// Carries no payload; listeners learn only that a layout operation finished, not which one or
+    /// its result.
+    /// </summary>
+    public class LayoutGameOperationDoneSignal : Signal {
+
+    }
+}

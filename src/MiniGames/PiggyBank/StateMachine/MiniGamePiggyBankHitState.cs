@@ -1,0 +1,9 @@
+using BoardKings.MiniGames.BaseMiniGame.StateMachine;
+
+namespace BoardKings.MiniGames.PiggyBank.StateMachine
+{
+    /// <summary>
+    /// Animator behaviour that marks the hammer's hit state.
+    /// </summary>
+    public class MiniGamePiggyBankHitState : BaseMiniGameState { }
+}

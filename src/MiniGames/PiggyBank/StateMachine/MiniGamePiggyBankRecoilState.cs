@@ -1,0 +1,9 @@
+using BoardKings.MiniGames.BaseMiniGame.StateMachine;
+
+namespace BoardKings.MiniGames.PiggyBank.StateMachine
+{
+    /// <summary>
+    /// Animator behaviour whose exit ends the smash sequence.
+    /// </summary>
+    public class MiniGamePiggyBankRecoilState : BaseMiniGameState { }
+}

@@ -1,0 +1,123 @@
+using System.Collections;
+using BoardKings.Building;
+using BoardKings.GUI.Base;
+using BoardKings.Player;
+using BoardKings.Player.Profile;
+using MideRel.Utils;
+using UnityEngine;
+
+namespace BoardKings.Occupy
+{
+	/// <summary>
+	/// An occupy sign shaped as a box wrapped around the building, scaled to the building's bounds.
+	/// </summary>
+	public class PresentOccupyView : Player3DProfileView
+	{
+		private const string TEXTURE_NAME = "_Color_Map";
+
+		private const float X_BOUND = 0.439002693f;
+
+		private const float Y_BOUND = 0.589240742f;
+
+		private const float Z_BOUND = 0.423850983f;
+
+		private const float X_TOP_BOUND = 1.0508f;
+
+		private const float Z_TOP_BOUND = 1.0226f;
+
+		private const float Y_TOP_BOUND = 0.5906f;
+
+		private const float EXTRA_TOP_PAD = 0.15f;
+
+		private const float BOUND_WRAP_MUL = 1.1f;
+
+		private const float TOP_SIT_HEIGHT = 0.5f;
+
+		private const float EXTRA_TOP_OFFSET = 0.485f;
+
+		[SerializeField]
+		private Texture2D[] _colorVariations;
+
+		[SerializeField]
+		private MeshRenderer[] _colorRenderers;
+
+		[SerializeField]
+		private Transform _topBox;
+
+		[SerializeField]
+		private Transform _bottomBox;
+
+		[SerializeField]
+		private Transform _extraStuff;
+
+		private Vector3 _topVector;
+
+		public Vector3 TopVector => _topVector;
+
+		public override void SetupView(BasePlayer player, IProfilePictureProvider profilePictureProvider, Transform buildingModelRoot = null, Transform occupyAnchor = null)
+		{
+			base.SetupView(player, profilePictureProvider, buildingModelRoot, occupyAnchor);
+			if (!(buildingModelRoot == null))
+			{
+				SetupBoxes(buildingModelRoot);
+				if (Application.isPlaying)
+				{
+					// Bounds can change once the frame has run, so the boxes are laid out again
+					// one frame later.
+					DalbeNia.HelperGameObject.StartCoroutine(FixBoxWrapHack(buildingModelRoot));
+				}
+			}
+		}
+
+		public void PrepareBoxForOccupyMinigame()
+		{
+			_topBox.localPosition = Vector3.zero;
+			_extraStuff.position = _topBox.TransformPoint(Vector3.forward * 0.485f);
+		}
+
+		private IEnumerator FixBoxWrapHack(Transform buildingModelRoot)
+		{
+			yield return null;
+			SetupBoxes(buildingModelRoot);
+		}
+
+		private void SetupBoxes(Transform buildingModelRoot)
+		{
+			Bounds buildingBounds = BuildingUtils.GetBuildingBounds(buildingModelRoot);
+			SetupColors(buildingModelRoot);
+			// Width and depth get 10% extra so the wrap clears the walls; height is kept as is.
+			Vector3 vector = new Vector3(Mathf.Abs(buildingBounds.size.x) * 1.1f, Mathf.Abs(buildingBounds.size.y), Mathf.Abs(buildingBounds.size.z) * 1.1f);
+			// Divides by the box mesh's own size, so a 2.2 wide building gives a bottom scale of
+			// 2.2 / 0.439 ≈ 5.0.
+			_bottomBox.localScale = new Vector3(vector.x / 0.439002693f, vector.y / 0.589240742f, vector.z / 0.423850983f);
+			_topBox.localScale = new Vector3(vector.x / 1.0508f + 0.15f, 1f, vector.z / 1.0226f + 0.15f);
+			Vector3 vector2 = new Vector3(buildingBounds.center.x, buildingModelRoot.position.y, buildingBounds.center.z);
+			base.transform.position = vector2;
+			_bottomBox.transform.position = vector2;
+			// The lid sits half a unit below the building top, at root height + height - 0.5.
+			Vector3 vector3 = new Vector3(buildingBounds.center.x, buildingModelRoot.position.y + vector.y - 0.5f, buildingBounds.center.z);
+			_topVector = vector3;
+			_topBox.transform.position = vector3;
+			_extraStuff.position = _topBox.TransformPoint(Vector3.forward * 0.485f);
+		}
+
+		private void SetupColors(Transform buildingModelRoot)
+		{
+			// The colour depends only on the building position, so the same spot always gets the
+			// same colour; Abs keeps the index from going negative.
+			int num = Mathf.RoundToInt(buildingModelRoot.position.x * 7f + buildingModelRoot.position.z);
+			int num2 = Mathf.Abs(num) % _colorVariations.Length;
+			MeshRenderer[] colorRenderers = _colorRenderers;
+			foreach (MeshRenderer meshRenderer in colorRenderers)
+			{
+				meshRenderer.material.SetTexture("_Color_Map", _colorVariations[num2]);
+			}
+		}
+
+		public override void Cleanup()
+		{
+			base.Cleanup();
+			_topVector = Vector3.zero;
+		}
+	}
+}

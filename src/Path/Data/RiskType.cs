@@ -1,0 +1,12 @@
+namespace BoardKings.Path.Data
+{
+    /// <summary>
+    /// Kind of risk a tile poses: none, occupy, or damage.
+    /// </summary>
+    public enum RiskType
+    {
+        None,
+        OccupyRisk,
+        DamageRisk
+    }
+}

@@ -1,0 +1,14 @@
+namespace BoardKings.Path
+{
+	/// <summary>
+	/// Holds no data.
+	/// </summary>
+	public class TileStackItem
+	{
+
+		public TileStackItem()
+		{
+			
+		}
+	}
+}

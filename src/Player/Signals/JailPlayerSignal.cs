@@ -1,0 +1,10 @@
+using BoardKings.Player.Base;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Player.Signals
+{
+	/// <summary>
+	/// Carries one int payload.
+	/// </summary>
+	public class JailPlayerSignal : Signal<int> {}
+}

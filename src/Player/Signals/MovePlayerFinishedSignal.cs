@@ -1,0 +1,10 @@
+using BoardKings.Dice.Communication;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Player.Signals
+{
+    /// <summary>
+    /// Raised when the player has finished the move on the server side.
+    /// </summary>
+	public class MovePlayerFinishedSignal : Signal<ServerResponseDiceThrow>{}
+}

@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Player.Signals
+{
+    /// <summary>
+    /// Carries no payload.
+    /// </summary>
+    public class SelfFocusPlayerSignal : Signal      {}
+}

@@ -1,0 +1,13 @@
+using BoardKings.Game.Communication;
+using BoardKings.Tutorial.Communication;
+
+namespace Police.Communication
+{
+    /// <summary>
+    /// Sends the jail action the player picked.
+    /// </summary>
+    public class ServerRequestChooseJailAction : BaseServerResourceRequest
+    {
+        public JailActionType ActionType { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace BoardKings.Police
+{
+	/// <summary>
+	/// Regular cop or landmark cop.
+	/// </summary>
+	public enum CopType
+	{
+		RegularCop,
+		LandmarkCop
+	}
+}

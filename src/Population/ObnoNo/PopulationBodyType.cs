@@ -1,0 +1,11 @@
+namespace BoardKings.Population.ObnoNo
+{
+	/// <summary>
+	/// Bunny body colours.
+	/// </summary>
+	public enum PopulationBodyType
+	{
+		Black,
+		White
+	}
+}

@@ -1,0 +1,11 @@
+namespace BoardKings.Population.ObnoNo
+{
+	/// <summary>
+	/// Bubble animations: reaction or talk.
+	/// </summary>
+	public enum PopulationBubleAnimationType
+	{
+		BubleReaction,
+		BubleTolk
+	}
+}

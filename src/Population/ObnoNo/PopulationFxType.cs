@@ -1,0 +1,12 @@
+namespace BoardKings.Population.ObnoNo
+{
+	/// <summary>
+	/// Effects the population can trigger.
+	/// </summary>
+	public enum PopulationFxType
+	{
+		Confety,
+		Stars,
+		CameraFlash
+	}
+}

@@ -1,0 +1,14 @@
+namespace BoardKings.Quests
+{
+    using BoardKings.Building;
+    using DesignPatterns.Utilities;
+    using UnityEngine;
+
+    /// <summary>
+    /// This type adds no behaviour to its base.
+    /// </summary>
+    public class DependencyBuildingQuestView : BaseDependencyBuildingQuestView
+    {
+
+    }
+}

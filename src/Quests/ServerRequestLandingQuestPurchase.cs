@@ -1,0 +1,11 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.Quests
+{
+    /// <summary>
+    /// Request payload with no fields beyond its base.
+    /// </summary>
+    public class ServerRequestLandingQuestPurchase : BaseServerResourceRequest
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace BoardKings.RemoteEventService.Generic
+{
+    /// <summary>
+    /// Takes the raw message payload as a string.
+    /// </summary>
+    public interface IRemoteEventHandler
+    {
+        void Handle(string data);
+    }
+}

@@ -1,0 +1,11 @@
+namespace BoardKings.Services
+{
+    /// <summary>
+    /// Whether a big event opened or closed.
+    /// </summary>
+    public enum SomethingBigHappenedActionType
+    {
+        Opened,
+        Closed
+    }
+}

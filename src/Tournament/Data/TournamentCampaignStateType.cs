@@ -1,0 +1,15 @@
+using System;
+
+namespace BoardKings.Tournament.Data
+{
+    /// <summary>
+    /// Serializable: keep the member order.
+    /// </summary>
+    [Serializable]
+    public enum TournamentCampaignStateType
+    {
+        Running,
+        Finished,
+        NotAvailable
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace BoardKings.TrainSystem
+{
+    /// <summary>
+    /// Serializable: keep the member order.
+    /// </summary>
+    [Serializable]
+    public enum TrainDirectionType
+    {
+        Front,
+        Back
+    }
+}

@@ -1,0 +1,28 @@
+using BoardKings.Building;
+using BoardKings.Building.Upgrades;
+using BoardKings.Cards;
+using BoardKings.Core.Services;
+using BoardKings.Game.ServerMock.Server;
+using BoardKings.Utils.Localization;
+using BoardKings.Tutorial.Commands;
+
+namespace BoardKings.Tutorial.Server.StepPackGenerators
+{
+    public class BuildTownHallStepPackGenerator : BaseStepPackGenerator<TutorialBuildTownHallCommand>
+    {
+        public BuildTownHallStepPackGenerator()
+        {
+
+        }
+
+        protected override IBakedResponse[] GetBakedResponses()
+        {
+            // An upgrade reply with no upgrade data, so the town hall build gives the player
+            // nothing beyond the step itself.
+            return new IBakedResponse[] {
+                new BakedUpgradeResponse(new BuildingUpgradeData[0]),
+            };
+        }
+    }
+
+}

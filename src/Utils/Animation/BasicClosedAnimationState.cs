@@ -1,0 +1,10 @@
+namespace BoardKings.Utils.Animation
+{
+    /// <summary>
+    /// Empty subclass, so an animator state can be found by this type.
+    /// </summary>
+    public class BasicClosedAnimationState : BasicAnimationState
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.Utils.Animation
+{
+    /// <summary>
+    /// Empty subclass, so an animator state can be found by this type.
+    /// </summary>
+    public class BasicOpenedAnimationState : BasicAnimationState
+    {
+    }
+}

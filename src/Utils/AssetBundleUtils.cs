@@ -1,0 +1,10 @@
+namespace BoardKings.Utils
+{
+    /// <summary>
+    /// Empty class with no members.
+    /// </summary>
+    public class AssetBundleUtils
+    {
+        
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Utils.GUI
+{
+	public class CloseUIPanelSignal : Signal<UIPanelType, object>
+	{
+		
+	}
+}

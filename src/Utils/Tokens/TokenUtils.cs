@@ -1,0 +1,16 @@
+using System;
+
+namespace BoardKings.Utils.Tokens
+{
+    public static class TokenUtils
+    {
+        public static string GenerateRandomToken()
+        {
+            var guid = Guid.NewGuid();
+            // The 16 GUID bytes become 24 Base64 characters ending in "==", which may include '+'
+            // and '/'.
+            var token = Convert.ToBase64String(guid.ToByteArray());
+            return token;
+        }
+    }
+}
