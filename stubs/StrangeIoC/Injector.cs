@@ -165,7 +165,6 @@ namespace strange.extensions.injector.impl
 			if (!_bindings.TryGetValue((key, null), out b)) return;
 			_bindings.Remove((key, null));
 			if (b.IsCrossContext) CrossContextBindings.Remove((key, null));
-			if (b.Singleton && b.HasValue && !_bindings.ContainsValue(b)) _injector.Uninject(b.Value);
 		}
 
 		public T GetInstance<T>() { return (T)GetInstance(typeof(T)); }
