@@ -105,6 +105,19 @@ namespace UnityEngine
 			return until != null && until();
 		}
 
+		// A prefab-like object: out of the scene, no lifecycle until it is instantiated. Resources.Load(path) answers it first.
+		public static GameObject MakeAsset(GameObject go)
+		{
+			if (go.activeInHierarchy) Deactivate(go);
+			go.transform.SetParentRaw(null); go._asset = true;
+			return go;
+		}
+		public static void AddResource(string path, Object asset)
+		{
+			if (asset is GameObject go) MakeAsset(go);
+			Resources.Folder.Added[path] = asset;
+		}
+
 		public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
 		public static void SendApplicationFocus(bool focus) => Broadcast("OnApplicationFocus", focus);
 		public static void SendApplicationQuit() => Broadcast("OnApplicationQuit");
@@ -123,6 +136,7 @@ namespace UnityEngine
 			QuitRequested = false;
 			Application.ClearLogHandlers();
 			PlayerPrefs.Unload();
+			Resources.Folder.Clear();
 		}
 
 		// ---- scenes ----

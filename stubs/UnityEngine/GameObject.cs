@@ -11,7 +11,7 @@ namespace UnityEngine
 		internal readonly List<Component> _components = new List<Component>();
 		internal Transform _transform;
 		internal bool _activeSelf = true;
-		internal bool _dontDestroy;
+		internal bool _dontDestroy, _asset;
 		internal Scene _scene;
 
 		public GameObject() : this("New Game Object") { }
@@ -36,7 +36,7 @@ namespace UnityEngine
 		public int layer { get; set; }
 		public Scene scene => transform.root.gameObject._dontDestroy ? default : transform.root.gameObject._scene;
 		public bool activeSelf => _activeSelf;
-		public bool activeInHierarchy => _activeSelf && !_destroyed && (ReferenceEquals(_transform._parent, null) || _transform._parent._go.activeInHierarchy);
+		public bool activeInHierarchy => _activeSelf && !_destroyed && (ReferenceEquals(_transform._parent, null) ? !_asset : _transform._parent._go.activeInHierarchy);
 		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool value)

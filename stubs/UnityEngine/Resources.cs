@@ -1,0 +1,140 @@
+// Stand-in for the Unity engine (UnityEngine): Resources, ResourceRequest and AssetBundle, read from a data folder of files (EngineHost.ResourcesPath).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+	// Loads "<path>.<ext>" under a root folder: TextAsset from .txt/.json/.bytes, a ScriptableObject from .json,
+	// anything else as a blank placeholder of the asked type named after the file; a missing file gives null.
+	internal sealed class AssetFolder
+	{
+		static readonly string[] TextExt = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml" };
+		readonly Func<string> _root;
+		readonly Dictionary<(string, Type), Object> _cache = new Dictionary<(string, Type), Object>();
+		internal readonly Dictionary<string, Object> Added = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+		internal AssetFolder(Func<string> root) { _root = root; }
+		internal void Clear() { _cache.Clear(); Added.Clear(); }
+
+		string FindFile(string path, Func<string, bool> extOk)
+		{
+			var full = Path.Combine(_root(), path.Replace('\\', '/'));
+			var dir = Path.GetDirectoryName(full); var name = Path.GetFileName(full);
+			if (!Directory.Exists(dir)) return null;
+			return Directory.EnumerateFiles(dir, name + ".*").Where(f => Path.GetFileNameWithoutExtension(f).Equals(name, StringComparison.OrdinalIgnoreCase) && extOk(Path.GetExtension(f).ToLowerInvariant()))
+				.OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
+		}
+
+		internal Object Load(string path, Type type)
+		{
+			if (string.IsNullOrEmpty(path)) return null;
+			type = type ?? typeof(Object);
+			if (Added.TryGetValue(path, out var added)) return Convert(added, type);
+			if (_cache.TryGetValue((path, type), out var hit) && hit) return hit;
+			var o = Read(path, type);
+			if (o != null) _cache[(path, type)] = o;
+			return o;
+		}
+
+		static Object Convert(Object o, Type type)
+		{
+			if (type.IsInstanceOfType(o)) return o;
+			if (o is GameObject go && (typeof(Component).IsAssignableFrom(type) || type.IsInterface)) return go.GetComponent(type);
+			return null;
+		}
+
+		Object Read(string path, Type type)
+		{
+			bool wantsText = type == typeof(TextAsset), wantsSo = typeof(ScriptableObject).IsAssignableFrom(type);
+			var file = FindFile(path, ext => wantsText ? TextExt.Contains(ext) : !wantsSo || ext == ".json" || ext == ".asset");
+			if (file == null) return null;
+			var name = Path.GetFileNameWithoutExtension(file); var ext = Path.GetExtension(file).ToLowerInvariant();
+			if (type == typeof(Object)) type = TextExt.Contains(ext) ? typeof(TextAsset) : ext == ".mat" ? Type.GetType("UnityEngine.Material") ?? typeof(GameObject) : typeof(GameObject);
+			if (type == typeof(TextAsset)) return new TextAsset(name, File.ReadAllBytes(file));
+			if (wantsSo)
+			{
+				if (type.IsAbstract) { Debug.LogError($"Resources: cannot make an abstract {type.Name} from {file}"); return null; }
+				var so = ScriptableObject.CreateInstance(type); so._name = name;
+				JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
+				return so;
+			}
+			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				var go = EngineHost.MakeAsset(new GameObject(name));
+				if (type == typeof(GameObject)) return go;
+				return type.IsAbstract ? null : go.AddComponent(type);
+			}
+			if (type.IsAbstract || type.IsInterface) return null;
+			var obj = (Object)RuntimeHelpers.GetUninitializedObject(type);
+			try { obj = (Object)Activator.CreateInstance(type, true); } catch (Exception) { }
+			obj._name = name;
+			return obj;
+		}
+
+		internal Object[] LoadAll(string path, Type type)
+		{
+			var dir = Path.Combine(_root(), (path ?? "").Replace('\\', '/'));
+			var found = new List<Object>();
+			var prefix = string.IsNullOrEmpty(path) ? "" : path.TrimEnd('/') + "/";
+			foreach (var a in Added) if (a.Key.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)) { var c = Convert(a.Value, type); if (c != null) found.Add(c); }
+			if (!Directory.Exists(dir)) { var one = Load(path, type); if (one != null) found.Add(one); return found.ToArray(); }
+			var names = Directory.EnumerateFiles(dir, "*", SearchOption.AllDirectories)
+				.Select(f => Path.Combine(Path.GetRelativePath(_root(), Path.GetDirectoryName(f)), Path.GetFileNameWithoutExtension(f)).Replace('\\', '/'))
+				.Distinct().OrderBy(n => n, StringComparer.Ordinal);
+			foreach (var n in names) { var o = Load(n, type); if (o != null) found.Add(o); }
+			return found.ToArray();
+		}
+	}
+
+	public static class Resources
+	{
+		internal static readonly AssetFolder Folder = new AssetFolder(() => EngineHost.ResourcesPath);
+
+		public static Object Load(string path) => Folder.Load(path, typeof(Object));
+		public static Object Load(string path, Type systemTypeInstance) => Folder.Load(path, systemTypeInstance);
+		public static T Load<T>(string path) where T : Object => Folder.Load(path, typeof(T)) as T;
+		public static Object[] LoadAll(string path) => Folder.LoadAll(path, typeof(Object));
+		public static Object[] LoadAll(string path, Type systemTypeInstance) => Folder.LoadAll(path, systemTypeInstance);
+		public static T[] LoadAll<T>(string path) where T : Object => Folder.LoadAll(path, typeof(T)).Cast<T>().ToArray();
+		public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
+		public static ResourceRequest LoadAsync(string path, Type type)
+		{
+			var r = new ResourceRequest();
+			EngineHost.NextFrame(() => { r._asset = Folder.Load(path, type); r.Complete(); });
+			return r;
+		}
+		public static void UnloadAsset(Object assetToUnload) { }
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			var op = new AsyncOperation();
+			EngineHost.NextFrame(op.Complete);
+			return op;
+		}
+	}
+
+	public class ResourceRequest : AsyncOperation
+	{
+		internal Object _asset;
+		public Object asset => _asset;
+	}
+
+	public class AssetBundle : Object
+	{
+		AssetFolder _folder;
+		static readonly List<AssetBundle> Loaded = new List<AssetBundle>();
+		public static AssetBundle LoadFromFile(string path)
+		{
+			if (!Directory.Exists(path)) return null;
+			var b = new AssetBundle { _folder = new AssetFolder(() => path), _name = Path.GetFileName(path.TrimEnd('/', '\\')) };
+			Loaded.Add(b);
+			return b;
+		}
+		public Object LoadAsset(string name) => _folder.Load(name, typeof(Object));
+		public Object LoadAsset(string name, Type type) => _folder.Load(name, type);
+		public T LoadAsset<T>(string name) where T : Object => _folder.Load(name, typeof(T)) as T;
+		public void Unload(bool unloadAllLoadedObjects) { Loaded.Remove(this); _folder.Clear(); _destroyed = true; }
+	}
+}
