@@ -100,19 +100,15 @@ namespace strange.extensions.mediation.impl
 			return binding;
 		}
 
-		// Injects the view, then adds each bound mediator to its object, injects it with the view and registers it.
+		// Injects the view, then adds each mediator bound to its exact type to its object, injects it with the view and registers it.
 		internal void Add(View view, bool enabled)
 		{
 			var injector = (Injector)_injectionBinder.injector;
 			injector.Inject(view);
-			MediationBinding binding = null;
+			MediationBinding binding;
+			if (!_bindings.TryGetValue(view.GetType(), out binding)) return;
 			var viewValues = new Dictionary<Type, object>();
-			for (var t = view.GetType(); t != null && t != typeof(View); t = t.BaseType)
-			{
-				viewValues[t] = view;
-				if (binding == null) _bindings.TryGetValue(t, out binding);
-			}
-			if (binding == null) return;
+			for (var t = view.GetType(); t != typeof(MonoBehaviour); t = t.BaseType) viewValues[t] = view;
 			var list = new List<Mediator>();
 			_mediators[view] = list;
 			foreach (var type in binding.Mediators)
