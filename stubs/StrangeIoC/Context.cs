@@ -41,6 +41,7 @@ namespace strange.extensions.context.impl
 	public class Context : IContext
 	{
 		public static IContext firstContext;
+		internal static readonly List<Context> Live = new List<Context>();
 
 		protected ContextStartupFlags autoStartup;
 		private bool _started;
@@ -52,6 +53,7 @@ namespace strange.extensions.context.impl
 		{
 			if (firstContext == null || firstContext.GetContextView() == null) firstContext = this;
 			SetContextView(view);
+			Live.Add(this);
 			autoStartup = flags;
 			addCoreComponents();
 			if ((flags & ContextStartupFlags.MANUAL_MAPPING) == 0) Start();
@@ -103,6 +105,7 @@ namespace strange.extensions.context.impl
 
 		public virtual void OnRemove()
 		{
+			Live.Remove(this);
 			if (firstContext == this) firstContext = null;
 		}
 	}

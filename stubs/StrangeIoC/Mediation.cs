@@ -58,13 +58,16 @@ namespace strange.extensions.mediation.impl
 			context.AddView(this, enabledAlready && isActiveAndEnabled);
 		}
 
-		// The nearest ContextView up the parents, else the first context.
+		// The context of the nearest ContextView up the parents (also while that context is still being made), else the first context.
 		private Context FindContext()
 		{
 			for (var t = transform; t != null; t = t.parent)
 			{
 				var cv = t.GetComponent<ContextView>();
-				if (cv != null && cv.context is Context) return (Context)cv.context;
+				if (cv == null) continue;
+				if (cv.context is Context) return (Context)cv.context;
+				var making = Context.Live.Find(c => ReferenceEquals(c.GetContextView(), t.gameObject));
+				if (making != null) return making;
 			}
 			return Context.firstContext as Context;
 		}
