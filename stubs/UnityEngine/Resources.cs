@@ -12,20 +12,40 @@ namespace UnityEngine
 	internal sealed class AssetFolder
 	{
 		static readonly string[] TextExt = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml" };
-		readonly Func<string> _root;
+		readonly Func<string> _root; readonly bool _anywhere;
 		readonly Dictionary<(string, Type), Object> _cache = new Dictionary<(string, Type), Object>();
 		internal readonly Dictionary<string, Object> Added = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-		internal AssetFolder(Func<string> root) { _root = root; }
+		internal AssetFolder(Func<string> root, bool anywhere = false) { _root = root; _anywhere = anywhere; }
 		internal void Clear() { _cache.Clear(); Added.Clear(); }
 
-		string FindFile(string path, Func<string, bool> extOk)
+		// Names match without regard to case; "name" matches "name.ext" (if extOk) or the exact file name with its extension.
+		string FindFile(string path, Func<string, bool> extOk, bool anywhere)
 		{
-			var full = Path.Combine(_root(), path.Replace('\\', '/'));
-			var dir = Path.GetDirectoryName(full); var name = Path.GetFileName(full);
-			if (!Directory.Exists(dir)) return null;
-			return Directory.EnumerateFiles(dir, name + ".*").Where(f => Path.GetFileNameWithoutExtension(f).Equals(name, StringComparison.OrdinalIgnoreCase) && extOk(Path.GetExtension(f).ToLowerInvariant()))
-				.OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
+			var rel = path.Replace('\\', '/').Trim('/');
+			var name = Path.GetFileName(rel);
+			var dir = ResolveDir(_root(), Path.GetDirectoryName(rel));
+			bool Match(string f) => Path.GetFileName(f).Equals(name, StringComparison.OrdinalIgnoreCase)
+				|| (Path.GetFileNameWithoutExtension(f).Equals(name, StringComparison.OrdinalIgnoreCase) && extOk(Path.GetExtension(f).ToLowerInvariant()));
+			var hit = dir == null ? null : Directory.EnumerateFiles(dir).Where(Match).OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
+			if (hit == null && anywhere && Directory.Exists(_root()))
+				hit = Directory.EnumerateFiles(_root(), "*", SearchOption.AllDirectories).Where(Match).OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
+			return hit;
 		}
+		static string ResolveDir(string root, string rel)
+		{
+			var dir = root;
+			if (!Directory.Exists(dir)) return null;
+			foreach (var part in (rel ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries))
+			{
+				var exact = Path.Combine(dir, part);
+				dir = Directory.Exists(exact) ? exact : Directory.EnumerateDirectories(dir).FirstOrDefault(d => Path.GetFileName(d).Equals(part, StringComparison.OrdinalIgnoreCase));
+				if (dir == null) return null;
+			}
+			return dir;
+		}
+		internal string[] AllNames() => Directory.Exists(_root())
+			? Directory.EnumerateFiles(_root(), "*", SearchOption.AllDirectories).Select(f => Path.GetRelativePath(_root(), f).Replace('\\', '/').ToLowerInvariant()).OrderBy(n => n, StringComparer.Ordinal).ToArray()
+			: new string[0];
 
 		internal Object Load(string path, Type type)
 		{
@@ -48,7 +68,7 @@ namespace UnityEngine
 		Object Read(string path, Type type)
 		{
 			bool wantsText = type == typeof(TextAsset), wantsSo = typeof(ScriptableObject).IsAssignableFrom(type);
-			var file = FindFile(path, ext => wantsText ? TextExt.Contains(ext) : !wantsSo || ext == ".json" || ext == ".asset");
+			var file = FindFile(path, ext => wantsText ? TextExt.Contains(ext) : !wantsSo || ext == ".json" || ext == ".asset", _anywhere);
 			if (file == null) return null;
 			var name = Path.GetFileNameWithoutExtension(file); var ext = Path.GetExtension(file).ToLowerInvariant();
 			if (type == typeof(Object)) type = TextExt.Contains(ext) ? typeof(TextAsset) : ext == ".mat" ? Type.GetType("UnityEngine.Material") ?? typeof(GameObject) : typeof(GameObject);
@@ -121,20 +141,27 @@ namespace UnityEngine
 		public Object asset => _asset;
 	}
 
+	public class AssetBundleRequest : ResourceRequest
+	{
+		public Object[] allAssets => _asset == null ? new Object[0] : new[] { _asset };
+	}
+
 	public class AssetBundle : Object
 	{
 		AssetFolder _folder;
-		static readonly List<AssetBundle> Loaded = new List<AssetBundle>();
 		public static AssetBundle LoadFromFile(string path)
-		{
-			if (!Directory.Exists(path)) return null;
-			var b = new AssetBundle { _folder = new AssetFolder(() => path), _name = Path.GetFileName(path.TrimEnd('/', '\\')) };
-			Loaded.Add(b);
-			return b;
-		}
+			=> Directory.Exists(path) ? new AssetBundle { _folder = new AssetFolder(() => path, true), _name = Path.GetFileName(path.TrimEnd('/', '\\')) } : null;
+		public string[] GetAllAssetNames() => _folder.AllNames();
 		public Object LoadAsset(string name) => _folder.Load(name, typeof(Object));
 		public Object LoadAsset(string name, Type type) => _folder.Load(name, type);
 		public T LoadAsset<T>(string name) where T : Object => _folder.Load(name, typeof(T)) as T;
-		public void Unload(bool unloadAllLoadedObjects) { Loaded.Remove(this); _folder.Clear(); _destroyed = true; }
+		public Object[] LoadAssetWithSubAssets(string name, Type type) { var o = _folder.Load(name, type); return o == null ? new Object[0] : new[] { o }; }
+		public AssetBundleRequest LoadAssetAsync(string name, Type type)
+		{
+			var r = new AssetBundleRequest();
+			EngineHost.NextFrame(() => { r._asset = _folder.Load(name, type); r.Complete(); });
+			return r;
+		}
+		public void Unload(bool unloadAllLoadedObjects) { _folder.Clear(); _destroyed = true; }
 	}
 }
