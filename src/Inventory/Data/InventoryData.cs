@@ -2,7 +2,6 @@ using BoardKings.Player;
 using BoardKings.Themes.ContentData;
 using MideRel.Extensions;
 using Newtonsoft.Json.Utilities;
-using RSG.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,130 @@
+// Stand-in for RSG promises (RSG): a promise of a value; settles once, handlers run in order
+// (at once when already settled), a rejection passes through Then to the next Catch, and a handler
+// that throws rejects the promise it returns.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace RSG
+{
+    public class Promise<T> : IPromise<T>, IPendingPromise<T>
+    {
+        internal readonly Settlement _settlement = new Settlement();
+        T _value;
+
+        public PromiseState CurState { get { return _settlement.State; } }
+
+        public Promise()
+        {
+        }
+
+        public Promise(Action<Action<T>, Action<Exception>> resolver)
+        {
+            try { resolver(Resolve, Reject); }
+            catch (Exception ex) { Reject(ex); }
+        }
+
+        public void Resolve(T value)
+        {
+            if (CurState == PromiseState.Pending) _value = value;
+            _settlement.Settle(PromiseState.Resolved, null);
+        }
+
+        public void Reject(Exception ex) { _settlement.Settle(PromiseState.Rejected, ex); }
+
+        public IPromise Then(Action<T> onResolved)
+        {
+            return Then(value => { onResolved(value); return (IPromise)null; });
+        }
+
+        public IPromise Then(Func<T, IPromise> onResolved)
+        {
+            var result = new Promise();
+            _settlement.Listen(() => Settlement.Run(() => onResolved(_value), result), result.Reject);
+            return result;
+        }
+
+        public IPromise<U> Then<U>(Func<T, IPromise<U>> onResolved)
+        {
+            var result = new Promise<U>();
+            _settlement.Listen(() => Settlement.Run(() => onResolved(_value), result), result.Reject);
+            return result;
+        }
+
+        // On rejection the handler runs and the returned promise resolves with the type's default.
+        public IPromise<T> Catch(Action<Exception> onRejected)
+        {
+            var result = new Promise<T>();
+            _settlement.Listen(() => result.Resolve(_value), ex =>
+            {
+                try { onRejected(ex); }
+                catch (Exception thrown) { result.Reject(thrown); return; }
+                result.Resolve(default(T));
+            });
+            return result;
+        }
+
+        public IPromise Finally(Action onComplete)
+        {
+            var result = new Promise();
+            _settlement.Listen(() => Settlement.Run(() => { onComplete?.Invoke(); return null; }, result),
+                ex => Settlement.Run(() => { onComplete?.Invoke(); return Promise.Rejected(ex); }, result));
+            return result;
+        }
+
+        public static IPromise<T> Resolved(T value)
+        {
+            var promise = new Promise<T>();
+            promise.Resolve(value);
+            return promise;
+        }
+
+        public static IPromise<T> Rejected(Exception ex)
+        {
+            var promise = new Promise<T>();
+            promise.Reject(ex);
+            return promise;
+        }
+
+        public static IPromise<IEnumerable<T>> All(params IPromise<T>[] promises)
+        {
+            return All((IEnumerable<IPromise<T>>)promises);
+        }
+
+        // Resolves with every value, in the order given, once all have resolved; the first rejection rejects it.
+        public static IPromise<IEnumerable<T>> All(IEnumerable<IPromise<T>> promises)
+        {
+            var list = promises.ToList();
+            var values = new T[list.Count];
+            var result = new Promise<IEnumerable<T>>();
+            int remaining = list.Count;
+            if (remaining == 0) result.Resolve(values);
+            for (int i = 0; i < list.Count; i++)
+            {
+                int index = i;
+                list[i].Then(value =>
+                {
+                    values[index] = value;
+                    if (--remaining == 0 && result.CurState == PromiseState.Pending) result.Resolve(values);
+                }).Catch(ex =>
+                {
+                    if (result.CurState == PromiseState.Pending) result.Reject(ex);
+                });
+            }
+            return result;
+        }
+
+        // Settles as the first of the promises settles.
+        public static IPromise<T> Race(params IPromise<T>[] promises)
+        {
+            if (promises.Length == 0) throw new InvalidOperationException("At least 1 input promise must be provided for Race");
+            var result = new Promise<T>();
+            foreach (var p in promises)
+            {
+                p.Then(value => { if (result.CurState == PromiseState.Pending) result.Resolve(value); })
+                 .Catch(ex => { if (result.CurState == PromiseState.Pending) result.Reject(ex); });
+            }
+            return result;
+        }
+    }
+}
