@@ -1,5 +1,4 @@
 using BoardKings.GameCamera;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -1,8 +1,6 @@
 using BoardKings.Economy;
 using BoardKings.Timing.Timer;
 using BoardKings.LoginSettings;
-using SimpleJSON;
-using Facebook.MiniJSON;
 
 
 namespace BoardKings.Player

@@ -1,7 +1,6 @@
 using BoardKings.Analytics;
 using BoardKings.Building.Signals;
 using BoardKings.Economy;
-using SWS;
 using UnityEngine;
 using Logging = BoardKings.Utils.Logging;
 

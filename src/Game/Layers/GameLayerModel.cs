@@ -1,6 +1,5 @@
 using BoardKings.Game.Configuration;
 using BoardKings.Game.Layers;
-using EasyButtons;
 using MideRel.Configuration.Interfaces;
 using UnityEngine;
 

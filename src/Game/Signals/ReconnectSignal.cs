@@ -3,7 +3,6 @@ using BoardKings.Player;
 using MideRel.Delegates;
 using MideRel.External.Newtonsofot.Json;
 using strange.extensions.signal.impl;
-using TMPro;
 
 namespace BoardKings.Game.Signals
 {

@@ -1,5 +1,4 @@
 using BoardKings.Layouts.Definitions;
-using UnityEditor;
 using UnityEngine;
 
 namespace BoardKings.Layouts.Tool

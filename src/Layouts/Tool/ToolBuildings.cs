@@ -4,7 +4,6 @@ using System.Linq;
 using BoardKings.Layouts.Definitions;
 using BoardKings.Themes.Data;
 using BoardKings.Utils;
-using UnityEditor;
 using UnityEngine;
 
 namespace BoardKings.Layouts.Tool

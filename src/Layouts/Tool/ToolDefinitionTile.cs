@@ -1,6 +1,5 @@
 using BoardKings.Layouts.Definitions;
 using BoardKings.Themes.Data;
-using UnityEditor;
 using UnityEngine;
 
 namespace BoardKings.Layouts.Tool

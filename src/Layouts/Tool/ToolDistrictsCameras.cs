@@ -2,7 +2,6 @@ using BoardKings.Layouts.Themes.Data;
 using BoardKings.Path.Data;
 using BoardKings.Utils;
 using System;
-using UnityEditor;
 using UnityEngine;
 
 using Utils = BoardKings.Layouts.Utils;

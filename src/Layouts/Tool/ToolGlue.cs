@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Layouts.Definitions;
 using BoardKings.Layouts.Theme;
-using UnityEditor;
 using UnityEngine;
 
 namespace BoardKings.Layouts.Tool

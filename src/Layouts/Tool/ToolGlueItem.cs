@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Layouts.Theme;
-using UnityEditor;
 using UnityEngine;
 
 namespace BoardKings.Layouts.Tool
