@@ -7,6 +7,8 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t._ease = ease; t._easeCurve = null; return t; }
 
+        public static T SetEase<T>(this T t, UnityEngine.AnimationCurve curve) where T : Tween { t._easeCurve = curve.Evaluate; return t; }
+
         // -1 loops forever; 0 plays once, like 1.
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t._loops = loops == 0 ? 1 : loops; return t; }
 
