@@ -21,6 +21,7 @@ namespace RSG
         IPromise Then(Action<T> onResolved);
         IPromise Then(Func<T, IPromise> onResolved);
         IPromise<U> Then<U>(Func<T, IPromise<U>> onResolved);
+        IPromise<U> Then<U>(Func<T, U> transform);
         IPromise<T> Catch(Action<Exception> onRejected);
         IPromise Finally(Action onComplete);
     }

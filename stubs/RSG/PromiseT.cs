@@ -51,6 +51,12 @@ namespace RSG
             return result;
         }
 
+        // Resolves with the handler's result.
+        public IPromise<U> Then<U>(Func<T, U> transform)
+        {
+            return Then(value => Promise<U>.Resolved(transform(value)));
+        }
+
         // On rejection the handler runs and the returned promise resolves with the type's default.
         public IPromise<T> Catch(Action<Exception> onRejected)
         {
