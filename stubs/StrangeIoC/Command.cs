@@ -81,7 +81,7 @@ namespace strange.extensions.command.impl
 		public CommandBinding Binding;
 		public Dictionary<Type, object> Values;
 		public int Index;
-		public bool Stopped, Running, Pending;
+		public bool Stopped;
 	}
 
 	public class SignalCommandBinder : ICommandBinder
@@ -144,23 +144,13 @@ namespace strange.extensions.command.impl
 			foreach (var type in binding.Commands.ToArray()) Run(Make(type, binding, values));
 		}
 
+		// Runs at once inside the Release of the command before, so values it binds for the next command are still bound.
 		private void Next(CommandSequence seq)
 		{
-			if (seq.Running) { seq.Pending = true; return; }
-			seq.Running = true;
-			try
-			{
-				do
-				{
-					seq.Pending = false;
-					if (seq.Stopped || seq.Index >= seq.Binding.Commands.Count) break;
-					var type = seq.Binding.Commands[seq.Index++];
-					var command = Make(type, seq.Binding, seq.Values);
-					command.Sequence = seq;
-					Run(command);
-				} while (seq.Pending);
-			}
-			finally { seq.Running = false; }
+			if (seq.Stopped || seq.Index >= seq.Binding.Commands.Count) return;
+			var command = Make(seq.Binding.Commands[seq.Index++], seq.Binding, seq.Values);
+			command.Sequence = seq;
+			Run(command);
 		}
 
 		private Command Make(Type type, CommandBinding binding, Dictionary<Type, object> values)
