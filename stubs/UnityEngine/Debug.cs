@@ -109,5 +109,7 @@ namespace UnityEngine
 		public static string processorType => "Generic";
 		public static int processorCount => Environment.ProcessorCount;
 		public static int maxTextureSize => 4096;
+		public static bool SupportsTextureFormat(TextureFormat format) => true;
+		public static bool SupportsRenderTextureFormat(RenderTextureFormat format) => true;
 	}
 }

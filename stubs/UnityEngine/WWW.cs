@@ -62,6 +62,8 @@ namespace UnityEngine
 		public byte[] bytes => _done ? _bytes ?? new byte[0] : new byte[0];
 		public string text => _done && _bytes != null ? Encoding.UTF8.GetString(_bytes) : "";
 		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
+		public Texture2D texture { get { var t = new Texture2D(2, 2); LoadImageIntoTexture(t); return t; } }
+		public void LoadImageIntoTexture(Texture2D tex) { if (!tex.LoadImage(bytes)) { tex.width = 8; tex.height = 8; } }
 		public override bool keepWaiting => !_done;
 		public void Dispose() { if (!_done) _cancel.Cancel(); }
 
