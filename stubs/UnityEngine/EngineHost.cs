@@ -162,6 +162,7 @@ namespace UnityEngine
 			Guard(build);
 			if (mode == LoadSceneMode.Additive) _activeScene = prev;
 			SceneManager.RaiseLoaded(scene, mode);
+			Broadcast("OnLevelWasLoaded", scene.buildIndex);
 		}
 
 		// ---- objects and lifecycle ----

@@ -76,8 +76,12 @@ namespace UnityEngine
 			var srcGo = original as GameObject ?? (original as Component)?.gameObject;
 			if (ReferenceEquals(srcGo, null))
 			{
-				var copy = (Object)original.MemberwiseClone();
+				var type = original.GetType();
+				var copyCtor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { type }, null);
+				var copy = copyCtor != null ? (Object)copyCtor.Invoke(new object[] { original }) : (Object)original.MemberwiseClone();
 				copy.InitCopy();
+				if (copy is ScriptableObject)
+					try { JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(original), copy); } catch (Exception e) { Debug.LogException(e); }
 				copy._name = original._name + "(Clone)";
 				return copy;
 			}

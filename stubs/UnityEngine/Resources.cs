@@ -87,8 +87,11 @@ namespace UnityEngine
 				return type.IsAbstract ? null : go.AddComponent(type);
 			}
 			if (type.IsAbstract || type.IsInterface) return null;
-			var obj = (Object)RuntimeHelpers.GetUninitializedObject(type);
-			try { obj = (Object)Activator.CreateInstance(type, true); } catch (Exception) { }
+			Object obj;
+			var ctor = type.GetConstructors(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+				.OrderBy(c => c.GetParameters().Length).FirstOrDefault();
+			try { obj = (Object)ctor.Invoke(ctor.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray()); }
+			catch (Exception) { obj = (Object)RuntimeHelpers.GetUninitializedObject(type); }
 			obj._name = name;
 			return obj;
 		}
