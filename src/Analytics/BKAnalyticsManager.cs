@@ -544,7 +544,7 @@ namespace BoardKings.Analytics
             {
                 analyticManager.LogEvent(analyticsEvent);
             }
-            JellyLog.Log($"Sending Analytic Event: {analyticsEvent.EventName}", LogLevelType.Trace);
+            JalsaVio.Log($"Sending Analytic Event: {analyticsEvent.EventName}", LogLevelType.Trace);
         }
 
         private void UpdateSessionSequence()

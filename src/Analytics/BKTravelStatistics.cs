@@ -135,7 +135,7 @@ namespace BoardKings.Analytics
 					}
 					break;
 				default:
-					MideRel.Logs.JellyLog.Log(string.Format("Unsupported analytics attack type {0}", attackType), MideRel.Logs.LogLevelType.Warn);
+					MideRel.Logs.JalsaVio.Log(string.Format("Unsupported analytics attack type {0}", attackType), MideRel.Logs.LogLevelType.Warn);
 					break;
 			}
 		}

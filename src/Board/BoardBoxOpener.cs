@@ -51,13 +51,13 @@ namespace BoardKings.Board
 		IPathTileController _tilesController;
 		IBuildingTileController _buildingsController;
 		IDelayedDispatcher _delayedDispatcher;
-		IJalsaVioger _logger;
+		IJellyLogger _logger;
         IBKEventService _bkEventService;
         bool _isTutorialBox;
         ISFXManager _sfxManager;
         IMusicManager _musicManager;
 
-        public void Initialize(IJalsaVioger logger, BoardKings.GameCamera.IGameCameraService gameCameraService, 
+        public void Initialize(IJellyLogger logger, BoardKings.GameCamera.IGameCameraService gameCameraService, 
                                IPathTileController tilesController, IBuildingTileController buildingsController, 
                                IDelayedDispatcher delayedDispatcher, IBKEventService bkEventService, 
                                ISFXManager sfxManager, IMusicManager musicManager)

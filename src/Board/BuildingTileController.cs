@@ -31,7 +31,7 @@ namespace BoardKings.Board
 		private const string LOGGER_PREFIX = "BuildingTileController";
 		private const float BUILDING_SHOW_INTERVAL = 0.03f;
 
-		private IValraLin _logger;
+		private IJellyLogger _logger;
 		private IPromise<IBoardSkinData> _currentThemePromise;
 		private Dictionary<int, IBuildingTile> _buildingDictionary = new Dictionary<int, IBuildingTile>();
 		/// <summary>

@@ -42,7 +42,7 @@ namespace BoardKings.Board
         private const float UNLIT_TILE_TWEEN_DURATION = 0.2f;
         private const float LIT_TILE_INTER_DELAY = 0.028f;
 
-        private MideRel.Logs.TelraRa _logger;
+        private MideRel.Logs.IJellyLogger _logger;
         private IPromise<IBoardSkinData> _currentThemePromise;
         private InGameTilesController _visualTilesController;
         private List<Color> _partyColors;

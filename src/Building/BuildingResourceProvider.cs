@@ -244,13 +244,13 @@ namespace BoardKings.Building
                 else
                 {
                     var exception = new Exception("loaded building resource not provided");
-                    JellyLog.Log(FAILED_TO_LOAD_BUILDING, LogLevelType.Error, exception.Message);
+                    JalsaVio.Log(FAILED_TO_LOAD_BUILDING, LogLevelType.Error, exception.Message);
                     resultPromise.Reject(exception);
                 }
             });
             promise.Catch(exception =>
             {
-                JellyLog.Log(FAILED_TO_LOAD_BUILDING, LogLevelType.Error, exception.Message);
+                JalsaVio.Log(FAILED_TO_LOAD_BUILDING, LogLevelType.Error, exception.Message);
                 resultPromise.Reject(exception);
             });
 

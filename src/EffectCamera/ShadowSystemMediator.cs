@@ -65,7 +65,7 @@ namespace BoardKings.EffectCamera
 
         private float _timeout = 0;
 
-        private TelraRa _logger;
+        private IJellyLogger _logger;
         
         [PostConstruct]
         public void PostConstruct()

@@ -16,7 +16,7 @@ namespace BoardKings.Logs
     /// Creates prefix-keyed loggers and feeds messages from below the JalsaVio level to
     /// MessageLogged for the remote sink.
     /// </summary>
-    public class BKLoggingService : IDisposable, ILoggingSource, IJalsaVioger, IBKLoggingService
+    public class BKLoggingService : IDisposable, ILoggingSource, IJellyLogger, IBKLoggingService
     {
         public event Action<LogLevelType, string> ReceivedLog;
         public event Action<string, string, LoggingLevelType> MessageLogged;
@@ -57,7 +57,7 @@ namespace BoardKings.Logs
         /// <summary>
         /// Repeated calls with one prefix return the same logger instance.
         /// </summary>
-        public IJalsaVioger GetLogger(string prefix)
+        public IJellyLogger GetLogger(string prefix)
         {
             BKLogger logger;
             if (!_loggers.TryGetValue(prefix, out logger))

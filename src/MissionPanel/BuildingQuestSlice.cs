@@ -232,7 +232,7 @@ namespace BoardKings.MissionPanel
             if (districtSettings == null)
             {
                 // If a district has no settings the card keeps its old graphics.
-                JellyLog.Log(NO_DISTRICT_ERROR, LogLevelType.Error, district);
+                JalsaVio.Log(NO_DISTRICT_ERROR, LogLevelType.Error, district);
                 return;
             }
 
@@ -278,7 +278,7 @@ namespace BoardKings.MissionPanel
 
             if (badgeSettings == null)
             {
-                JellyLog.Log(MISSING_BADGE_ERROR, LogLevelType.Error, type);
+                JalsaVio.Log(MISSING_BADGE_ERROR, LogLevelType.Error, type);
                 return;
             }
 

@@ -89,7 +89,7 @@ namespace BoardKings.News
             }
             else
             {
-                JellyLog.Log("No icon for " + newsItemType, LogLevelType.Error);
+                JalsaVio.Log("No icon for " + newsItemType, LogLevelType.Error);
             }
 
             return icon;
@@ -106,7 +106,7 @@ namespace BoardKings.News
             }
             else
             {
-                JellyLog.Log("No color for " + newsItemType, LogLevelType.Error);
+                JalsaVio.Log("No color for " + newsItemType, LogLevelType.Error);
             }
 
             return color;

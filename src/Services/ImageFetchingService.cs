@@ -56,7 +56,7 @@ namespace BoardKings.Services
                 .Catch(e =>
                 {
                     string errorMessage = string.Format("Failed to load image from web. exception: {0}", e);
-                    JellyLog.Log(errorMessage, LogLevelType.Error);
+                    JalsaVio.Log(errorMessage, LogLevelType.Error);
                     imageReadyPromise.Reject(new Exception(errorMessage));
                 });
 
@@ -68,7 +68,7 @@ namespace BoardKings.Services
             if (!String.IsNullOrEmpty(www.error))
             {
                 string errorMessage = string.Format("Failed to load image from web. WWW error: {0}", www.error);
-                JellyLog.Log(errorMessage, LogLevelType.Error);
+                JalsaVio.Log(errorMessage, LogLevelType.Error);
                 imageReadyPromise.Reject(new Exception(errorMessage));
             }
             else

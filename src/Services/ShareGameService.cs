@@ -10,7 +10,7 @@ namespace BoardKings.Services
         private const string SERVICE_INIT_ERROR = "ShareGameService preconditions not met";
 
         private IShareGameManager _shareManager;
-        private TelraRa _logger;
+        private IJellyLogger _logger;
 
         [Inject]
         public IBKLoggingService BKLoggingService { get; private set; }

@@ -31,7 +31,7 @@ namespace BoardKings.Twitter
 			// The "?" is added here; AddGetParameter only adds "&" between parameters.
 			var url = TWEET_ADDRESS + "?" + parameters;
 
-			JellyLog.Log(string.Format(LOG_MESSAGE_TWEET_TEMPLATE, url));
+			JalsaVio.Log(string.Format(LOG_MESSAGE_TWEET_TEMPLATE, url));
 			Application.OpenURL(url);
 		}
 

@@ -58,7 +58,7 @@ namespace BoardKings.Analytics.Events
                 case AnalyticType.Jdp:
                     return MixPanelDictionaryRepresentation();
                 default:
-                    JellyLog.Log("Unknown AnalyticType: " + analyticType, LogLevelType.Error);
+                    JalsaVio.Log("Unknown AnalyticType: " + analyticType, LogLevelType.Error);
                     // A null return means the event is not sent to that service.
                     return null;
             }

@@ -29,7 +29,7 @@ namespace BoardKings.Board.Services
 		private LayoutLoader _layoutLoader = new LayoutLoader();
 
 		private LayoutSettingsConfiguration _layoutConfiguration;
-		private IValraLin _logger;
+		private IJellyLogger _logger;
 
 		[Inject] public IBKLoggingService BKLoggingService { get; private set; }
 		[Inject] public IConfigurationManager ConfigurationManager { get; private set; }

@@ -214,7 +214,7 @@ namespace BoardKings.Building.BuildingLoader
                     if (package.IsTimedout || !string.IsNullOrEmpty(package.Error) || package.AssetBundle == null)
                     {
                         var error = string.Format(BUNDLE_ERROR_FORMAT, bundleParams.BundleName, package.Error);
-                        JellyLog.Log(error, LogLevelType.Error);
+                        JalsaVio.Log(error, LogLevelType.Error);
 
                         commonPromise.Reject (new Exception (error));
                     }

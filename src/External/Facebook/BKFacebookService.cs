@@ -295,7 +295,7 @@ namespace BoardKings.External.Facebook
 			if (facebookLoginException != null)
 			{
 				_isOverridenLogin = true;
-				JellyLog.Log("Overriding Facebook login process with exception: " + facebookLoginException.FacebookSdkCallFailReason, LogLevelType.Warn);
+				JalsaVio.Log("Overriding Facebook login process with exception: " + facebookLoginException.FacebookSdkCallFailReason, LogLevelType.Warn);
 				OnOverridenLoginFailed(facebookLoginException);
 				return;
 			}

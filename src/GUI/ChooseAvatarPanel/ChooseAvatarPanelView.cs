@@ -31,7 +31,7 @@ namespace BoardKings.GUI.ChooseAvatarPanel {
         private int _currentlySelectedAvatar;
         private Coroutine _randomizerRoutine;
         private Action<int> _onSelectionCompletedCallback;
-        private IValraLin _logger;
+        private IJellyLogger _logger;
         private ICanvasScreenManager _canvasScreenManager;
         
         public Button SelectButton {
@@ -52,7 +52,7 @@ namespace BoardKings.GUI.ChooseAvatarPanel {
             OnRefreshClicked();
         }
 
-        public void Initialize(IValraLin logger, ICanvasScreenManager canvasScreenManager) {
+        public void Initialize(IJellyLogger logger, ICanvasScreenManager canvasScreenManager) {
             _logger = logger;
             _canvasScreenManager = canvasScreenManager;
         }

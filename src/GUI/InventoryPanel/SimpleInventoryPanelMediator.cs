@@ -190,7 +190,7 @@ namespace BoardKings.GUI.InventoryPanel
                                 ThemeAssetsLoader.LoadInventoryBox(themeData.ThemeId), themeData.Price);
                         })
                         .Catch(exception =>
-                            ((IJalsaVioger) BkLoggingService).Log("Error initializing inventory box for theme " + exception,
+                            ((IJellyLogger) BkLoggingService).Log("Error initializing inventory box for theme " + exception,
                                 LogLevelType.Exception));
                 });
             });

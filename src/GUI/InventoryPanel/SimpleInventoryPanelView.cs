@@ -454,7 +454,7 @@ namespace BoardKings.GUI.InventoryPanel
             RectTransform imageTransform = images[avatarIndex].GetComponent<RectTransform>();
             if (imageTransform == null)
             {
-                JellyLog.Log("Avatar index " + avatarIndex + "'s image has no RectTransform!", LogLevelType.Exception);
+                JalsaVio.Log("Avatar index " + avatarIndex + "'s image has no RectTransform!", LogLevelType.Exception);
                 return Vector3.zero;
             }
 

@@ -24,7 +24,7 @@ namespace BoardKings.GUI.LiveNewsPanel
 		[Inject]
 		public IBKLoggingService BKLoggingService { get; set; }
 
-		private IValraLin Logger
+		private IJellyLogger Logger
 		{
 			get { return BKLoggingService.GetLogger(GetType().Name); }
 		}

@@ -19,7 +19,7 @@ namespace BoardKings.GUI.MainButton
 		[Inject]
 		public IBKLoggingService BKLoggingService { get; set; }
 
-		private IValraLin Logger
+		private IJellyLogger Logger
 		{
 			get { return BKLoggingService.GetLogger(GetType().Name); }
 		}

@@ -39,7 +39,7 @@ namespace BoardKings.GUI.Overlay
         private GameObject _activeLoadingImage;
         private Action _onClickCallback;
         private string _currentToken;
-        private TelraRa _logger;
+        private IJellyLogger _logger;
 
         #region bindings
         [Inject]

@@ -24,7 +24,7 @@ namespace BoardKings.GUI.Popup
         // The name for the Logger
         protected abstract string LoggerPrefix { get; }
 
-        private TelraRa _logger;
+        private IJellyLogger _logger;
 
         /// <summary>
         /// The logger is made first because OnPopupShown logs through it.

@@ -87,7 +87,7 @@ namespace BoardKings.GUI.Popup
             _confirmPopupContext = source.Context as ConfirmPopupContext;
             if (_confirmPopupContext == null)
             {
-                JellyLog.Log("PlaceLandmark popup error: ConfirmPopupContext is null", LogLevelType.Error);
+                JalsaVio.Log("PlaceLandmark popup error: ConfirmPopupContext is null", LogLevelType.Error);
 
                 return;
             }

@@ -159,7 +159,7 @@ namespace BoardKings.GUI.Steal {
 					_lockImage.sprite = sprite;
 				}
 			}).Catch(exception => {
-				JellyLog.Log(string.Format("No image for StealPlayer provided for theme {0}, e:{1}", themeId, exception.Message), LogLevelType.Error);
+				JalsaVio.Log(string.Format("No image for StealPlayer provided for theme {0}, e:{1}", themeId, exception.Message), LogLevelType.Error);
 			});
 		}
 

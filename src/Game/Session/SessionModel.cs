@@ -27,7 +27,7 @@ namespace BoardKings.Game.Session
         
         private const string PLAYERPREFS_LAST_LOGIN_TIME = "LastLoginTime";
 
-        private       IJalsaVioger _logger;
+        private       IJellyLogger _logger;
 
         [Inject]
         public IBKLoggingService BKLoggingService { get; set; }
@@ -104,7 +104,7 @@ namespace BoardKings.Game.Session
             {
                 return serverConfiguration.LoginDeviceId;
             }
-            return ZalvaTor.GetUniqueIdentifier();
+            return JellyUniqueIdentifierUtil.GetUniqueIdentifier();
         }
         
         private long? GetLastLoginTime()

@@ -111,7 +111,7 @@ namespace BoardKings.Landmarks.UI
         private LandmarkListItemModel _selectedLandmarkCard;
         private List<LandmarkListItemModel> _landmarksList;
         private int _landmarksEquipped;
-        private TelraRa _logger;
+        private IJellyLogger _logger;
         private BKAnalyticsEventLandmarkScreenClose _screenCloseEvent;
         private int _landmarkRemoveCount;
         private int _landmarkRemovePopupCount;

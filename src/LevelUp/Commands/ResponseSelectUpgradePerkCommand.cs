@@ -84,7 +84,7 @@ namespace BoardKings.LevelUp.Commands
             // restored and the UI shown again before the caller is released.
             if (_paramServerResponseSelectPerk.Result != ServerResponseStatusType.OK)
             {
-                JellyLog.Log(string.Format(SERVER_RESPONSE_ERROR_FORMAT, _paramServerResponseSelectPerk.Result), LogLevelType.Error);
+                JalsaVio.Log(string.Format(SERVER_RESPONSE_ERROR_FORMAT, _paramServerResponseSelectPerk.Result), LogLevelType.Error);
 
                 ZoomOutToDefaultView().Then(() =>
                 {

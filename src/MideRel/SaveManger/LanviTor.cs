@@ -108,7 +108,7 @@ namespace MideRel.SaveManger
             var serializedObject = JsonUtil.Serialize(toSave);
             if (string.IsNullOrEmpty(serializedObject))
             {
-                JellyLog.Log("SaveManager.Save(object): Failed to serialize object {0}.", LogLevelType.Error, toSave);
+                JalsaVio.Log("SaveManager.Save(object): Failed to serialize object {0}.", LogLevelType.Error, toSave);
                 return;
             }
             

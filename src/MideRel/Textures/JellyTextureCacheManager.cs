@@ -61,7 +61,7 @@ namespace MideRel.Textures
 				// window in place.
 				if (value <= 0)
 				{
-					JellyLog.Log("TextureCacheManager: Attempted to set negative number to CacheWindowDays", LogLevelType.Warn);
+					JalsaVio.Log("TextureCacheManager: Attempted to set negative number to CacheWindowDays", LogLevelType.Warn);
 					return;
 				}
 
@@ -193,7 +193,7 @@ namespace MideRel.Textures
 			// Reached when there is no date, the date has expired, or the disk read failed; it
 			// drops memory, file and date together.
 			DeleteTextureCache(textureURL);
-			JellyLog.Log("No cached image found for '{0}'.", LogLevelType.Trace, textureURL);
+			JalsaVio.Log("No cached image found for '{0}'.", LogLevelType.Trace, textureURL);
 
 			if (loadFromWebIfNotCachced == false)
 			{
@@ -209,7 +209,7 @@ namespace MideRel.Textures
 			// result.
 			if (loadTextureCoroutine.Exception != null)
 			{
-				JellyLog.Log("Load texture coroutine failed for '{0}'.", LogLevelType.Trace, textureURL);
+				JalsaVio.Log("Load texture coroutine failed for '{0}'.", LogLevelType.Trace, textureURL);
 				throw loadTextureCoroutine.Exception;
 			}
 
@@ -218,7 +218,7 @@ namespace MideRel.Textures
 			// stale entry points at a missing file.
 			if (texture == fallbackTexture)
 			{
-				JellyLog.Log("Didn't receieve a texture for '{0}'.", LogLevelType.Trace, textureURL);
+				JalsaVio.Log("Didn't receieve a texture for '{0}'.", LogLevelType.Trace, textureURL);
 				ClearTextureCacheDate(textureURL);
 				yield return new TextureLoadData(false, fallbackTexture);
 				yield break;
@@ -250,7 +250,7 @@ namespace MideRel.Textures
 				return;
 			}
 
-			JellyLog.Log("Caching texture '{0}'.", LogLevelType.Trace, textureURL);
+			JalsaVio.Log("Caching texture '{0}'.", LogLevelType.Trace, textureURL);
 
 			System.IO.FileStream fileStream = null;
 			System.IO.BinaryWriter writer = null;
@@ -267,7 +267,7 @@ namespace MideRel.Textures
 			}
 			catch (Exception ex)
 			{
-				JellyLog.Log(string.Format("Exception while trying to cache texture:\n{0}\n{1}", ex.Message, ex.StackTrace), LogLevelType.Exception);
+				JalsaVio.Log(string.Format("Exception while trying to cache texture:\n{0}\n{1}", ex.Message, ex.StackTrace), LogLevelType.Exception);
 				didError = true;
 			}
 			finally
@@ -306,7 +306,7 @@ namespace MideRel.Textures
 			DateTime? cacheDate = GetTextureCacheDate(textureURL);
 			if (cacheDate == null)
 			{
-				JellyLog.Log("DeleteTextureCache: Cached texture not found.", LogLevelType.Trace);
+				JalsaVio.Log("DeleteTextureCache: Cached texture not found.", LogLevelType.Trace);
 				return;
 			}
 
@@ -321,12 +321,12 @@ namespace MideRel.Textures
 			}
 			catch (Exception ex)
 			{
-				JellyLog.Log(string.Format("Exception while trying to delete cached texture:\n{0}\n{1}", ex.Message, ex.StackTrace), LogLevelType.Exception);
+				JalsaVio.Log(string.Format("Exception while trying to delete cached texture:\n{0}\n{1}", ex.Message, ex.StackTrace), LogLevelType.Exception);
 			}
 
 			// ...and clear the player prefs phone-cache
 			ClearTextureCacheDate(textureURL);
-			JellyLog.Log("Deleted cached texture '{0}'.", LogLevelType.Trace, textureURL);
+			JalsaVio.Log("Deleted cached texture '{0}'.", LogLevelType.Trace, textureURL);
 		}
 
 		/// <summary>
@@ -335,7 +335,7 @@ namespace MideRel.Textures
 		/// <param name="textureURL">The texture URL to update.</param>
 		private static void SetTextureCacheDate(string textureURL)
 		{
-			JellyLog.Log("Setting cache date for texture '{0}'.", LogLevelType.Trace, textureURL);
+			JalsaVio.Log("Setting cache date for texture '{0}'.", LogLevelType.Trace, textureURL);
 			// Read back with Convert.ToDateTime, so reading and writing have to use the same
 			// culture's short date format.
 			PlayerPrefs.SetString(GetFilePlayerPrefsKey(textureURL), DateTime.Now.ToShortDateString());

@@ -76,7 +76,7 @@ namespace MideRel.Textures
 				{
 					// The URL is passed as a format argument, but the message has no placeholder,
 					// so it does not show in the text.
-					JellyLog.Log("Texture loading timed out.", LogLevelType.Error, textureUrl);
+					JalsaVio.Log("Texture loading timed out.", LogLevelType.Error, textureUrl);
 					yield return new TextureLoadData(false, fallbackTexture);
 					yield break;
 				}
@@ -85,7 +85,7 @@ namespace MideRel.Textures
 				// and an empty response.
 				if (string.IsNullOrEmpty(textureGetter.error) == false || (textureGetter.texture.width == 8 && textureGetter.texture.height == 8))
 				{
-					JellyLog.Log("Failed to load texture from URL.", LogLevelType.Error, textureUrl);
+					JalsaVio.Log("Failed to load texture from URL.", LogLevelType.Error, textureUrl);
 					yield return new TextureLoadData(false, fallbackTexture);	
 					yield break;
 				}

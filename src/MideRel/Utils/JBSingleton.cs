@@ -47,7 +47,7 @@ namespace MideRel.Utils
 			else if (LiveAcrossScenes && _instance != this)
 			{
 				// Called when this has already been set, destroy, and discard duplicates
-				JellyLog.Log("Found duplicate of " + typeof(T), LogLevelType.Warn);
+				JalsaVio.Log("Found duplicate of " + typeof(T), LogLevelType.Warn);
 				Destroy(gameObject);
 			}
 		}

@@ -18,7 +18,7 @@ namespace MideRel.Utils
 
 			if(wwwLoader.error != null)
 			{
-				JellyLog.Log(string.Format("Received error on {0}!\n{1}", url, wwwLoader.error), LogLevelType.Error);
+				JalsaVio.Log(string.Format("Received error on {0}!\n{1}", url, wwwLoader.error), LogLevelType.Error);
 				yield return FinishedLoad(wwwLoader);
 				yield break;
 			}

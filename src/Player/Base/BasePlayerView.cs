@@ -147,7 +147,7 @@ namespace BoardKings.Player.Base
 		public void SetupPositionOnTile(int index, IViewTile tile, IPathTileStackManager pathTileStackManager)
 		{
 			if (_isMoving)
-				JellyLog.Log("Player's position has been hard setted while moving", LogLevelType.Warn);
+				JalsaVio.Log("Player's position has been hard setted while moving", LogLevelType.Warn);
 
 			var stepMoveData = new PlayerStepMoveData {PathTileIndex = index, Tile = tile};
 			PreTileMovementTasks(stepMoveData, pathTileStackManager);

@@ -41,7 +41,7 @@ namespace BoardKings.Player.Remote
             string borrowedToken = _pauseActionQueueTokens.GetToken();
             _playerIdByLockToken[borrowedToken] = playerId;
 
-            JellyLog.Log("RealTimeLocker: " + playerId + " locked (" + borrowedToken + ")");
+            JalsaVio.Log("RealTimeLocker: " + playerId + " locked (" + borrowedToken + ")");
         }
 
         public bool IsCurrentLocker(string playerId)
@@ -70,7 +70,7 @@ namespace BoardKings.Player.Remote
         {
             if (!IsLocked)
             {
-                JellyLog.Log("RealTimeLocker: Cannot force unlock when there are no current lock tokens", LogLevelType.Error);
+                JalsaVio.Log("RealTimeLocker: Cannot force unlock when there are no current lock tokens", LogLevelType.Error);
                 return;
             }
 
@@ -81,7 +81,7 @@ namespace BoardKings.Player.Remote
                 throw new InvalidOperationException("RealTimeLocker: Cannot locate current locker");
             }
 
-            JellyLog.Log("RealTimeLocker: Forcing unlock: " + currentLocker, LogLevelType.Warn);
+            JalsaVio.Log("RealTimeLocker: Forcing unlock: " + currentLocker, LogLevelType.Warn);
 
             Unlock(currentLocker);
         }
@@ -94,7 +94,7 @@ namespace BoardKings.Player.Remote
 
             if (!IsCurrentLocker(playerId))
             {
-                JellyLog.Log("RealTimeLocker: Player not allowed to unlock the queue: " + playerId, LogLevelType.Error);
+                JalsaVio.Log("RealTimeLocker: Player not allowed to unlock the queue: " + playerId, LogLevelType.Error);
                 return false;
             }
 
@@ -103,7 +103,7 @@ namespace BoardKings.Player.Remote
             string takeBackToken = FindCurrentLockToken(playerId);
             if (string.IsNullOrEmpty(takeBackToken))
             {
-                JellyLog.Log("RealTimeLocker: Player not allowed to unlock the queue, token mismatch: " + playerId, LogLevelType.Error);
+                JalsaVio.Log("RealTimeLocker: Player not allowed to unlock the queue, token mismatch: " + playerId, LogLevelType.Error);
                 return false;
             }
 
@@ -111,7 +111,7 @@ namespace BoardKings.Player.Remote
             _pauseActionQueueTokens.ReturnToken(takeBackToken);
             _playerIdByLockToken.Remove(takeBackToken);
 
-            JellyLog.Log("RealTimeLocker: " + playerId + " Unlocked after " + lockedDuration + " seconds (" + takeBackToken + ")");
+            JalsaVio.Log("RealTimeLocker: " + playerId + " Unlocked after " + lockedDuration + " seconds (" + takeBackToken + ")");
 
             // If tokens remain, the next holder's duration is counted from now.
             if (IsLocked)

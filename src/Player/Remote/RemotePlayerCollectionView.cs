@@ -57,7 +57,7 @@ namespace BoardKings.Player.Remote
         /// </summary>
         private const float QUEUE_SNAPPING_MAX_ITERATIONS_TO_UNLOCK_BY_ORDER = 20;
         
-        private IJalsaVioger _logger;
+        private IJellyLogger _logger;
         private Dictionary<String, RemotePlayerView> _remotePlayerViewsById;
         private FastPool _remotePlayerViewPool;
         private RealTimeLockManager _realTimeLockManager;
@@ -66,7 +66,7 @@ namespace BoardKings.Player.Remote
         /// </summary>
         private bool _showRemotePlayers = true;
         
-        public void Initialize(IJalsaVioger logger)
+        public void Initialize(IJellyLogger logger)
         {
             _logger = logger;
         }

@@ -20,7 +20,7 @@ namespace BoardKings.Preloader.UI
 		private const float PAUSE_BEFORE_LOGIN_CONTROLS = 0.4f;
 
 		private BKPreloaderBootstrap _bootstrapContainer;
-		private IValraLin _logger;
+		private IJellyLogger _logger;
 
 		[Inject]
 		public BKLoadingContext LoadingContext { get; private set; }

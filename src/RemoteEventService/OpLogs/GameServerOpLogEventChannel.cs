@@ -37,7 +37,7 @@ namespace BoardKings.RemoteEventService.OpLogs
             // connected period.
             if (_isConnected)
             {
-                JellyLog.Log("GameServerOpLogEventService: Already connected", LogLevelType.Warn);
+                JalsaVio.Log("GameServerOpLogEventService: Already connected", LogLevelType.Warn);
                 return;
             }
 

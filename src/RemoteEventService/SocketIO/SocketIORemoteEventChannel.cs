@@ -34,7 +34,7 @@ namespace BoardKings.RemoteEventService.SocketIO
                 if (_socketManager.State == SocketManager.States.Open ||
                     _socketManager.State == SocketManager.States.Opening)
                 {
-                    JellyLog.Log("SocketIO already connected or is connecting", LogLevelType.Warn);
+                    JalsaVio.Log("SocketIO already connected or is connecting", LogLevelType.Warn);
                     return;
                 }
             }
@@ -43,7 +43,7 @@ namespace BoardKings.RemoteEventService.SocketIO
             // replacement is created.
             Disconnect();
 
-            JellyLog.Log("Connecting to socketio service...");
+            JalsaVio.Log("Connecting to socketio service...");
 
             SocketOptions options = new SocketOptions();
             // A new manager is built on each reconnect, so handlers registered on the old socket
@@ -61,7 +61,7 @@ namespace BoardKings.RemoteEventService.SocketIO
                 return;
             }
 
-            JellyLog.Log("Disconnecting from socketio service.");
+            JalsaVio.Log("Disconnecting from socketio service.");
 
             // Only the event handler is removed; the manager is dropped right after, so the
             // connect handler goes with it.
@@ -77,7 +77,7 @@ namespace BoardKings.RemoteEventService.SocketIO
             string eventName = packet
                 .EventName;
 
-            JellyLog.Log("Event received via SocketIO: " + eventName);
+            JalsaVio.Log("Event received via SocketIO: " + eventName);
 
             try
             {
@@ -93,7 +93,7 @@ namespace BoardKings.RemoteEventService.SocketIO
                 string errorMessage =
                     string.Format("Failed to parse socketIO message:\n{0}\n{1}", 
                         exception.Message, packet.Payload);
-                JellyLog.Log(errorMessage, LogLevelType.Error);
+                JalsaVio.Log(errorMessage, LogLevelType.Error);
             }
         }
 
@@ -102,7 +102,7 @@ namespace BoardKings.RemoteEventService.SocketIO
             // Checks only that a manager exists, not that it is open.
             if (_socketManager == null)
             {
-                JellyLog.Log("Cannot send while no socket io client is connected", LogLevelType.Error);
+                JalsaVio.Log("Cannot send while no socket io client is connected", LogLevelType.Error);
                 return;
             }
 
@@ -111,7 +111,7 @@ namespace BoardKings.RemoteEventService.SocketIO
 
         private void OnConnected(Socket socket, Packet packet, params object[] args)
         {
-            JellyLog.Log("SocketIO Connection established");
+            JalsaVio.Log("SocketIO Connection established");
         }
     }
 }

@@ -30,13 +30,13 @@ namespace BoardKings.Building.BuildingLoader.AssetBundles
         protected readonly IDlcManager _dlcManager;
         protected readonly string _assetBundleUrl;
         protected readonly float _downloadTimeout;
-        protected readonly IJalsaVioger _logger;
+        protected readonly IJellyLogger _logger;
 
         /// <summary>
         /// Records are registered before the URL is built. Duplicate keys keep the first record and
         /// log a warning.
         /// </summary>
-        protected AssetBundleBaseBuildingLoader(IDlcManager dlcManager, string baseUrl, string assetBundleFolderName, List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords, IJalsaVioger logger, float downloadTimeout = DEFAULT_TIMEOUT_SECONDS)
+        protected AssetBundleBaseBuildingLoader(IDlcManager dlcManager, string baseUrl, string assetBundleFolderName, List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords, IJellyLogger logger, float downloadTimeout = DEFAULT_TIMEOUT_SECONDS)
         {
             _dlcManager = dlcManager;
             _downloadTimeout = downloadTimeout;

@@ -11,7 +11,7 @@ namespace BoardKings.Building.BuildingLoader.AssetBundles
     /// </summary>
     public class AssetBundleDependencyBuildingLoader : AssetBundleBaseBuildingLoader
     {
-        public AssetBundleDependencyBuildingLoader(IDlcManager dlcManager, string baseUrl, string assetBundleFolderName, List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords, IJalsaVioger logger, float downloadTimeout = 30) : base(dlcManager, baseUrl, assetBundleFolderName, availableBundleRecords, logger, downloadTimeout)
+        public AssetBundleDependencyBuildingLoader(IDlcManager dlcManager, string baseUrl, string assetBundleFolderName, List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords, IJellyLogger logger, float downloadTimeout = 30) : base(dlcManager, baseUrl, assetBundleFolderName, availableBundleRecords, logger, downloadTimeout)
         {
         }
 

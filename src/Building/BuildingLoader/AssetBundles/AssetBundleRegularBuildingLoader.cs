@@ -17,7 +17,7 @@ namespace BoardKings.Building.BuildingLoader.AssetBundles
         /// </summary>
         private const string REGULAR_BUILDING_ASSET_IDENTIFIER_TEMPLATE = "{0}-{1}-{2}";
         
-        public AssetBundleRegularBuildingLoader(IDlcManager dlcManager, string baseUrl, string assetBundleFolderName, List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords, IJalsaVioger logger, float downloadTimeout = 30) : base(dlcManager, baseUrl, assetBundleFolderName, availableBundleRecords, logger, downloadTimeout)
+        public AssetBundleRegularBuildingLoader(IDlcManager dlcManager, string baseUrl, string assetBundleFolderName, List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords, IJellyLogger logger, float downloadTimeout = 30) : base(dlcManager, baseUrl, assetBundleFolderName, availableBundleRecords, logger, downloadTimeout)
         {
         }
 

@@ -18,7 +18,7 @@ namespace BoardKings.Building.BuildingLoader.AssetBundles
         
         private const string UNIQUE_BUILDING_ASSET_IDENTIFIER_TEMPLATE = "{0}-{1}-{2}";
         
-        private readonly IJalsaVioger _logger;
+        private readonly IJellyLogger _logger;
         private readonly BaseBuildingAssetBundleMappingRecord[] _assetBundleMappings;
         /// <summary>
         /// Keys here are "1-id-level", because the first field is fixed at 1.
@@ -30,7 +30,7 @@ namespace BoardKings.Building.BuildingLoader.AssetBundles
         {
         }
         
-        private EditorAssetBundleBaseBuildingLoader(BaseBuildingAssetBundleMappingRecord[] assetBundleMappings, IJalsaVioger logger)
+        private EditorAssetBundleBaseBuildingLoader(BaseBuildingAssetBundleMappingRecord[] assetBundleMappings, IJellyLogger logger)
         {
             _logger = logger;
             _assetBundleMappings = assetBundleMappings;

@@ -23,11 +23,11 @@ namespace BoardKings.Building.BuildingLoader.Local
         #region Dependencies
 
         private readonly BoardKingsConfiguration _mainConfiguration;
-        private readonly IJalsaVioger _logger;
+        private readonly IJellyLogger _logger;
 
         #endregion
 
-        public LocalBuildingLoader(BoardKingsConfiguration mainConfiguration, IJalsaVioger logger)
+        public LocalBuildingLoader(BoardKingsConfiguration mainConfiguration, IJellyLogger logger)
         {
             _mainConfiguration = mainConfiguration;
             _logger = logger ?? JalsaVio.InternalLogger;

@@ -11,12 +11,12 @@ namespace BoardKings.Building.BuildingLoader.ProxyInfiniteLevel
         #region Dependencies
 
         private readonly IBuildingLoader _internalLoader;
-        private readonly IJalsaVioger _logger;
+        private readonly IJellyLogger _logger;
 
         #endregion
 
 
-        public ProxyInfiniteLevelBuildingLoader(IBuildingLoader internalLoader, IJalsaVioger logger)
+        public ProxyInfiniteLevelBuildingLoader(IBuildingLoader internalLoader, IJellyLogger logger)
         {
             _internalLoader = internalLoader;
             _logger = logger;

@@ -20,11 +20,11 @@ namespace BoardKings.Building.BuildingLoader.ProxyMultiple
         #region Dependencies
 
         private readonly IBuildingLoader[] _internalBuildingLoaders;
-        private readonly IJalsaVioger _logger;
+        private readonly IJellyLogger _logger;
 
         #endregion
         
-        public ProxyMultipleBuildingLoader(IBuildingLoader[] internalBuildingLoaders, IJalsaVioger logger)
+        public ProxyMultipleBuildingLoader(IBuildingLoader[] internalBuildingLoaders, IJellyLogger logger)
         {
             _logger = logger;
             _internalBuildingLoaders = internalBuildingLoaders;

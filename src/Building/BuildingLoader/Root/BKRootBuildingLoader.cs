@@ -99,7 +99,7 @@ namespace BoardKings.Building.BuildingLoader.Root
         private IBuildingLoader GetLocalBuildingLoader()
         {
             BoardKingsConfiguration configuration = _configurationManager.GetConfiguration<BoardKingsConfiguration>();
-            IJalsaVioger assetBundleBuildingLoaderLogger = _loggingService.GetLogger("LocalBuildingLoader");
+            IJellyLogger assetBundleBuildingLoaderLogger = _loggingService.GetLogger("LocalBuildingLoader");
             return new LocalBuildingLoader(configuration, assetBundleBuildingLoaderLogger);
         }
 
@@ -127,7 +127,7 @@ namespace BoardKings.Building.BuildingLoader.Root
             DlcManager dlcManager =
                 new DlcManager(new BKDlcUrlBuilder());
 
-            IJalsaVioger assetBundleBuildingLoaderLogger =
+            IJellyLogger assetBundleBuildingLoaderLogger =
                 _loggingService.GetLogger("AssetBundleBuildingLoader");
 
             // Fixed to false, so only the real bundle loaders are built here.
@@ -151,7 +151,7 @@ namespace BoardKings.Building.BuildingLoader.Root
             AssetBundleType bundleType,
             List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords,
             DlcManager dlcManager,
-            IJalsaVioger assetBundleBuildingLoaderLogger)
+            IJellyLogger assetBundleBuildingLoaderLogger)
         {
             IBuildingLoader loader;
             if (useMockAssetBundleLoader)

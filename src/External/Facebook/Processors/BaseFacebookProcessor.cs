@@ -35,7 +35,7 @@ namespace BoardKings.External.Facebook.Processors
 			// A repeat call while busy only warns; callers should reuse CurrentProcess.
 			if (IsProcessing)
 			{
-				JellyLog.Log($"Processor {GetType().Name} is already processing", LogLevelType.Warn);
+				JalsaVio.Log($"Processor {GetType().Name} is already processing", LogLevelType.Warn);
 			}
 			else
 			{

@@ -893,7 +893,7 @@ namespace BoardKings.Game.ServerMock.Server
 
             if (!avatarIndex.HasValue)
             {
-                JellyLog.Log("Unable to finish tutorial with set avatar", LogLevelType.Error);
+                JalsaVio.Log("Unable to finish tutorial with set avatar", LogLevelType.Error);
                 avatarIndex = 0;
             }
 
@@ -2597,14 +2597,14 @@ namespace BoardKings.Game.ServerMock.Server
             int actualEnergyGainFromLast = Mathf.Min(maxPossibleEnergyGain, energyGained);
 
             double durationUntilNextGain = energySettings.EnergyRefillDurationInSeconds - (timePassedSinceLastGain % energySettings.EnergyRefillDurationInSeconds);
-            JellyLog.Log($"Player gained {energyGained} since the last request, " +
+            JalsaVio.Log($"Player gained {energyGained} since the last request, " +
                 $"seconds since last gain were {timePassedSinceLastGain} seconds to next gain are: {durationUntilNextGain}");
             targetPlayerData.Resources.Energy += actualEnergyGainFromLast;
             // Once the player is at the cap, the clock restarts from now. Time spent full must not
             // count toward the next refill.
             if (targetPlayerData.Resources.Energy >= _playerData.MaxEnergy)
             {
-                JellyLog.Log($"Player energy eq/gt max, not adding any energy");
+                JalsaVio.Log($"Player energy eq/gt max, not adding any energy");
 
                 targetPlayerData.LastReceivedEnergyTimestamp = currentMockTime;
                 return;

@@ -23,7 +23,7 @@ namespace BoardKings.Game.StartupSequence.Commands
         #endregion Constants
 
         #region Private members
-        private IJalsaVioger _logger;
+        private IJellyLogger _logger;
         #endregion Private members
 
         #region Constructor

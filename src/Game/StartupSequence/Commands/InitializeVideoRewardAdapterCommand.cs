@@ -44,7 +44,7 @@ namespace BoardKings.Game.StartupSequence.Commands
                 throw new System.Exception("Cannot initialize video reward adapter before login occured. Player Id is required.");
             }
 
-            IJalsaVioger logger = BKLoggingService.GetLogger(VIDEO_REWARD_ADATPER_LOGGER_PREFIX);
+            IJellyLogger logger = BKLoggingService.GetLogger(VIDEO_REWARD_ADATPER_LOGGER_PREFIX);
 
             // Missing settings still report full progress, so loading goes on with video rewards
             // left uninitialized.

@@ -472,7 +472,7 @@ namespace MideRel.UI.DynamicScrollList
 			// boundary, so it is cut to step - 1.
 			if (_elasticEdgeRange >= TotalItemScrollAxisSize)
 			{
-				JellyLog.Log("BaseDynamicScrollList: Elastic Edge Range cannot be bigger than item height.", LogLevelType.Error);
+				JalsaVio.Log("BaseDynamicScrollList: Elastic Edge Range cannot be bigger than item height.", LogLevelType.Error);
 				_elasticEdgeRange = Mathf.Max(0, TotalItemScrollAxisSize - 1);
 			}
 

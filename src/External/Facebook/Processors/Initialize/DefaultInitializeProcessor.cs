@@ -45,7 +45,7 @@ namespace BoardKings.External.Facebook.Processors.Initialize
 
 		private void OnInitializeFailed(FacebookSdkCallFailReason failReason)
 		{
-			JellyLog.Log($"Unable to initialize: {failReason}", LogLevelType.Error);
+			JalsaVio.Log($"Unable to initialize: {failReason}", LogLevelType.Error);
 			// Stored before ReportFail so failure handlers can read the reason.
 			LastFailReason = failReason;
 			CurrentProcess.ReportFail(null);

@@ -62,14 +62,14 @@ namespace BoardKings.External.Facebook.Processors.Login
 				// Stored only on success; any failure leaves it null from the reset in
 				// InternalProcess.
 				LastLoginResult = loginResult;
-				JellyLog.Log($"Facbook login successful {GetType().Name}");
+				JalsaVio.Log($"Facbook login successful {GetType().Name}");
 				CurrentProcess.Dispatch();
 			}
 		}
 
 		protected void OnLoginFailed(FacebookSdkCallFailReason failReason)
 		{
-			JellyLog.Log($"Facebook login failed. Reason: {failReason}", LogLevelType.Error);
+			JalsaVio.Log($"Facebook login failed. Reason: {failReason}", LogLevelType.Error);
 			// Set before ReportFail so handlers reading LastFailReason see this run's reason.
 			LastFailReason = failReason;
 			CurrentProcess.ReportFail(null);

@@ -83,7 +83,7 @@ namespace BoardKings.GUI.QuestMenuPanel.ListItems.PartialViews
             // the other row intact.
             if (litRow == null || unlitRow == null || textFields.IsNullOrEmpty())
             {
-                JellyLog.Log("Resource fields are not setup correctly", LogLevelType.Warn);
+                JalsaVio.Log("Resource fields are not setup correctly", LogLevelType.Warn);
                 return;
             }
 

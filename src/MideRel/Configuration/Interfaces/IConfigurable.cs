@@ -1,0 +1,9 @@
+namespace MideRel.Configuration.Interfaces
+{
+	/// <summary>
+	/// Marks a configuration class; the configuration manager keeps one shared instance of each.
+	/// </summary>
+	public interface IConfigurable
+	{
+	}
+}

@@ -1,0 +1,11 @@
+namespace MideRel.Utils
+{
+	public enum TargetPlatformType
+	{
+		Editor,
+		Android,
+		iOS,
+		Amazon,
+		Facebook
+	}
+}
