@@ -6,7 +6,7 @@ using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
 using System.Collections.Generic;
 using UnityEngine;
-using MideRel.JellyTween.Base.Easing;
+using static MideRel.JellyTween.Base.Easing;
 
 namespace BoardKings.GameCamera
 {

@@ -1,7 +1,7 @@
 using BoardKings.Controls.MaxCamera;
 using BoardKings.MaxCamera;
 using MideRel.JellyTween;
-using MideRel.JellyTween.Base.Easing;
+using static MideRel.JellyTween.Base.Easing;
 using UnityEngine;
 using MideRel.Extensions;
 

@@ -1,4 +1,4 @@
-using MideRel.QuasaZo.Base.Easing;
+using static MideRel.JellyTween.Base.Easing;
 using UnityEngine;
 
 namespace BoardKings.Police

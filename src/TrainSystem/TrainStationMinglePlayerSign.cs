@@ -4,7 +4,7 @@ using BoardKings.Player.Profile;
 using BoardKings.Utils;
 using MideRel.Context.Manager.StateManager;
 using MideRel.Extensions;
-using MideRel.QuasaZo;
+using MideRel.JellyTween;
 using strange.extensions.context.api;
 using UnityEngine;
 using UnityEngine.UI;

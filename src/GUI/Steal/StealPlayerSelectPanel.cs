@@ -5,7 +5,7 @@ using BoardKings.Player.Profile;
 using BoardKings.Themes;
 using MideRel.JellyTween;
 using MideRel.JellyTween.Base;
-using MideRel.JellyTween.Base.Easing;
+using static MideRel.JellyTween.Base.Easing;
 using MideRel.Logs;
 using strange.extensions.signal.impl;
 using BoardKings.Utils;

@@ -1,8 +1,8 @@
 using System.Collections;
 using BoardKings.GameCamera;
 using BoardKings.MiniGames.UI;
-using MideRel.QuasaZo;
-using MideRel.QuasaZo.Base;
+using MideRel.JellyTween;
+using MideRel.JellyTween.Base;
 using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using RSG;
 using UnityEngine;
-using MideRel.QuasaZo;
-using MideRel.QuasaZo.Base.Easing;
+using MideRel.JellyTween;
+using static MideRel.JellyTween.Base.Easing;
 using UnityEngine.Serialization;
 
 namespace BoardKings.Utils.Animation

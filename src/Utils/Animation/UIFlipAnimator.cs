@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using RSG;
 using UnityEngine;
-using MideRel.QuasaZo;
-using MideRel.QuasaZo.Base.Easing;
+using MideRel.JellyTween;
+using static MideRel.JellyTween.Base.Easing;
 using UnityEngine.Serialization;
 
 namespace BoardKings.Utils.Animation

@@ -1,7 +1,7 @@
 using BoardKings.Utils.Animation;
 using strange.extensions.signal.impl;
 using UnityEngine;
-using MideRel.JellyTween.Base.Easing;
+using static MideRel.JellyTween.Base.Easing;
 using MideRel.JellyTween.Base;
 
 namespace BoardKings.GUI.TrainPanel.Animations
