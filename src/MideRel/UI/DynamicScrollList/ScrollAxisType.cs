@@ -1,0 +1,8 @@
+namespace MideRel.UI.DynamicScrollList
+{
+	public enum ScrollAxisType
+	{
+		Horizontal,
+		Vertical
+	}
+}

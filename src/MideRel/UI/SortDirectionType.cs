@@ -1,0 +1,8 @@
+namespace MideRel.UI
+{
+	public enum SortDirectionType
+	{
+		Ascending,
+		Descending
+	}
+}

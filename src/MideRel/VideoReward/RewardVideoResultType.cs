@@ -1,0 +1,9 @@
+namespace MideRel.VideoReward
+{
+	public enum RewardVideoResultType
+	{
+		VideoRewarded,
+		VideoNotRewarded,
+		VideoPlayError
+	}
+}
