@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+namespace MideRel.Facebook.DataTypes.Json
+{
+	public class FacebookAgeRange
+	{
+		[JsonProperty("min")]
+		public string Min;
+
+		[JsonProperty("max")]
+		public string Max;
+	}
+}
