@@ -19,7 +19,6 @@ using BoardKings.Utils;
 using BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals;
 using MideRel.Configuration.Interfaces;
 using MideRel.Logs;
-using MideRel.TimeConvert;
 using MideRel.Utils;
 using RSG;
 using UnityEngine;

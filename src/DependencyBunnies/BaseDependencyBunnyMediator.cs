@@ -1,4 +1,3 @@
-using MideRel.Assets;
 
 using strange.extensions.mediation.impl;
 

@@ -45,7 +45,6 @@ using BoardKings.Utils;
 using BoardKings.Utils.StateMachine.Command;
 using MideRel.Extensions;
 using MideRel.Logs;
-using MideRel.StrangeIoc;
 using UnityEngine;
 using RSG;
 using strange.extensions.context.api;

@@ -2,7 +2,6 @@ using BoardKings.Promotions;
 using BoardKings.MultiplierEffects;
 using BoardKings.Shop;
 using BoardKings.Economy;
-using MideRel.Product;
 using BoardKings.Purchase;
 
 

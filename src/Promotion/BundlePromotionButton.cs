@@ -3,7 +3,6 @@ using BoardKings.Utils;
 using BoardKings.Utils.StrangeIOC;
 using UnityEngine;
 using UnityEngine.Assertions.Must;
-using MideRel.LogModule;
 using UnityEngine.UI;
 
 namespace BoardKings.Promotion

@@ -2,7 +2,6 @@ using BoardKings.LoginSettings;
 using BoardKings.Utils.StrangeIOC;
 using UnityEngine;
 using UnityEngine.Assertions.Must;
-using MideRel.LogModule;
 using UnityEngine.UI;
 
 

@@ -2,7 +2,6 @@ using System;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
 using BoardKings.Utils;
-using MideRel.Context.Manager.StateManager;
 using MideRel.Extensions;
 using MideRel.JellyTween;
 using strange.extensions.context.api;

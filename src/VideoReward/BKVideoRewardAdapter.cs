@@ -2,7 +2,6 @@ using BoardKings.Timing.Timer;
 using BoardKings.VideoReward.Communication;
 using MideRel.Extensions;
 using MideRel.Logs;
-using MideRel.UserDevice;
 using MideRel.Utils;
 using MideRel.VideoReward;
 using MideRel.VideoReward.Adapters;

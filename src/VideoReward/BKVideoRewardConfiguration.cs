@@ -4,7 +4,6 @@ using MideRel.VideoReward;
 using MideRel.VideoReward.Adapters;
 using MideRel.VideoReward.Adapters.Disabled;
 using MideRel.VideoReward.Adapters.SupersonicVideo;
-using MideRel.VideoReward.NUHacks;
 using UnityEngine;
 
 namespace BoardKings.VideoReward

@@ -9,7 +9,6 @@ using BoardKings.Player;
 using MideRel.Appsflyer;
 using MideRel.Configuration.Interfaces;
 using MideRel.Logs;
-using MideRel.ServerComms.Impl.BullsWebServiceServerCommunicator;
 using MideRel.ServerComms.Interfaces;
 using strange.extensions.command.impl;
 using BoardKings.Game.Communication.Server;

@@ -1,5 +1,4 @@
 using BoardKings.Game.Communication;
-using MideRel.ServerComms.Impl.BullsWebServiceServerCommunicator;
 
 namespace BoardKings.Appsflyer.Communication
 {

@@ -12,7 +12,6 @@ using BoardKings.Player.Signals;
 using BoardKings.Services;
 using BoardKings.Shop;
 using BoardKings.Utils;
-using MideRel.MVCS.Broadcaster.Services.Interfaces;
 using MideRel.Logs;
 using MideRel.ServerComms.GameServerComms;
 using UnityEngine;

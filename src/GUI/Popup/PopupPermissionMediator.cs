@@ -5,7 +5,6 @@ using BoardKings.Game;
 using BoardKings.Game.Signals;
 using BoardKings.Utils;
 using MideRel.Logs;
-using MideRel.MVCS.Broadcaster.Services.Interfaces;
 using BoardKings.Global.Interfaces;
 using BoardKings.Navigation;
 using BoardKings.Navigation.Data;

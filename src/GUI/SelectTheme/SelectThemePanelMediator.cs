@@ -24,7 +24,6 @@ using BoardKings.Themes.Communication;
 using BoardKings.Themes.Signals;
 using BoardKings.Utils.DelayDispatch;
 using BoardKings.Utils.GUI;
-using MideRel.Constants;
 using MideRel.Extensions;
 using MideRel.Logs;
 using RSG;

@@ -9,7 +9,6 @@ using BoardKings.Utils;
 using BoardKings.Utils.Animation;
 using BoardKings.Utils.DelayDispatch;
 using MideRel.Extensions;
-using MideRel.Extensions.Base;
 using MideRel.JellyTween;
 using MideRel.JellyTween.Base;
 using MideRel.Logs;

@@ -20,7 +20,6 @@ using BoardKings.Utils;
 using BoardKings.Utils.StrangeIOC;
 using MideRel.Configuration.Interfaces;
 using MideRel.Extensions;
-using MideRel.GUI.ViewCreation;
 using MideRel.Logs;
 using MideRel.SocialGameServices;
 using Utils.GUI;

@@ -32,7 +32,6 @@ using BoardKings.Utils.GUI;
 using BoardKings.Utils.StrangeIOC;
 using BoardKings.Back;
 using MideRel.Logs;
-using MideRel.Promise;
 using MideRel.ServerComms.GameServerComms;
 using MideRel.Utils;
 using Message.Server;

@@ -11,7 +11,6 @@ using BoardKings.Utils;
 using BoardKings.Timing;
 using MideRel.Extensions;
 using MideRel.Logs;
-using MideRel.Tasks;
 using UnityEngine;
 using BoardKings.Utils.Animation;
 using RSG;

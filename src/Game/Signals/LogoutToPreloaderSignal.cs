@@ -1,6 +1,4 @@
 using strange.extensions.signal.impl;
-using MideRel.Facebook.Business;
-using MideRel.Delegates;
 using BoardKings;
 using BoardKings.Game.Communication;
 using UnityEngine.SceneManagement;

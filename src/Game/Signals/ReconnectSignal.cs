@@ -1,7 +1,5 @@
 using BoardKings.Logs;
 using BoardKings.Player;
-using MideRel.Delegates;
-using MideRel.External.Newtonsofot.Json;
 using strange.extensions.signal.impl;
 
 namespace BoardKings.Game.Signals

@@ -3,7 +3,6 @@ namespace BoardKings.GUI.News.NewsList
 	using System.Collections.Generic;
 	using MideRel.UI.DynamicScrollList;
 	using MideRel.Extensions;
-	using MideRel.UI.Utils;
 	using BoardKings.Player.Profile;
 	using UnityEngine;
 	using Utils;

@@ -11,7 +11,6 @@ using BoardKings.Localization;
 using BoardKings.Logs;
 using BoardKings.Utils.DelayDispatch;
 using strange.extensions.command.impl;
-using MideRel.Localization.Interfaces;
 using MideRel.Logs;
 using UnityEngine;
 

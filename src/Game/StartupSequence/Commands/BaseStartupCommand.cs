@@ -20,16 +20,12 @@ using BoardKings.Player.Profile;
 using BoardKings.Player.Session;
 using BoardKings.StartupSequence.Commands;
 using BoardKings.Update;
-using MideRel.ClientAssets;
 using MideRel.Configuration.Interfaces;
-using MideRel.Database.Interfaces;
 using MideRel.Extensions;
 using MideRel.Facebook.DataTypes.Json;
 using MideRel.Logs;
 using MideRel.SaveManger;
 using MideRel.ServerComms.Interfaces;
-using MideRel.Thread;
-using MideRel.Unity.Asset.Interfaces;
 using strange.extensions.command.impl;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using MideRel.Extensions;
 using MideRel.Logs;
-using MideRel.ServerComms.Constants;
 using MideRel.ServerComms.EventArguments;
 using MideRel.ServerComms.Interfaces;
 using MideRel.ServerComms.MetaData;
