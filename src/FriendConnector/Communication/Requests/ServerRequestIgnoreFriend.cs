@@ -1,0 +1,7 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.FriendConnector.Communication.Requests {
+    public class ServerRequestIgnoreFriend : BaseServerRequest {
+        public string PlayerPublicIdToIgnore { get; set; }
+    }
+}

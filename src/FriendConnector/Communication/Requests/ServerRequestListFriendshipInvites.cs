@@ -1,0 +1,6 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.FriendConnector.Communication.Requests {
+    public class ServerRequestListFriendshipInvites : BaseServerRequest {
+    }
+}

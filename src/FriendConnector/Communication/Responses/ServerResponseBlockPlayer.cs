@@ -1,0 +1,6 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.FriendConnector.Communication.Responses {
+    public class ServerResponseBlockPlayer : BaseServerResponse {
+    }
+}

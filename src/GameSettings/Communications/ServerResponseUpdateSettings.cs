@@ -1,0 +1,8 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.GameSettings.Communications
+{
+    public class ServerResponseUpdateSettings : BaseServerResponse
+    {
+    }
+}
