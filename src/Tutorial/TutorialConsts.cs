@@ -31,6 +31,7 @@ namespace BoardKings.Tutorial
 		/// </summary>
 		public const int FIRST_BUILDING_INDEX = 15;
 		public const int FIRST_COP_TILE_INDEX = 9;
+		public const byte CopPosition = FIRST_COP_TILE_INDEX;
 
 		/// <summary>
 		/// These fake IDs are the keys TutorialModel registers the baked players under, so each
@@ -242,7 +243,7 @@ namespace BoardKings.Tutorial
 		/// </summary>
 		public static List<RemotePathTileData> FirstVisitDistribution()
 		{
-			var settings = Server.MockLoginSettings.GetDefaultLoginSettings();
+			var settings = Game.ServerMock.Server.MockLoginSettings.GetDefaultLoginSettings();
 			var boardData = FirstVisitBoard();
 			// Casting Ticks to int keeps only the low 32 bits; any value still works as a seed.
 			var distribution = MingleBoardUtils.DistributeMingleTiles(boardData, (int)DateTime.Now.Ticks, settings);
@@ -267,7 +268,7 @@ namespace BoardKings.Tutorial
 		/// </summary>
 		public static BKResource GetSecondVisitorJailFine()
 		{
-			var settings = Server.MockLoginSettings.GetTutorialLoginSettings();
+			var settings = Game.ServerMock.Server.MockLoginSettings.GetTutorialLoginSettings();
 			return settings.StartingJailFine * settings.JailFineReceivePercent;
 		}
 
@@ -302,7 +303,7 @@ namespace BoardKings.Tutorial
 
 		public static List<RemotePathTileData> SecondVisitDistribution()
 		{
-			var settings = Server.MockLoginSettings.GetDefaultLoginSettings();
+			var settings = Game.ServerMock.Server.MockLoginSettings.GetDefaultLoginSettings();
 			var boardData = SecondVisitBoard();
 			var distribution = MingleBoardUtils.DistributeMingleTiles(boardData, (int)DateTime.Now.Ticks, settings);
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using BoardKings.Challenge;
 using BoardKings.Challenge.Data;
 using BoardKings.LoginSettings;
-using BoardKings.Tutorial.MockConfiguration;
+using static BoardKings.Tutorial.MockConfiguration;
 
 namespace BoardKings.Challenge.Mock
 {

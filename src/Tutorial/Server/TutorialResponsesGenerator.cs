@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BoardKings.Tutorial.Server.StepPackGenerators;
-using BoardKings.Tutorial.Server.StepPackGenerators.Cash;
 using BoardKings.Tutorial.Server.StepPackGenerators.Specific;
 
 namespace BoardKings.Tutorial.Server
