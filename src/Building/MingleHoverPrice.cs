@@ -16,7 +16,7 @@ namespace BoardKings.Building
 		private Text _backFaceLabel;
 
 		[SerializeField]
-		private Animation _animation;
+		private UnityEngine.Animation _animation;
 
 		[SerializeField]
 		private GameObject _frontIcon;

@@ -34,7 +34,7 @@ namespace BoardKings.MissionPanel
         [SerializeField]
         private Vector2 _sizeWhenSelected;
         [SerializeField]
-        private Animation _selectionAnimation;
+        private UnityEngine.Animation _selectionAnimation;
 
         private Material _coloringMaterial;
 

@@ -29,7 +29,7 @@ namespace BoardKings.GUI.Challenge
         private AnimationClip _multipliePointsClip;                 // The clip that plays when it receives more than 1 point.
 
         [SerializeField]
-        private Animation _scoreAnimation;                          // Animation component that controls score.
+        private UnityEngine.Animation _scoreAnimation;                          // Animation component that controls score.
         #endregion
 
         private float _currentScoreDuration;

@@ -3,7 +3,6 @@ using BoardKings.Inventory;
 using UnityEngine;
 
 namespace BoardKings.GUI.InventoryPanel {
-namespace BoardKings.GUI.InventoryPanel {
   /// <summary>
   /// Supplies the inventory panel with sprites, state and click handling; elements are addressed by
   /// element type, theme index and index within the theme.
@@ -43,6 +42,5 @@ namespace BoardKings.GUI.InventoryPanel {
     int GetAvatarDuplicateCount(int themeIndex, int avatarIndex);
 
     InventoryBoxStateType GetThemeBoxState(int themeIndex);
-}
 }
 }

@@ -16,11 +16,11 @@ namespace BoardKings.GUI.Leaderboard
     using Player.Profile;
     using Player.Signals;
     using global::Utils.Extensions;
-    using Utils.StrangeIOC;
+    using BoardKings.Utils.StrangeIOC;
     using Services;
     using System.Collections.Generic;
     using System.Linq;
-    using Utils.GUI;
+    using BoardKings.Utils.GUI;
 
     /// <summary>
     /// Connects the leaderboard view to the model, refreshes the boards when the panel opens and

@@ -1,7 +1,7 @@
 namespace BoardKings.GUI.LevelUp
 {
     using BoardKings.LevelUp.Signals;
-    using Utils.GUI;
+    using global::Utils.GUI;
     using BoardKings.Utils.GUI;
 
     public class LevelUpLazyLoader : LazyUILoader

@@ -52,7 +52,7 @@ namespace BoardKings.GUI.MainMenu
 
 		private void SetupTotalIncome(long totalIncome)
 		{
-			_totalIncomeLabel.text = Utils.StringFormattingUtils.GetShortSuffixedNumberDisplay(totalIncome);
+			_totalIncomeLabel.text = BoardKings.Utils.StringFormattingUtils.GetShortSuffixedNumberDisplay(totalIncome);
 		}
 
 	}

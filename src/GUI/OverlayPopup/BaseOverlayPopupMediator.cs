@@ -1,7 +1,7 @@
 namespace BoardKings.GUI.OverlayPopup
 {
     using BoardKings.EngageButton;
-    using Utils.StrangeIOC;
+    using BoardKings.Utils.StrangeIOC;
     using BoardKings.Back;
 
     public abstract partial class BaseOverlayPopupMediator<T> : BaseMediator<T> where T : BaseOverlayPopupView

@@ -8,6 +8,8 @@ namespace BoardKings.GUI.Popup {
     GuestLogin,
     OpenShop,
     RollsPurchased,
-    AfterPurchaseParty
+    AfterPurchaseParty,
+    Buy,
+    Cancel
   }
 }

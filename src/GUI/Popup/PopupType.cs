@@ -54,6 +54,11 @@ namespace BoardKings.GUI.Popup {
     LevelUp,
     OneClickBuyRolls,
     ChargeHelp,
-    AfterPurchaseParty
+    AfterPurchaseParty,
+    FullWallet,
+    OutOfResources,
+    OutOfResourcesSale,
+    PlayerDispute,
+    PlayerServerTimeout
   }
 }

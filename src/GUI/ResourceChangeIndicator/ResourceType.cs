@@ -3,6 +3,7 @@ namespace BoardKings.GUI.ResourceChangeIndicator {
   /// Resource kinds for change indicators; values start at 1, so 0 is not a member.
   /// </summary>
   public enum ResourceType {
+    None = 0,
     Keys = 1,
     Gems = 2,
     Energy = 3,

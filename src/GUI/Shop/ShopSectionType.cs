@@ -8,5 +8,8 @@ namespace BoardKings.GUI.Shop {
     Keys,
     Energy,
     Bundle,
+    Bundles,
+    Coins,
+    Gems,
   }
 }

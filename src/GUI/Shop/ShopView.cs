@@ -43,6 +43,8 @@ namespace BoardKings.GUI.Shop
 			Full,
 			InGameOnly,
 			InAppFail,
+			InGameAndStore,
+			PremiumStore,
 		}
 
 		/// <summary>

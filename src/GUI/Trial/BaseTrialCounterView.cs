@@ -32,7 +32,7 @@ namespace BoardKings.GUI.Trial
         [SerializeField]
         private Image _collectibleIcon;
         [SerializeField]
-        private Animation _timerAnimation;
+        private UnityEngine.Animation _timerAnimation;
         [SerializeField]
         private GameObject _counterGameObject;
         

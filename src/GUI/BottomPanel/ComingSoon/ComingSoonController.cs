@@ -7,7 +7,7 @@ namespace BoardKings.GUI.BottomPanel.ComingSoon
 {
     public class ComingSoonController : MonoBehaviour
     {
-        [SerializeField] private Animation _comingSoonAnimation;
+        [SerializeField] private UnityEngine.Animation _comingSoonAnimation;
         [SerializeField] private Text _unlockText;
         [SerializeField] private string _unlockTextFormat;
 

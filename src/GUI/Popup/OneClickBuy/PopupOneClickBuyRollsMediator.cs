@@ -64,7 +64,7 @@ namespace BoardKings.GUI.Popup.OneClickBuy
 		public IBillingAnalyticsReporter BillingAnalyticsReporter { get; private set; }
 		
 		[Inject]
-		public PartyMode.IPartyModeService PartyModeService { get; private set; } 
+		public BoardKings.PartyMode.IPartyModeService PartyModeService { get; private set; } 
 
 		/// <summary>
 		/// Set when the purchase request goes out. Cleared on failure, or after the close delay on
