@@ -17,7 +17,7 @@ namespace BoardKings.Game.Communication {
     /// <summary>
     /// The relogin flag and optional callback are passed on to the no-connection flow.
     /// </summary>
-    void ShowNoConnection(bool relogin, Action callback = null);
+    void ShowNoConnection(bool relogin = false, Action callback = null);
     void SuccessfulConnectionResponse();
 
     /// <summary>

@@ -70,7 +70,7 @@ namespace BoardKings.Game.StartupSequence.Commands
                 ApplyToContext(config.LoginFacebookId, config.LoginFacebookAccessToken);
                 PerformRelease();
             }
-            else if (LoadingContext.SessionType != SessionType.starter)
+            else if (LoadingContext.SessionType != BKSessionType.Facebook)
             {
                 // Only starter sessions run an interactive login; other session types continue
                 // without writing any identity here.
