@@ -6,6 +6,8 @@ namespace BoardKings.Tournament.Data
     public enum TournamentThemeActionType
     {
         None,
-        LockTheme
+        LockTheme,
+        Replace,
+        Revert
     }
 }

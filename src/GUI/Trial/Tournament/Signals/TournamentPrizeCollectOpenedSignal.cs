@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.GUI.Trial.Tournament.Signals
+{
+    public class TournamentPrizeCollectOpenedSignal : Signal { }
+}

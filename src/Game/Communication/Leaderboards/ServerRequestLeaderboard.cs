@@ -1,0 +1,6 @@
+namespace BoardKings.Game.Communication.Leaderboards
+{
+	public class ServerRequestLeaderboard : BaseServerRequestLeaderboard
+	{
+	}
+}

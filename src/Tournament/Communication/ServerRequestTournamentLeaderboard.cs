@@ -1,0 +1,9 @@
+using BoardKings.Game.Communication.Leaderboards;
+
+namespace BoardKings.Tournament.Communication
+{
+    public class ServerRequestTournamentLeaderboard : BaseServerRequestLeaderboard
+    {
+        public string TournamentId { get; set; }
+    }
+}
