@@ -8,6 +8,7 @@ using BoardKings.Building;
 using BoardKings.Economy;
 using BoardKings.Game.Session;
 using BoardKings.Landmarks;
+using BoardKings.Landmarks.Data;
 using BoardKings.Logs;
 using BoardKings.Utils.StrangeIOC;
 

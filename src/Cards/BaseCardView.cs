@@ -13,7 +13,7 @@ namespace BoardKings.Cards
         /// </summary>
         public abstract CardType CardType { get; }
 
-        public abstract void ShowCardWithAmount(long amount, ResourceChangeIndicator.ResourceType resourceType);
+        public abstract void ShowCardWithAmount(long amount, GUI.ResourceChangeIndicator.ResourceType resourceType);
         public abstract void ShowCard();
         public abstract void HideCard();
 

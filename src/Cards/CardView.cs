@@ -43,13 +43,13 @@ namespace BoardKings.Cards
             }
         }
 
-        public override void ShowCardWithAmount(long amount, ResourceChangeIndicator.ResourceType resourceType)
+        public override void ShowCardWithAmount(long amount, GUI.ResourceChangeIndicator.ResourceType resourceType)
         {
             ShowCard();
 
             NumberDescriptionType numberDescriptionType = NumberUtils.DescriptionTypeForNumber(amount);
 
-            if (resourceType == ResourceChangeIndicator.ResourceType.Keys)
+            if (resourceType == GUI.ResourceChangeIndicator.ResourceType.Keys)
             {
                 // Only keys get suffixed short numbers and size-based colours. Other resources
                 // show the full integer with unchanged colours.

@@ -8,6 +8,7 @@ using BoardKings.GUI.TrainPanel.PlayerList;
 using BoardKings.GUI.TrainPanel.Signals;
 using BoardKings.Mingleboard.Commands;
 using BoardKings.Mingleboard.Data;
+using BoardKings.Board.Signals;
 using BoardKings.Mingleboard.Signals;
 using BoardKings.MiniGames.Signals;
 using BoardKings.Timing;

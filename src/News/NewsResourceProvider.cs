@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DataObjects.Player.Data.News;
-using DataObjects.Types;
+using BoardKings.Mingleboard.Data;
 using MideRel.Logs;
 using UnityEngine;
 

@@ -6,6 +6,7 @@ using BoardKings.Board;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
 using BoardKings.Game.StartupSequence.Context;
+using BoardKings.Path.Data;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.Shop.Communication.Signals;

@@ -22,12 +22,12 @@ namespace BoardKings.CustomTools.AssetBundles
 		/// </summary>
 		public static string GetAssetBundleRegularBuildingResourceDirectoryPath(string buildingName)
 		{
-			return Path.Combine(BUILDING_PREFABS_RESOURCE_ROOT_DIRECTORY, buildingName);
+			return System.IO.Path.Combine(BUILDING_PREFABS_RESOURCE_ROOT_DIRECTORY, buildingName);
 		}
 
 		public static string GetAssetBundleDependencyBuildingResourceDirectoryPath(string buildingName)
 		{
-			return Path.Combine(DEPENDENCY_PREFABS_RESOURCE_ROOT_DIRECTORY, buildingName);
+			return System.IO.Path.Combine(DEPENDENCY_PREFABS_RESOURCE_ROOT_DIRECTORY, buildingName);
 		}
 
 		/// <summary>
@@ -35,7 +35,7 @@ namespace BoardKings.CustomTools.AssetBundles
 		/// </summary>
 		public static string GetAssetBundleBuildingResourceName(string buildingName)
 		{
-			return Path.Combine(buildingName, ASSET_BUNDLE_BUILDING_PREFAB_ASSET_NAME);
+			return System.IO.Path.Combine(buildingName, ASSET_BUNDLE_BUILDING_PREFAB_ASSET_NAME);
 		}
 	}
 }

@@ -98,7 +98,7 @@ namespace BoardKings.Inventory.Data {
 					_indicesByAvatarIds[idol.Id] = idolIndex;
 				});
 
-				List<Dice> allDie = theme.GetAllDice();
+				List<Themes.ContentData.Dice> allDie = theme.GetAllDice();
 				allDie.ForEach((diceIndex, dice) => {
 					_themesByDiceName[dice.DiceName] = theme;
 					_diceNamesById[dice.Id] = dice.DiceName;
@@ -126,7 +126,7 @@ namespace BoardKings.Inventory.Data {
 			return GetFallbackTheme().CommonIdolz.FirstOrDefault();
 		}
 
-		private Dice GetFallbackDice() {
+		private Themes.ContentData.Dice GetFallbackDice() {
 			return GetFallbackTheme().CommonDice;
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using BoardKings.Analytics.Events.Landmarks;
+using BoardKings.Building;
 using BoardKings.Building.Communication;
 using BoardKings.Economy;
 using BoardKings.GUI.Shop.Communication.ServerObjects;

@@ -6,7 +6,7 @@ using BoardKings.Occupy;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
 using BoardKings.Utils.Presents;
-using MideRel.Utils.DalbeNia;
+using static MideRel.Utils.DalbeNia;
 using UnityEngine;
 
 namespace BoardKings.MiniGames.Occupy

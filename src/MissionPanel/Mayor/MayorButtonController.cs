@@ -1,7 +1,7 @@
 using BoardKings.Economy;
 using BoardKings.Scriptables;
 using BoardKings.Utils;
-using BoardKings.Utils.LoginSettings;
+using BoardKings.LoginSettings;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using BoardKings.News;
 using BoardKings.Player;
-using DataObjects.Types;
+using BoardKings.Mingleboard.Data;
 
 namespace DataObjects.Player.Data.News
 {
