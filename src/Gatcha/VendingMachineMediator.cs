@@ -52,7 +52,6 @@ using strange.extensions.context.api;
 using Utils.GUI;
 using Utils.NetworkComms;
 using Utils.ObjectPool;
-using IRoutineRunner = BoardKings.Utils.StateMachine.Command.IRoutineRunner;
 using VendingMachineAnalyticData = BoardKings.Analytics.Events.BKAnalyticsEventVendingMachineClosed.VendingMachineAnalyticData;
 
 namespace BoardKings.Gatcha

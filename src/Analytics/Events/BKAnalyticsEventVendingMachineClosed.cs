@@ -6,7 +6,7 @@ namespace BoardKings.Analytics.Events
     /// <summary>
     /// Summary of a vending machine visit when it closes.
     /// </summary>
-    public class BKAnalyticsEventVendingMachineClosed : BaseBKAnalyticsSessionEvent
+    public partial class BKAnalyticsEventVendingMachineClosed : BaseBKAnalyticsSessionEvent
     {
         public BKAnalyticsEventVendingMachineClosed(string vendingMachineId, OpenVendingMachineSourceType triggeredBy, int totalItemsFree, int totalItemsBought, int priceGems, int refreshTimer, int diceUnlocked) : base("VM_Close")
         {
