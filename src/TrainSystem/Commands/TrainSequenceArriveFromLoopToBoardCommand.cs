@@ -96,7 +96,7 @@ namespace BoardKings.TrainSystem.Commands
         /// </summary>
         private void OnTrainSystemAnimated(TrainMovementData movementData)
         {
-            if (movementData.TrainMode == TrainMode.OnTargetTrajectory)
+            if (movementData.TrainMode == TrainModeType.Move)
             {
                 return;
             }

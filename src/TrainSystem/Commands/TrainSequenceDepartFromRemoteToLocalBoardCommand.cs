@@ -84,7 +84,7 @@ namespace BoardKings.TrainSystem.Commands
 
         private void OnTrainSystemAnimated(TrainMovementData movementData)
         {
-            if (movementData.TrainMode == TrainMode.OnTargetTrajectory)
+            if (movementData.TrainMode == TrainModeType.Move)
             {
                 return;
             }

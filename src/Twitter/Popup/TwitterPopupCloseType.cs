@@ -1,0 +1,8 @@
+namespace BoardKings.Twitter.Popup
+{
+	public enum TwitterPopupCloseType
+	{
+		Dismiss,
+		Tweet
+	}
+}
