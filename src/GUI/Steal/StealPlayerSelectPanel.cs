@@ -5,7 +5,7 @@ using BoardKings.Player.Profile;
 using BoardKings.Themes;
 using MideRel.JellyTween;
 using MideRel.JellyTween.Base;
-using MideRel.JellyTween.Base.Easing;
+using static MideRel.JellyTween.Base.Easing;
 using MideRel.Logs;
 using strange.extensions.signal.impl;
 using BoardKings.Utils;
@@ -159,7 +159,7 @@ namespace BoardKings.GUI.Steal {
 					_lockImage.sprite = sprite;
 				}
 			}).Catch(exception => {
-				JellyLog.Log(string.Format("No image for StealPlayer provided for theme {0}, e:{1}", themeId, exception.Message), LogLevelType.Error);
+				JalsaVio.Log(string.Format("No image for StealPlayer provided for theme {0}, e:{1}", themeId, exception.Message), LogLevelType.Error);
 			});
 		}
 
