@@ -41,7 +41,7 @@ namespace BoardKings.Utils
         /// Returns the largest scale the number reaches, e.g. 2,500,000,000 gives Billion; negative
         /// numbers give None.
         /// </summary>
-        public static NumberDescriptionType DescriptionTypeForNumber(long num)
+        public static NumberDescriptionType DescriptionTypeForNumber(this long num)
         {
             if (num >= QUADRILLION)
             {

@@ -50,7 +50,7 @@ namespace BoardKings.Utils
             }
         }
 
-        public static string GetShortSuffixedNumberDisplay(long amount)
+        public static string GetShortSuffixedNumberDisplay(this long amount)
         {
             return GetNumberDisplay(amount, NumberDisplayType.Short, true);
         }
@@ -100,7 +100,7 @@ namespace BoardKings.Utils
             return cashDisplay;
         }
 
-        public static string GetShortFormatCash(long cash, int maxSignificantNumbers = 3, bool withSpace = true)
+        public static string GetShortFormatCash(this long cash, int maxSignificantNumbers = 3, bool withSpace = true)
         {
             var descType = cash.DescriptionTypeForNumber();
             long descNumericScale = descType.DescribedNumericScale();
@@ -131,7 +131,7 @@ namespace BoardKings.Utils
             return string.Format(PERSENTAGE_FORMAT, percentage);
         }
 
-        public static string GetCommaCurrency(long currency)
+        public static string GetCommaCurrency(this long currency)
         {
             // Grouping uses the current culture's separator. 0 gives "0", 100000 gives "100,000"
             // under English cultures, and negatives keep a leading '-'.

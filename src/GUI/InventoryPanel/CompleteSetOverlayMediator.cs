@@ -1,4 +1,5 @@
 using BoardKings.Analytics;
+using BoardKings.Game.Communication;
 using BoardKings.Game.DisplayManager;
 using BoardKings.Game.Models;
 using BoardKings.GUI.InventoryPanel.Signals;

@@ -1,4 +1,5 @@
 using BoardKings.GUI.LiveNewsPanel.Signals;
+using BoardKings.GUI.MainButton;
 using BoardKings.GUI.MainButton.Signals;
 using BoardKings.GUI.MainMenu.Signals;
 using BoardKings.GUI.News.Signals;

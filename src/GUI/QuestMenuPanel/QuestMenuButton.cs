@@ -43,7 +43,7 @@ namespace BoardKings.GUI.QuestMenuPanel
             {
                 // Thousands and above use the cash formatter with a 5 argument; smaller amounts
                 // use the suffixed display.
-                var isThousands = NumberUtils.DescriptionTypeForNumber(priceAmount) >= NumberUtils.NumberType.Thousands;
+                var isThousands = NumberUtils.DescriptionTypeForNumber(priceAmount) >= NumberDescriptionType.Thousands;
 
                 _priceLabel.text = isThousands ? StringFormattingUtils.GetShortFormatCash(priceAmount, 5, true) : StringFormattingUtils.GetShortSuffixedNumberDisplay(priceAmount);
                 // Turns the price to the not-enough color only when strictly less is owned.

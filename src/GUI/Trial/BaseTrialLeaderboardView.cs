@@ -270,7 +270,7 @@ namespace BoardKings.GUI.Trial
 
             var tournamentActiveActionsVisualData = GetTournamentActiveActionVisualSettingList(actionInfoList, bundleSettingsList);
 
-            var tournamentActionInfoVisualConfiguration = new TrialActionInfoVisualConfiguration
+            var tournamentActionInfoVisualConfiguration = new TournamentActionInfoVisualConfiguration
             {
                 InfoItemHeight = _infoItemHeight,
                 InfoItemDescriptionTextFontSize = _infoItemDescriptionTextFontSize,

@@ -163,7 +163,7 @@ namespace BoardKings.MissionPanel.Mayor
         {
             // Amounts of thousands or more use the short cash format, capped at five characters;
             // smaller ones use the suffixed display.
-            bool longPriceFormat = (NumberUtils.DescriptionTypeForNumber(price) >= NumberUtils.NumberDescriptionType.Thousands);
+            bool longPriceFormat = (NumberUtils.DescriptionTypeForNumber(price) >= NumberDescriptionType.Thousands);
             priceLabel.text = longPriceFormat ? StringFormattingUtils.GetShortFormatCash(price, 5, true) : StringFormattingUtils.GetShortSuffixedNumberDisplay(price);
         }
     }

@@ -43,7 +43,7 @@ namespace BoardKings.GUI.Trial.Tournament
             _actionName.text = action.TournamentActionDescription;
         }
 
-        public void SetConfiguration(TrialActionInfoVisualConfiguration visualConfiguration)
+        public void SetConfiguration(TournamentActionInfoVisualConfiguration visualConfiguration)
         {
             // A null configuration leaves the prefab's own sizes in place.
             if (visualConfiguration == null)

@@ -16,7 +16,7 @@ namespace BoardKings.GUI.Trial.Tournament
         private Image _actionIcon;
         [SerializeField]
         private Image _containerImage;
-        public void SetData(TournamentActionInfoItem actionInfoItemPrefab, TournamentActionInfoVisualData visualData, Sprite collectibleSprite, TrialActionInfoVisualConfiguration visualConfiguration)
+        public void SetData(TournamentActionInfoItem actionInfoItemPrefab, TournamentActionInfoVisualData visualData, Sprite collectibleSprite, TournamentActionInfoVisualConfiguration visualConfiguration)
         {
             // With no visual data, nothing is set or created.
             if (visualData != null)

@@ -1,0 +1,8 @@
+namespace BoardKings.Utils
+{
+    public enum NumberDisplayType
+    {
+        Full,
+        Short,
+    }
+}
