@@ -13,7 +13,7 @@ namespace BoardKings.GUI.Shop
     /// <summary>
     /// Card for the timed special offer, which receives countdown updates from the sale timer.
     /// </summary>
-    public class ShopSpecialOfferView : MonoBehaviour, SaleTimer.ISaleTimerConsumer
+    public class ShopSpecialOfferView : MonoBehaviour, Timing.SaleTimer.ISaleTimerConsumer
     {
         private const string TICKER_TEXT_FORMAT = "{0} DAYS";
         private const string TICKER_TEXT_NO_DAYS_FORMAT = "{0:00}:{1:00}:{2:00}";

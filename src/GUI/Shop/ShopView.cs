@@ -23,7 +23,7 @@ namespace BoardKings.GUI.Shop
 	/// InitializeProxy, so most members here assume _proxy is already set and would throw before
 	/// that call.
 	/// </summary>
-	public class ShopView : strange.extensions.mediation.impl.View, SaleTimer.ISaleTimerConsumer
+	public class ShopView : strange.extensions.mediation.impl.View, Timing.SaleTimer.ISaleTimerConsumer
 	{
 		/// <summary>
 		/// Inspector-editable mapping from a purchased resource type to how many particles each
