@@ -72,7 +72,6 @@ using BoardKings.LayoutGame.Communication;
 using BK.FusionApi.Communication;
 using Police.Communication;
 using BoardKings.LoginSettings.FriendInvites;
-using ServerResponseCreateFriendshipEvent = BoardKings.LoginSettings.FriendInvites.ServerResponseCreateFriendshipEvent;
 
 namespace BoardKings.Game.ServerMock.Server
 {
