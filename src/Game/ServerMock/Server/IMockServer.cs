@@ -71,7 +71,6 @@ using BoardKings.Layouts;
 using BoardKings.LayoutGame.Communication;
 using BK.FusionApi.Communication;
 using Police.Communication;
-using BoardKings.LoginSettings.FriendInvites;
 
 namespace BoardKings.Game.ServerMock.Server
 {
