@@ -1,7 +1,7 @@
 using BoardKings.Economy;
 using BoardKings.Scriptables;
 using BoardKings.Utils;
-using BoardKings.Utils.LoginSettings;
+using BoardKings.LoginSettings;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -163,7 +163,7 @@ namespace BoardKings.MissionPanel.Mayor
         {
             // Amounts of thousands or more use the short cash format, capped at five characters;
             // smaller ones use the suffixed display.
-            bool longPriceFormat = (NumberUtils.DescriptionTypeForNumber(price) >= NumberUtils.NumberDescriptionType.Thousands);
+            bool longPriceFormat = (NumberUtils.DescriptionTypeForNumber(price) >= NumberDescriptionType.Thousands);
             priceLabel.text = longPriceFormat ? StringFormattingUtils.GetShortFormatCash(price, 5, true) : StringFormattingUtils.GetShortSuffixedNumberDisplay(price);
         }
     }
