@@ -1,6 +1,5 @@
 using MideRel.VideoReward;
 using BoardKings.Cards;
-using BoardKings.Utils.SignalForceResume;
 
 /// <summary>
 /// Carries the results of each stage of a reward-video sequence.

@@ -17,7 +17,6 @@ using BoardKings.Game.Communication;
 using BoardKings.Game.FeatureFlags;
 using BoardKings.Game.Session;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
-using BoardKings.Input;
 using BoardKings.Inventory;
 using BoardKings.Landmarks;
 using BoardKings.Layouts;
@@ -30,15 +29,11 @@ using BoardKings.Player;
 using BoardKings.Police;
 using BoardKings.Population;
 using BoardKings.Promotion;
-using BoardKings.Promotion.Data;
 using BoardKings.Quests;
-using BoardKings.Reward.Events;
 using BoardKings.Services;
 using BoardKings.Timing;
 using BoardKings.Tournament;
 using BoardKings.Tournament.Data;
-using BoardKings.UI.Shop.Ads;
-using BoardKings.UI.Shop.Ads.Data;
 using BK.FriendConnector;
 using MideRel.Analytics;
 using MideRel.Appsflyer;
@@ -50,7 +45,6 @@ using MideRel.Logs;
 using RSG;
 using UnityEngine;
 using MideRel.Configuration.BuiltIn;
-using BoardKings.GUI.Shop.Data;
 
 namespace BoardKings.Analytics
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Building;
 using BoardKings.Board.Data;
-using BoardKings.Core.Extensions;
 using BoardKings.GameCamera.Data;
 using BoardKings.Layouts.Definitions;
 using BoardKings.Logs;

@@ -1,8 +1,6 @@
 using BoardKings.Board.Data;
-using BoardKings.Core.Extensions;
 using BoardKings.Path.Data;
 using BoardKings.Police;
-using BoardKings.Population.Data;
 using System.Collections;
 using System.Linq;
 using UnityEngine;

@@ -9,7 +9,6 @@ using BoardKings.Themes;
 using BoardKings.Themes.Data;
 using BoardKings.Utils;
 using BoardKings.Utils.DelayDispatch;
-using BoardKings.Utils.UtilsBehaviors;
 using BoardKings.Audio.Music;
 using BoardKings.Audio.SFX;
 using BoardKings.GameCamera;

@@ -7,7 +7,6 @@ using BoardKings.Building.BuildingLoader;
 using BoardKings.Building.Damage;
 using BoardKings.Building.Signals;
 using BoardKings.Economy;
-using BoardKings.Extensions;
 using BoardKings.GameCamera;
 using BoardKings.GUI.MainPanel.Signals;
 using BoardKings.GUI.ResourceChangeIndicator;

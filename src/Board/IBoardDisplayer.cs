@@ -1,7 +1,6 @@
 using BoardKings.Building;
 using BoardKings.Effects;
 using BoardKings.Game.DisplayManager;
-using BoardKings.Path.Markers.Data;
 using RSG;
 using UnityEngine;
 using BoardKings.Layouts.Definitions;

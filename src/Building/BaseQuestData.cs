@@ -1,6 +1,5 @@
 using BoardKings.Economy;
 using BoardKings.Player;
-using BoardKings.Utils.RemoteLogging;
 using Newtonsoft.Json;
 
 namespace BoardKings.Building

@@ -1,6 +1,5 @@
 using System;
 using BoardKings.Game.Configuration;
-using BoardKings.Game.Storage;
 using BoardKings.Player;
 
 namespace BoardKings.Building

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using BoardKings.Utils;
-using Core.Log;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,6 @@ using BoardKings.Game;
 using BoardKings.Game.Communication;
 using BoardKings.PlayerTrial;
 using BoardKings.Promotion;
-using BoardKings.Tournament.Communication.Data;
 using BoardKings.Tournament.Data;
 using BoardKings.Tournament.Loader;
 using BoardKings.Timing.Timer;

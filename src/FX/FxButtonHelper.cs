@@ -1,4 +1,3 @@
-using BoardKings.UI.PowerUpsAbility;
 using System.Collections.Generic;
 using UnityEngine;
 using BoardKings.MultiplierEffects;

@@ -1,8 +1,6 @@
 using MideRel.Extensions;
 using RSG;
 using BoardKings.Audio.SFX;
-using BoardKings.Configuration;
-using BoardKings.Sdk.Assets;
 using BoardKings.Utils;
 using BoardKings.Utils.Animation;
 using UnityEngine;

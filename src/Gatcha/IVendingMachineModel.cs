@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BoardKings.Economy;
-using BoardKings.Game.Analytics;
 using RSG;
 
 namespace BoardKings.Gatcha

@@ -50,8 +50,6 @@ using UnityEngine;
 using RSG;
 using strange.extensions.context.api;
 using Utils.GUI;
-using Utils.NetworkComms;
-using Utils.ObjectPool;
 using VendingMachineAnalyticData = BoardKings.Analytics.Events.BKAnalyticsEventVendingMachineClosed.VendingMachineAnalyticData;
 
 namespace BoardKings.Gatcha

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
-using BoardKings.Assets;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
 using BoardKings.Gatcha.Communication;

@@ -1,11 +1,8 @@
 using strange.extensions.signal.impl;
 using BoardKings.GUI.Shop;
 using BoardKings.Player;
-using BoardKings.Player.Inventory;
 using BoardKings.Themes;
 using BoardKings.Themes.ContentData;
-using BoardKings.Game.Analytics;
-using BoardKings.Board.Communication;
 using BoardKings.Themes.Signals;
 using RSG;
 

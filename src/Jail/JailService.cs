@@ -1,4 +1,3 @@
-using Biggy;
 using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
 using BoardKings.Board;

@@ -2,7 +2,6 @@ using RSG;
 using System.Collections.Generic;
 using BoardKings.Board.Data;
 using BoardKings.Economy;
-using BoardKings.Game.Analytics.GameBehavior;
 using BoardKings.LoginSettings;
 
 

@@ -1,6 +1,4 @@
 using BoardKings.Game.DisplayManager;
-using BoardKings.Tasks.Communication;
-using BoardKings.Tasks;
 using MiniGames;
 using strange.extensions.signal.impl;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using BoardKings.Game.DisplayManager;
-using BoardKings.Tasks.Communication;
 using System;
 using System.Collections;
 using MiniGames;

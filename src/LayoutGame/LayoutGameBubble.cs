@@ -2,8 +2,6 @@ using System;
 using BoardKings.Quests;
 using BoardKings.Utils;
 using DG.Tweening;
-using UI.QuestUi;
-using UI.QuestUi.Custom;
 using UnityEngine;
 using UnityEngine.UI;
 using MiniGames;

@@ -1,27 +1,17 @@
 using System;
 using System.Collections;
 using BoardKings.Game.DisplayManager;
-using BoardKings.GUI.Buildings;
-using BoardKings.GUI.ConstructionPanel;
 using BoardKings.GUI.MainPanel.Signals;
 using BoardKings.GUI.UICanvas;
-using BoardKings.GUI.World.PointSlots.Signals;
 using BoardKings.Landmarks;
 using BoardKings.Landmarks.Signals;
-using BoardKings.LandmarkService;
-using BoardKings.Notifications;
-using BoardKings.Notifications.Signals;
 using BoardKings.Quests;
 using BoardKings.ResourcesIndication;
 using BoardKings.Timing;
 using BoardKings.Timing.Timer;
-using BoardKings.User;
 using BoardKings.Utils;
 using BoardKings.Utils.GUI;
 using BoardKings.Utils.StrangeIOC;
-using BoardKings.Utils.Time;
-using BoardKings.Game.MultipleService.Payload;
-using BoardKings.FacebookIntegration;
 using BoardKings.PartyMode.Signals;
 using MideRel.Extensions;
 

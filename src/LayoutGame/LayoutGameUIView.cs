@@ -1,23 +1,16 @@
 using System.Collections;
 using BoardKings.GameCamera;
-using BoardKings.GUI.ConstructionPanel;
-using BoardKings.GUI.Infrastructure;
-using BoardKings.GUI.Infrastructure.Signals;
-using BoardKings.GUI.Quests;
 using BoardKings.GUI.ResourceChangeIndicator.Signals;
 using BoardKings.Quests;
 using BoardKings.ResourcesIndication;
 using BoardKings.Utils;
 using DG.Tweening;
 using MideRel.Extensions;
-using UI.QuestUi;
-using UI.QuestUi.Custom;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using MiniGames;
-using MiniGames.Custom;
 using UnityEngine.SceneManagement;
 using strange.extensions.mediation.impl;
 

@@ -1,5 +1,4 @@
 using BoardKings.Game.Communication;
-using BoardKings.GlobalData;
 using MideRel.Logs;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BoardKings.Analytics.EconomyBehavior;
 using BoardKings.Analytics.Events.Layouts;
 using BoardKings.Building;
 using RSG;

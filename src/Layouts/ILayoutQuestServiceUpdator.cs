@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BoardKings.Analytics.EconomyBehavior;
 using BoardKings.Building;
 
 namespace BoardKings.Layouts

@@ -1,4 +1,3 @@
-using BoardKings.Controls.MaxCamera;
 using BoardKings.MaxCamera;
 using MideRel.JellyTween;
 using static MideRel.JellyTween.Base.Easing;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using BoardKings.LayoutGame;
-using BoardKings.State;
 using MiniGames;
 using UnityEngine;
 using UnityEngine.UI;

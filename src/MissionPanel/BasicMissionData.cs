@@ -1,7 +1,6 @@
 using BoardKings.Building;
 using BoardKings.LoginSettings;
 using BoardKings.Economy;
-using BoardKings.GUI.MissionsPanel;
 using BoardKings.Path.Data;
 using BoardKings.Quests;
 using RSG;

@@ -1,5 +1,4 @@
 using BoardKings.Building;
-using BoardKings.GUI.MissionsPanel;
 using BoardKings.GUI.QuestMenuPanel;
 using BoardKings.Path.Data;
 using BoardKings.Utils;

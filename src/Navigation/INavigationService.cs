@@ -1,9 +1,7 @@
-using BoardKings.Promotions;
 using BoardKings.MultiplierEffects;
 using BoardKings.Shop;
 using BoardKings.Economy;
 using MideRel.Product;
-using BoardKings.Purchase;
 
 
 namespace BoardKings.Navigation

@@ -4,7 +4,6 @@ using BoardKings.Board;
 using BoardKings.GUI.MainPanel.Signals;
 using BoardKings.PartyMode.Signals;
 using BoardKings.Utils.StrangeIOC;
-using BoardKings.BK_Server.Communication.Responses;
 using BoardKings.Services;
 using BoardKings.Timing.SaleTimer;
 using UnityEngine;

@@ -3,7 +3,6 @@ using DataObjects.Player.Data.News;
 using strange.extensions.signal.impl;
 using BoardKings.Economy;
 using MideRel.Logs;
-using BoardKings.Popups;
 namespace BoardKings.News
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using BoardKings.Board;
-using BoardKings.Game.CustomSignal;
 using strange.extensions.signal.impl;
 using System;
 using UnityEngine;

@@ -5,7 +5,6 @@ namespace BoardKings.Promotion
 	using BoardKings.GUI.Popup;
 	using BoardKings.GUI.Popup.Signals;
 	using BoardKings.GUI.Shop.Communication.Signals;
-	using BoardKings.GUI.Shop.Views.TrilioInterface.ProgressBar;
 	using BoardKings.Logs;
 	using BoardKings.LoginSettings;
 	using BoardKings.Navigation;

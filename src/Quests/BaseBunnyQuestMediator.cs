@@ -1,7 +1,6 @@
 using UnityEngine;
 using BoardKings.Building;
 using BoardKings.Building.Signals;
-using BoardKings.Components.WorldObject;
 using BoardKings.Economy;
 using BoardKings.Game.StartupSequence.Signals;
 using BoardKings.GUI.Shop.Communication.Signals;
@@ -9,14 +8,12 @@ using BoardKings.Game.Signals;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.Shop;
-using BoardKings.GUI.Shop.Views.DollarInterface.Tabs;
 using BoardKings.Logs;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
 using BoardKings.Quests.Signals;
 using BoardKings.Services;
 using BoardKings.Shop;
-using BoardKings.UI.Popup.CoplayPopupInterface.Signals;
 
 namespace BoardKings.Quests
 {

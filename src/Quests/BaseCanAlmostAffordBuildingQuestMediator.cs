@@ -8,7 +8,6 @@ namespace BoardKings.Quests
     using BoardKings.GUI.Shop.Communication.Signals;
     using BoardKings.LoginSettings;
     using BoardKings.Player.Signals;
-    using BoardKings.Receipts;
     using UnityEngine;
 
     /// <summary>

@@ -1,5 +1,4 @@
 using BoardKings.Economy;
-using BoardKings.GUI.Components;
 using BoardKings.GUI.MainPanel;
 using BoardKings.GUI.QuestMenuPanel.ListItems.Data;
 using UnityEngine;

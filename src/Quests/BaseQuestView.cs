@@ -2,9 +2,6 @@ namespace BoardKings.Quests
 {
     using BoardKings.GameCamera;
     using BoardKings.GUI.UICanvas;
-    using BoardKings.Resources;
-    using BoardKings.Timer;
-    using DesignPatterns.Utilities;
     using UnityEngine;
     using UnityEngine.UI;
     using strange.extensions.mediation.impl;

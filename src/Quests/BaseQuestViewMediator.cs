@@ -5,9 +5,7 @@ namespace BoardKings.Quests
     using BoardKings.GUI.Signals;
     using BoardKings.GUI.UICanvas;
     using BoardKings.Quests.Signals;
-    using BoardKings.Resources;
     using BoardKings.Services;
-    using DesignPatterns.Utilities;
     using strange.extensions.mediation.impl;
     using UnityEngine;
 

@@ -1,11 +1,9 @@
-using BoardKings.Building.Tile;
 using BoardKings.Landmarks.Data;
 
 namespace BoardKings.Quests
 {
     using BoardKings.Building;
     using BoardKings.GameCamera;
-    using DesignPatterns.Utilities;
     using UnityEngine;
 
     /// <summary>

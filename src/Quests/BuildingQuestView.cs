@@ -4,7 +4,6 @@ namespace BoardKings.Quests
     using BoardKings.Economy;
     using BoardKings.GUI.MainPanel;
     using BoardKings.GUI.QuestMenuPanel.ListItems.PartialViews;
-    using BoardKings.Resources;
     using UnityEngine;
     using UnityEngine.UI;
 

@@ -2,9 +2,6 @@ using BoardKings.Building;
 namespace BoardKings.Quests
 {
     using BoardKings.Economy;
-    using BoardKings.Receipts;
-    using BoardKings.Resources;
-    using BoardKings.Utils.UtilServiceLocator;
 
     /// <summary>
     /// Refreshes the price display from a copy of the player's resources, so the display cannot

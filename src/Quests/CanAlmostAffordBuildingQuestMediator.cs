@@ -1,5 +1,4 @@
 using BoardKings.Building;
-using BoardKings.Receipts;
 using UnityEngine;
 namespace BoardKings.Quests
 {

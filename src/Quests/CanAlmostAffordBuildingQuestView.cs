@@ -3,8 +3,6 @@ namespace BoardKings.Quests
     using BoardKings.Building;
     using BoardKings.Economy;
     using BoardKings.Utils.Extensions;
-    using BoardKings.Utils.UtilServiceLocator;
-    using DesignPatterns.Utilities;
     using UnityEngine;
     using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 namespace BoardKings.Quests
 {
     using BoardKings.Building;
-    using DesignPatterns.Utilities;
     using UnityEngine;
 
     /// <summary>

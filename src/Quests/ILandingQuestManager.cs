@@ -1,5 +1,4 @@
 using UnityEngine;
-using BoardKings.BoardPlayer;
 
 namespace BoardKings.Quests
 {

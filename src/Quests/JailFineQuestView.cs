@@ -1,12 +1,9 @@
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
-using BoardKings.Receipts;
 
 namespace BoardKings.Quests
 {
     using BoardKings.Police.Signals;
-    using BoardKings.Resources;
-    using BoardKings.Utils.Signals;
     using UnityEngine;
     using UnityEngine.UI;
 

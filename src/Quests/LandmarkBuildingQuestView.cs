@@ -1,6 +1,5 @@
 using BoardKings.Economy;
 using BoardKings.Landmarks.Data;
-using BoardKings.Sound;
 using BoardKings.Utils;
 using BoardKings.Utils.DelayDispatch;
 using DG.Tweening;

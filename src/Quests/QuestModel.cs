@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Building;
 using BoardKings.Building.Communication;
-using BoardKings.Network;
 using BoardKings.Player;
 using BoardKings.Scriptables;
 using UnityEngine;

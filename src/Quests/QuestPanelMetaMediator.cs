@@ -2,7 +2,6 @@ using BoardKings.Analytics;
 using BoardKings.Building;
 using BoardKings.Building.Signals;
 using BoardKings.Economy;
-using BoardKings.Loading.Signals;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
 using MideRel.Utils;

@@ -2,7 +2,6 @@ using BoardKings.Analytics;
 using BoardKings.Building.Signals;
 using BoardKings.Economy;
 using UnityEngine;
-using Logging = BoardKings.Utils.Logging;
 
 namespace BoardKings.Quests
 {

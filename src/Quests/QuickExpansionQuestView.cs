@@ -1,4 +1,3 @@
-using BoardKings.Building.Data;
 using BoardKings.Building.Signals;
 using MideRel.Extensions;
 using MideRel.Utils;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using BoardKings.GUI.MainPanel;
-using BoardKings.GUI.BuldingAnimationStateData;
 using BoardKings.Utils;
 using BoardKings.Building;
 using strange.extensions.signal.impl;

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using strange.extensions.signal.impl;
-using BoardKings.Core.Constants;
 using BoardKings.Logs;
 using BoardKings.Multipliers;
 using BoardKings.Progression;

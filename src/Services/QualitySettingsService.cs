@@ -5,7 +5,6 @@ using BoardKings.Logs;
 using strange.extensions.signal.impl;
 using UnityEngine;
 using Screen = UnityEngine.Screen;
-using BoardKings.App;
 
 namespace BoardKings.Services
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using BoardKings.Board;
 using BoardKings.Building;
 using BoardKings.Game;
-using BoardKings.Utils.Async;
-using BoardKings.Utils.CoroutineManager;
 using MideRel.SaveManger;
 using MideRel.Utils;
 

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using BoardKings.Game.Configuration;
 using BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals;
 using BoardKings.Utils;
-using BoardKings.Utils.BKTracer;
-using BoardKings.Utils.Exceptions;
 using BoardKings.Building.BuildingLoader.AssetBundles;
 using BoardKings.Themes.ContentData;
 using MideRel.Configuration.Interfaces;

@@ -1,6 +1,5 @@
 using System;
 using BoardKings.PlayerTrial;
-using BoardKings.Tournament.Complete;
 using BoardKings.Tournament.Data;
 using RSG;
 using UnityEngine;

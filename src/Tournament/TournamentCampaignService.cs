@@ -12,7 +12,6 @@ using BoardKings.Tournament.Communication;
 using BoardKings.Tournament.Communication.Signals;
 using BoardKings.Tournament.Data;
 using BoardKings.Tournament.Loader;
-using BoardKings.Utils.PromiseUtil;
 using BoardKings.Utils.RSGPromiseExtensions;
 
 using RSG;
@@ -26,8 +25,6 @@ using BoardKings.Themes.Signals;
 using BoardKings.Timing;
 using BoardKings.Timing.Timer;
 using BoardKings.Utils.GUI;
-using BoardKings.Utils.HelperClasses;
-using BoardKings.Utils.Singal;
 using MideRel.Extensions;
 using MideRel.SaveManger;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using BoardKings.Custom;
 using BoardKings.Effects;
 using UnityEngine;
 

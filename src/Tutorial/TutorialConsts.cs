@@ -9,7 +9,6 @@ using BoardKings.Mingleboard;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Player;
 using BoardKings.Police;
-using BoardKings.Random;
 using BoardKings.Game.ServerMock;
 using UnityEngine;
 using MideRel.Extensions;

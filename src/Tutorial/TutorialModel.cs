@@ -4,7 +4,6 @@ using BoardKings.External.Facebook;
 using BoardKings.Game.Signals;
 using BoardKings.Logs;
 using BoardKings.Player;
-using BoardKings.Runtime.MockServer;
 using BoardKings.Economy;
 using MideRel.Extensions;
 using MideRel.SaveManger;

@@ -1,4 +1,3 @@
-using BoardKings.Enums;
 using MideRel.Extensions;
 using MideRel.Logs;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using BoardKings.Configuration;
 using MideRel.Configuration.Interfaces;
 
 namespace BoardKings.Twitter

@@ -1,4 +1,3 @@
-using BoardKings.PowerUps;
 
 namespace BoardKings.VideoReward
 {

@@ -1,4 +1,3 @@
-using BoardKings.PopupManagement;
 using Newtonsoft.Json;
 
 namespace BoardKings.Analytics.Events

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using BoardKings.PopupManagement;
 
 using Newtonsoft.Json;
 

@@ -2,7 +2,6 @@ using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
 using BoardKings.Appsflyer.Communication;
 using BoardKings.Appsflyer.Data;
-using BoardKings.Configuration;
 using BoardKings.Game.Communication;
 using BoardKings.Logs;
 using BoardKings.Player;

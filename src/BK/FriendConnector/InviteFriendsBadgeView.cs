@@ -1,5 +1,4 @@
 using BoardKings.GUI.Base;
-using BoardKings.GUI.Lobby;
 using BoardKings.Utils;
 using UnityEngine;
 using UnityEngine.UI;

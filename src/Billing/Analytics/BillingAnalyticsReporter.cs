@@ -8,7 +8,6 @@ using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.Player;
 using BoardKings.Shop;
 using BoardKings.Timing;
-using Core.Misc;
 using MideRel.Billing.BillingEventArgs;
 using MideRel.Billing.Interfaces;
 using MideRel.Billing.Misc;

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Text;
 using BoardKings.Building;
-using BoardKings.Building.Data;
 using BoardKings.Path.Data;
 using BoardKings.Player.Remote;
-using BoardKings.Player.Remote.Data;
-using BoardKings.UI.LoadingScreen.Data;
 using BoardKings.LayoutGame;
 
 namespace BoardKings.Board.Data {

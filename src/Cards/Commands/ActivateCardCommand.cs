@@ -1,7 +1,6 @@
 using System;
 using BoardKings.Board;
 using BoardKings.Cards.Context;
-using BoardKings.Cards.Logic;
 using BoardKings.Dice.Communication;
 using BoardKings.Dice.Signals;
 using BoardKings.Economy;

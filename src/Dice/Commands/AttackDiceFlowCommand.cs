@@ -8,7 +8,6 @@ using BoardKings.Quests;
 using BoardKings.TrainSystem.Signals;
 using BoardKings.Building;
 using System.Linq;
-using DataObjects.Quests.Data;
 using BoardKings.Analytics.Events;
 using BoardKings.Types;
 using MideRel.Extensions;

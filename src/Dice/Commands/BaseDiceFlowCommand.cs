@@ -1,15 +1,10 @@
 using System;
-using BoardKings.Common;
-using BoardKings.Common.Signals;
 using BoardKings.Dice.Signals;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
 using BoardKings.Quests;
-using BoardKings.Quests.Communication;
-using BoardKings.Quests.Data;
 using BoardKings.Quests.Signals;
 using BoardKings.Services;
-using DataObjects.Quests.Data;
 using strange.extensions.command.impl;
 using strange.extensions.promise.api;
 using strange.extensions.promise.impl;

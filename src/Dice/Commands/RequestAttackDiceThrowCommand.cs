@@ -1,20 +1,13 @@
-using BoardKings.Common;
-using BoardKings.Common.Signals;
 using BoardKings.Dice.Signals;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
-using BoardKings.GUI.FlyOuts.Commands;
-using BoardKings.GUI.FlyOuts.Signals;
 using BoardKings.GUI.News.Signals;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
 using BoardKings.Quests;
-using BoardKings.Quests.Communication;
-using BoardKings.Quests.Data;
 using BoardKings.Quests.Signals;
 using DataObjects.Player.Data;
-using DataObjects.Quests.Data;
 using MideRel.Extensions;
 using strange.extensions.command.impl;
 

@@ -1,21 +1,14 @@
-using BoardKings.Common;
-using BoardKings.Common.Signals;
 using BoardKings.Dice.Signals;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
-using BoardKings.GUI.FlyOuts.Commands;
-using BoardKings.GUI.FlyOuts.Signals;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
 using BoardKings.Quests;
-using BoardKings.Quests.Communication;
-using BoardKings.Quests.Data;
 using BoardKings.Quests.Signals;
 using BoardKings.Services;
 using MideRel.Extensions;
 using strange.extensions.command.impl;
-using DataObjects.Quests.Data;
 
 namespace BoardKings.Dice.Commands
 {

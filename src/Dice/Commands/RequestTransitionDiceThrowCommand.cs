@@ -1,9 +1,7 @@
-using BoardKings.GUI.Loading.Signals;
 using BoardKings.LayoutTransition;
 using BoardKings.LayoutTransition.Data;
 using BoardKings.Quests;
 using BoardKings.Player;
-using BoardKings.LayoutTransition.Communication;
 using BoardKings.Layouts;
 using BoardKings.LayoutTransition.Signals;
 using BoardKings.Dice.Signals;

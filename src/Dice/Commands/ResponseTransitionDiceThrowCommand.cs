@@ -4,7 +4,6 @@ using BoardKings.Dice.Signals;
 using BoardKings.Game.Communication;
 using BoardKings.LayoutTransition.Data;
 using BoardKings.Player;
-using BoardKings.Tools.DelayedCaller;
 using BoardKings.Utils.DelayDispatch;
 using strange.extensions.command.impl;
 using UnityEngine;

@@ -1,12 +1,9 @@
-using BoardKings.Controllers.Signals;
 using BoardKings.Dice.Signals;
-using BoardKings.Effects.Signals;
 using BoardKings.Economy;
 using BoardKings.GUI.Signals;
 using BoardKings.LayoutTransition.Data;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
-using BoardKings.Tools.DelayedCaller;
 using BoardKings.Utils.DelayDispatch;
 using MideRel.Extensions;
 

@@ -2,7 +2,6 @@ using BoardKings;
 using BoardKings.Building.BuildingLoader;
 using BoardKings.Economy;
 using BoardKings.Utils;
-using BoardKings.Utils.Currency;
 using BoardKings.Utils.GUI;
 using DG.Tweening;
 using MideRel.Coroutines.Yields.ConcereteYields;

@@ -1,5 +1,4 @@
 using strange.extensions.signal.impl;
-using BoardKings.Board.Operations;
 
 namespace BoardKings.LayoutGame.Signals {
     /// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 
-using BoardKings.Settings;
 using BoardKings.Player.Base;
-using BoardKings.Setup;
 
 using BoardKings.Layouts;
 using BoardKings.Layouts.Tool;

@@ -1,11 +1,7 @@
 using System;
-using BoardKings.Bunny.Data;
-using BoardKings.Layouts.Data;
-using BoardKings.Layouts.Tile.Data;
 using BoardKings.Path;
 using BoardKings.Path.Data;
 using BoardKings.Themes.Data;
-using SmartMVC;
 using UnityEngine;
 
 namespace BoardKings.Layouts.Tool

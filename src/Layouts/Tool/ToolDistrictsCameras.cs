@@ -1,10 +1,8 @@
-using BoardKings.Layouts.Themes.Data;
 using BoardKings.Path.Data;
 using BoardKings.Utils;
 using System;
 using UnityEngine;
 
-using Utils = BoardKings.Layouts.Utils;
 using BoardKings.Layouts.Definitions;
 
 namespace BoardKings.Layouts.Tool

@@ -1,4 +1,3 @@
-using BoardKings.Layouts.Data;
 using System.Collections.Generic;
 using UnityEngine;
 

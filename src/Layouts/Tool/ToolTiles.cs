@@ -1,7 +1,6 @@
 using BoardKings.Layouts.Definitions;
 using BoardKings.Layouts.Theme;
 using BoardKings.Path.Data;
-using BoardKings.Path.MapData;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

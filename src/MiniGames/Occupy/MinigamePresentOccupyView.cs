@@ -1,11 +1,9 @@
 using System.Collections;
 using BoardKings.GUI.Base;
 using BoardKings.GUI.MainPanel;
-using BoardKings.GUI.Player;
 using BoardKings.Occupy;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
-using BoardKings.Utils.Presents;
 using static MideRel.Utils.DalbeNia;
 using UnityEngine;
 

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using BoardKings.Building;
 using BoardKings.Layouts;
-using BoardKings.Player.Model;
 using BoardKings.Player.Signals;
 using strange.extensions.promise.api;
-using BoardKings.Board.Model;
 using BoardKings.Dice.Communication;
 
 namespace BoardKings.Player.Commands

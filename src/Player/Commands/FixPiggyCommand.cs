@@ -5,7 +5,6 @@ namespace BoardKings.Player.Commands
     using BoardKings.Building.Signals;
     using MideRel.Extensions;
     using BoardKings.Economy;
-    using BoardKings.Quests.Rewards;
     using strange.extensions.command.impl;
 
     /// <summary>

@@ -7,7 +7,6 @@ namespace BoardKings.Player.Commands
     using BoardKings.Themes;
     using BoardKings.Board.Data;
     using BoardKings.Quests;
-    using BoardKings.Analytics.Events.Ads;
     using BoardKings.Board.Signals;
     using BoardKings.Themes.ContentData;
     using MideRel.Extensions;

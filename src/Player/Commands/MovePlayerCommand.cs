@@ -2,7 +2,6 @@ namespace BoardKings.Player.Commands
 {
     using System.Collections.Generic;
     using BoardKings.Economy;
-    using Modals.PassbyRewards;
     using BoardKings.Player.Signals;
     using BoardKings.Dice.Communication;
     using strange.extensions.promise.api;

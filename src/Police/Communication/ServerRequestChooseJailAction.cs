@@ -1,5 +1,4 @@
 using BoardKings.Game.Communication;
-using BoardKings.Tutorial.Communication;
 
 namespace Police.Communication
 {

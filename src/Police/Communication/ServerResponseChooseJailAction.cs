@@ -1,7 +1,6 @@
 using BoardKings.Board.Data;
 using BoardKings.Building;
 using BoardKings.Game.Communication;
-using BoardKings.Tutorial.Communication.Responses;
 using System.Collections.Generic;
 
 namespace Police.Communication

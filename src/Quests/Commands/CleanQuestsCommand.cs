@@ -2,9 +2,7 @@ using BoardKings.Building;
 
 namespace BoardKings.Quests.Commands
 {
-    using utilities;
     using BoardKings.Quests.Signals;
-    using BoardKings.Utils.UtilServiceLocator;
     using strange.extensions.command.impl;
    
     /// <summary>

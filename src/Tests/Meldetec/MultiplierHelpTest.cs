@@ -1,6 +1,5 @@
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
-using BoardKings.PowerUps;
 using MideRel.Extensions;
 using strange.extensions.mediation.impl;
 using UnityEngine;

@@ -3,8 +3,6 @@ using BoardKings.Player;
 using BoardKings.Economy;
 using strange.extensions.mediation.impl;
 using BoardKings.Game.Signals;
-using BoardKings.Game.Model;
-using BoardKings.Game.State;
 using BoardKings.LoginSettings;
 
 namespace BoardKings.Timing.EnergyTimer

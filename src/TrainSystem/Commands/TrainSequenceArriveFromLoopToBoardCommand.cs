@@ -7,7 +7,6 @@ using BoardKings.GUI.MainPanel.Signals;
 using BoardKings.Navigation;
 using BoardKings.Player.Profile;
 using BoardKings.Utils.DelayDispatch;
-using BoardKings.Utils.HelperClasses;
 using strange.extensions.command.impl;
 
 namespace BoardKings.TrainSystem.Commands

@@ -10,7 +10,6 @@ using BoardKings.GameCamera.Data;
 using BoardKings.Inventory;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
-using BoardKings.Player.Trails;
 using strange.extensions.command.impl;
 
 namespace BoardKings.TrainSystem.Commands

@@ -1,7 +1,6 @@
 using System;
 using BoardKings.Building;
 using BoardKings.Building.Signals;
-using BoardKings.Common;
 using BoardKings.Police.Signals;
 using MideRel.Extensions;
 

@@ -1,4 +1,3 @@
-using BoardKings.Common;
 using BoardKings.EngageButton;
 using BoardKings.Utils.DelayDispatch;
 using BoardKings.Game.DisplayManager;

@@ -1,5 +1,4 @@
 using BoardKings.Game.FeatureFlags;
-using BoardKings.Game.Interfaces;
 using BoardKings.LoginSettings;
 using BoardKings.Shop;
 

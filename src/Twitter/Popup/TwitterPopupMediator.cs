@@ -1,10 +1,7 @@
 using BoardKings.Analytics.Events;
 using BoardKings.Board;
-using BoardKings.Enums;
 using BoardKings.Game.Communication;
-using BoardKings.Game.StaticConfiguration.Descriptors;
 using BoardKings.GUI.Popup;
-using BoardKings.GUI.SceneWorld;
 using BoardKings.Player;
 using BoardKings.Economy;
 using BoardKings.Player.Signals;
@@ -16,7 +13,6 @@ using BoardKings.Utils.DelayDispatch;
 using BoardKings.GUI.ResourceChangeIndicator.Signals;
 using BoardKings.ResourcesIndication;
 using BoardKings.Twitter.Signals;
-using BoardKings.Game.Popups;
 
 namespace BoardKings.Twitter.Popup 
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BoardKings.Common.Promise;
-using BoardKings.Economy.IAP.Internal.Consumables.Boosts;
 using BoardKings.Game.Configuration;
 using BoardKings.Utils;
 using BoardKings.Utils.Extensions;

@@ -1,9 +1,6 @@
 using BoardKings.Building;
-using BoardKings.Building.Upgrades;
 using BoardKings.Cards;
-using BoardKings.Core.Services;
 using BoardKings.Game.ServerMock.Server;
-using BoardKings.Utils.Localization;
 using BoardKings.Tutorial.Commands;
 
 namespace BoardKings.Tutorial.Server.StepPackGenerators

@@ -6,7 +6,6 @@ using BoardKings.Economy;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Shop;
 using BoardKings.Tutorial.Commands;
-using Util;
 
 namespace BoardKings.Tutorial.Server.StepPackGenerators
 {

@@ -1,5 +1,4 @@
 using BoardKings.Building;
-using BoardKings.Building.Upgrades;
 using BoardKings.Dice.Communication;
 using BoardKings.Economy;
 using BoardKings.Game.ServerMock.Server;

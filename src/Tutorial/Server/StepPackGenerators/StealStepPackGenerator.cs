@@ -2,7 +2,6 @@ using BoardKings.Building;
 using BoardKings.Dice.Communication;
 using BoardKings.Economy;
 using BoardKings.Game.ServerMock.Server;
-using BoardKings.Multiplayer;
 using BoardKings.Tutorial.Commands;
 
 namespace BoardKings.Tutorial.Server.StepPackGenerators
