@@ -35,44 +35,44 @@ namespace BoardKings.Utils
         /// <summary>
         /// Same order as GetPurchaseItemType; all zero gives Keys.
         /// </summary>
-        public static ResourceChangeIndicator.ResourceType GetResourceChangeType(BKResource prize)
+        public static BoardKings.GUI.ResourceChangeIndicator.ResourceType GetResourceChangeType(BKResource prize)
         {
             if (prize.Energy > 0)
             {
-                return ResourceChangeIndicator.ResourceType.Energy;
+                return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Energy;
             }
 
             if (prize.Keys > 0)
             {
-                return ResourceChangeIndicator.ResourceType.Keys;
+                return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Keys;
             }
 
             if (prize.PremiumCurrency > 0)
             {
-                return ResourceChangeIndicator.ResourceType.Gems;
+                return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Gems;
             }
 
-            return ResourceChangeIndicator.ResourceType.Keys;
+            return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Keys;
         }
 
-        public static ResourceChangeIndicator.ResourceType GetResourceChangeTypeFromPurchaseItemType(PurchaseItemType type)
+        public static BoardKings.GUI.ResourceChangeIndicator.ResourceType GetResourceChangeTypeFromPurchaseItemType(PurchaseItemType type)
         {
             switch (type)
             {
                 case PurchaseItemType.Avatar:
-                    return ResourceChangeIndicator.ResourceType.Avatar;
+                    return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Avatar;
                 case PurchaseItemType.Cop:
-                    return ResourceChangeIndicator.ResourceType.Cops;
+                    return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Cops;
                 case PurchaseItemType.Dice:
-                    return ResourceChangeIndicator.ResourceType.Dice;
+                    return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Dice;
                 case PurchaseItemType.Energy:
-                    return ResourceChangeIndicator.ResourceType.Energy;
+                    return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Energy;
                 case PurchaseItemType.Keys:
-                    return ResourceChangeIndicator.ResourceType.Keys;
+                    return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Keys;
                 case PurchaseItemType.Premium:
-                    return ResourceChangeIndicator.ResourceType.Gems;
+                    return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Gems;
                 default:
-                    return ResourceChangeIndicator.ResourceType.Blank;
+                    return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Blank;
             }
         }
 

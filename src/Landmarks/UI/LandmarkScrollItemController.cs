@@ -490,7 +490,7 @@ namespace BoardKings.Landmarks.UI
         /// </summary>
         void SwitchButtonState(LandmarkCardButtonType lastButtonState, LandmarkCardButtonType currentButtonState)
         {
-            if (lastButtonState == LandmarkCardButtonType.Purchase)
+            if (lastButtonState == LandmarkCardButtonType.Buy)
             {
                 PlayPurchaseAnimation();
             }
