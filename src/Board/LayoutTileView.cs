@@ -114,13 +114,13 @@ namespace BoardKings.Board
 
             _tilesController.SetStateBroken(TileContext, isBroken
                 ? TileBrokenStateType.Broken
-                : TileBrokenStateType.Intact);
+                : TileBrokenStateType.None);
         }
 
         public void OccupyPaint(bool isOccupied)
         {
             _tilesController.SetStateOccupy(TileContext,
-                isOccupied ? TileOccupyStateType.Occupied : TileOccupyStateType.Unoccupied);
+                isOccupied ? TileOccupyStateType.Occupied : TileOccupyStateType.None);
         }
 
         public void LandmarkPaint(LanmkarkPaintType lanmkarkPaint)

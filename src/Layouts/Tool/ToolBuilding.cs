@@ -98,7 +98,7 @@ namespace BoardKings.Layouts.Tool
             {
                 layout.Connections.Tiles.
                     SetStateBroken(tile, isBroken ?
-                    TileBrokenStateType.Broken : TileBrokenStateType.Repaired);
+                    TileBrokenStateType.Broken : TileBrokenStateType.None);
             }
         }
 
@@ -112,7 +112,7 @@ namespace BoardKings.Layouts.Tool
 
             foreach (ToolDefinitionTile tile in connectedTiles)
             {
-                tile.OccupyState = isOccupyed ? TileOccupyStateType.Occupy : TileOccupyStateType.Free;
+                tile.OccupyState = isOccupyed ? TileOccupyStateType.Occupied : TileOccupyStateType.None;
                 layout.Connections.Tiles.SetStateOccupy(tile);
             }
         }
