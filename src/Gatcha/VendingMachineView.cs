@@ -776,7 +776,7 @@ namespace BoardKings.Gatcha
         {
             // The zero-gems state applies only while in first-box state with a free price.
             bool isZeroGemsState = IsFirstBoxState && FirstBoxStatePrice.PremiumCurrency == 0; 
-            _machineButtonsController.SetMachineState(isZeroGemsState ? VendingMachineButtonStateType.ZeroGems : VendingMachineButtonStateType.Normal, TimerRunner);
+            _machineButtonsController.SetMachineState(isZeroGemsState ? VendingMachineButtonStateType.Free : VendingMachineButtonStateType.Normal, TimerRunner);
 
             List<Vector3> frontSlots = GetFrontWall();
             for (var i = 0; i < _buttonPriceTags.Length; i++)
