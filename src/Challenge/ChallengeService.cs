@@ -151,7 +151,7 @@ namespace BoardKings.Challenge
 		/// </summary>
 		public void SetScore(TournamentActionData actionData, Vector3? scoreOrigin = null)
 		{
-			if (ChallengeState != TournamentCampaignStateType.Active)
+			if (ChallengeState != TournamentCampaignStateType.Running)
 			{
 				return;
 			}
@@ -293,7 +293,7 @@ namespace BoardKings.Challenge
 		private void InitializeChallengeSettings()
 		{
 			// Any non-Active service state is treated as Complete.
-			ChallengeState = _serviceData.State == TournamentStateType.Active ? TournamentCampaignStateType.Active : TournamentCampaignStateType.Complete;
+			ChallengeState = _serviceData.State == TournamentStateType.Active ? TournamentCampaignStateType.Running : TournamentCampaignStateType.Finished;
 
 			ChallengePlayerScore = _loginData.TournamentScore;
 			IsPlayerEligibleForTrial = _loginData.InTournamentLeaderboard;
@@ -303,7 +303,7 @@ namespace BoardKings.Challenge
 
 			// A Complete challenge gets no countdown. Its prize is offered through
 			// TryDisplayPrizeCollectView instead.
-			if (ChallengeState == TournamentCampaignStateType.Active)
+			if (ChallengeState == TournamentCampaignStateType.Running)
 			{
 				SetUpTimer();
 			}

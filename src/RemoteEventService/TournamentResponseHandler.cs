@@ -40,12 +40,12 @@ namespace BoardKings.RemoteEventService
 		{
 			get
 			{
-				if (TournamentCampaignService.TournamentCampaignState == TournamentCampaignState.Running)
+				if (TournamentCampaignService.TournamentCampaignState == TournamentCampaignStateType.Running)
 				{
 					return TournamentCampaignService;
 				}
 					
-				if (ChallengeService.ChallengeState == ChallengeState.Available)
+				if (ChallengeService.ChallengeState == TournamentCampaignStateType.Running)
 				{
 					return ChallengeService;
 				}
