@@ -1,8 +1,6 @@
-using BoardKings.Promotions;
 using BoardKings.MultiplierEffects;
 using BoardKings.Shop;
 using BoardKings.Economy;
-using BoardKings.Purchase;
 
 
 namespace BoardKings.Navigation
