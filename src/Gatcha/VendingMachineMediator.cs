@@ -45,14 +45,10 @@ using BoardKings.Utils;
 using BoardKings.Utils.StateMachine.Command;
 using MideRel.Extensions;
 using MideRel.Logs;
-using MideRel.StrangeIoc;
 using UnityEngine;
 using RSG;
 using strange.extensions.context.api;
 using Utils.GUI;
-using Utils.NetworkComms;
-using Utils.ObjectPool;
-using IRoutineRunner = BoardKings.Utils.StateMachine.Command.IRoutineRunner;
 using VendingMachineAnalyticData = BoardKings.Analytics.Events.BKAnalyticsEventVendingMachineClosed.VendingMachineAnalyticData;
 
 namespace BoardKings.Gatcha

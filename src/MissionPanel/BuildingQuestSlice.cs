@@ -1,5 +1,4 @@
 using BoardKings.Building;
-using BoardKings.GUI.MissionsPanel;
 using BoardKings.GUI.QuestMenuPanel;
 using BoardKings.Path.Data;
 using BoardKings.Utils;
@@ -232,7 +231,7 @@ namespace BoardKings.MissionPanel
             if (districtSettings == null)
             {
                 // If a district has no settings the card keeps its old graphics.
-                JellyLog.Log(NO_DISTRICT_ERROR, LogLevelType.Error, district);
+                JalsaVio.Log(NO_DISTRICT_ERROR, LogLevelType.Error, district);
                 return;
             }
 
@@ -278,7 +277,7 @@ namespace BoardKings.MissionPanel
 
             if (badgeSettings == null)
             {
-                JellyLog.Log(MISSING_BADGE_ERROR, LogLevelType.Error, type);
+                JalsaVio.Log(MISSING_BADGE_ERROR, LogLevelType.Error, type);
                 return;
             }
 

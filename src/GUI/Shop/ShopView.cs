@@ -11,7 +11,6 @@ using BoardKings.Utils;
 using BoardKings.Timing;
 using MideRel.Extensions;
 using MideRel.Logs;
-using MideRel.Tasks;
 using UnityEngine;
 using BoardKings.Utils.Animation;
 using RSG;
@@ -23,7 +22,7 @@ namespace BoardKings.GUI.Shop
 	/// InitializeProxy, so most members here assume _proxy is already set and would throw before
 	/// that call.
 	/// </summary>
-	public class ShopView : strange.extensions.mediation.impl.View, SaleTimer.ISaleTimerConsumer
+	public class ShopView : strange.extensions.mediation.impl.View, Timing.SaleTimer.ISaleTimerConsumer
 	{
 		/// <summary>
 		/// Inspector-editable mapping from a purchased resource type to how many particles each
@@ -43,6 +42,8 @@ namespace BoardKings.GUI.Shop
 			Full,
 			InGameOnly,
 			InAppFail,
+			InGameAndStore,
+			PremiumStore,
 		}
 
 		/// <summary>

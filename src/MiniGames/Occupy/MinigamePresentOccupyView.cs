@@ -1,12 +1,10 @@
 using System.Collections;
 using BoardKings.GUI.Base;
 using BoardKings.GUI.MainPanel;
-using BoardKings.GUI.Player;
 using BoardKings.Occupy;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
-using BoardKings.Utils.Presents;
-using MideRel.Utils.DalbeNia;
+using static MideRel.Utils.DalbeNia;
 using UnityEngine;
 
 namespace BoardKings.MiniGames.Occupy
