@@ -30,7 +30,6 @@ namespace UnityEngine
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void Break() { }
 		static void Write(LogType type, object message)
 			=> Application.Emit(type, message?.ToString() ?? "Null", type == LogType.Log || type == LogType.Warning ? "" : StackTraceUtility.ExtractStackTrace());
 	}
@@ -40,16 +39,15 @@ namespace UnityEngine
 		public static string ExtractStackTrace() => Environment.StackTrace;
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
+	public enum SystemLanguage { English = 10, Unknown = 42 }
 
 	public static class Application
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
-		public static event LogCallback logMessageReceivedThreaded;
-		internal static void ClearLogHandlers() { logMessageReceived = null; logMessageReceivedThreaded = null; }
+		internal static void ClearLogHandlers() => logMessageReceived = null;
 		internal static void Emit(LogType type, string message, string stack)
 		{
 			if (EngineHost.ConsoleLogging)
@@ -57,26 +55,19 @@ namespace UnityEngine
 				if (type == LogType.Log) Console.WriteLine(message);
 				else Console.Error.WriteLine($"{type}: {message}" + (type == LogType.Exception ? "\n" + stack : ""));
 			}
-			try { logMessageReceived?.Invoke(message, stack, type); logMessageReceivedThreaded?.Invoke(message, stack, type); }
+			try { logMessageReceived?.Invoke(message, stack, type); }
 			catch (Exception e) { Console.Error.WriteLine("Exception in a log handler: " + e); }
 		}
 
 		public static string persistentDataPath => EngineHost.PersistentDataPath;
 		public static string dataPath => EngineHost.DataPath;
-		public static string streamingAssetsPath => System.IO.Path.Combine(EngineHost.DataPath, "StreamingAssets");
-		public static string temporaryCachePath => System.IO.Path.GetTempPath();
 		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
 		public static string version { get; set; } = "1.0";
 		public static string unityVersion => "2017.4.0f1";
 		public static string identifier { get; set; } = "com.game.app";
-		public static string productName { get; set; } = "Game";
-		public static string companyName { get; set; } = "";
 		public static bool isEditor => false;
 		public static bool isPlaying => true;
-		public static bool isMobilePlatform => true;
-		public static bool isFocused => true;
-		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
 		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static void Quit() => EngineHost.QuitRequested = true;

@@ -17,14 +17,10 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
-		public static float smoothDeltaTime => deltaTime;
-		public static float timeSinceLevelLoad => time - EngineHost._levelLoadTime;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
 		public static float realtimeSinceStartup => unscaledTime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime => time;
-		public static float fixedUnscaledTime => unscaledTime;
 	}
 
 	public static class EngineHost
@@ -54,7 +50,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
 		static readonly List<string> _sceneOrder = new List<string>();
 		static (string name, LoadSceneMode mode)? _pendingScene;
-		internal static float _levelLoadTime;
 		static int _sceneHandle = 1;
 		internal static Scene _activeScene = new Scene(1, "", -1);
 
@@ -132,7 +127,7 @@ namespace UnityEngine
 			foreach (var go in _objects.ToArray()) if (Object.Alive(go) && ReferenceEquals(go._transform._parent, null)) DestroyNow(go);
 			_objects.Clear(); _behaviours.Clear(); _startQueue.Clear(); _coroutines.Clear(); _destroyQueue.Clear(); _invokes.Clear(); _nextFrame.Clear();
 			_scenes.Clear(); _sceneOrder.Clear(); _pendingScene = null; _activeScene = new Scene(++_sceneHandle, "", -1);
-			Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0; Time.frameCount = 0; Time.timeScale = 1; _levelLoadTime = 0;
+			Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0; Time.frameCount = 0; Time.timeScale = 1;
 			QuitRequested = false;
 			Application.ClearLogHandlers();
 			PlayerPrefs.Unload();
@@ -157,7 +152,6 @@ namespace UnityEngine
 				foreach (var go in _objects.ToArray())
 					if (Object.Alive(go) && ReferenceEquals(go._transform._parent, null) && !go._dontDestroy) DestroyNow(go);
 			var scene = new Scene(++_sceneHandle, name, SceneIndex(name));
-			if (mode == LoadSceneMode.Single) { _activeScene = scene; _levelLoadTime = Time.time; }
 			var prev = _activeScene; _activeScene = scene;
 			Guard(build);
 			if (mode == LoadSceneMode.Additive) _activeScene = prev;

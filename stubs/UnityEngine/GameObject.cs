@@ -86,7 +86,6 @@ namespace UnityEngine
 			return null;
 		}
 		public Component GetComponent(string type) => _components.FirstOrDefault(c => Alive(c) && c.GetType().Name == type);
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 		public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
 		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 		public Component[] GetComponents(Type type) => _components.Where(c => Alive(c) && type.IsInstanceOfType(c)).ToArray();
@@ -133,9 +132,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => EngineHost.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => EngineHost.LiveObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 	}
 
 	public class Component : Object
@@ -148,7 +144,6 @@ namespace UnityEngine
 		public T GetComponent<T>() => _go.GetComponent<T>();
 		public Component GetComponent(Type type) => _go.GetComponent(type);
 		public Component GetComponent(string type) => _go.GetComponent(type);
-		public bool TryGetComponent<T>(out T component) => _go.TryGetComponent(out component);
 		public T[] GetComponents<T>() => _go.GetComponents<T>();
 		public void GetComponents<T>(List<T> results) => _go.GetComponents(results);
 		public Component[] GetComponents(Type type) => _go.GetComponents(type);

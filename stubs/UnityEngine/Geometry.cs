@@ -20,7 +20,6 @@ namespace UnityEngine
 		public float yMax { get => Math.Max(y, y + height); set => height = value - y; }
 		public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
 		public bool Contains(Vector3 p) => Contains((Vector2)p);
-		public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
 		public static bool operator ==(Rect a, Rect b) => a.Equals(b);
 		public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
 		public bool Equals(Rect o) => x == o.x && y == o.y && width == o.width && height == o.height;
@@ -41,11 +40,7 @@ namespace UnityEngine
 		public void SetMinMax(Vector3 mn, Vector3 mx) { _extents = (mx - mn) * 0.5f; _center = mn + _extents; }
 		public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-		public void Expand(float a) => _extents += new Vector3(a, a, a) * 0.5f;
-		public void Expand(Vector3 a) => _extents += a * 0.5f;
 		public bool Contains(Vector3 p) { var a = min; var b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
-		public bool Intersects(Bounds o) { var a = min; var b = max; var c = o.min; var d = o.max; return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z; }
-		public Vector3 ClosestPoint(Vector3 p) => Vector3.Max(min, Vector3.Min(max, p));
 		public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
 		public static bool operator !=(Bounds a, Bounds b) => !(a == b);
 		public bool Equals(Bounds o) => _center.Equals(o._center) && _extents.Equals(o._extents);
@@ -73,8 +68,6 @@ namespace UnityEngine
 		public Vector3 normal { get => _normal; set => _normal = value; }
 		public float distance { get => _distance; set => _distance = value; }
 		public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(_normal, p) + _distance;
-		public bool GetSide(Vector3 p) => GetDistanceToPoint(p) > 0;
-		public Vector3 ClosestPointOnPlane(Vector3 p) => p - _normal * GetDistanceToPoint(p);
 		public bool Raycast(Ray ray, out float enter)
 		{
 			var vdot = Vector3.Dot(ray.direction, _normal); var ndot = -Vector3.Dot(ray.origin, _normal) - _distance;
@@ -99,6 +92,5 @@ namespace UnityEngine
 			for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) for (int k = 0; k < 4; k++) r[i * 4 + j] += x[i * 4 + k] * y[k * 4 + j];
 			return new Matrix4x4 { m00 = r[0], m01 = r[1], m02 = r[2], m03 = r[3], m10 = r[4], m11 = r[5], m12 = r[6], m13 = r[7], m20 = r[8], m21 = r[9], m22 = r[10], m23 = r[11], m30 = r[12], m31 = r[13], m32 = r[14], m33 = r[15] };
 		}
-		public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
 	}
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		internal bool _awoken, _onEnabled, _started, _startQueued;
 
-		public bool useGUILayout { get; set; } = true;
 		public static void print(object message) => Debug.Log(message);
 
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine, null);
@@ -55,7 +54,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { _seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -97,8 +95,6 @@ namespace UnityEngine
 		Action<AsyncOperation> _completed;
 		public bool isDone { get; private set; }
 		public float progress => isDone ? 1f : 0f;
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 		public event Action<AsyncOperation> completed
 		{
 			add { if (isDone) value(this); else _completed += value; }

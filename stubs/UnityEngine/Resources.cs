@@ -144,10 +144,7 @@ namespace UnityEngine
 		public Object asset => _asset;
 	}
 
-	public class AssetBundleRequest : ResourceRequest
-	{
-		public Object[] allAssets => _asset == null ? new Object[0] : new[] { _asset };
-	}
+	public class AssetBundleRequest : ResourceRequest { }
 
 	public class AssetBundle : Object
 	{

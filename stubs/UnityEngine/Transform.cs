@@ -34,7 +34,6 @@ namespace UnityEngine
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-		public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -48,9 +47,6 @@ namespace UnityEngine
 			return Div(Quaternion.Inverse(_lr) * (v - _lp), _ls);
 		}
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-		public Vector3 TransformVector(Vector3 v) { var r = _lr * Vector3.Scale(_ls, v); return ReferenceEquals(_parent, null) ? r : _parent.TransformVector(r); }
-		public Vector3 InverseTransformVector(Vector3 v) { var r = ReferenceEquals(_parent, null) ? v : _parent.InverseTransformVector(v); return Div(Quaternion.Inverse(_lr) * r, _ls); }
 		static Vector3 Div(Vector3 a, Vector3 s) => new Vector3(s.x == 0 ? 0 : a.x / s.x, s.y == 0 ? 0 : a.y / s.y, s.z == 0 ? 0 : a.z / s.z);
 
 		public void Translate(Vector3 t) => Translate(t, Space.Self);
@@ -156,8 +152,6 @@ namespace UnityEngine
 	{
 		Vector2 _anchorMin = new Vector2(0.5f, 0.5f), _anchorMax = new Vector2(0.5f, 0.5f), _pivot = new Vector2(0.5f, 0.5f), _sizeDelta = new Vector2(100, 100);
 
-		public enum Edge { Left, Right, Top, Bottom }
-		public enum Axis { Horizontal, Vertical }
 
 		internal void CopyRectTo(RectTransform t) { t._anchorMin = _anchorMin; t._anchorMax = _anchorMax; t._pivot = _pivot; t._sizeDelta = _sizeDelta; }
 		Rect ParentRect => _parent is RectTransform p ? p.rect : new Rect(0, 0, 0, 0);
@@ -174,11 +168,6 @@ namespace UnityEngine
 		{
 			get => (Vector2)localPosition - AnchorRef;
 			set { var a = AnchorRef; localPosition = new Vector3(value.x + a.x, value.y + a.y, localPosition.z); }
-		}
-		public Vector3 anchoredPosition3D
-		{
-			get { var a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-			set { anchoredPosition = value; localPosition = new Vector3(localPosition.x, localPosition.y, value.z); }
 		}
 		public Rect rect
 		{
@@ -197,12 +186,6 @@ namespace UnityEngine
 		{
 			get => anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot);
 			set { var o = value - offsetMax; _sizeDelta += o; anchoredPosition += Vector2.Scale(o, _pivot); }
-		}
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			var p = ParentRect.size; var i = (int)axis; var s = _sizeDelta;
-			s[i] = size - p[i] * (_anchorMax[i] - _anchorMin[i]);
-			_sizeDelta = s;
 		}
 		public void GetLocalCorners(Vector3[] corners)
 		{

@@ -42,10 +42,6 @@ namespace UnityEngine
 						using (var resp = await Http.SendAsync(req, _cancel.Token))
 						{
 							_bytes = await resp.Content.ReadAsByteArrayAsync();
-							var rh = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { ["STATUS"] = $"HTTP/1.1 {(int)resp.StatusCode} {resp.ReasonPhrase}" };
-							foreach (var h in resp.Headers) rh[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
-							foreach (var h in resp.Content.Headers) rh[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
-							responseHeaders = rh;
 							if (!resp.IsSuccessStatusCode) _error = $"{(int)resp.StatusCode} {resp.ReasonPhrase}";
 						}
 					}
@@ -61,13 +57,11 @@ namespace UnityEngine
 		public string error => _done ? _error : null;
 		public byte[] bytes => _done ? _bytes ?? new byte[0] : new byte[0];
 		public string text => _done && _bytes != null ? Encoding.UTF8.GetString(_bytes) : "";
-		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 		public Texture2D texture { get { var t = new Texture2D(2, 2); LoadImageIntoTexture(t); return t; } }
 		public void LoadImageIntoTexture(Texture2D tex) { if (!tex.LoadImage(bytes)) { tex.width = 8; tex.height = 8; } }
 		public override bool keepWaiting => !_done;
 		public void Dispose() { if (!_done) _cancel.Cancel(); }
 
 		public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
-		public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
 	}
 }
