@@ -33,11 +33,11 @@ namespace UnityEngine
 		public Transform transform => _transform;
 		public GameObject gameObject => this;
 		public string tag { get; set; } = "Untagged";
+		public bool CompareTag(string t) => tag == t;
 		public int layer { get; set; }
 		public Scene scene => transform.root.gameObject._dontDestroy ? default : transform.root.gameObject._scene;
 		public bool activeSelf => _activeSelf;
 		public bool activeInHierarchy => _activeSelf && !_destroyed && (ReferenceEquals(_transform._parent, null) ? !_asset : _transform._parent._go.activeInHierarchy);
-		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool value)
 		{
@@ -85,20 +85,11 @@ namespace UnityEngine
 			foreach (var c in _components) if (Alive(c) && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type) => _components.FirstOrDefault(c => Alive(c) && c.GetType().Name == type);
 		public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-		public Component[] GetComponents(Type type) => _components.Where(c => Alive(c) && type.IsInstanceOfType(c)).ToArray();
-
-		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-		public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-		public Component GetComponentInChildren(Type type, bool includeInactive) => InChildren(type, includeInactive).FirstOrDefault();
+		internal Component[] GetComponents(Type type) => _components.Where(c => Alive(c) && type.IsInstanceOfType(c)).ToArray();
+		public T GetComponentInChildren<T>() => (T)(object)InChildren(typeof(T), false).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => InChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => InChildren(type, includeInactive).ToArray();
 		IEnumerable<Component> InChildren(Type type, bool includeInactive)
 		{
 			if (!includeInactive && !activeInHierarchy) yield break;
@@ -106,16 +97,11 @@ namespace UnityEngine
 			foreach (var ch in _transform._children.ToArray())
 				foreach (var c in ch._go.InChildren(type, includeInactive)) yield return c;
 		}
-
-		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-		public T GetComponentInParent<T>(bool includeInactive) => (T)(object)InParent(typeof(T), includeInactive).FirstOrDefault();
-		public Component GetComponentInParent(Type type) => InParent(type, false).FirstOrDefault();
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => InParent(typeof(T), includeInactive).Cast<T>().ToArray();
-		IEnumerable<Component> InParent(Type type, bool includeInactive)
+		public T GetComponentInParent<T>()
 		{
 			for (var t = _transform; !ReferenceEquals(t, null); t = t._parent)
-				if (includeInactive || t._go.activeInHierarchy)
-					foreach (var c in t._go.GetComponents(type)) yield return c;
+				if (t._go.activeInHierarchy && t._go.GetComponent(typeof(T)) is Component c) return (T)(object)c;
+			return default;
 		}
 
 		public static GameObject Find(string name)
@@ -143,23 +129,11 @@ namespace UnityEngine
 		public bool CompareTag(string t) => _go.CompareTag(t);
 		public T GetComponent<T>() => _go.GetComponent<T>();
 		public Component GetComponent(Type type) => _go.GetComponent(type);
-		public Component GetComponent(string type) => _go.GetComponent(type);
 		public T[] GetComponents<T>() => _go.GetComponents<T>();
-		public void GetComponents<T>(List<T> results) => _go.GetComponents(results);
-		public Component[] GetComponents(Type type) => _go.GetComponents(type);
 		public T GetComponentInChildren<T>() => _go.GetComponentInChildren<T>();
-		public T GetComponentInChildren<T>(bool includeInactive) => _go.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type type) => _go.GetComponentInChildren(type);
-		public Component GetComponentInChildren(Type type, bool includeInactive) => _go.GetComponentInChildren(type, includeInactive);
 		public T[] GetComponentsInChildren<T>() => _go.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => _go.GetComponentsInChildren<T>(includeInactive);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => _go.GetComponentsInChildren(includeInactive, results);
-		public void GetComponentsInChildren<T>(List<T> results) => _go.GetComponentsInChildren(results);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => _go.GetComponentsInChildren(type, includeInactive);
 		public T GetComponentInParent<T>() => _go.GetComponentInParent<T>();
-		public T GetComponentInParent<T>(bool includeInactive) => _go.GetComponentInParent<T>(includeInactive);
-		public Component GetComponentInParent(Type type) => _go.GetComponentInParent(type);
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => _go.GetComponentsInParent<T>(includeInactive);
 	}
 
 	public class Behaviour : Component
