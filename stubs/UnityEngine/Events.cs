@@ -6,17 +6,14 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     public abstract class UnityEventBase
     {
-        internal readonly List<Delegate> listeners = new List<Delegate>();
-        internal void Add(Delegate d) { if (d != null) listeners.Add(d); }
-        internal void Remove(Delegate d) { int i = listeners.LastIndexOf(d); if (i >= 0) listeners.RemoveAt(i); }
+        readonly List<Delegate> listeners = new List<Delegate>();
+        protected void Add(Delegate d) { if (d != null) listeners.Add(d); }
+        protected void Remove(Delegate d) { int i = listeners.LastIndexOf(d); if (i >= 0) listeners.RemoveAt(i); }
+        protected Delegate[] Listeners => listeners.ToArray();
         public void RemoveAllListeners() => listeners.Clear();
-        public int GetPersistentEventCount() => 0;
-        internal Delegate[] Snapshot() => listeners.ToArray();
     }
 
     [Serializable]
@@ -24,7 +21,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) => Add(call);
         public void RemoveListener(UnityAction call) => Remove(call);
-        public void Invoke() { foreach (UnityAction d in Snapshot()) d(); }
+        public void Invoke() { foreach (UnityAction d in Listeners) d(); }
     }
 
     [Serializable]
@@ -32,14 +29,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
         public void RemoveListener(UnityAction<T0> call) => Remove(call);
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> d in Snapshot()) d(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> d in Snapshot()) d(arg0, arg1); }
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> d in Listeners) d(arg0); }
     }
 }
