@@ -113,7 +113,7 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; name = source.name; CopyPropertiesFromMaterial(source); }
+        public Material(Material source) { if (source == null) return; shader = source.shader; name = source.name; CopyPropertiesFromMaterial(source); }
         public Shader shader { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Vector2 mainTextureOffset { get; set; }
