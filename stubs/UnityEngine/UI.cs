@@ -208,6 +208,7 @@ namespace UnityEngine.UI
         Vector2 Position { set { if (pos == value) return; pos = value; onValueChanged.Invoke(pos); } }
         public float horizontalNormalizedPosition { get => pos.x; set => Position = new Vector2(value, pos.y); }
         public float verticalNormalizedPosition { get => pos.y; set => Position = new Vector2(pos.x, value); }
+        public void StopMovement() => velocity = Vector2.zero;
         public virtual void OnInitializePotentialDrag(PointerEventData eventData) => velocity = Vector2.zero;
         public virtual void OnBeginDrag(PointerEventData eventData) { }
         public virtual void OnDrag(PointerEventData eventData) { }
