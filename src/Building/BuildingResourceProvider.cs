@@ -19,7 +19,6 @@ using BoardKings.Utils;
 using BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals;
 using MideRel.Configuration.Interfaces;
 using MideRel.Logs;
-using MideRel.TimeConvert;
 using MideRel.Utils;
 using RSG;
 using UnityEngine;
@@ -244,13 +243,13 @@ namespace BoardKings.Building
                 else
                 {
                     var exception = new Exception("loaded building resource not provided");
-                    JellyLog.Log(FAILED_TO_LOAD_BUILDING, LogLevelType.Error, exception.Message);
+                    JalsaVio.Log(FAILED_TO_LOAD_BUILDING, LogLevelType.Error, exception.Message);
                     resultPromise.Reject(exception);
                 }
             });
             promise.Catch(exception =>
             {
-                JellyLog.Log(FAILED_TO_LOAD_BUILDING, LogLevelType.Error, exception.Message);
+                JalsaVio.Log(FAILED_TO_LOAD_BUILDING, LogLevelType.Error, exception.Message);
                 resultPromise.Reject(exception);
             });
 

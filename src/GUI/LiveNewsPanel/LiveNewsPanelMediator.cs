@@ -1,4 +1,5 @@
 using BoardKings.GUI.LiveNewsPanel.Signals;
+using BoardKings.GUI.MainButton;
 using BoardKings.GUI.MainButton.Signals;
 using BoardKings.GUI.MainMenu.Signals;
 using BoardKings.GUI.News.Signals;
@@ -24,7 +25,7 @@ namespace BoardKings.GUI.LiveNewsPanel
 		[Inject]
 		public IBKLoggingService BKLoggingService { get; set; }
 
-		private IValraLin Logger
+		private IJellyLogger Logger
 		{
 			get { return BKLoggingService.GetLogger(GetType().Name); }
 		}
