@@ -13,6 +13,26 @@ namespace BoardKings.Building
         Gatcha,
         TownHall,
         CarrotKing,
-        Empty
+        Empty,
+        Babel,
+        Condo1,
+        Condo3,
+        Condo4,
+        Condo5_BayView,
+        Condo9,
+        GasStation2x2_V2,
+        Heli2x2_V4,
+        Hospital,
+        LandingTile,
+        None,
+        Park,
+        Park2x2_V2,
+        PermanentTownhall,
+        SkatePark,
+        Tile,
+        TrainStation,
+        Work1,
+        Work13,
+        Work5
     }
 }

@@ -1,4 +1,3 @@
-using BoardKings.Pause;
 using MideRel.Logs;
 using MideRel.SaveManger;
 

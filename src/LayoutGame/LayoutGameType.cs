@@ -7,6 +7,7 @@ namespace BoardKings.LayoutGame
     public enum LayoutGameType
     {
         ChooseOne,
-        HitOrMiss
+        HitOrMiss,
+        Slider
     }
 }

@@ -26,6 +26,8 @@ namespace BoardKings.Player
         /// <summary>
         /// Highest bit used is 15; new flags go from bit 16.
         /// </summary>
-        AbleToStartParty = 1 << 15
+        AbleToStartParty = 1 << 15,
+        IsInMinigame = 1 << 16,
+        PartyPending = 1 << 17
     }
 }

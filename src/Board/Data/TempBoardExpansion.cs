@@ -8,6 +8,16 @@ namespace BoardKings.Board.Data {
         public byte? MinBuildingLevel { get; set; }
         public bool HasDistricts { get; set; }
 
+        public TempBoardExpansion() {
+        }
+
+        public TempBoardExpansion(string boardId, int numberOfTiles, BuildingType[] addedBuildings, byte[] tileToBuildingMap) {
+            BoardId = boardId;
+            NumberOfTiles = (byte) numberOfTiles;
+            AddedBuildings = addedBuildings;
+            TileToBuildingMap = tileToBuildingMap;
+        }
+
         /// <summary>
         /// A tile counts as part of a 2x2 building when a neighbouring tile maps to the same
         /// building. The map is treated as a loop, so tile 0 checks the last tile too.

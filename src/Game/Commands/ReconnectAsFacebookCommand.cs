@@ -1,7 +1,6 @@
 using strange.extensions.command.impl;
 using UnityEngine;
 using BoardKings.External.Facebook;
-using BoardKings.CachedData;
 using BoardKings.Game.Signals;
 
 namespace BoardKings.Game.Commands

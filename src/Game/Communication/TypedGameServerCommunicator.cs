@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using BoardKings.Google.Analytics;
 using MideRel.Extensions;
 using MideRel.ServerComms.GameServerComms;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BoardKings.Building;
-using BoardKings.COSTUMING;
 using BoardKings.Game.EngageButton;
 using BoardKings.Game.Layers;
 using BoardKings.Player;

@@ -3,12 +3,8 @@ using BoardKings.EngageButton;
 using BoardKings.Player;
 using BoardKings.Timing.Timer;
 using Assets.Scripts.Utils.GUI;
-using BoardKings.Clients;
 using UnityEngine;
-using Assets.Scripts.Utils.Extensions;
 using MideRel.Extensions;
-using Services.Animations.Feedback;
-using Services.SFX;
 using strange.extensions.mediation.impl;
 
 namespace BoardKings.Game.EngageButton

@@ -3,7 +3,6 @@ using BoardKings.Game.Communication;
 using BoardKings.Game.StartupSequence.Commands;
 using MideRel.Extensions;
 using strange.extensions.signal.impl;
-using BoardKings.Update;
 
 namespace BoardKings.Game.Signals
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BoardKings.Game.StartupSequence.Flows.PostLoginActions;
 using strange.extensions.context.api;
 using UnityEngine;
 

@@ -14,6 +14,7 @@ namespace BoardKings.Landmarks.Data
         ReducedStealTimer,
         CopGeneration,
         Tournament,
-        ReducedRepairPrice
+        ReducedRepairPrice,
+        Cards
     }
 }

@@ -14,7 +14,8 @@ namespace BoardKings.Mingleboard.Data
 		Key,
 		Cash,
 		Premium,
-		Empty
+		Empty,
+		GoToJail
 	}
 
 	public enum TravelType : byte

@@ -7,6 +7,14 @@ namespace BoardKings.Path.Data
     {
         None,
         OccupyRisk,
-        DamageRisk
+        DamageRisk,
+        Airplane,
+        Barrier,
+        Chances,
+        Gems,
+        Gift,
+        Jail,
+        Stars,
+        Trap
     }
 }

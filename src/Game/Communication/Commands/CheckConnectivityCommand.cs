@@ -1,13 +1,8 @@
 using BoardKings.Analytics.Events.Preloading;
 using BoardKings.Game.Configuration;
 using BoardKings.Game.StartupSequence.Commands;
-using BoardKings.GUI.Analytics.Signals;
-using BoardKings.GUI.Factories;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
-using BoardKings.GUI.Visuals;
-using BoardKings.LE;
-using BoardKings.Localization;
 using BoardKings.Logs;
 using BoardKings.Utils.DelayDispatch;
 using strange.extensions.command.impl;

@@ -1,6 +1,5 @@
 using System.Collections;
 using BoardKings.Analytics;
-using BoardKings.Utils.Async;
 using BoardKings.Analytics.Events.Preloading;
 using MideRel.SaveManger;
 using MideRel.Utils;
@@ -8,7 +7,6 @@ using strange.extensions.command.impl;
 using BoardKings.RemoteEventService;
 using BoardKings.Board;
 using BoardKings.Game.Communication;
-using BoardKings.Game.Notifications.ReturnReminder;
 using BoardKings.Game.Signals;
 using BoardKings.Player;
 using BoardKings.Game.Session;

@@ -1,6 +1,5 @@
 using BoardKings.Analytics;
 using BoardKings.Game.Communication;
-using DataModels;
 using MideRel.SaveManger;
 using strange.extensions.command.impl;
 

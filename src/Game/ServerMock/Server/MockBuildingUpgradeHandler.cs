@@ -3,10 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Building;
 using BoardKings.Economy;
+using BoardKings.Game.Communication;
 using BoardKings.LevelUp.Communication;
-using BoardKings.Localization.LocalizationData;
+using BoardKings.LoginSettings;
 using BoardKings.Tutorial;
-using BoardKings.Unit.Data;
+using MideRel.Configuration.Interfaces;
 using MideRel.Extensions;
 using RSG;
 using UnityEngine;
@@ -16,6 +17,7 @@ namespace BoardKings.Game.ServerMock.Server
 	public class MockBuildingUpgradeHandler
 	{
 		private const int NEXT_BUNNY_SCORE_AFTER_UPGRADE = 300;
+		private const float PREMIUM_EXCHANGE_RATIO = 100f;
 
 		/// <summary>
 		/// Converts the first CityUpgrade quest to a NewLayout quest, or adds a NewLayout quest if
@@ -94,6 +96,97 @@ namespace BoardKings.Game.ServerMock.Server
 				idealTileCount++;
 
 			}
+		}
+
+		/// <summary>
+		/// Buys the quest of the requested building: the price is paid in keys, a shortfall in gems; the building gains
+		/// a level (or is repaired), the player gains score, and the quest list is topped up.
+		/// </summary>
+		public static ServerResponseBuildingUpgrade HandleMockUpgrade(MockServerPlayerData playerData, ServerRequestBuildingUpgrade request,
+			LoginSettingsData loginSettings, IConfigurationManager configurationManager, List<BuildingUpgradeData> newQuests = null,
+			bool useUnlockThemes = true)
+		{
+			var quest = playerData.CurrentQuests == null ? null
+				: playerData.CurrentQuests.Find(q => q.BuildingIndexToUpgrade == request.BuildingIndexToUpgrade);
+			if (quest == null || request.BuildingIndexToUpgrade >= playerData.BoardData.Buildings.Count)
+			{
+				return new ServerResponseBuildingUpgrade { Result = ServerResponseStatusType.InvalidRequest };
+			}
+
+			BKResource price = quest.DiscountedPrice ?? quest.Price;
+			BKResource resources = playerData.PlayerData.Resources;
+			if (resources.Keys >= price.Keys)
+			{
+				resources.Keys -= price.Keys;
+			}
+			else
+			{
+				int missingGems = GetMissingGems(resources.Keys, price.Keys, PREMIUM_EXCHANGE_RATIO);
+				if (resources.PremiumCurrency < missingGems + price.PremiumCurrency)
+				{
+					return new ServerResponseBuildingUpgrade
+					{
+						Result = ServerResponseStatusType.NotEnoughResources,
+						CurrentResources = playerData.PlayerData.Resources
+					};
+				}
+				resources.Keys = 0;
+				resources.PremiumCurrency -= missingGems;
+			}
+			resources.PremiumCurrency -= price.PremiumCurrency;
+			playerData.PlayerData.Resources = resources;
+
+			var building = playerData.BoardData.Buildings[request.BuildingIndexToUpgrade];
+			if (building.IsDamaged)
+			{
+				building.IsDamaged = false;
+			}
+			else
+			{
+				building.Level++;
+				building.LogicalLevel = building.Level;
+				building.HighestLevel = Math.Max(building.HighestLevel, building.Level);
+				playerData.PlayerData.Score += loginSettings.BaseBuildingScore;
+			}
+
+			playerData.CurrentQuests.Remove(quest);
+			playerData.CompletedQuests++;
+			if (newQuests != null)
+			{
+				playerData.CurrentQuests.AddRange(newQuests);
+			}
+			else
+			{
+				MockQuestGenerator.CreateMockQuestForMockPlayer(playerData);
+			}
+
+			List<byte> themeSelection = useUnlockThemes ? GetLockedThemes(playerData, loginSettings) : null;
+			playerData.SavePlayerData();
+
+			return new ServerResponseBuildingUpgrade
+			{
+				Result = ServerResponseStatusType.OK,
+				CurrentResources = playerData.PlayerData.Resources,
+				NewBuildingData = building.Clone(),
+				BuildingIndex = request.BuildingIndexToUpgrade,
+				NewQuests = playerData.CurrentQuests,
+				LocalQuestItemTiles = playerData.LocalLayoutQuestTiles,
+				Score = playerData.PlayerData.Score,
+				PLevel = playerData.BoardData.PLevel,
+				MaxEnergy = playerData.PlayerData.MaxEnergy,
+				ThemeSelectionList = themeSelection,
+				CurrentSkinId = themeSelection == null ? null : GetCurrentSkinId(themeSelection),
+				NextBunnyScore = playerData.PlayerData.Score + NEXT_BUNNY_SCORE_AFTER_UPGRADE
+			};
+		}
+
+		/// <summary>
+		/// The enabled board skins the player does not own yet.
+		/// </summary>
+		private static List<byte> GetLockedThemes(MockServerPlayerData playerData, LoginSettingsData loginSettings)
+		{
+			var ownedSkins = playerData.PlayerMetaData.AvailableBoardSkins ?? new List<int>();
+			return (loginSettings.EnabledBoardSkins ?? new byte[0]).Where(skin => !ownedSkins.Contains(skin)).ToList();
 		}
 
 		private static byte? GetCurrentSkinId(List<byte> unlockedThemes)

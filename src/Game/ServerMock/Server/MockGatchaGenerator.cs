@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Economy;
 using BoardKings.Gatcha;
-using BoardKings.GridSystem;
 using UnityEngine;
 
 namespace BoardKings.Game.ServerMock.Server

@@ -51,8 +51,6 @@ using BoardKings.Twitter;
 using BoardKings.Twitter.Communication;
 using BoardKings.VideoReward.Communication;
 using BoardKings.Scripts.Utils;
-using BoardKings.Game.ServerMock.Communication;
-using BoardKings.LayoutGame.Mock;
 using BoardKings.Themes;
 using BoardKings.Themes.Communication;
 using BoardKings.Themes.ContentData;

@@ -6,7 +6,6 @@ using BoardKings.Economy;
 using BoardKings.Game.Communication.Server;
 using BoardKings.LevelUp.Communication;
 using BoardKings.LoginSettings;
-using BoardKings.Game.UI.Battle;
 using BoardKings.Quests;
 using BoardKings.Game.ServerMock.Server.Utils;
 using BoardKings.Player;

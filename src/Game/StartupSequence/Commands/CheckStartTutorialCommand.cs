@@ -12,7 +12,6 @@ using BoardKings.Player;
 using BoardKings.Quests;
 using BoardKings.Tutorial;
 using BoardKings.Tutorial.Communication.Requests;
-using BoardKings.Tutorial.Communication.Responses;
 using BoardKings.Tutorial.Server;
 using BoardKings.Tutorial.Signals;
 using MideRel.ClientAssets;

@@ -24,7 +24,6 @@ namespace BoardKings.Game.StartupSequence.Commands
     using GameCamera;
     using GameSettings;
     using Gatcha;
-    using GeoServices;
     using GUI.Leaderboard.Communication;
     using GUI.News.Signals;
     using GUI.Popup;
@@ -43,11 +42,9 @@ namespace BoardKings.Game.StartupSequence.Commands
     using Occupy;
     using PartyMode;
     using Player;
-    using Player.Policy;
     using Player.Signals;
     using Police;
     using Population;
-    using Preloading;
     using Progression;
     using Promotion;
     using Quests;
@@ -79,7 +76,6 @@ namespace BoardKings.Game.StartupSequence.Commands
 
     using strange.extensions.signal.api;
 
-    using bk.layouts;
     using Game.StartupSequence.Signals;
 
     /// <summary>

@@ -4,7 +4,6 @@ using BoardKings.Analytics;
 using BoardKings.Analytics.Events.Preloading;
 using BoardKings.Building.BuildingLoader.AssetBundles;
 using BoardKings.Building.BuildingLoader.ProxyCached;
-using BoardKings.Configuration;
 using BoardKings.External.Facebook;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Communication.Server;
