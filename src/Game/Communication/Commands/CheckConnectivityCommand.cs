@@ -6,7 +6,6 @@ using BoardKings.GUI.Popup.Signals;
 using BoardKings.Logs;
 using BoardKings.Utils.DelayDispatch;
 using strange.extensions.command.impl;
-using MideRel.Localization.Interfaces;
 using MideRel.Logs;
 using UnityEngine;
 

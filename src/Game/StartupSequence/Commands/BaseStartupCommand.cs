@@ -15,16 +15,12 @@ using BoardKings.Logs;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
 using BoardKings.StartupSequence.Commands;
-using MideRel.ClientAssets;
 using MideRel.Configuration.Interfaces;
-using MideRel.Database.Interfaces;
 using MideRel.Extensions;
 using MideRel.Facebook.DataTypes.Json;
 using MideRel.Logs;
 using MideRel.SaveManger;
 using MideRel.ServerComms.Interfaces;
-using MideRel.Thread;
-using MideRel.Unity.Asset.Interfaces;
 using strange.extensions.command.impl;
 using UnityEngine;
 
