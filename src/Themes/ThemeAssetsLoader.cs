@@ -312,7 +312,7 @@ namespace BoardKings.Themes
             var themeId = InventoryData.GetThemeData(themeName).ThemeId;
             var themeSourceType = _provider.GetThemeSourceType(themeId);
 
-            if (themeSourceType == ThemeSourceTypeEnum.LocalBundle)
+            if (themeSourceType == ThemeAssetsSourceType.AssetBundle)
             {
                 return LoadFromAssetBundle<T>(themeName, resourceName);
             }
@@ -325,7 +325,7 @@ namespace BoardKings.Themes
             var themeId = InventoryData.GetThemeData(themeName).ThemeId;
             var themeSourceType = _provider.GetThemeSourceType(themeId);
 
-            if (themeSourceType == ThemeSourceTypeEnum.LocalBundle)
+            if (themeSourceType == ThemeAssetsSourceType.AssetBundle)
             {
                 yield return LoadFromAssetBundleAsync<T>(themeName, resourceName, doneAction);
             }

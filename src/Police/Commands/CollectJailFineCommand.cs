@@ -72,7 +72,7 @@ namespace BoardKings.Police.Commands
 
         private void ReportToAnalytics(ServerResponseCollectJailFine serverResponseCollectJailFine)
         {
-            IReadOnlyList<BKResourceData> gainedJailFineResourceTypes =
+            long gainedJailFineResourceTypes =
                 serverResponseCollectJailFine.GainedJailFineResources.Keys;
             // Reports only which resource types were gained; amounts go to session earnings below.
             var analyticsEvent = new BKAnalyticsEventCollectFine(gainedJailFineResourceTypes);
