@@ -1,7 +1,6 @@
 using BoardKings.MultiplierEffects;
 using BoardKings.Shop;
 using BoardKings.Economy;
-using MideRel.Product;
 
 
 namespace BoardKings.Navigation
