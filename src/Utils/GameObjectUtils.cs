@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 namespace BoardKings.Utils
@@ -37,6 +38,17 @@ namespace BoardKings.Utils
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Runs the action on every component of type T in the hierarchy, inactive ones included.
+        /// </summary>
+        public static void ApplyActionOnAllChildren<T>(this GameObject gameObject, Action<T> action) where T : Component
+        {
+            foreach (T child in gameObject.GetComponentsInChildren<T>(true))
+            {
+                action(child);
+            }
         }
     }
 }

@@ -73,7 +73,7 @@ namespace BoardKings.Utils
         /// Null, empty or unparsable input returns defaultValue, e.g. "12a" or
         /// "99999999999999999999", which overflows a long.
         /// </summary>
-        public static long? LongOrDefaultValue(this string str, long? defaultValue)
+        public static long? LongOrDefaultValue(this string str, long? defaultValue = null)
         {
             if (str.IsNullOrEmpty())
             {
@@ -87,7 +87,7 @@ namespace BoardKings.Utils
         /// <summary>
         /// Same rules as the long version; "3000000000" is past int range and returns defaultValue.
         /// </summary>
-        public static int? IntOrDefaultValue(this string str, int? defaultValue)
+        public static int? IntOrDefaultValue(this string str, int? defaultValue = null)
         {
             if (str.IsNullOrEmpty())
             {

@@ -13,5 +13,10 @@ namespace BoardKings.Utils
             text.text = StringFormattingUtils.GetNumberDisplay(number, displayType, withPostfix);
             text.color = NumberUtils.DescriptionTypeForNumber(number).NumberColor(defaultColor);
         }
+    
+        public static void DisplayShortSuffixedNumberForText(this Text text, long number, Color defaultColor)
+        {
+            DisplayNumberForText(text, number, NumberDisplayType.Short, true, defaultColor);
+        }
     }
 }

@@ -1,10 +1,8 @@
 using BoardKings.Audio.SFX;
 using BoardKings.EngageButton;
-using BoardKings.EngageButton.Proxy;
 using BoardKings.Gatcha;
 using BoardKings.Gatcha.Signals;
 using BoardKings.GUI.MainPanel.Signals;
-using BoardKings.GUI.ToastMessaging;
 using BoardKings.Back;
 using BoardKings.MiniGames.EngageButton;
 using BoardKings.Music;

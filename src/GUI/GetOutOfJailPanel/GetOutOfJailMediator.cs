@@ -1,9 +1,6 @@
 using BoardKings.Audio.SFX;
 using BoardKings.Economy;
 using BoardKings.GameCamera;
-using BoardKings.GUI.Borders;
-using BoardKings.GUI.Borders.Signals;
-using BoardKings.GUI.CameraFocus;
 using BoardKings.GUI.MainPanel.Signals;
 using BoardKings.Jail;
 using BoardKings.Player;
@@ -16,12 +13,10 @@ using BoardKings.Logs;
 using BoardKings.Game.DisplayManager;
 using BoardKings.Utils.StrangeIOC;
 using BoardKings.Analytics.Events;
-using BoardKings.Game.Models;
 using BoardKings.Utils.DelayDispatch;
 using BoardKings.Utils;
 using BoardKings.Board;
 using BoardKings.Game.Communication;
-using BoardKings.GameCamera.Signals;
 
 namespace BoardKings.GUI.GetOutOfJailPanel
 {
@@ -131,7 +126,7 @@ namespace BoardKings.GUI.GetOutOfJailPanel
 						// the cash-out sequence.
 						GameCameraService.ResetCameraToDefaultFinished.AddOnce(() =>
 						{
-							SetMainUIVisibilitySignal.Dispatch(new SetMainUIVisibilitySignalContext(canvasShown: true, showCashOutSequence: true, showButtons: true));
+							SetMainUIVisibilitySignal.Dispatch(new SetMainUIVisibilitySignalContext(true));
 						});
 					});
 				}

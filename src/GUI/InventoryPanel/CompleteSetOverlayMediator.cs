@@ -1,14 +1,12 @@
 using BoardKings.Analytics;
 using BoardKings.Game.Communication;
 using BoardKings.Game.DisplayManager;
-using BoardKings.Game.Models;
 using BoardKings.GUI.InventoryPanel.Signals;
 using BoardKings.GUI.Overlay;
 using BoardKings.GUI.OverlayPopup;
 using BoardKings.Gatcha;
 using BoardKings.Inventory;
 using BoardKings.Player;
-using BoardKings.Settings.Models;
 using BoardKings.Themes;
 using BoardKings.Themes.Signals;
 using BoardKings.Utils.DelayDispatch;

@@ -2,7 +2,6 @@ namespace BoardKings.GUI.Leaderboard
 {
     using BoardKings.Logs;
     using BoardKings.Player;
-    using global::Utils.Extensions;
     using MideRel.Extensions;
     using MideRel.Logs;
     using System.Collections.Generic;

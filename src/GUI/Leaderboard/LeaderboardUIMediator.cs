@@ -15,7 +15,6 @@ namespace BoardKings.GUI.Leaderboard
     using Player;
     using Player.Profile;
     using Player.Signals;
-    using global::Utils.Extensions;
     using BoardKings.Utils.StrangeIOC;
     using Services;
     using System.Collections.Generic;

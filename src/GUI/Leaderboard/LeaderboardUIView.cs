@@ -1,6 +1,5 @@
 namespace BoardKings.GUI.Leaderboard
 {
-    using Utils.Extensions;
     using global::Utils.GUI;
     using MideRel.Extensions;
     using PlayerList;

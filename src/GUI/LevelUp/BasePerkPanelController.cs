@@ -4,7 +4,7 @@ namespace BoardKings.GUI.LevelUp
     using BoardKings.LevelUp.Communication;
     using UnityEngine;
     using UnityEngine.UI;
-    using Utils;
+    using BoardKings.Utils;
 
     /// <summary>
     /// Base for level-up perk panels; subclasses fill in the content and the click handling.

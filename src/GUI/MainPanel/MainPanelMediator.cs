@@ -57,7 +57,6 @@ using BoardKings.Tutorial;
 using BoardKings.Utils.DelayDispatch;
 using BoardKings.Utils.StrangeIoc;
 using BoardKings.GameCamera;
-using Game.CurrentEvent.Signals;
 using MideRel.Extensions;
 using MideRel.Logs;
 using RSG;

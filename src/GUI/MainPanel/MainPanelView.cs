@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using BoardKings.CollectionGame;
 using BoardKings.Economy;
 using BoardKings.Effects;
 using BoardKings.EngageButton;

@@ -2,7 +2,6 @@ namespace BoardKings.GUI.News
 {
 	using GUI.SidePanel;
 	using GUI.SidePanel.Signals;
-	using patcher;
 	using Player.Profile;
 	using strange.extensions.mediation.impl;
 	using UnityEngine;

@@ -1,8 +1,8 @@
 namespace BoardKings.GUI.Overlay
 {
     using System;
-    using patcher;
     using BoardKings.Logs;
+    using MideRel.Extensions;
     using MideRel.Logs;
     using UnityEngine;
     using BoardKings.Utils;

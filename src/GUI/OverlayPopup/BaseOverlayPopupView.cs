@@ -1,6 +1,5 @@
 namespace BoardKings.GUI.OverlayPopup
 {
-    using patcher;
     using strange.extensions.mediation.impl;
     using strange.extensions.signal.impl;
     using UnityEngine;

@@ -1,7 +1,5 @@
 using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
-using BoardKings.Configuration;
-using BoardKings.ExternalContent;
 using BoardKings.External.Facebook;
 using BoardKings.GUI.Overlay;
 using BoardKings.Player;

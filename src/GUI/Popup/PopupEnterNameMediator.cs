@@ -3,13 +3,9 @@ using System.Collections;
 using System.Text.RegularExpressions;
 using MideRel.Extensions;
 
-using BoardKings.Configuration;
 using BoardKings.Game;
-using BoardKings.Game.Avatar;
-using BoardKings.Game.Avatar.Editor.Model;
 using BoardKings.GameSettings;
 using BoardKings.Game.Session;
-using BoardKings.Game.Sound;
 using BoardKings.Game.StartupSequence.Context;
 using BoardKings.Player;
 using BoardKings.Tutorial;

@@ -2,7 +2,6 @@ using strange.extensions.signal.impl;
 using UnityEngine;
 
 using BoardKings.Analytics;
-using BoardKings.Logs.Events;
 using BoardKings.Services;
 
 namespace BoardKings.GUI.Popup

@@ -1,6 +1,4 @@
-using BoardKings.ExternalContent;
 using BoardKings.Player;
-using BoardKings.Player.Events;
 using BoardKings.Services;
 
 namespace BoardKings.GUI.Popup

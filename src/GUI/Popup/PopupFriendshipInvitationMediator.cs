@@ -1,5 +1,3 @@
-using BoardKings.Configuration;
-using BoardKings.ExternalContent;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
 using UnityEngine;

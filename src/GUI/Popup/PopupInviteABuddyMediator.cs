@@ -1,5 +1,4 @@
 using BoardKings.Analytics.Events;
-using BoardKings.Configuration;
 using BoardKings.Game.Session;
 using BoardKings.GameSettings;
 using BoardKings.LoginSettings;

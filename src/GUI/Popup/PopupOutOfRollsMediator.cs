@@ -6,7 +6,6 @@ using BoardKings.Economy;
 using BoardKings.GUI.Overlay;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.GUI.Popup.Signals;
-using BoardKings.Localization;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
 using BoardKings.Services;

@@ -1,6 +1,5 @@
 using BoardKings.Analytics.Events;
 using BoardKings.Navigation;
-using BoardKings.Services.Signals;
 using BoardKings.VideoReward;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
 using System;
 using BoardKings.Navigation;
-using BoardKings.Services.Signals;
-using BoardKings.Utils.Constants;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,14 +1,10 @@
-using BoardKings.Analytics.Reporters.Interfaces;
-using BoardKings.External.Facebook.Connection;
 using BoardKings.External.Facebook.Signals;
 using BoardKings.Game;
 using BoardKings.Game.Signals;
 using BoardKings.Utils;
 using MideRel.Logs;
 using MideRel.MVCS.Broadcaster.Services.Interfaces;
-using BoardKings.Global.Interfaces;
 using BoardKings.Navigation;
-using BoardKings.Navigation.Data;
 using strange.extensions.promise.api;
 using System;
 using Object = UnityEngine.Object;

@@ -30,7 +30,6 @@ using MideRel.Logs;
 using RSG;
 using UnityEngine;
 using strange.extensions.context.api;
-using BoardKings.Utils.Constants;
 using BoardKings.GUI.BottomPanel;
 using BoardKings.GUI.BottomPanel.Signals;
 

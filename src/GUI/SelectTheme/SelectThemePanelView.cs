@@ -4,7 +4,6 @@ using BoardKings.Gatcha;
 using BoardKings.GUI.OverlayPopup;
 using BoardKings.Inventory;
 using BoardKings.Scriptables;
-using BoardKings.UI.Image;
 using BoardKings.Utils;
 using BoardKings.Utils.Animation;
 using BoardKings.Utils.DelayDispatch;

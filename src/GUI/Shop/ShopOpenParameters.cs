@@ -8,7 +8,7 @@ namespace BoardKings.GUI.Shop
     /// </summary>
     public class ShopOpenParameters
     {
-        public ShopOpenParameters(PurchaseTriggerType purchaseTriggerType, ShopSectionType sectionItemType)
+        public ShopOpenParameters(PurchaseTriggerType purchaseTriggerType, ShopSectionType sectionItemType = ShopSectionType.Beggining)
         {
             PurchaseTriggerType = purchaseTriggerType;
             SectionItemType = sectionItemType;

@@ -1,5 +1,4 @@
 using System.Linq;
-using BKServerCommunication;
 using BoardKings.Utils.StrangeIOC;
 using UnityEngine;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using BoardKings.Audio.SFX.Data;
 using BoardKings.Economy;
 using BoardKings.Game.DisplayManager;
 using BoardKings.LoginSettings;
@@ -10,7 +9,6 @@ using BoardKings.Player.Profile;
 using BoardKings.Services;
 using BoardKings.Steal;
 using BoardKings.Steal.Signals;
-using BoardKings.Steal.Wrappers;
 using BoardKings.Themes;
 using BoardKings.Types;
 using BoardKings.Utils.DelayDispatch;

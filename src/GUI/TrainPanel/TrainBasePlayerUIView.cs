@@ -3,7 +3,6 @@ using BoardKings.Player;
 using BoardKings.Player.Profile;
 using BoardKings.GUI.TrainPanel.PlayerList;
 using BoardKings.GUI.TrainPanel.Signals;
-using BoardKings.GUI.Mingle.Data;
 using BoardKings.Utils;
 using UnityEngine;
 using UnityEngine.UI;

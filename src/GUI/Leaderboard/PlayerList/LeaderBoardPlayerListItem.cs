@@ -6,7 +6,7 @@ namespace BoardKings.GUI.Leaderboard.PlayerList
     using MideRel.UI.DynamicScrollList;
     using UnityEngine;
     using UnityEngine.UI;
-    using Utils;
+    using BoardKings.Utils;
     using System;
 
     /// <summary>

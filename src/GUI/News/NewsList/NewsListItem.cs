@@ -1,8 +1,6 @@
 namespace BoardKings.GUI.News.NewsList
 {	
 	using System.Linq;
-	using BoardKings.Data.GameConstants;
-	using GUI.Avatar;
 	using GUI.Base;
 	using GUI.Popup;
 	using DataObjects.Player.Data.News;

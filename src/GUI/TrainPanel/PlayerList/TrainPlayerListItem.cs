@@ -1,6 +1,4 @@
 using System;
-using BoardKings.Game.LevelMap;
-using BoardKings.GUI.ItemsPanel.ModalView;
 using BoardKings.GUI.TrainPanel.Signals;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Player;

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using BoardKings.Game.Session;
-using BoardKings.GUI.ItemsPanel.ModalView;
 using BoardKings.GUI.TrainPanel.Signals;
 using BoardKings.LoginSettings;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Player;
-using BoardKings.Player.FriendService;
 using BoardKings.Player.Profile;
 using BoardKings.Timing;
 using BoardKings.Timing.Timer;
