@@ -1,6 +1,5 @@
 using System;
 using strange.extensions.signal.impl;
-using UnityEngine;
 
 namespace BoardKings.Tournament.Communication.Signals
 {
@@ -16,11 +15,4 @@ namespace BoardKings.Tournament.Communication.Signals
     public class TournamentPrizeCollectClosedSignal : Signal { }
 
     public class TournamentScoreEarnedSignal : Signal<TournamentScoreEarnedSignalContext> { }
-
-    public class TournamentScoreEarnedSignalContext
-    {
-        public long ScoreDelta { get; set; }
-        public long Score { get; set; }
-        public Vector3 EventLocation { get; set; }
-    }
 }
