@@ -12,7 +12,7 @@ namespace BoardKings.Utils
         /// Checks Energy, then Keys, then Premium; the first positive amount wins. All zero gives
         /// Keys.
         /// </summary>
-        public static PurchaseItemType GetPurchaseItemType(BKResource prize)
+        public static PurchaseItemType GetPurchaseItemType(this BKResource prize)
         {
             if (prize.Energy > 0)
             {
@@ -55,7 +55,7 @@ namespace BoardKings.Utils
             return ResourceChangeIndicator.ResourceType.Keys;
         }
 
-        public static ResourceChangeIndicator.ResourceType GetResourceChangeTypeFromPurchaseItemType(PurchaseItemType type)
+        public static ResourceChangeIndicator.ResourceType GetResourceChangeTypeFromPurchaseItemType(this PurchaseItemType type)
         {
             switch (type)
             {
@@ -83,7 +83,7 @@ namespace BoardKings.Utils
         /// we need a simple property that tells you what is BKResource that you're currently using
         /// so we can display the correct widget type etc.
         /// </summary>
-        public static long GetPurchaseItemAmount(BKResource prize)
+        public static long GetPurchaseItemAmount(this BKResource prize)
         {
             if (prize.Energy > 0)
             {
@@ -106,7 +106,7 @@ namespace BoardKings.Utils
         /// <summary>
         /// Same as above, buy for providing the opposite thing.
         /// </summary>
-        public static BKResource GetPurchasedItemResources(PurchaseItemType itemType, long amount)
+        public static BKResource GetPurchasedItemResources(this PurchaseItemType itemType, long amount)
         {
             // Types other than Energy, Keys and Premium give an empty resource.
             var outputResource = new BKResource();

@@ -8,11 +8,11 @@ namespace BoardKings.Utils
         /// <summary>
         /// Ignores a missing object and only changes the active state when it differs.
         /// </summary>
-        public static void SafeSetActive(this GameObject gameObject, bool isOn)
+        public static void SafeSetActive(this GameObject gameObject, bool active)
         {
-            if (gameObject != null && gameObject.activeSelf != isOn)
+            if (gameObject != null && gameObject.activeSelf != active)
             {
-                gameObject.SetActive(isOn);
+                gameObject.SetActive(active);
             }
         }
 

@@ -8,6 +8,10 @@ namespace BoardKings.Utils
 {
     public static class StringFormattingUtils
     {
+        public const int SECONDS_IN_MINUTE = 60;
+        public const int SECONDS_IN_HOUR = 3600;
+        public const int SECONDS_IN_DAY = 86400;
+
         /// <summary>
         /// Default limit for GetCommaShortFormatCash: amounts up to 9,999 show every digit, and
         /// larger amounts take the short suffixed form.
@@ -121,7 +125,7 @@ namespace BoardKings.Utils
             return string.Format(ADDITION_CURRENCY_FORMAT, currency);
         }
 
-        public static string GetAdditionCommaCurrencyText(long currency)
+        public static string GetAdditionCommaCurrencyText(this long currency)
         {
             return string.Format(ADDITION_CURRENCY_FORMAT, GetShortSuffixedNumberDisplay(currency));
         }
@@ -143,7 +147,7 @@ namespace BoardKings.Utils
             return string.Format(COMMA_TYPE_FORMAT, GetShortSuffixedNumberDisplay(currency), GetTypeCurrency(type));
         }
 
-        public static string GetTypeCurrency(PurchaseItemType type)
+        public static string GetTypeCurrency(this PurchaseItemType type)
         {
             // Keys are labelled COINS. Any type not listed falls through to "THINGS".
             switch (type)

@@ -9,6 +9,7 @@ namespace BoardKings.GUI.InventoryPanel
     public enum InventoryElementType
     {
         Avatar,
-        Dice
+        Dice,
+        Avatars = Avatar
     }
 }

@@ -5,9 +5,10 @@ namespace BoardKings.Timing.Timer
     /// <summary>
     /// A timer started by ITimerRunner.FireTimer: it waits its first cycle, then each period when
     /// repeating, and on every tick calls its callback and TimerTickOccured until stopped. The
-    /// runner moves it on with Advance, passing unscaled time when IgnoreTimescale is set.
+    /// runner moves it on with Advance, passing unscaled time when IgnoreTimescale is set. Ticks
+    /// are counted as cycles since the base until ResetCycleCount or ResetBase.
     /// </summary>
-    public class Timer : BaseTimer
+    public class Timer : BaseTimer, ICyclicTimer
     {
         private readonly float _period;
         private readonly Action<BaseTimer> _callback;
@@ -23,6 +24,13 @@ namespace BoardKings.Timing.Timer
         {
             get { return TimeSpan.FromSeconds(Math.Max(0f, _timeToNextTick)); }
         }
+
+        public TimeSpan TimeSinceLastTick
+        {
+            get { return TimeSpan.FromSeconds(Math.Max(0f, _period - _timeToNextTick)); }
+        }
+
+        public int CyclesSinceBase { get; private set; }
 
         public Timer(float time, Action<BaseTimer> callback, bool repeating = false, float firstCycleTime = 0f, bool ignoreTimescale = false)
         {
@@ -53,6 +61,7 @@ namespace BoardKings.Timing.Timer
                 }
                 // A period of zero ticks once per Advance.
                 _timeToNextTick = _period > 0f ? _timeToNextTick + _period : 0f;
+                CyclesSinceBase++;
 
                 if (_callback != null)
                 {
@@ -73,6 +82,21 @@ namespace BoardKings.Timing.Timer
         public void Stop()
         {
             IsRunning = false;
+        }
+
+        public void ResetCycleCount()
+        {
+            CyclesSinceBase = 0;
+        }
+
+        /// <summary>
+        /// Cycles are counted again from the given UTC time: the next tick comes one period after
+        /// it.
+        /// </summary>
+        public void ResetBase(DateTime dateTime)
+        {
+            CyclesSinceBase = 0;
+            _timeToNextTick = _period - (float)(DateTime.UtcNow - dateTime).TotalSeconds;
         }
     }
 }

@@ -100,14 +100,14 @@ namespace BoardKings.GUI.Trial.GlobalChallenge
 
             if (playerData != null)
             {
-                _infoPlayerItem.gameObject.SafeSetActive(isOn: true);
+                _infoPlayerItem.gameObject.SafeSetActive(active: true);
 
                 _infoPlayerItem.SetData(playerData, profilePictureProvider, challengeService, challengeService.TrialVisualConfiguration);
                 _infoPlayerItem.ShowRank(false);
             }
             else
             {
-                _infoPlayerItem.gameObject.SafeSetActive(isOn: false);
+                _infoPlayerItem.gameObject.SafeSetActive(active: false);
             }
         }
 

@@ -7,5 +7,6 @@ namespace BoardKings.GUI.Shop.Communication.ServerObjects {
     BestValue,
     Hot,
     BestSeller,
+    NA = None,
   }
 }

@@ -16,6 +16,7 @@ namespace BoardKings.GUI.Shop.Communication.Signals {
     Board,
     StarterPack,
     OneClickBuyRolls,
-    NavigationButton
+    NavigationButton,
+    Special_Offer
   }
 }
