@@ -2,6 +2,7 @@ using System.ComponentModel.Design;
 using BoardKings.Economy;
 using BoardKings.GUI;
 using BoardKings.Player;
+using ResourceChangeIndicator = BoardKings.GUI.ResourceChangeIndicator;
 using UnityEngine;
 
 namespace BoardKings.Utils
