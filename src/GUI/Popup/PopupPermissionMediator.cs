@@ -3,7 +3,6 @@ using BoardKings.Game;
 using BoardKings.Game.Signals;
 using BoardKings.Utils;
 using MideRel.Logs;
-using MideRel.MVCS.Broadcaster.Services.Interfaces;
 using BoardKings.Navigation;
 using strange.extensions.promise.api;
 using System;
