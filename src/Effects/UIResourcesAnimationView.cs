@@ -58,16 +58,16 @@ namespace BoardKings.Effects
 
 		[PostConstruct]
 		public void Initialize() {
-			_diceResourcePool = CreatePool(GUI.ResourceChangeIndicator.ResourceType.Energy);
-			_coinResourcePool = CreatePool(GUI.ResourceChangeIndicator.ResourceType.Keys);
-			_gemResourcePool = CreatePool(GUI.ResourceChangeIndicator.ResourceType.Gems);
-			_themeResourcePool = CreatePool(GUI.ResourceChangeIndicator.ResourceType.Theme);
+			_diceResourcePool = CreatePool(BoardKings.GUI.ResourceChangeIndicator.ResourceType.Energy);
+			_coinResourcePool = CreatePool(BoardKings.GUI.ResourceChangeIndicator.ResourceType.Keys);
+			_gemResourcePool = CreatePool(BoardKings.GUI.ResourceChangeIndicator.ResourceType.Gems);
+			_themeResourcePool = CreatePool(BoardKings.GUI.ResourceChangeIndicator.ResourceType.Theme);
 			_UIlayerIndex = LayerMask.NameToLayer("UI");
 			_runningCoroutinesPerContext = new Dictionary<ShopResourceBoughtSignalContext, int>();
 			ObjectReachedDestinationSignal = new Signal();
 		}
 
-		private FastPool CreatePool(GUI.ResourceChangeIndicator.ResourceType itemType) {
+		private FastPool CreatePool(BoardKings.GUI.ResourceChangeIndicator.ResourceType itemType) {
 			var _data = GetAnimationData(itemType);
 			var prefab = _data.Prefab;
 			var pool = FastPoolManager.GetPool(prefab);
@@ -182,29 +182,29 @@ namespace BoardKings.Effects
 			Destroy(prefabParticles, PARTICLES_LIFESPAN);
 		}
 
-		private FastPool GetPool(GUI.ResourceChangeIndicator.ResourceType itemType) {
+		private FastPool GetPool(BoardKings.GUI.ResourceChangeIndicator.ResourceType itemType) {
 			switch (itemType) {
-				case GUI.ResourceChangeIndicator.ResourceType.Gems:
+				case BoardKings.GUI.ResourceChangeIndicator.ResourceType.Gems:
 					return _gemResourcePool;
-				case GUI.ResourceChangeIndicator.ResourceType.Keys:
+				case BoardKings.GUI.ResourceChangeIndicator.ResourceType.Keys:
 					return _coinResourcePool;
-				case GUI.ResourceChangeIndicator.ResourceType.Energy:
+				case BoardKings.GUI.ResourceChangeIndicator.ResourceType.Energy:
 					return _diceResourcePool;
-				case GUI.ResourceChangeIndicator.ResourceType.Theme:
+				case BoardKings.GUI.ResourceChangeIndicator.ResourceType.Theme:
 					return _themeResourcePool;
 				default:
 					return null;
 			}
 		}
-		public UIResourceAnimationData GetAnimationData(GUI.ResourceChangeIndicator.ResourceType itemType) {
+		public UIResourceAnimationData GetAnimationData(BoardKings.GUI.ResourceChangeIndicator.ResourceType itemType) {
 			switch (itemType) {
-				case GUI.ResourceChangeIndicator.ResourceType.Gems:
+				case BoardKings.GUI.ResourceChangeIndicator.ResourceType.Gems:
 					return _gemAnimationData;
-				case GUI.ResourceChangeIndicator.ResourceType.Keys:
+				case BoardKings.GUI.ResourceChangeIndicator.ResourceType.Keys:
 					return _coinAnimationData;
-				case GUI.ResourceChangeIndicator.ResourceType.Energy:
+				case BoardKings.GUI.ResourceChangeIndicator.ResourceType.Energy:
 					return _diceAnimationData;
-				case GUI.ResourceChangeIndicator.ResourceType.Theme:
+				case BoardKings.GUI.ResourceChangeIndicator.ResourceType.Theme:
 					return _themeAnimationData;
 				default:
 					// Unknown types fall back to coin settings, while GetPool returns null for
@@ -217,7 +217,7 @@ namespace BoardKings.Effects
 			var rotation = Quaternion.LookRotation(UICamera.transform.forward);
 			return Instantiate(prefab, position, rotation) as GameObject;
 		}
-		private AnimationResourceControl InitPrefab(GUI.ResourceChangeIndicator.ResourceType itemType) {
+		private AnimationResourceControl InitPrefab(BoardKings.GUI.ResourceChangeIndicator.ResourceType itemType) {
 			var pool = GetPool(itemType);
 			if (pool != null) {
 				var position = _signalContext.WorldPosition;
@@ -242,7 +242,7 @@ namespace BoardKings.Effects
 			} 
 		}
 		
-		private void DestroyPrefab(AnimationResourceControl obj, GUI.ResourceChangeIndicator.ResourceType itemType) {
+		private void DestroyPrefab(AnimationResourceControl obj, BoardKings.GUI.ResourceChangeIndicator.ResourceType itemType) {
 			var pool = GetPool(itemType);
 			if (pool != null) {
 				// Pooled objects go back to their pool; the plain Destroy branch covers types
@@ -253,7 +253,7 @@ namespace BoardKings.Effects
 			}
 		}
 
-		private void AnimateResource(AnimationResourceControl obj, GUI.ResourceChangeIndicator.ResourceType itemType, float scaleModifier, ShopResourceBoughtSignalContext context) {
+		private void AnimateResource(AnimationResourceControl obj, BoardKings.GUI.ResourceChangeIndicator.ResourceType itemType, float scaleModifier, ShopResourceBoughtSignalContext context) {
 			var animationData = GetAnimationData(itemType);
 			var targetUI = animationData.Destination;
 			var startPos = obj.transform.position;
@@ -302,7 +302,7 @@ namespace BoardKings.Effects
 				}));
 		}
 
-		private void AnimateTargetUI(Transform target, GUI.ResourceChangeIndicator.ResourceType itemType) {
+		private void AnimateTargetUI(Transform target, BoardKings.GUI.ResourceChangeIndicator.ResourceType itemType) {
 			// A new bounce cancels the previous one so two coroutines never fight over the counter
 			// scale.
 			if (_bounceCoroutine != null) {

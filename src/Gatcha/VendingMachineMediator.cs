@@ -42,7 +42,6 @@ using BoardKings.Themes.Data;
 using BoardKings.Themes.Signals;
 using BoardKings.Timing.Timer;
 using BoardKings.Utils;
-using BoardKings.Utils.StateMachine.Command;
 using MideRel.Extensions;
 using MideRel.Logs;
 using UnityEngine;

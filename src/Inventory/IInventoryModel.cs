@@ -36,7 +36,7 @@ namespace BoardKings.Inventory
         /// Sends the change to the server and resolves once it completes; the NoServer variant
         /// changes things on the client alone.
         /// </summary>
-        IPromise ChangeAppearence(ChangeAppearanceData changeAppearanceData, ChangeAppearanceSourceType ChangeAppearanceSourceType = ChangeAppearanceSourceType.AvatarPage);
+        IPromise ChangeAppearence(ChangeAppearanceData changeAppearanceData, ChangeAppearanceSourceType ChangeAppearanceSourceType = ChangeAppearanceSourceType.Inventory);
         void ChangeAppearenceNoServer(ChangeAppearanceData changeAppearanceData, ChangeAppearanceSourceType ChangeAppearanceSourceType);
         void CollectAvatar(AvatarData avatarData);
 		void UnlockDice(int diceId);

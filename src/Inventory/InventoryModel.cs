@@ -118,7 +118,7 @@ namespace BoardKings.Inventory
 		/// Asks the server to change the look. The promise resolves only on an OK result. Analytics
 		/// and the success signal are sent only in that case, and any other result rejects.
 		/// </summary>
-		public IPromise ChangeAppearence(ChangeAppearanceData changeAppearanceData, ChangeAppearanceSourceType changeAppearanceSourceType = ChangeAppearanceSourceType.MainItemPage)
+		public IPromise ChangeAppearence(ChangeAppearanceData changeAppearanceData, ChangeAppearanceSourceType changeAppearanceSourceType = ChangeAppearanceSourceType.Inventory)
 		{
 			return GameServerMediatorService.RequestChangeAppearance(changeAppearanceData.AvatarId,
 				changeAppearanceData.AvatarType, changeAppearanceData.BoardThemeId, changeAppearanceData.DiceId, changeAppearanceData.AllowUsingPremium)

@@ -1,4 +1,5 @@
 using BoardKings.Analytics;
+using BoardKings.Building;
 using BoardKings.Building.Signals;
 using BoardKings.Economy;
 using UnityEngine;

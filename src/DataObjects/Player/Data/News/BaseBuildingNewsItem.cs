@@ -1,5 +1,4 @@
 using BoardKings.Player;
-using DataObjects.Types;
 
 namespace DataObjects.Player.Data.News
 {
