@@ -328,21 +328,21 @@ namespace BoardKings.Board
                 {
                     // A destroyed landmark being upgraded reuses the demolishment animation
                     // instead of the landmark one.
-                    upgradeAnimationType = (_currentBuildingData.IsDestroyed()) ? UpgradeAnimationType.DemolishmentUpgrade : UpgradeAnimationType.LandmarkUpgrade;
+                    upgradeAnimationType = (_currentBuildingData.IsDestroyed()) ? UpgradeAnimationType.Upgrade : UpgradeAnimationType.LandmarkUpdate;
                 }
                 else
                 {
-                    upgradeAnimationType = isDependencyBuilding ? UpgradeAnimationType.DependencyUpgrade : UpgradeAnimationType.DemolishmentUpgrade;
+                    upgradeAnimationType = isDependencyBuilding ? UpgradeAnimationType.DependencyUpgrade : UpgradeAnimationType.Upgrade;
                     // A landmark in the new data overrides both the dependency and demolishment
                     // choices.
-                    upgradeAnimationType = buildingData.LandmarkId != null ? UpgradeAnimationType.StandardUpgradeWithLandmarkOnTop : upgradeAnimationType;
+                    upgradeAnimationType = buildingData.LandmarkId != null ? UpgradeAnimationType.UpgradeToLandmark : upgradeAnimationType;
                 }
 
                 currentBuildingOffset = currentBuildingOffsetData == null ? 0 : currentBuildingOffsetData.LocalQuestOffset.y;
             }
 
             // The crane always uses the demolishment animation, whatever the data change was.
-            upgradeAnimationType = (isCrane) ? UpgradeAnimationType.DemolishmentUpgrade : upgradeAnimationType;
+            upgradeAnimationType = (isCrane) ? UpgradeAnimationType.Upgrade : upgradeAnimationType;
             
             // The crane resolves synchronously; a normal load resolves once the coroutine finishes
             // or is rejected when superseded.

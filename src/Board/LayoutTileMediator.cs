@@ -281,7 +281,7 @@ namespace BoardKings.Board
             {
                 // Only coin-bonus landmarks get the regular look, and every other bonus type is
                 // painted as a card landmark.
-                LayoutTileView.LanmkarkPaintType paintType = buildingLandmark.Data.BonusType == LandmarkBonusType.Coins ? 
+                LayoutTileView.LanmkarkPaintType paintType = buildingLandmark.Data.BonusType == LandmarkBonusType.LandCoins ? 
                     LayoutTileView.LanmkarkPaintType.Regular : LayoutTileView.LanmkarkPaintType.Card;
 
                 MediatedView.LandmarkPaint(paintType);

@@ -72,7 +72,7 @@ namespace BoardKings.Board
                     tileType = TileType.Train;
                     break;
                 case BuildingType.Card:
-                    tileType = hasCardMultiplier ? TileType.CardMult2 : TileType.CardRegular;
+                    tileType = TileType.Card;
                     break;
                 case BuildingType.CarrotKing:
                     tileType = TileType.Steal;

@@ -357,7 +357,7 @@ namespace BoardKings.Building
             foreach (var buildingData in buildingDataCollection)
             {
                 var availabilityType = GetBuildingAvailability(buildingData);
-                if (availabilityType != BuildingAvailabilityType.Immediate)
+                if (availabilityType != BuildingAvailabilityType.Immediately)
                 {
                     return false;
                 }

@@ -15,6 +15,7 @@ namespace BoardKings.Landmarks
         LandmarkDamaged,
         LandmarkDestroyed,
         LandmarkOccupyed,
-        BuildingQuickExpanding
+        BuildingQuickExpanding,
+        None
     }
 }

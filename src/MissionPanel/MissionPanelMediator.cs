@@ -483,7 +483,7 @@ namespace BoardKings.MissionPanel
 
             // Inventory and landmarks are reported as such; every other view, None included,
             // counts as navigation.
-            ReportPanelClosed(context.OpenedView == BottomPanelViewType.Inventory ? BKAnalyticsMissionPanelCloseEvent.CloseTrigger.known_Inventory : context.OpenedView == BottomPanelViewType.Landmarks ? BKAnalyticsMissionPanelCloseEvent.CloseTrigger.known_ShopAndLandmarks : BKAnalyticsMissionPanelCloseEvent.CloseTrigger.known_Navigation);
+            ReportPanelClosed(context.OpenedView == BottomPanelViewType.Inventory ? BKAnalyticsMissionPanelCloseEvent.CloseTrigger.Inventory : context.OpenedView == BottomPanelViewType.Landmarks ? BKAnalyticsMissionPanelCloseEvent.CloseTrigger.Landmarks : BKAnalyticsMissionPanelCloseEvent.CloseTrigger.Exit);
         }
 
         private void NotifyPanelClosed ()

@@ -156,8 +156,8 @@ namespace BoardKings.Navigation
             // Only a navigation button counts as a click; every other source is treated as an
             // automatic popup for promotion triggering.
             var triggerType = sourceType == NavigationSourceType.NavigationButton
-                ? PromotionTriggerByType.EnterClicked
-                : PromotionTriggerByType.AutoPopup;
+                ? PromotionTriggerByType.NavigationBtn
+                : PromotionTriggerByType.Intro;
             
             switch (navigationType)
             {

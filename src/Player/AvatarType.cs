@@ -9,5 +9,6 @@ namespace BoardKings.Player
 		Silver,
 		Gold,
 		Rainbow,
+		AlphaDefault,
 	}
 }

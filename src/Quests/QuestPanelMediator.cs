@@ -542,7 +542,7 @@ namespace BoardKings.Quests
                     buildingUpgradeQuestData.Add(new BuildingQuestData()
                     {
                         BuildingTileData = buildingTileData,
-                        LandmarkActionType = _questPanelStateType == QuestPanelStateType.ShowBuildLandmarkQuests ? LandmarkActionType.AddLandmark : LandmarkActionType.RevertLandmark,
+                        LandmarkActionType = _questPanelStateType == QuestPanelStateType.ShowBuildLandmarkQuests ? LandmarkActionType.Build : LandmarkActionType.Revert,
                         UpgradeData = new BuildingUpgradeData
                         {
                             BuildingIndexToUpgrade = buildingTileData.BuildingIndex

@@ -8,6 +8,9 @@ namespace BoardKings.Utils
 {
     public static class StringFormattingUtils
     {
+        public const int SECONDS_IN_MINUTE = 60;
+        public const int SECONDS_IN_HOUR = 60 * SECONDS_IN_MINUTE;
+        public const int SECONDS_IN_DAY = 24 * SECONDS_IN_HOUR;
         /// <summary>
         /// Default limit for GetCommaShortFormatCash: amounts up to 9,999 show every digit, and
         /// larger amounts take the short suffixed form.

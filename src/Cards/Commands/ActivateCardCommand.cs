@@ -118,8 +118,8 @@ namespace BoardKings.Cards.Commands
                                       cardType != CardType.RainingDice;
 
             throwResult.PlayerMoveType = moveAccordingToCard
-                ? PlayerMoveType.Card
-                : PlayerMoveType.NormalRoll;
+                ? PlayerMoveType.Diceless
+                : PlayerMoveType.Regular;
 
             // The flag is set for every movement card, but ActiveGoToCard only for card-driven
             // moves, so analytics reports "Roll" for the two dice cards.

@@ -9,6 +9,7 @@ namespace BoardKings.Path.Data
         Train = 2,
         Piggy = 3,
         Police = 4,
-        TownHall = 6
+        TownHall = 6,
+        Background = 1
     }
 }

@@ -7,6 +7,8 @@ namespace BoardKings.Player.AvatarInfoPanel
 	{
 		Top,
 		Left,
-		Right
+		Right,
+		TopOrigin,
+		BottomOrigin
 	}
 }

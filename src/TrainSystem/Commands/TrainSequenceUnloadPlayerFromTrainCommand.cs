@@ -71,7 +71,7 @@ namespace BoardKings.TrainSystem.Commands
         private void PlayBoardMusic()
         {
             // Own board plays Normal music; a visited board plays Explore.
-            MusicType musicType = (MusicType) (BoardModel.IsOwnBoard ? MusicType.Normal : MusicType.Explore);
+            MusicType musicType = (MusicType) (BoardModel.IsOwnBoard ? MusicType.Local : MusicType.Mingle);
             ChangeMusicSignal.Dispatch(musicType, 0f);
         }
     }
