@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 namespace BoardKings.Utils
@@ -7,11 +8,11 @@ namespace BoardKings.Utils
         /// <summary>
         /// Ignores a missing object and only changes the active state when it differs.
         /// </summary>
-        public static void SafeSetActive(this GameObject gameObject, bool isOn)
+        public static void SafeSetActive(this GameObject gameObject, bool active)
         {
-            if (gameObject != null && gameObject.activeSelf != isOn)
+            if (gameObject != null && gameObject.activeSelf != active)
             {
-                gameObject.SetActive(isOn);
+                gameObject.SetActive(active);
             }
         }
 
@@ -37,6 +38,17 @@ namespace BoardKings.Utils
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Runs the action on every component of type T in the hierarchy, inactive ones included.
+        /// </summary>
+        public static void ApplyActionOnAllChildren<T>(this GameObject gameObject, Action<T> action) where T : Component
+        {
+            foreach (T child in gameObject.GetComponentsInChildren<T>(true))
+            {
+                action(child);
+            }
         }
     }
 }
