@@ -101,7 +101,7 @@ namespace strange.extensions.context.impl
 		internal virtual void EnableView(View view) { }
 		internal virtual void DisableView(View view) { }
 
-		internal virtual void RemoveView(View view) { _pendingViews.Remove(view); }
+		internal virtual void RemoveView(View view) { _pendingViews.RemoveAll(v => ReferenceEquals(v, view)); }
 
 		public virtual void OnRemove()
 		{

@@ -92,7 +92,7 @@ namespace strange.extensions.mediation.impl
 	{
 		private readonly IInjectionBinder _injectionBinder;
 		private readonly Dictionary<Type, MediationBinding> _bindings = new Dictionary<Type, MediationBinding>();
-		private readonly Dictionary<View, List<Mediator>> _mediators = new Dictionary<View, List<Mediator>>();
+		private readonly Dictionary<View, List<Mediator>> _mediators = new Dictionary<View, List<Mediator>>(ReferenceEqualityComparer.Instance);
 
 		public MediationBinder(IInjectionBinder injectionBinder) { _injectionBinder = injectionBinder; }
 
