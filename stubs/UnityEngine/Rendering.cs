@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): cameras, renderers, materials, shaders, textures, sprites, meshes; nothing is drawn, values are kept.
+// Stand-in for the Unity engine (UnityEngine, UnityEngine.Rendering): cameras, renderers, materials, shaders, textures, sprites, meshes, gizmos, IMGUI, quality level, frustum tests; nothing is drawn, values are kept.
 using System.Collections.Generic;
 
 namespace UnityEngine
