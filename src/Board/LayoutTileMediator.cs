@@ -8,6 +8,7 @@ using BoardKings.Building;
 using BoardKings.Economy;
 using BoardKings.Game.Session;
 using BoardKings.Landmarks;
+using BoardKings.Landmarks.Data;
 using BoardKings.Logs;
 using BoardKings.Utils.StrangeIOC;
 
@@ -280,7 +281,7 @@ namespace BoardKings.Board
             {
                 // Only coin-bonus landmarks get the regular look, and every other bonus type is
                 // painted as a card landmark.
-                LayoutTileView.LanmkarkPaintType paintType = buildingLandmark.Data.BonusType == LandmarkBonusType.Coins ? 
+                LayoutTileView.LanmkarkPaintType paintType = buildingLandmark.Data.BonusType == LandmarkBonusType.LandCoins ? 
                     LayoutTileView.LanmkarkPaintType.Regular : LayoutTileView.LanmkarkPaintType.Card;
 
                 MediatedView.LandmarkPaint(paintType);

@@ -72,7 +72,7 @@ namespace BoardKings.Board
                     tileType = TileType.Train;
                     break;
                 case BuildingType.Card:
-                    tileType = hasCardMultiplier ? TileType.CardMult2 : TileType.CardRegular;
+                    tileType = TileType.Card;
                     break;
                 case BuildingType.CarrotKing:
                     tileType = TileType.Steal;
@@ -114,13 +114,13 @@ namespace BoardKings.Board
 
             _tilesController.SetStateBroken(TileContext, isBroken
                 ? TileBrokenStateType.Broken
-                : TileBrokenStateType.Intact);
+                : TileBrokenStateType.None);
         }
 
         public void OccupyPaint(bool isOccupied)
         {
             _tilesController.SetStateOccupy(TileContext,
-                isOccupied ? TileOccupyStateType.Occupied : TileOccupyStateType.Unoccupied);
+                isOccupied ? TileOccupyStateType.Occupied : TileOccupyStateType.None);
         }
 
         public void LandmarkPaint(LanmkarkPaintType lanmkarkPaint)

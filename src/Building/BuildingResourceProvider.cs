@@ -1,25 +1,20 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BoardKings.Building.Building;
 using BoardKings.Building.BuildingLoader;
 using BoardKings.Building.BuildingLoader.Root;
 using BoardKings.Economy;
 using BoardKings.Game.Configuration;
 using BoardKings.Landmarks;
 using BoardKings.Layouts.Definitions;
-using BoardKings.Layouts.Enums;
-using BoardKings.Layouts.Exceptions;
 using BoardKings.Logs;
 using BoardKings.LoginSettings;
-using BoardKings.Networking.Results;
 using BoardKings.Themes.Data;
 using BoardKings.Themes.Signals;
 using BoardKings.Utils;
 using BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals;
 using MideRel.Configuration.Interfaces;
 using MideRel.Logs;
-using MideRel.TimeConvert;
 using MideRel.Utils;
 using RSG;
 using UnityEngine;
@@ -244,13 +239,13 @@ namespace BoardKings.Building
                 else
                 {
                     var exception = new Exception("loaded building resource not provided");
-                    JellyLog.Log(FAILED_TO_LOAD_BUILDING, LogLevelType.Error, exception.Message);
+                    JalsaVio.Log(FAILED_TO_LOAD_BUILDING, LogLevelType.Error, exception.Message);
                     resultPromise.Reject(exception);
                 }
             });
             promise.Catch(exception =>
             {
-                JellyLog.Log(FAILED_TO_LOAD_BUILDING, LogLevelType.Error, exception.Message);
+                JalsaVio.Log(FAILED_TO_LOAD_BUILDING, LogLevelType.Error, exception.Message);
                 resultPromise.Reject(exception);
             });
 
@@ -362,7 +357,7 @@ namespace BoardKings.Building
             foreach (var buildingData in buildingDataCollection)
             {
                 var availabilityType = GetBuildingAvailability(buildingData);
-                if (availabilityType != BuildingAvailabilityType.Immediate)
+                if (availabilityType != BuildingAvailabilityType.Immediately)
                 {
                     return false;
                 }

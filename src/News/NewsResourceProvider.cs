@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DataObjects.Player.Data.News;
-using DataObjects.Types;
+using BoardKings.Mingleboard.Data;
 using MideRel.Logs;
 using UnityEngine;
 
@@ -89,7 +89,7 @@ namespace BoardKings.News
             }
             else
             {
-                JellyLog.Log("No icon for " + newsItemType, LogLevelType.Error);
+                JalsaVio.Log("No icon for " + newsItemType, LogLevelType.Error);
             }
 
             return icon;
@@ -106,7 +106,7 @@ namespace BoardKings.News
             }
             else
             {
-                JellyLog.Log("No color for " + newsItemType, LogLevelType.Error);
+                JalsaVio.Log("No color for " + newsItemType, LogLevelType.Error);
             }
 
             return color;

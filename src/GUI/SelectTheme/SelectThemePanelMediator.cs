@@ -24,13 +24,11 @@ using BoardKings.Themes.Communication;
 using BoardKings.Themes.Signals;
 using BoardKings.Utils.DelayDispatch;
 using BoardKings.Utils.GUI;
-using MideRel.Constants;
 using MideRel.Extensions;
 using MideRel.Logs;
 using RSG;
 using UnityEngine;
 using strange.extensions.context.api;
-using BoardKings.Utils.Constants;
 using BoardKings.GUI.BottomPanel;
 using BoardKings.GUI.BottomPanel.Signals;
 

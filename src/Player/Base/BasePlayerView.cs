@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BoardKings.Determinators;
 using BoardKings.Utils.Animations;
 using BoardKings.Building;
 using BoardKings.Board;
@@ -147,7 +146,7 @@ namespace BoardKings.Player.Base
 		public void SetupPositionOnTile(int index, IViewTile tile, IPathTileStackManager pathTileStackManager)
 		{
 			if (_isMoving)
-				JellyLog.Log("Player's position has been hard setted while moving", LogLevelType.Warn);
+				JalsaVio.Log("Player's position has been hard setted while moving", LogLevelType.Warn);
 
 			var stepMoveData = new PlayerStepMoveData {PathTileIndex = index, Tile = tile};
 			PreTileMovementTasks(stepMoveData, pathTileStackManager);

@@ -3,12 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Board;
 using BoardKings.Avatars;
-using BoardKings.Extensions;
-using BoardKings.Port;
-using BoardKings.Port.Events.GameTime;
-using BoardKings.Port.Events.Player;
-using BoardKings.Port.Events.Remote;
-using BoardKings.SceneContext;
 using BoardKings.Themes;
 using MideRel.Logs;
 using MideRel.Extensions;
@@ -57,7 +51,7 @@ namespace BoardKings.Player.Remote
         /// </summary>
         private const float QUEUE_SNAPPING_MAX_ITERATIONS_TO_UNLOCK_BY_ORDER = 20;
         
-        private IJalsaVioger _logger;
+        private IJellyLogger _logger;
         private Dictionary<String, RemotePlayerView> _remotePlayerViewsById;
         private FastPool _remotePlayerViewPool;
         private RealTimeLockManager _realTimeLockManager;
@@ -66,7 +60,7 @@ namespace BoardKings.Player.Remote
         /// </summary>
         private bool _showRemotePlayers = true;
         
-        public void Initialize(IJalsaVioger logger)
+        public void Initialize(IJellyLogger logger)
         {
             _logger = logger;
         }

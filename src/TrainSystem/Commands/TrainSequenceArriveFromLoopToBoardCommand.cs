@@ -7,7 +7,6 @@ using BoardKings.GUI.MainPanel.Signals;
 using BoardKings.Navigation;
 using BoardKings.Player.Profile;
 using BoardKings.Utils.DelayDispatch;
-using BoardKings.Utils.HelperClasses;
 using strange.extensions.command.impl;
 
 namespace BoardKings.TrainSystem.Commands
@@ -96,7 +95,7 @@ namespace BoardKings.TrainSystem.Commands
         /// </summary>
         private void OnTrainSystemAnimated(TrainMovementData movementData)
         {
-            if (movementData.TrainMode == TrainMode.OnTargetTrajectory)
+            if (movementData.TrainMode == TrainModeType.Move)
             {
                 return;
             }
