@@ -18,12 +18,21 @@ namespace RSG
 
     public interface IPromise<T>
     {
-        IPromise Then(Action<T> onResolved);
+        IPromise<T> Then(Action<T> onResolved);
         IPromise Then(Func<T, IPromise> onResolved);
         IPromise<U> Then<U>(Func<T, IPromise<U>> onResolved);
         IPromise<U> Then<U>(Func<T, U> transform);
         IPromise<T> Catch(Action<Exception> onRejected);
         IPromise Finally(Action onComplete);
+    }
+
+    public static class PromiseThenExtensions
+    {
+        // Lets a caller name the value type of a Then whose handler returns nothing: promise.Then<T>(value => ...).
+        public static IPromise<T> Then<T>(this IPromise<T> promise, Action<T> onResolved)
+        {
+            return promise.Then(onResolved);
+        }
     }
 
     public interface IPendingPromise

@@ -32,9 +32,10 @@ namespace RSG
 
         public void Reject(Exception ex) { _settlement.Settle(PromiseState.Rejected, ex); }
 
-        public IPromise Then(Action<T> onResolved)
+        // The returned promise resolves with the same value once the handler has run.
+        public IPromise<T> Then(Action<T> onResolved)
         {
-            return Then(value => { onResolved(value); return (IPromise)null; });
+            return Then(value => { onResolved(value); return Promise<T>.Resolved(value); });
         }
 
         public IPromise Then(Func<T, IPromise> onResolved)
