@@ -35,7 +35,14 @@ namespace RSG
         // The returned promise resolves with the same value once the handler has run.
         public IPromise<T> Then(Action<T> onResolved)
         {
-            return Then(value => { onResolved(value); return Promise<T>.Resolved(value); });
+            var result = new Promise<T>();
+            _settlement.Listen(() =>
+            {
+                try { onResolved(_value); }
+                catch (Exception ex) { result.Reject(ex); return; }
+                result.Resolve(_value);
+            }, result.Reject);
+            return result;
         }
 
         public IPromise Then(Func<T, IPromise> onResolved)
