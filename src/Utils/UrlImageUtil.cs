@@ -33,7 +33,7 @@ namespace BoardKings.Utils
                 return promise;
             }
 
-            var jellyCoroutine = DalbeNia.HelperGameObject.StartJellyCoroutine(JellyTextureCacheManager.GetTexture(imageUrl, loadTimeout));
+            var jellyCoroutine = DalbeNia.HelperGameObject.StartJellyCoroutine<TextureLoadData>(JellyTextureCacheManager.GetTexture(imageUrl, loadTimeout));
             // A coroutine exception and a failed load both surface as the same load error carrying
             // the URL.
             jellyCoroutine.CaughtException += () => { promise.ReportFail(new Exception(string.Format(ERROR_LOAD_FORMAT, imageUrl))); };
@@ -68,7 +68,7 @@ namespace BoardKings.Utils
                 return promise;
             }
 
-            var jellyCoroutine = DalbeNia.HelperGameObject.StartJellyCoroutine(JellyTextureCacheManager.GetTexture(imageUrl, loadTimeout));
+            var jellyCoroutine = DalbeNia.HelperGameObject.StartJellyCoroutine<TextureLoadData>(JellyTextureCacheManager.GetTexture(imageUrl, loadTimeout));
 
             jellyCoroutine.CaughtException += () =>
                                               {
@@ -108,7 +108,7 @@ namespace BoardKings.Utils
                 return promise;
             }
 
-            var jellyCoroutine = DalbeNia.HelperGameObject.StartJellyCoroutine(JellyTextureCacheManager.GetTextures(imageUrls, loadTimeout, cacheTextures: true, maxConcurrentRequests: 1));
+            var jellyCoroutine = DalbeNia.HelperGameObject.StartJellyCoroutine<TexturesLoadData>(JellyTextureCacheManager.GetTextures(imageUrls, loadTimeout, cacheTextures: true, maxConcurrentRequests: 1));
             jellyCoroutine.CaughtException += () => promise.RejectWithGenericException(string.Format(ERROR_LOAD_MULTIPLE_FORMAT, string.Join(", ", imageUrls)));
             jellyCoroutine.GotValue += (TexturesLoadData data) =>
             {

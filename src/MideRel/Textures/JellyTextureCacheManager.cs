@@ -73,6 +73,17 @@ namespace MideRel.Textures
 		#region Public methods
 
 		/// <summary>
+		/// Loads a batch with up to maxConcurrentRequests loads at a time; without cacheTextures the
+		/// images come straight from the web and are not cached.
+		/// </summary>
+		public static IEnumerator GetTextures(string[] textureURLs, float timeoutSeconds, bool cacheTextures, int maxConcurrentRequests)
+		{
+			return cacheTextures
+				? GetTextures(textureURLs, timeoutSeconds, null, true, maxConcurrentRequests)
+				: JellyTextureUtil.LoadTexturesFromUrls(textureURLs, timeoutSeconds, null, maxConcurrentRequests);
+		}
+
+		/// <summary>
 		/// Gets the textures.
 		/// </summary>
 		/// <returns>The textures.</returns>
