@@ -1,18 +1,14 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BoardKings.Building.Building;
 using BoardKings.Building.BuildingLoader;
 using BoardKings.Building.BuildingLoader.Root;
 using BoardKings.Economy;
 using BoardKings.Game.Configuration;
 using BoardKings.Landmarks;
 using BoardKings.Layouts.Definitions;
-using BoardKings.Layouts.Enums;
-using BoardKings.Layouts.Exceptions;
 using BoardKings.Logs;
 using BoardKings.LoginSettings;
-using BoardKings.Networking.Results;
 using BoardKings.Themes.Data;
 using BoardKings.Themes.Signals;
 using BoardKings.Utils;
@@ -361,7 +357,7 @@ namespace BoardKings.Building
             foreach (var buildingData in buildingDataCollection)
             {
                 var availabilityType = GetBuildingAvailability(buildingData);
-                if (availabilityType != BuildingAvailabilityType.Immediate)
+                if (availabilityType != BuildingAvailabilityType.Immediately)
                 {
                     return false;
                 }

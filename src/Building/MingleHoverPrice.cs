@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using BoardKings.Utils;
-using Core.Log;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,7 +15,7 @@ namespace BoardKings.Building
 		private Text _backFaceLabel;
 
 		[SerializeField]
-		private Animation _animation;
+		private UnityEngine.Animation _animation;
 
 		[SerializeField]
 		private GameObject _frontIcon;

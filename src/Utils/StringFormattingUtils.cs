@@ -8,6 +8,9 @@ namespace BoardKings.Utils
 {
     public static class StringFormattingUtils
     {
+        public const int SECONDS_IN_MINUTE = 60;
+        public const int SECONDS_IN_HOUR = 60 * SECONDS_IN_MINUTE;
+        public const int SECONDS_IN_DAY = 24 * SECONDS_IN_HOUR;
         /// <summary>
         /// Default limit for GetCommaShortFormatCash: amounts up to 9,999 show every digit, and
         /// larger amounts take the short suffixed form.
@@ -50,7 +53,7 @@ namespace BoardKings.Utils
             }
         }
 
-        public static string GetShortSuffixedNumberDisplay(long amount)
+        public static string GetShortSuffixedNumberDisplay(this long amount)
         {
             return GetNumberDisplay(amount, NumberDisplayType.Short, true);
         }
@@ -100,7 +103,7 @@ namespace BoardKings.Utils
             return cashDisplay;
         }
 
-        public static string GetShortFormatCash(long cash, int maxSignificantNumbers = 3, bool withSpace = true)
+        public static string GetShortFormatCash(this long cash, int maxSignificantNumbers = 3, bool withSpace = true)
         {
             var descType = cash.DescriptionTypeForNumber();
             long descNumericScale = descType.DescribedNumericScale();
@@ -121,7 +124,7 @@ namespace BoardKings.Utils
             return string.Format(ADDITION_CURRENCY_FORMAT, currency);
         }
 
-        public static string GetAdditionCommaCurrencyText(long currency)
+        public static string GetAdditionCommaCurrencyText(this long currency)
         {
             return string.Format(ADDITION_CURRENCY_FORMAT, GetShortSuffixedNumberDisplay(currency));
         }
@@ -131,7 +134,7 @@ namespace BoardKings.Utils
             return string.Format(PERSENTAGE_FORMAT, percentage);
         }
 
-        public static string GetCommaCurrency(long currency)
+        public static string GetCommaCurrency(this long currency)
         {
             // Grouping uses the current culture's separator. 0 gives "0", 100000 gives "100,000"
             // under English cultures, and negatives keep a leading '-'.
@@ -143,7 +146,7 @@ namespace BoardKings.Utils
             return string.Format(COMMA_TYPE_FORMAT, GetShortSuffixedNumberDisplay(currency), GetTypeCurrency(type));
         }
 
-        public static string GetTypeCurrency(PurchaseItemType type)
+        public static string GetTypeCurrency(this PurchaseItemType type)
         {
             // Keys are labelled COINS. Any type not listed falls through to "THINGS".
             switch (type)

@@ -58,13 +58,16 @@ namespace strange.extensions.mediation.impl
 			context.AddView(this, enabledAlready && isActiveAndEnabled);
 		}
 
-		// The nearest ContextView up the parents, else the first context.
+		// The context of the nearest ContextView up the parents (also while that context is still being made), else the first context.
 		private Context FindContext()
 		{
 			for (var t = transform; t != null; t = t.parent)
 			{
 				var cv = t.GetComponent<ContextView>();
-				if (cv != null && cv.context is Context) return (Context)cv.context;
+				if (cv == null) continue;
+				if (cv.context is Context) return (Context)cv.context;
+				var making = Context.Live.Find(c => ReferenceEquals(c.GetContextView(), t.gameObject));
+				if (making != null) return making;
 			}
 			return Context.firstContext as Context;
 		}
@@ -100,19 +103,15 @@ namespace strange.extensions.mediation.impl
 			return binding;
 		}
 
-		// Injects the view, then adds each bound mediator to its object, injects it with the view and registers it.
+		// Injects the view, then adds each mediator bound to its exact type to its object, injects it with the view and registers it.
 		internal void Add(View view, bool enabled)
 		{
 			var injector = (Injector)_injectionBinder.injector;
 			injector.Inject(view);
-			MediationBinding binding = null;
+			MediationBinding binding;
+			if (!_bindings.TryGetValue(view.GetType(), out binding)) return;
 			var viewValues = new Dictionary<Type, object>();
-			for (var t = view.GetType(); t != null && t != typeof(View); t = t.BaseType)
-			{
-				viewValues[t] = view;
-				if (binding == null) _bindings.TryGetValue(t, out binding);
-			}
-			if (binding == null) return;
+			for (var t = view.GetType(); t != typeof(MonoBehaviour); t = t.BaseType) viewValues[t] = view;
 			var list = new List<Mediator>();
 			_mediators[view] = list;
 			foreach (var type in binding.Mediators)

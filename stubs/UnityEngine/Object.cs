@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
 	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+	public enum HideFlags { None = 0, HideInHierarchy = 1, HideAndDontSave = 61 }
 
 	public class Object
 	{
@@ -76,8 +76,12 @@ namespace UnityEngine
 			var srcGo = original as GameObject ?? (original as Component)?.gameObject;
 			if (ReferenceEquals(srcGo, null))
 			{
-				var copy = (Object)original.MemberwiseClone();
+				var type = original.GetType();
+				var copyCtor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { type }, null);
+				var copy = copyCtor != null ? (Object)copyCtor.Invoke(new object[] { original }) : (Object)original.MemberwiseClone();
 				copy.InitCopy();
+				if (copy is ScriptableObject)
+					try { JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(original), copy); } catch (Exception e) { Debug.LogException(e); }
 				copy._name = original._name + "(Clone)";
 				return copy;
 			}

@@ -2,7 +2,6 @@ using BoardKings;
 using BoardKings.Building.BuildingLoader;
 using BoardKings.Economy;
 using BoardKings.Utils;
-using BoardKings.Utils.Currency;
 using BoardKings.Utils.GUI;
 using DG.Tweening;
 using MideRel.Coroutines.Yields.ConcereteYields;
@@ -491,7 +490,7 @@ namespace BoardKings.Landmarks.UI
         /// </summary>
         void SwitchButtonState(LandmarkCardButtonType lastButtonState, LandmarkCardButtonType currentButtonState)
         {
-            if (lastButtonState == LandmarkCardButtonType.Purchase)
+            if (lastButtonState == LandmarkCardButtonType.Buy)
             {
                 PlayPurchaseAnimation();
             }
