@@ -15,7 +15,20 @@ namespace MideRel.Coroutines
 		private readonly Stack<IEnumerator> _routines = new Stack<IEnumerator>();
 		private object _current;
 
-		public event Action CaughtException;
+		private Action _caughtException;
+
+		/// <summary>
+		/// A handler added after the exception was caught is called at once.
+		/// </summary>
+		public event Action CaughtException
+		{
+			add
+			{
+				_caughtException += value;
+				if (State == YieldStateType.CaughtException && value != null) value();
+			}
+			remove { _caughtException -= value; }
+		}
 
 		public JellyCoroutine(IEnumerator routine)
 		{
@@ -68,7 +81,7 @@ namespace MideRel.Coroutines
 				_routines.Clear();
 				UnityEngine.Debug.LogError(e.ToString());
 				SetState(YieldStateType.CaughtException);
-				var caughtException = CaughtException;
+				var caughtException = _caughtException;
 				if (caughtException != null)
 				{
 					caughtException();
@@ -92,7 +105,22 @@ namespace MideRel.Coroutines
 	/// </summary>
 	public class JellyCoroutine<T> : JellyCoroutine
 	{
-		public event Action<T> GotValue;
+		private Action<T> _gotValue;
+		private bool _hasValue;
+
+		/// <summary>
+		/// A handler added after the value arrived (e.g. when the routine yields it on its first,
+		/// immediate step) is called at once.
+		/// </summary>
+		public event Action<T> GotValue
+		{
+			add
+			{
+				_gotValue += value;
+				if (_hasValue && value != null) value(Value);
+			}
+			remove { _gotValue -= value; }
+		}
 
 		public JellyCoroutine(IEnumerator routine) : base(routine)
 		{
@@ -107,7 +135,8 @@ namespace MideRel.Coroutines
 				return false;
 			}
 			Value = (T)yielded;
-			var gotValue = GotValue;
+			_hasValue = true;
+			var gotValue = _gotValue;
 			if (gotValue != null)
 			{
 				gotValue(Value);
