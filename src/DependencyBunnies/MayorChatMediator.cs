@@ -1,0 +1,29 @@
+using BoardKings.DependencyBunnies.Signals;
+using strange.extensions.mediation.impl;
+using UnityEngine;
+
+namespace BoardKings.DependencyBunnies
+{
+    /// <summary>
+    /// Starts the chat once the bubble is up, and when it is read ends the chat and removes the bubble.
+    /// </summary>
+    public class MayorChatMediator : Mediator
+    {
+        [Inject] public MayorChatView MediatedView { get; private set; }
+        [Inject] public MayorSpeechStartedSignal MayorSpeechStartedSignal { get; private set; }
+        [Inject] public MayorChatEndedSignal MayorChatEndedSignal { get; private set; }
+
+        public override void OnRegister()
+        {
+            MediatedView.ChatFinishedSignal.AddOnce(OnChatFinished);
+            MayorSpeechStartedSignal.Dispatch(MediatedView.SpeakerPosition);
+            MediatedView.StartChat();
+        }
+
+        private void OnChatFinished()
+        {
+            MayorChatEndedSignal.Dispatch();
+            Object.Destroy(MediatedView.gameObject);
+        }
+    }
+}
