@@ -50,7 +50,7 @@ namespace BoardKings.GUI.AdminPanel
         {
             // If the current skin is not in the list, IndexOf gives -1, so the next switch wraps
             // to index 0.
-            _themeIndex = _themes.IndexOf(BoardModel.Skin);
+            _themeIndex = System.Array.IndexOf(_themes, BoardModel.Skin);
         }
 
         private void OnSwitchTheme()

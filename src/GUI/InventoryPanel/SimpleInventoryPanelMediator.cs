@@ -169,7 +169,7 @@ namespace BoardKings.GUI.InventoryPanel
 
             // Each box is filled only after its theme assets are ready, so boxes may appear in any
             // order. The view is sized up front with the total theme count.
-            InventoryModel.InventoryData.AllThemes.ForEach(themeData =>
+            System.Array.ForEach(InventoryModel.InventoryData.AllThemes, themeData =>
             {
                 DelayedDispatcher.DelayDispatch(() =>
                 {
@@ -502,7 +502,7 @@ namespace BoardKings.GUI.InventoryPanel
         public bool IsTinted(int themeIndex, int avatarIndex)
         {
             var avatarType = GetAvatar(themeIndex, avatarIndex).AvatarType;
-            return avatarType != AvatarType.Regular;
+            return avatarType != (byte)AvatarType.Basic;
         }
 
         public bool IsSelected(InventoryElementType inventoryElementType, int themeIndex, int index)

@@ -772,7 +772,7 @@ namespace BoardKings.GUI.MainPanel
                 DisplayManager.UseDisplayer<ISidePanelDisplayer>(this, displayer => { displayer.PlayInviteButtonPulse(); });
             };
 
-            UIElementAnimator.AnimateUIElement(animationSlot).Finally(() =>
+            UIElementAnimator.AnimateUIElement(animationSlot, null).Finally(() =>
             {
                 OverlayManager.Hide(token);
                 MediatedMainPanelView.ShowHideFriendsButton(false);

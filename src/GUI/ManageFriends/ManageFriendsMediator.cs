@@ -78,7 +78,7 @@ namespace BoardKings.GUI.ManageFriends
             base.OnRegister();
             
             // The first fill of the view waits until the service has its initial data.
-            FriendsManagementService.DataInitialized.Then<IFriendsManagementService>(service => RefreshData());
+            FriendsManagementService.DataInitialized.Then(service => RefreshData());
 
             AddListener(FriendsManagementService.FriendsChanged, RefreshData);
             AddListener(FriendsManagementService.InvitesChanged, RefreshData);

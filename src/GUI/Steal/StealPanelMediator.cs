@@ -102,11 +102,11 @@ namespace BoardKings.GUI.Steal
 
                 if (selectedIndex == kingIndex)
                 {
-                    PopulationService.EventStarted(PopulationEventType.StealSuccess);
+                    PopulationService.EventStarted(PopulationEventType.StealSuccess, null);
                 }
                 else
                 {
-                    PopulationService.EventStarted(PopulationEventType.StealFail);
+                    PopulationService.EventStarted(PopulationEventType.StealFail, null);
                 }
             });
             // Registered before ShowResult so a result the view displays immediately is not

@@ -356,7 +356,7 @@ namespace BoardKings.GUI.TrainPanel.PlayerList
                 }
                 else
                 {
-                    revengeTimeEndTimeStamp = TimestampUtil.GetCurrentTimestampInTicks() + _initialPortalTimerSeconds.GetTicksFromSeconds();
+                    revengeTimeEndTimeStamp = TimestampUtil.GetCurrentTimestampInTicks() + TimestampUtil.GetTicksFromSeconds(_initialPortalTimerSeconds);
                 }
             }
 

@@ -1,9 +1,13 @@
 using BoardKings.Dice;
+using BoardKings.Game.DisplayManager;
 using RSG;
 
 namespace BoardKings.GUI.MainPanel
 {
-    public partial class MainPanelMediator
+    /// <summary>
+    /// The main panel also borrows displayers (the side panel's) from the display manager.
+    /// </summary>
+    public partial class MainPanelMediator : IDisplayBorrower
     {
         /// <summary>
         /// Any status answers the press (a move, a cancel or the out-of-rolls flow, which the dice
