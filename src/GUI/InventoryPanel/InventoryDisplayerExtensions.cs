@@ -14,5 +14,14 @@ namespace BoardKings.GUI.InventoryPanel
         {
             return displayer.ShowOnTheme(openInventorySourceType, themeId, true, isOpenStyleAsNew);
         }
+
+        /// <summary>
+        /// Opens the inventory on a theme for a show the player watches (the vending machine's
+        /// complete set): not interactive, with the logo.
+        /// </summary>
+        public static IPromise ShowOnTheme(this IInventoryDisplayer displayer, OpenInventorySourceType openInventorySourceType, int themeId)
+        {
+            return displayer.ShowOnTheme(openInventorySourceType, themeId, false, true);
+        }
     }
 }
