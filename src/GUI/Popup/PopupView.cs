@@ -21,14 +21,33 @@ namespace BoardKings.GUI.Popup
         private readonly List<Action> _onCloseActions = new List<Action>();
         private List<PopupElementView> _elements;
 
+        private bool _isQueued;
+        private bool _isShowing;
+
         public object Context { get; set; }
         public string TriggerName { get; set; }
-        public bool IsQueued { get; set; }
         public bool BackForExit { get { return _backForExit; } }
+
+        /// <summary>
+        /// A queued popup waits hidden until the popup manager shows it.
+        /// </summary>
+        public bool IsQueued
+        {
+            get { return _isQueued; }
+            set
+            {
+                _isQueued = value;
+                if (value)
+                {
+                    gameObject.SetActive(false);
+                }
+            }
+        }
 
         public void ShowPopup()
         {
             IsQueued = false;
+            _isShowing = true;
             if (gameObject.activeSelf)
             {
                 PopupShown();
@@ -38,9 +57,13 @@ namespace BoardKings.GUI.Popup
             gameObject.SetActive(true);
         }
 
+        /// <summary>
+        /// Ignored until the popup manager shows the popup, so a prefab enabled on creation does not
+        /// report a show before its context is set.
+        /// </summary>
         public void PopupShown()
         {
-            if (IsQueued)
+            if (!_isShowing)
             {
                 return;
             }
@@ -50,6 +73,7 @@ namespace BoardKings.GUI.Popup
 
         public virtual void Close()
         {
+            _isShowing = false;
             gameObject.SetActive(false);
             OnClosed();
 
