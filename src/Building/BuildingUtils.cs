@@ -110,7 +110,7 @@ namespace BoardKings.Building
             return ((buildingData.Type != BuildingType.Regular) && (buildingData.Level == 0));
         }
 
-        public static bool IsBuiltTownHall(BuildingData buildingData)
+        public static bool IsBuiltTownHall(this BuildingData buildingData)
         {
             return buildingData.Type == BuildingType.TownHall && (buildingData.Level > 0);
         }
@@ -145,7 +145,7 @@ namespace BoardKings.Building
         /// <summary>
         /// Is the building destroyed?
         /// </summary>
-        public static bool IsDestroyed(BuildingData buildingData)
+        public static bool IsDestroyed(this BuildingData buildingData)
         {
             return buildingData.IsDamaged && (buildingData.Level == 0);
         }
@@ -220,7 +220,7 @@ namespace BoardKings.Building
             return PathUtil.Combine("Assets", "Editor", "Buildings", regular ? "Regular" : "Dependency");
         }
 
-        public static Bounds GetBuildingBounds(Transform modelRoot)
+        public static Bounds GetBuildingBounds(this Transform modelRoot)
         {
             var meshFilters = modelRoot.GetComponentsInChildren<MeshFilter>(true);
 

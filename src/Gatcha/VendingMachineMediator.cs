@@ -722,7 +722,7 @@ namespace BoardKings.Gatcha
                     {
                         int themeId = InventoryModel.InventoryData.GetAvatarTheme(contents.Avatar.AvatarId).ThemeId;
                         
-                        box.gameObject.ChangeSkin(ThemeAssetsLoader.GetPlayerSkinData(themeId), ThemeStrategies.GatchaThemeLitStrategy.Instance);
+                        box.gameObject.ChangeSkin(ThemeAssetsLoader.GetPlayerSkinData(themeId), Utils.ThemeStrategies.GatchaThemeLitStrategy.Instance);
                     }
                 });
 

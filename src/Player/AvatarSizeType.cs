@@ -7,6 +7,7 @@ namespace BoardKings.Player
 	{
 		Small = 1,
 		Medium = 2,
-		Large = 3
+		Large = 3,
+		Profile_1 = 4
 	}
 }

@@ -126,9 +126,9 @@ namespace BoardKings.Quests
 			var currentAnalyticsData = new BKAnalyticsEventPoliceRefreshAccepted();
 			// Counts cops on regular tiles and uncovered risk tiles; a zero count is sent as null.
 			var policeOnRegularCount = BoardModel.PathTiles.Count(tile =>
-				tile.PathTile.RiskType == RiskType.Regular && tile.PathTile.HasCop);
+				tile.PathTile.RiskType == RiskType.None && tile.PathTile.HasCop);
 			var tilesAtRiskCount =
-				BoardModel.PathTiles.Count(tile => tile.PathTile.RiskType != RiskType.Regular && !tile.PathTile.HasCop);
+				BoardModel.PathTiles.Count(tile => tile.PathTile.RiskType != RiskType.None && !tile.PathTile.HasCop);
 			currentAnalyticsData.PoliceOnRegular = policeOnRegularCount == 0 ? (int?)null : policeOnRegularCount;
 			currentAnalyticsData.TilesAtRisk = tilesAtRiskCount == 0 ? (int?)null : tilesAtRiskCount;
 			currentAnalyticsData.PriceGems = policeRefreshPrice;

@@ -25,7 +25,7 @@ namespace BoardKings.Themes
         /// <summary>
         /// Moves the given themes earlier in the download order.
         /// </summary>
-        IPromise PrioritizeThemes(ThemeData[] themeIds);
+        IPromise PrioritizeThemes(params ThemeData[] themeIds);
 
         /// <summary>
         /// The theme to fall back on when the asked-for theme is not available.

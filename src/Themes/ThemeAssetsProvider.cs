@@ -278,7 +278,7 @@ namespace BoardKings.Themes
 			return !(embeddedTheme == null);
 		}
 
-		public IPromise PrioritizeThemes(ThemeData[] themes)
+		public IPromise PrioritizeThemes(params ThemeData[] themes)
 		{
 			// Themes already ready or served from Resources are dropped, so only outstanding
 			// downloads are raised to high priority.

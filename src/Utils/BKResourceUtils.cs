@@ -35,7 +35,7 @@ namespace BoardKings.Utils
         /// <summary>
         /// Same order as GetPurchaseItemType; all zero gives Keys.
         /// </summary>
-        public static BoardKings.GUI.ResourceChangeIndicator.ResourceType GetResourceChangeType(BKResource prize)
+        public static BoardKings.GUI.ResourceChangeIndicator.ResourceType GetResourceChangeType(this BKResource prize)
         {
             if (prize.Energy > 0)
             {

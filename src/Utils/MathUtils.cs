@@ -20,7 +20,7 @@ namespace BoardKings.Utils
             return (int) value;
         }
 
-        public static bool ApproximatelyEquals(float a, float b, float tolerance)
+        public static bool ApproximatelyEquals(this float a, float b, float tolerance)
         {
             return Math.Abs(a - b) <= tolerance;
         }

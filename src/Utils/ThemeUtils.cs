@@ -34,29 +34,29 @@ namespace BoardKings.Utils
             CleanSkin<IBoardSkinData>(target, BoardSkinThemeStrategy.Instance);
         }
 
-        public static void ChangeDiceSkin(GameObject target, IDiceSkinAssets diceSkinData)
+        public static void ChangeDiceSkin(this GameObject target, IDiceSkinAssets diceSkinData)
         {
             ChangeSkin<IDiceSkinAssets>(target, diceSkinData, new DiceThemeStrategy());
         }
 
-        public static void CleanDiceSkin(GameObject target)
+        public static void CleanDiceSkin(this GameObject target)
         {
             // Passing null has the same effect as CleanSkin: every dice mesh material is cleared.
             ChangeSkin<IDiceSkinAssets>(target, null, new DiceThemeStrategy());
         }
 
-        public static void ChangeDiceParticleSkin(GameObject target, IDiceSkinAssets diceSkinData)
+        public static void ChangeDiceParticleSkin(this GameObject target, IDiceSkinAssets diceSkinData)
         {
             ApplyParticleMaterials<IDiceSkinAssets>(target, diceSkinData , new DiceThemeStrategy());
         }
 
-        public static void CleanDiceParticleSkin(GameObject target)
+        public static void CleanDiceParticleSkin(this GameObject target)
         {
             // Null data clears the materials of the particle renderers.
             ApplyParticleMaterials<IDiceSkinAssets>(target, null, new DiceThemeStrategy());
         }
 
-        public static void ChangeSkin<T>(GameObject target, T skinData , IThemeStrategy< T > strategy) where T : class
+        public static void ChangeSkin<T>(this GameObject target, T skinData , IThemeStrategy< T > strategy) where T : class
         {
             ApplySkinMaterials(target, skinData, strategy);
         }
