@@ -20,5 +20,11 @@ namespace BoardKings.Board
             List<BKResource> tileResources = null);
 
         void ChangeProgressionIndicatorsVisibility(bool isVisible);
+
+        /// <summary>
+        /// Shows the tiles' visuals with the given resources, walking the ring when animated; onEnd
+        /// runs when they are all shown.
+        /// </summary>
+        void ShowBoardTiles(bool animate, List<BKResource> tileResources, System.Action onEnd = null);
     }
 }

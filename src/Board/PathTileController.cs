@@ -724,6 +724,27 @@ namespace BoardKings.Board
             }
         }
 
+        public void ShowBoardTiles(bool animate, List<Economy.BKResource> tileResources, System.Action onEnd = null)
+        {
+            if (animate)
+            {
+                AnimatePathTilesVisualsVisibility(true, 0, tileResources).Then(() => { if (onEnd != null) onEnd(); });
+                return;
+            }
+            foreach (var tile in _tileDictionary)
+            {
+                if (tileResources != null && tileResources.Count > tile.Key)
+                {
+                    tile.Value.UpdateResourceText(tileResources[tile.Key]);
+                }
+            }
+            ChangePathTilesVisualsVisibility(true);
+            if (onEnd != null)
+            {
+                onEnd();
+            }
+        }
+
         public IPromise AnimatePathTilesVisualsVisibility(bool isVisible, int fromTileIndex, List<Economy.BKResource> tileResources = null)
         {
             var endPromise = new Promise();

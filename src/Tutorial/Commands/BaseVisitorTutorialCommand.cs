@@ -28,7 +28,7 @@ namespace BoardKings.Tutorial.Commands
     /// example, with 20 path tiles, position 18 plus 5 steps gives 3.
     /// </summary>
     protected RemotePlayerMoveMessage GeneratePlayerMove( RealTimeLandingActionType actionType,
-                                                          byte steps )
+                                                          byte steps = 0 )
     {
       byte startPosition = _currentVisitorPosition;
       // The byte cast assumes PathTileCount fits in a byte.

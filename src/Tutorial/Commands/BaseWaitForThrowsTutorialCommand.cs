@@ -47,6 +47,21 @@ namespace BoardKings.Tutorial.Commands
     }
 
     /// <summary>
+    /// Calls onMoveStarted once, when the next local (or attack) dice throw is requested.
+    /// </summary>
+    protected void WaitForStartMove( Action onMoveStarted, bool local = true )
+    {
+      if ( local )
+      {
+        RequestThrowDiceSignal.AddOnce( () => onMoveStarted.SafeInvoke() );
+      }
+      else
+      {
+        RequestAttackDiceThrowSignal.AddOnce( () => onMoveStarted.SafeInvoke() );
+      }
+    }
+
+    /// <summary>
     /// Only the exact target count fires. Extra moves after removal are not heard.
     /// </summary>
     private void OnPlayerMoved(IDiceResultsServerResponse obj)

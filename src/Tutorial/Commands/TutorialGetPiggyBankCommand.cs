@@ -109,7 +109,7 @@ namespace BoardKings.Tutorial.Commands
             buildingData.Type = BuildingType.PiggyBank;
 
             BKAnalyticsEventUpgradeBuilding upgradeEvent = new BKAnalyticsEventUpgradeBuilding(0,0, buildingData,null,
-                BKAnalyticsEventUpgradeBuilding.TriggerType.Board);
+                BKAnalyticsEventUpgradeBuilding.TriggerType.Board, 0, null, null, null);
             ReportToAnalytics(upgradeEvent);
         }
 
