@@ -49,7 +49,7 @@ namespace BoardKings.Board
         /// </summary>
         void UpgradeBuilding(BuildingData buildingData, bool isCrane = false, Action callback = null);
 
-        void SetVisiblity(bool visible, bool animate);
+        void SetVisiblity(bool visible, bool animate = false);
 
         void Dispose();
 

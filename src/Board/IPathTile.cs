@@ -31,7 +31,7 @@ namespace BoardKings.Board
         /// </summary>
         void SetHighlight(float targetValue);
 
-        void TweenHighlight(float targetValue, float tweenDuration, float tweenDelay);
+        void TweenHighlight(float targetValue, float tweenDuration, float delay = 0f);
 
         void UpdateResourceText(BKResource resourceEarned);
 

@@ -573,14 +573,14 @@ namespace BoardKings.Board
                     stepMoveData = BoardKings.Player.Helpers.PlayerMovementHelper.GenerateStepData(
                         BoardModel,
                         (byte)airportPathTile.PathTileIndex,
-                        isDice: true
+                        true
                     );
                     break;
                 default:
                     stepMoveData = BoardKings.Player.Helpers.PlayerMovementHelper.GenerateStepData(
                         BoardModel,
                         serverResponseAttackThrowDice.NewPosition,
-                        isDice: true
+                        true
                     );
                     break;
 

@@ -12,7 +12,7 @@ namespace BoardKings.Layouts
         /// silent suppresses the change signals; shouldPlayCutscene decides whether the start
         /// cutscene runs.
         /// </summary>
-        void SetLayoutQuest(BaseQuestData layoutQuest, bool silent, bool shouldPlayCutscene);
-        void SetQuestItems(List<int> questTiles, bool silent);
+        void SetLayoutQuest(BaseQuestData layoutQuest, bool silent = false, bool shouldPlayCutscene = true);
+        void SetQuestItems(List<int> questTiles, bool silent = false);
     }
 }

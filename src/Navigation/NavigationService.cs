@@ -211,7 +211,7 @@ namespace BoardKings.Navigation
                     break;
                 case NavigationActionType.Promotion:
                     // immediateAnimation is false so the promotion animates in normally.
-                    PromotionManager.ShowPromotion(navigationUrl, triggerType, immediateAnimation: false);
+                    PromotionManager.ShowPromotion(navigationUrl, triggerType);
                     break;
                 case NavigationActionType.MultiplierUi:
                     PreformMultiplierAction();

@@ -158,13 +158,13 @@ namespace BoardKings.PartyMode
 			var questPanel = DisplayManager.BorrowDisplayer<IQuestPanelDisplayer>(this);
 			ChangePartyState(questPanel, true);
 
-			ChangeMusicSignal.Dispatch(MusicType.Party, fadeDuration:0);
+			ChangeMusicSignal.Dispatch(MusicType.Party, 0);
 
 			// The local music fade fits inside the duration: with 10 s, party music plays 9 s,
 			// then fades over the last 1 s.
 			yield return new WaitForSeconds(partyDuration - PARTY_MUSIC_FADE_DURATION);
 
-			ChangeMusicSignal.Dispatch(MusicType.Local, fadeDuration:PARTY_MUSIC_FADE_DURATION);
+			ChangeMusicSignal.Dispatch(MusicType.Local, PARTY_MUSIC_FADE_DURATION);
 
 			yield return new WaitForSeconds(PARTY_MUSIC_FADE_DURATION);
 

@@ -118,7 +118,7 @@ namespace BoardKings.Quests
 						// Set after UpdateQuest so that the price of the quest just bought is
 						// reported.
 						this._gemsPaid = this._gemsShown = LayoutQuestService.LayoutQuest.Price.PremiumCurrency;
-						AnalyticsManager.SendSessionEvent(new BKAnalyticsEventLayoutQuestCompleted(paidWithGems: false, gemsUsed: this._gemsPaid));
+						AnalyticsManager.SendSessionEvent(new BKAnalyticsEventLayoutQuestCompleted(false, this._gemsPaid));
 						// If the bubble is already closed, no close signal will come, so the close
 						// analytics are sent here.
 						if (!MediatedLayoutQuestView.IsOpen)

@@ -73,7 +73,7 @@ namespace BoardKings.RemoteEventService
             // 1) Strip the dll information.
             // 2) Translate the server messages namespace to the client messages namespace.
 
-            _serializationBinder = new AssemblyIgnoringTypedBinder(doTypeStripping:false);
+            _serializationBinder = new AssemblyIgnoringTypedBinder(false);
             // Both server namespaces map onto the one client namespace, so a message type must
             // exist under the client namespace with the same remaining name.
             _serializationBinder.RegisterNamespaceTranslation(SERVER_MESSAGE_NAMESPACE1, CLIENT_MESSAGE_NAMESPACE);

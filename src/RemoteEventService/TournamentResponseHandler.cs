@@ -105,7 +105,7 @@ namespace BoardKings.RemoteEventService
 			BKEventService.SubscribeHandler(trigger, () =>
 			{
 				ActivateTournamentAction(tournamentAction, trigger);
-			}, eraseAfterDispatch: true);
+			}, once: true);
 		}
 		
 		private void ActivateTournamentAction(TournamentActionData tournamentaAction, BKEventType trigger)

@@ -134,6 +134,11 @@ namespace BoardKings.Utils
             return string.Format(PERSENTAGE_FORMAT, percentage);
         }
 
+        public static string GetCommaCurrency(this int currency)
+        {
+            return GetCommaCurrency((long) currency);
+        }
+
         public static string GetCommaCurrency(this long currency)
         {
             // Grouping uses the current culture's separator. 0 gives "0", 100000 gives "100,000"
@@ -195,7 +200,7 @@ namespace BoardKings.Utils
             return (ord + suffix).ToUpperInvariant();
         }
 
-        public static string ToTimerDisplayFormat(this TimeSpan timeSpan, bool showDays)
+        public static string ToTimerDisplayFormat(this TimeSpan timeSpan, bool showDays = false)
         {
             // Days are shown only when asked for and the span is at least one day. For example, 1
             // day 2 h 5 min gives "1D 2H 5M".

@@ -10,6 +10,7 @@ namespace BoardKings.Analytics.Events
     /// </summary>
     public abstract class BaseBKAnalyticsSessionEvent : BaseBKAnalyticsEvent
     {
+        public System.DateTime EventTime;
         public int SessionNumber;
         public int EventNumber;
         public string PlayerName;

@@ -47,11 +47,11 @@ namespace BoardKings.MissionPanel.Mayor
             // The fill is hidden at zero, so an empty bar shows no fill stub.
             if (_bricksCollectedSlider.value.ApproximatelyEquals(0f, float.Epsilon))
             {
-                _sliderFill.SafeSetActive(active: false);
+                _sliderFill.SafeSetActive(false);
             }
             else
             {
-                _sliderFill.SafeSetActive(active: true);
+                _sliderFill.SafeSetActive(true);
             }
         }
 

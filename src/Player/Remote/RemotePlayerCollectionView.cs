@@ -336,7 +336,7 @@ namespace BoardKings.Player.Remote
         public void SetPlayerJailedImmediate(string remotePlayerId)
         {
             RemotePlayerView remotePlayerView = GetRemotePlayerView(remotePlayerId);
-            remotePlayerView.ShowJail(show:true);
+            remotePlayerView.ShowJail(true);
         }
 
         #region Encapsulation
