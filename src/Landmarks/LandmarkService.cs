@@ -331,7 +331,7 @@ namespace BoardKings.Landmarks
 		public IPromise CollectLandmarkReward(int landmarkId)
 		{
 			return GameServerMediatorService
-				.CollectLandmarkReward(landmarkId)
+				.CollectLandmarkReward(landmarkId, null)
 				.Then(response =>
 				{
 					if (response.Result == ServerResponseStatusType.OK)
