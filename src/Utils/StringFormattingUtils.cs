@@ -124,7 +124,7 @@ namespace BoardKings.Utils
             return string.Format(ADDITION_CURRENCY_FORMAT, currency);
         }
 
-        public static string GetAdditionCommaCurrencyText(long currency)
+        public static string GetAdditionCommaCurrencyText(this long currency)
         {
             return string.Format(ADDITION_CURRENCY_FORMAT, GetShortSuffixedNumberDisplay(currency));
         }
@@ -151,7 +151,7 @@ namespace BoardKings.Utils
             return string.Format(COMMA_TYPE_FORMAT, GetShortSuffixedNumberDisplay(currency), GetTypeCurrency(type));
         }
 
-        public static string GetTypeCurrency(PurchaseItemType type)
+        public static string GetTypeCurrency(this PurchaseItemType type)
         {
             // Keys are labelled COINS. Any type not listed falls through to "THINGS".
             switch (type)
