@@ -21,8 +21,7 @@ namespace BoardKings.Landmarks.UI
             Data = landmark;
             RevertPrice = revertPrice;
             SpritePromise = spritePromise;
-            _currentButtonState = landmark.IsPlaced ? LandmarkCardButtonType.Placed
-                : landmark.IsOwned ? LandmarkCardButtonType.Place : LandmarkCardButtonType.Buy;
+            _currentButtonState = GetButtonState(landmark);
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -59,6 +58,20 @@ namespace BoardKings.Landmarks.UI
         {
             get { return _isSelected; }
             set { SetField(ref _isSelected, value, "IsSelected"); }
+        }
+
+        /// <summary>
+        /// Puts the button back to what the landmark's ownership and placement call for.
+        /// </summary>
+        public void ResetCurrnetButtonState()
+        {
+            CurrentButtonState = GetButtonState(Data);
+        }
+
+        private static LandmarkCardButtonType GetButtonState(Landmark landmark)
+        {
+            return landmark.IsPlaced ? LandmarkCardButtonType.Placed
+                : landmark.IsOwned ? LandmarkCardButtonType.Place : LandmarkCardButtonType.Buy;
         }
 
         private void SetField<T>(ref T field, T value, string propertyName)
