@@ -32,9 +32,17 @@ namespace RSG
 
         public void Reject(Exception ex) { _settlement.Settle(PromiseState.Rejected, ex); }
 
-        public IPromise Then(Action<T> onResolved)
+        // The returned promise resolves with the same value once the handler has run.
+        public IPromise<T> Then(Action<T> onResolved)
         {
-            return Then(value => { onResolved(value); return (IPromise)null; });
+            var result = new Promise<T>();
+            _settlement.Listen(() =>
+            {
+                try { onResolved(_value); }
+                catch (Exception ex) { result.Reject(ex); return; }
+                result.Resolve(_value);
+            }, result.Reject);
+            return result;
         }
 
         public IPromise Then(Func<T, IPromise> onResolved)
