@@ -88,7 +88,7 @@ namespace UnityEngine
 			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			var root = CloneTree(srcGo, map);
 			foreach (var pair in map)
-				if (pair.Value is Component c && !(c is Transform)) CopyFields(pair.Key, c, map);
+				if (pair.Value is Component c && !(c is Transform)) CopyFields(pair.Key, c, map, 0);
 			var t = root.transform; var st = srcGo.transform;
 			root._name = srcGo._name + "(Clone)";
 			t.SetParent(parent, false);
@@ -126,39 +126,63 @@ namespace UnityEngine
 			return go;
 		}
 
+		// The fields a copy carries: the serialized ones (public or [SerializeField]); for the stand-in's own engine types, all of them.
 		static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
-		internal static FieldInfo[] SerializedFields(Type type)
+		static FieldInfo[] CopiedFields(Type type)
 		{
 			if (s_fields.TryGetValue(type, out var f)) return f;
 			var list = new List<FieldInfo>();
-			for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
+			for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+			{
+				var engine = IsEngineType(t);
 				foreach (var fi in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!fi.IsDefined(typeof(NonSerializedAttribute)) && !fi.IsInitOnly && (fi.IsPublic || fi.IsDefined(typeof(SerializeField), true)))
+					if (!IsDelegate(fi.FieldType) && (engine || (!fi.IsDefined(typeof(NonSerializedAttribute)) && !fi.IsInitOnly && (fi.IsPublic || fi.IsDefined(typeof(SerializeField), true)))))
 						list.Add(fi);
+			}
 			return s_fields[type] = list.ToArray();
 		}
-
-		static void CopyFields(Object src, Object dst, Dictionary<Object, Object> map)
+		static bool IsEngineType(Type t) => t.Assembly == typeof(Object).Assembly && t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
+		static bool IsDelegate(Type t)
 		{
-			foreach (var fi in SerializedFields(src.GetType()))
-				fi.SetValue(dst, Remap(fi.GetValue(src), map));
+			if (t.IsArray) t = t.GetElementType();
+			else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) t = t.GetGenericArguments()[0];
+			return typeof(Delegate).IsAssignableFrom(t);
 		}
 
-		static object Remap(object v, Dictionary<Object, Object> map)
+		static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
 		{
-			switch (v)
+			foreach (var fi in CopiedFields(src.GetType()))
+				fi.SetValue(dst, Remap(fi.GetValue(src), map, depth));
+		}
+
+		// Values as the engine copies them: references into the copied tree point at the copies, collections and serializable objects are new.
+		static object Remap(object v, Dictionary<Object, Object> map, int depth)
+		{
+			if (v == null) return null;
+			if (v is Object o) return map.TryGetValue(o, out var n) ? n : o;
+			var t = v.GetType();
+			if (t.IsPrimitive || t.IsEnum || v is string || v is Delegate || t.IsValueType || depth > 7) return v;
+			if (v is Array a)
 			{
-				case Object o: return map.TryGetValue(o, out var n) ? n : o;
-				case Array a when typeof(Object).IsAssignableFrom(a.GetType().GetElementType()):
-					var na = (Array)a.Clone();
-					for (int i = 0; i < na.Length; i++) na.SetValue(Remap(na.GetValue(i), map), i);
-					return na;
-				case IList l when v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>):
-					var nl = (IList)Activator.CreateInstance(v.GetType());
-					foreach (var e in l) nl.Add(Remap(e, map));
-					return nl;
-				default: return v;
+				var na = (Array)a.Clone();
+				if (!a.GetType().GetElementType().IsValueType) for (int i = 0; i < na.Length; i++) na.SetValue(Remap(a.GetValue(i), map, depth + 1), i);
+				return na;
 			}
+			if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(List<>) || t.GetGenericTypeDefinition() == typeof(Dictionary<,>)))
+			{
+				var nc = Activator.CreateInstance(t);
+				if (nc is IDictionary nd) foreach (DictionaryEntry e in (IDictionary)v) nd[Remap(e.Key, map, depth + 1)] = Remap(e.Value, map, depth + 1);
+				else foreach (var e in (IList)v) ((IList)nc).Add(Remap(e, map, depth + 1));
+				return nc;
+			}
+			if (t.IsDefined(typeof(SerializableAttribute), false) || IsEngineType(t))
+			{
+				object copy;
+				try { copy = Activator.CreateInstance(t, true); } catch (Exception) { return v; }
+				CopyFields(v, copy, map, depth + 1);
+				return copy;
+			}
+			return v;
 		}
 	}
 
