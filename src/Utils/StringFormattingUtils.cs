@@ -146,11 +146,6 @@ namespace BoardKings.Utils
             return currency.ToString(COMMA_CURRENCY_FORMAT);
         }
 
-        public static string GetCommaCurrency(this int currency)
-        {
-            return GetCommaCurrency((long)currency);
-        }
-
         public static string GetTypedCommaCurrency(long currency, PurchaseItemType type)
         {
             return string.Format(COMMA_TYPE_FORMAT, GetShortSuffixedNumberDisplay(currency), GetTypeCurrency(type));
