@@ -573,14 +573,14 @@ namespace BoardKings.Board
                     stepMoveData = BoardKings.Player.Helpers.PlayerMovementHelper.GenerateStepData(
                         BoardModel,
                         (byte)airportPathTile.PathTileIndex,
-                        isDice: true
+                        true
                     );
                     break;
                 default:
                     stepMoveData = BoardKings.Player.Helpers.PlayerMovementHelper.GenerateStepData(
                         BoardModel,
                         serverResponseAttackThrowDice.NewPosition,
-                        isDice: true
+                        true
                     );
                     break;
 
@@ -721,6 +721,27 @@ namespace BoardKings.Board
             foreach (var tile in _tileDictionary.Values)
             {
                 tile.ChangeOnTopVisualsVisibility(_visualVisibility);
+            }
+        }
+
+        public void ShowBoardTiles(bool animate, List<Economy.BKResource> tileResources, System.Action onEnd = null)
+        {
+            if (animate)
+            {
+                AnimatePathTilesVisualsVisibility(true, 0, tileResources).Then(() => { if (onEnd != null) onEnd(); });
+                return;
+            }
+            foreach (var tile in _tileDictionary)
+            {
+                if (tileResources != null && tileResources.Count > tile.Key)
+                {
+                    tile.Value.UpdateResourceText(tileResources[tile.Key]);
+                }
+            }
+            ChangePathTilesVisualsVisibility(true);
+            if (onEnd != null)
+            {
+                onEnd();
             }
         }
 
