@@ -49,9 +49,8 @@ namespace UnityEngine
 		static readonly List<Action> _nextFrame = new List<Action>();
 		static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
 		static readonly List<string> _sceneOrder = new List<string>();
-		static (string name, LoadSceneMode mode)? _pendingScene;
-		static int _sceneHandle = 1;
-		internal static Scene _activeScene = new Scene(1, "", -1);
+		static string _pendingScene;
+		internal static Scene _activeScene = new Scene("", -1);
 
 		// ---- host API ----
 		public static void RegisterScene(string name, Action build)
@@ -59,7 +58,7 @@ namespace UnityEngine
 			if (!_scenes.ContainsKey(name)) _sceneOrder.Add(name);
 			_scenes[name] = build;
 		}
-		public static void LoadScene(string name) => LoadSceneNow(name, LoadSceneMode.Single);
+		public static void LoadScene(string name) => LoadSceneNow(name);
 
 		public static void Frame()
 		{
@@ -80,7 +79,7 @@ namespace UnityEngine
 				CallAll("LateUpdate");
 				StepCoroutines(true);
 				RunDestroyQueue();
-				if (_pendingScene is var (n, m)) { _pendingScene = null; LoadSceneNow(n, m); }
+				if (_pendingScene != null) { var n = _pendingScene; _pendingScene = null; LoadSceneNow(n); }
 				_objects.RemoveAll(o => o._destroyed);
 				_behaviours.RemoveAll(b => b._destroyed);
 			}
@@ -126,7 +125,7 @@ namespace UnityEngine
 		{
 			foreach (var go in _objects.ToArray()) if (Object.Alive(go) && ReferenceEquals(go._transform._parent, null)) DestroyNow(go);
 			_objects.Clear(); _behaviours.Clear(); _startQueue.Clear(); _coroutines.Clear(); _destroyQueue.Clear(); _invokes.Clear(); _nextFrame.Clear();
-			_scenes.Clear(); _sceneOrder.Clear(); _pendingScene = null; _activeScene = new Scene(++_sceneHandle, "", -1);
+			_scenes.Clear(); _sceneOrder.Clear(); _pendingScene = null; _activeScene = new Scene("", -1);
 			Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0; Time.frameCount = 0; Time.timeScale = 1;
 			QuitRequested = false;
 			Application.ClearLogHandlers();
@@ -136,27 +135,22 @@ namespace UnityEngine
 
 		// ---- scenes ----
 		internal static int SceneIndex(string name) => _sceneOrder.IndexOf(name);
-		internal static string SceneName(int index) => index >= 0 && index < _sceneOrder.Count ? _sceneOrder[index] : null;
-		internal static void RequestScene(string name, LoadSceneMode mode)
+		internal static void RequestScene(string name)
 		{
-			if (InFrame) _pendingScene = (name, mode); else LoadSceneNow(name, mode);
+			if (InFrame) _pendingScene = name; else LoadSceneNow(name);
 		}
-		static void LoadSceneNow(string name, LoadSceneMode mode)
+		static void LoadSceneNow(string name)
 		{
 			if (name == null || !_scenes.TryGetValue(name, out var build))
 			{
 				Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
 				return;
 			}
-			if (mode == LoadSceneMode.Single)
-				foreach (var go in _objects.ToArray())
-					if (Object.Alive(go) && ReferenceEquals(go._transform._parent, null) && !go._dontDestroy) DestroyNow(go);
-			var scene = new Scene(++_sceneHandle, name, SceneIndex(name));
-			var prev = _activeScene; _activeScene = scene;
+			foreach (var go in _objects.ToArray())
+				if (Object.Alive(go) && ReferenceEquals(go._transform._parent, null) && !go._dontDestroy) DestroyNow(go);
+			_activeScene = new Scene(name, SceneIndex(name));
 			Guard(build);
-			if (mode == LoadSceneMode.Additive) _activeScene = prev;
-			SceneManager.RaiseLoaded(scene, mode);
-			Broadcast("OnLevelWasLoaded", scene.buildIndex);
+			Broadcast("OnLevelWasLoaded", _activeScene.buildIndex);
 		}
 
 		// ---- objects and lifecycle ----

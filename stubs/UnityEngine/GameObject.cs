@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -12,7 +11,6 @@ namespace UnityEngine
 		internal Transform _transform;
 		internal bool _activeSelf = true;
 		internal bool _dontDestroy, _asset;
-		internal Scene _scene;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
@@ -26,7 +24,6 @@ namespace UnityEngine
 			_transform = rect ? new RectTransform() : new Transform();
 			_transform._go = this;
 			_components.Add(_transform);
-			_scene = SceneManager.GetActiveScene();
 			EngineHost.Register(this);
 		}
 
@@ -35,7 +32,6 @@ namespace UnityEngine
 		public string tag { get; set; } = "Untagged";
 		public bool CompareTag(string t) => tag == t;
 		public int layer { get; set; }
-		public Scene scene => transform.root.gameObject._dontDestroy ? default : transform.root.gameObject._scene;
 		public bool activeSelf => _activeSelf;
 		public bool activeInHierarchy => _activeSelf && !_destroyed && (ReferenceEquals(_transform._parent, null) ? !_asset : _transform._parent._go.activeInHierarchy);
 
