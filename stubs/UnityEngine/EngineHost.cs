@@ -147,7 +147,7 @@ namespace UnityEngine
 				return;
 			}
 			foreach (var go in _objects.ToArray())
-				if (Object.Alive(go) && ReferenceEquals(go._transform._parent, null) && !go._dontDestroy) DestroyNow(go);
+				if (Object.Alive(go) && ReferenceEquals(go._transform._parent, null) && !go._dontDestroy && !go._asset) DestroyNow(go);
 			_activeScene = new Scene(name, SceneIndex(name));
 			Guard(build);
 			Broadcast("OnLevelWasLoaded", _activeScene.buildIndex);
