@@ -21,7 +21,7 @@ namespace UnityEngine
 		public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
 		public static void LogException(Exception exception) => LogException(exception, null);
 		public static void LogException(Exception exception, Object context)
-			=> Application.Emit(LogType.Exception, $"{exception.GetType().Name}: {exception.Message}", exception.ToString());
+			=> Application.Emit(LogType.Exception, $"{exception.GetType().Name}: {exception.Message}", exception.StackTrace ?? "", exception.ToString());
 		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
 		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
@@ -48,12 +48,12 @@ namespace UnityEngine
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
 		internal static void ClearLogHandlers() => logMessageReceived = null;
-		internal static void Emit(LogType type, string message, string stack)
+		internal static void Emit(LogType type, string message, string stack, string consoleText = null)
 		{
 			if (EngineHost.ConsoleLogging)
 			{
 				if (type == LogType.Log) Console.WriteLine(message);
-				else Console.Error.WriteLine($"{type}: {message}" + (type == LogType.Exception ? "\n" + stack : ""));
+				else Console.Error.WriteLine($"{type}: {consoleText ?? message}");
 			}
 			try { logMessageReceived?.Invoke(message, stack, type); }
 			catch (Exception e) { Console.Error.WriteLine("Exception in a log handler: " + e); }
