@@ -1,4 +1,5 @@
-// Stand-in for RSG promises (RSG): the promise interfaces and states that the game names.
+// Stand-in for RSG promises (RSG): the promise interfaces and states that the game names. A promise of a value is
+// also a promise (the game passes one where the other is asked for).
 using System;
 using System.Collections.Generic;
 
@@ -16,14 +17,13 @@ namespace RSG
         IPromise Finally(Action onComplete);
     }
 
-    public interface IPromise<T>
+    public interface IPromise<T> : IPromise
     {
         IPromise<T> Then(Action<T> onResolved);
         IPromise Then(Func<T, IPromise> onResolved);
         IPromise<U> Then<U>(Func<T, IPromise<U>> onResolved);
         IPromise<U> Then<U>(Func<T, U> transform);
-        IPromise<T> Catch(Action<Exception> onRejected);
-        IPromise Finally(Action onComplete);
+        new IPromise<T> Catch(Action<Exception> onRejected);
     }
 
     public static class PromiseThenExtensions
@@ -47,7 +47,7 @@ namespace RSG
         void Reject(Exception ex);
     }
 
-    // Holds a promise's state and the handlers waiting for it to settle.
+    // Holds a promise's state and the handlers waiting for it to settle, and the chaining that needs no value.
     internal sealed class Settlement
     {
         public PromiseState State;
@@ -78,6 +78,36 @@ namespace RSG
             _onRejected = null;
             if (state == PromiseState.Resolved) foreach (var h in resolved) h();
             else foreach (var h in rejected) h(error);
+        }
+
+        public IPromise Then(Func<IPromise> onResolved)
+        {
+            var result = new Promise();
+            Listen(() => Run(onResolved, result), result.Reject);
+            return result;
+        }
+
+        public IPromise<U> Then<U>(Func<IPromise<U>> onResolved)
+        {
+            var result = new Promise<U>();
+            Listen(() => Run(onResolved, result), result.Reject);
+            return result;
+        }
+
+        public IPromise Catch(Action<Exception> onRejected)
+        {
+            var result = new Promise();
+            Listen(result.Resolve, ex => Run(() => { onRejected(ex); return null; }, result));
+            return result;
+        }
+
+        // The action runs either way; the returned promise then settles as this one did.
+        public IPromise Finally(Action onComplete)
+        {
+            var result = new Promise();
+            Listen(() => Run(() => { onComplete?.Invoke(); return null; }, result),
+                ex => Run(() => { onComplete?.Invoke(); return Promise.Rejected(ex); }, result));
+            return result;
         }
 
         // Runs a handler for a derived promise: its result (a promise or nothing) settles 'into', a throw rejects it.

@@ -32,40 +32,18 @@ namespace RSG
             return Then(() => { onResolved(); return (IPromise)null; });
         }
 
-        public IPromise Then(Func<IPromise> onResolved)
-        {
-            var result = new Promise();
-            _settlement.Listen(() => Settlement.Run(onResolved, result), result.Reject);
-            return result;
-        }
+        public IPromise Then(Func<IPromise> onResolved) { return _settlement.Then(onResolved); }
 
-        public IPromise<T> Then<T>(Func<IPromise<T>> onResolved)
-        {
-            var result = new Promise<T>();
-            _settlement.Listen(() => Settlement.Run(onResolved, result), result.Reject);
-            return result;
-        }
+        public IPromise<T> Then<T>(Func<IPromise<T>> onResolved) { return _settlement.Then(onResolved); }
 
         public IPromise ThenAll(Func<IEnumerable<IPromise>> chain)
         {
             return Then(() => All(chain()));
         }
 
-        public IPromise Catch(Action<Exception> onRejected)
-        {
-            var result = new Promise();
-            _settlement.Listen(result.Resolve,
-                ex => Settlement.Run(() => { onRejected(ex); return null; }, result));
-            return result;
-        }
+        public IPromise Catch(Action<Exception> onRejected) { return _settlement.Catch(onRejected); }
 
-        public IPromise Finally(Action onComplete)
-        {
-            var result = new Promise();
-            _settlement.Listen(() => Settlement.Run(() => { onComplete?.Invoke(); return null; }, result),
-                ex => Settlement.Run(() => { onComplete?.Invoke(); return Rejected(ex); }, result));
-            return result;
-        }
+        public IPromise Finally(Action onComplete) { return _settlement.Finally(onComplete); }
 
         public static IPromise Resolved()
         {

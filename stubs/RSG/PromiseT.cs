@@ -78,13 +78,23 @@ namespace RSG
             return result;
         }
 
-        public IPromise Finally(Action onComplete)
+        public IPromise Then(Action onResolved)
         {
-            var result = new Promise();
-            _settlement.Listen(() => Settlement.Run(() => { onComplete?.Invoke(); return null; }, result),
-                ex => Settlement.Run(() => { onComplete?.Invoke(); return Promise.Rejected(ex); }, result));
-            return result;
+            return Then(() => { onResolved(); return (IPromise)null; });
         }
+
+        public IPromise Then(Func<IPromise> onResolved) { return _settlement.Then(onResolved); }
+
+        public IPromise<U> Then<U>(Func<IPromise<U>> onResolved) { return _settlement.Then(onResolved); }
+
+        public IPromise ThenAll(Func<IEnumerable<IPromise>> chain)
+        {
+            return Then(() => Promise.All(chain()));
+        }
+
+        IPromise IPromise.Catch(Action<Exception> onRejected) { return Catch(onRejected); }
+
+        public IPromise Finally(Action onComplete) { return _settlement.Finally(onComplete); }
 
         public static IPromise<T> Resolved(T value)
         {
