@@ -60,10 +60,17 @@ namespace BoardKings.Tutorial.Server.StepPackGenerators
             Action<ServerResponseBuildingUpgrade, MockServerPlayerData, TutorialServerContext> postAction = null)
         {
             var bakedResponse = new BakedUpgradeResponse(new BuildingUpgradeData[0], buildingIndexToUpgrade);
-            if (postAction != null)
+            bakedResponse.PostAction = (data, context, response) =>
             {
-                bakedResponse.PostAction = (data, context, response) => postAction(response, data, context);
-            }
+                if (postAction != null)
+                {
+                    postAction(response, data, context);
+                }
+                // The quests the reply hands out become the server's quests, so the next step's
+                // upgrade finds its quest.
+                data.CurrentQuests = new List<BuildingUpgradeData>(response.NewQuests ?? new List<BuildingUpgradeData>());
+                data.SavePlayerData();
+            };
             return bakedResponse;
         }
 

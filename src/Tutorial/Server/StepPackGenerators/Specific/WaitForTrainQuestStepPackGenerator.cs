@@ -12,10 +12,10 @@ namespace BoardKings.Tutorial.Server.StepPackGenerators.Specific
 
 		protected override IBakedResponse[] GetBakedResponses()
 		{
-			// Building the train station leaves the player's own quests in place.
+			// Building the train station hands out the town hall expansion quest.
 			return new IBakedResponse[] {
 				StepGenerationUtils.GenerateBakedUpgradeResponse(TutorialConsts.TrainBuildQuest().BuildingIndexToUpgrade, (response, data, context) => {
-					response.NewQuests = new List<BuildingUpgradeData>();
+					response.NewQuests = new List<BuildingUpgradeData>{ TutorialConsts.TownHallExpansionQuest() };
 				}),
 			};
 		}
