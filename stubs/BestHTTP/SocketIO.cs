@@ -14,8 +14,8 @@ namespace BestHTTP.SocketIO
 
     public class SocketOptions
     {
-        public bool AutoConnect { get; set; } = true;
-        public int ReconnectionAttempts { get; set; } = int.MaxValue;
+        public bool AutoConnect { get; set; }
+        public int ReconnectionAttempts { get; set; }
     }
 
     public class Packet

@@ -11,7 +11,6 @@ namespace Facebook.Unity
     public enum HttpMethod
     {
         GET,
-        POST,
-        DELETE
+        POST
     }
 }
