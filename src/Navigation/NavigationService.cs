@@ -156,8 +156,8 @@ namespace BoardKings.Navigation
             // Only a navigation button counts as a click; every other source is treated as an
             // automatic popup for promotion triggering.
             var triggerType = sourceType == NavigationSourceType.NavigationButton
-                ? PromotionTriggerByType.EnterClicked
-                : PromotionTriggerByType.AutoPopup;
+                ? PromotionTriggerByType.NavigationBtn
+                : PromotionTriggerByType.Intro;
             
             switch (navigationType)
             {
@@ -211,7 +211,7 @@ namespace BoardKings.Navigation
                     break;
                 case NavigationActionType.Promotion:
                     // immediateAnimation is false so the promotion animates in normally.
-                    PromotionManager.ShowPromotion(navigationUrl, triggerType, immediateAnimation: false);
+                    PromotionManager.ShowPromotion(navigationUrl, triggerType);
                     break;
                 case NavigationActionType.MultiplierUi:
                     PreformMultiplierAction();

@@ -1,8 +1,8 @@
 using BoardKings.Analytics;
+using BoardKings.Building;
 using BoardKings.Building.Signals;
 using BoardKings.Economy;
 using UnityEngine;
-using Logging = BoardKings.Utils.Logging;
 
 namespace BoardKings.Quests
 {

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using BoardKings.Game.Configuration;
 using BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals;
 using BoardKings.Utils;
-using BoardKings.Utils.BKTracer;
-using BoardKings.Utils.Exceptions;
 using BoardKings.Building.BuildingLoader.AssetBundles;
 using BoardKings.Themes.ContentData;
 using MideRel.Configuration.Interfaces;
@@ -280,7 +278,7 @@ namespace BoardKings.Themes
 			return !(embeddedTheme == null);
 		}
 
-		public IPromise PrioritizeThemes(ThemeData[] themes)
+		public IPromise PrioritizeThemes(params ThemeData[] themes)
 		{
 			// Themes already ready or served from Resources are dropped, so only outstanding
 			// downloads are raised to high priority.

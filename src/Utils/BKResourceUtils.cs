@@ -12,7 +12,7 @@ namespace BoardKings.Utils
         /// Checks Energy, then Keys, then Premium; the first positive amount wins. All zero gives
         /// Keys.
         /// </summary>
-        public static PurchaseItemType GetPurchaseItemType(BKResource prize)
+        public static PurchaseItemType GetPurchaseItemType(this BKResource prize)
         {
             if (prize.Energy > 0)
             {
@@ -35,44 +35,44 @@ namespace BoardKings.Utils
         /// <summary>
         /// Same order as GetPurchaseItemType; all zero gives Keys.
         /// </summary>
-        public static ResourceChangeIndicator.ResourceType GetResourceChangeType(BKResource prize)
+        public static BoardKings.GUI.ResourceChangeIndicator.ResourceType GetResourceChangeType(this BKResource prize)
         {
             if (prize.Energy > 0)
             {
-                return ResourceChangeIndicator.ResourceType.Energy;
+                return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Energy;
             }
 
             if (prize.Keys > 0)
             {
-                return ResourceChangeIndicator.ResourceType.Keys;
+                return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Keys;
             }
 
             if (prize.PremiumCurrency > 0)
             {
-                return ResourceChangeIndicator.ResourceType.Gems;
+                return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Gems;
             }
 
-            return ResourceChangeIndicator.ResourceType.Keys;
+            return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Keys;
         }
 
-        public static ResourceChangeIndicator.ResourceType GetResourceChangeTypeFromPurchaseItemType(PurchaseItemType type)
+        public static BoardKings.GUI.ResourceChangeIndicator.ResourceType GetResourceChangeTypeFromPurchaseItemType(this PurchaseItemType type)
         {
             switch (type)
             {
                 case PurchaseItemType.Avatar:
-                    return ResourceChangeIndicator.ResourceType.Avatar;
+                    return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Avatar;
                 case PurchaseItemType.Cop:
-                    return ResourceChangeIndicator.ResourceType.Cops;
+                    return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Cops;
                 case PurchaseItemType.Dice:
-                    return ResourceChangeIndicator.ResourceType.Dice;
+                    return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Dice;
                 case PurchaseItemType.Energy:
-                    return ResourceChangeIndicator.ResourceType.Energy;
+                    return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Energy;
                 case PurchaseItemType.Keys:
-                    return ResourceChangeIndicator.ResourceType.Keys;
+                    return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Keys;
                 case PurchaseItemType.Premium:
-                    return ResourceChangeIndicator.ResourceType.Gems;
+                    return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Gems;
                 default:
-                    return ResourceChangeIndicator.ResourceType.Blank;
+                    return BoardKings.GUI.ResourceChangeIndicator.ResourceType.Blank;
             }
         }
 
@@ -83,7 +83,7 @@ namespace BoardKings.Utils
         /// we need a simple property that tells you what is BKResource that you're currently using
         /// so we can display the correct widget type etc.
         /// </summary>
-        public static long GetPurchaseItemAmount(BKResource prize)
+        public static long GetPurchaseItemAmount(this BKResource prize)
         {
             if (prize.Energy > 0)
             {
@@ -106,7 +106,7 @@ namespace BoardKings.Utils
         /// <summary>
         /// Same as above, buy for providing the opposite thing.
         /// </summary>
-        public static BKResource GetPurchasedItemResources(PurchaseItemType itemType, long amount)
+        public static BKResource GetPurchasedItemResources(this PurchaseItemType itemType, long amount)
         {
             // Types other than Energy, Keys and Premium give an empty resource.
             var outputResource = new BKResource();

@@ -5,20 +5,15 @@ using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
 using BoardKings.Audio.SFX;
 using BoardKings.Avatars;
-using BoardKings.Audio.SFX.Data;
 using BoardKings.Back;
-using BoardKings.Config;
 using BoardKings.Economy;
-using BoardKings.Gameplay;
 using BoardKings.Game.DisplayManager;
 using BoardKings.GameCamera;
 using BoardKings.GUI.BottomPanel;
 using BoardKings.GUI.BottomPanel.Data;
 using BoardKings.GUI.BottomPanel.Signals;
-using BoardKings.GUI.InventoryPanel.BoardKings.GUI.InventoryPanel;
 using BoardKings.GUI.InventoryPanel.Data;
 using BoardKings.GUI.InventoryPanel.Signals;
-using BoardKings.GUI.Komunita;
 using BoardKings.GUI.Overlay;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
@@ -29,14 +24,11 @@ using BoardKings.Inventory.Signals;
 using BoardKings.Logs;
 using BoardKings.Player;
 using BoardKings.Progression;
-using BoardKings.Signals;
 using BoardKings.Themes;
 using BoardKings.Themes.ContentData;
 using BoardKings.Themes.Signals;
 using BoardKings.Tournament;
 using BoardKings.Tournament.Data;
-using BoardKings.Tournament.Prizes.Data;
-using BoardKings.Tournament.Signals;
 using BoardKings.Types;
 using BoardKings.Utils.DelayDispatch;
 using BoardKings.Utils.GUI;
@@ -177,7 +169,7 @@ namespace BoardKings.GUI.InventoryPanel
 
             // Each box is filled only after its theme assets are ready, so boxes may appear in any
             // order. The view is sized up front with the total theme count.
-            InventoryModel.InventoryData.AllThemes.ForEach(themeData =>
+            System.Array.ForEach(InventoryModel.InventoryData.AllThemes, themeData =>
             {
                 DelayedDispatcher.DelayDispatch(() =>
                 {
@@ -510,7 +502,7 @@ namespace BoardKings.GUI.InventoryPanel
         public bool IsTinted(int themeIndex, int avatarIndex)
         {
             var avatarType = GetAvatar(themeIndex, avatarIndex).AvatarType;
-            return avatarType != AvatarType.Regular;
+            return avatarType != (byte)AvatarType.Basic;
         }
 
         public bool IsSelected(InventoryElementType inventoryElementType, int themeIndex, int index)

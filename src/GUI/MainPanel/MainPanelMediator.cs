@@ -57,7 +57,6 @@ using BoardKings.Tutorial;
 using BoardKings.Utils.DelayDispatch;
 using BoardKings.Utils.StrangeIoc;
 using BoardKings.GameCamera;
-using Game.CurrentEvent.Signals;
 using MideRel.Extensions;
 using MideRel.Logs;
 using RSG;
@@ -773,7 +772,7 @@ namespace BoardKings.GUI.MainPanel
                 DisplayManager.UseDisplayer<ISidePanelDisplayer>(this, displayer => { displayer.PlayInviteButtonPulse(); });
             };
 
-            UIElementAnimator.AnimateUIElement(animationSlot).Finally(() =>
+            UIElementAnimator.AnimateUIElement(animationSlot, null).Finally(() =>
             {
                 OverlayManager.Hide(token);
                 MediatedMainPanelView.ShowHideFriendsButton(false);

@@ -1,4 +1,3 @@
-using BoardKings.Audio.SFX.Data;
 using BoardKings.Economy;
 using BoardKings.Game.DisplayManager;
 using BoardKings.LoginSettings;
@@ -10,7 +9,6 @@ using BoardKings.Player.Profile;
 using BoardKings.Services;
 using BoardKings.Steal;
 using BoardKings.Steal.Signals;
-using BoardKings.Steal.Wrappers;
 using BoardKings.Themes;
 using BoardKings.Types;
 using BoardKings.Utils.DelayDispatch;
@@ -104,11 +102,11 @@ namespace BoardKings.GUI.Steal
 
                 if (selectedIndex == kingIndex)
                 {
-                    PopulationService.EventStarted(PopulationEventType.StealSuccess);
+                    PopulationService.EventStarted(PopulationEventType.StealSuccess, null);
                 }
                 else
                 {
-                    PopulationService.EventStarted(PopulationEventType.StealFail);
+                    PopulationService.EventStarted(PopulationEventType.StealFail, null);
                 }
             });
             // Registered before ShowResult so a result the view displays immediately is not

@@ -3,12 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Board;
 using BoardKings.Avatars;
-using BoardKings.Extensions;
-using BoardKings.Port;
-using BoardKings.Port.Events.GameTime;
-using BoardKings.Port.Events.Player;
-using BoardKings.Port.Events.Remote;
-using BoardKings.SceneContext;
 using BoardKings.Themes;
 using MideRel.Logs;
 using MideRel.Extensions;
@@ -342,7 +336,7 @@ namespace BoardKings.Player.Remote
         public void SetPlayerJailedImmediate(string remotePlayerId)
         {
             RemotePlayerView remotePlayerView = GetRemotePlayerView(remotePlayerId);
-            remotePlayerView.ShowJail(show:true);
+            remotePlayerView.ShowJail(true);
         }
 
         #region Encapsulation

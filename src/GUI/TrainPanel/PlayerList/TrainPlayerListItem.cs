@@ -1,6 +1,4 @@
 using System;
-using BoardKings.Game.LevelMap;
-using BoardKings.GUI.ItemsPanel.ModalView;
 using BoardKings.GUI.TrainPanel.Signals;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Player;
@@ -358,7 +356,7 @@ namespace BoardKings.GUI.TrainPanel.PlayerList
                 }
                 else
                 {
-                    revengeTimeEndTimeStamp = TimestampUtil.GetCurrentTimestampInTicks() + _initialPortalTimerSeconds.GetTicksFromSeconds();
+                    revengeTimeEndTimeStamp = TimestampUtil.GetCurrentTimestampInTicks() + TimestampUtil.GetTicksFromSeconds(_initialPortalTimerSeconds);
                 }
             }
 
