@@ -1,4 +1,5 @@
 using MideRel.Coroutines;
+using MideRel.Extensions;
 using MideRel.Textures;
 using MideRel.Textures.Composites;
 using MideRel.Utils;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -72,6 +73,26 @@ namespace MideRel.Extensions
 				index++;
 			}
 			return -1;
+		}
+
+		public static void ForEach<T>(this IEnumerable<T> enumerable, Action<T> action)
+		{
+			foreach (var item in enumerable)
+			{
+				action(item);
+			}
+		}
+
+		/// <summary>
+		/// Calls the action with each element and its index.
+		/// </summary>
+		public static void ForEach<T>(this IEnumerable<T> enumerable, Action<int, T> action)
+		{
+			int index = 0;
+			foreach (var item in enumerable)
+			{
+				action(index++, item);
+			}
 		}
 
 		public static IEnumerable<T> ConcatItems<T>(this IEnumerable<T> enumerable, params T[] items)
