@@ -59,6 +59,11 @@ namespace MideRel.Extensions
 			return enumerable == null ? default(T) : enumerable.ElementAtOrDefault(index);
 		}
 
+		public static bool Contains<T>(this T[] array, T item)
+		{
+			return array != null && Array.IndexOf(array, item) >= 0;
+		}
+
 		/// <summary>
 		/// Index of the first equal element, or -1.
 		/// </summary>
