@@ -173,6 +173,7 @@ namespace BoardKings.LayoutTransition
                 {
                     MediatedView.HidePickup(tile);
                 }
+                return Promise.Resolved();
             });
         }
 
@@ -246,7 +247,7 @@ namespace BoardKings.LayoutTransition
             }
             IPromise switchPromise = string.IsNullOrEmpty(nextLayout)
                 ? Promise.Resolved()
-                : MediatedView.SwitchMainBoard(nextLayout).Then(layout => { });
+                : MediatedView.SwitchMainBoard(nextLayout).Then(layout => Promise.Resolved());
             switchPromise.Finally(() =>
             {
                 MediatedView.FinishTransition();

@@ -24,17 +24,17 @@ namespace BoardKings.Timing
             return (double)ticks / TimeSpan.TicksPerSecond;
         }
 
-        public static long GetTicksFromSeconds(double seconds)
+        public static long GetTicksFromSeconds(this long seconds)
         {
-            return (long)(seconds * TimeSpan.TicksPerSecond);
+            return seconds * TimeSpan.TicksPerSecond;
         }
 
-        public static long GetUnixTimestampInTicksFromUtcDateTime(DateTime utcDateTime)
+        public static long GetUnixTimestampInTicksFromUtcDateTime(this DateTime utcDateTime)
         {
             return (utcDateTime - UnixEpoch).Ticks;
         }
 
-        public static double GetUnixTimestampInSecondsFromUtcDateTime(DateTime utcDateTime)
+        public static double GetUnixTimestampInSecondsFromUtcDateTime(this DateTime utcDateTime)
         {
             return (utcDateTime - UnixEpoch).TotalSeconds;
         }

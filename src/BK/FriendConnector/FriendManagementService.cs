@@ -48,8 +48,8 @@ namespace BK.FriendConnector
                 return ActiveUpdatePromise;
             }
             var update = Promise.All(
-                GameServerMediatorService.RequestListFriends().Then(response => SetFriends(response.Friends)),
-                GameServerMediatorService.RequestFriendshipInvites().Then(response => UpdateInvites(response.FriendRequests)));
+                GameServerMediatorService.RequestListFriends().Then(response => { SetFriends(response.Friends); return Promise.Resolved(); }),
+                GameServerMediatorService.RequestFriendshipInvites().Then(response => { UpdateInvites(response.FriendRequests); return Promise.Resolved(); }));
             ActiveUpdatePromise = update;
             update.Then(() =>
             {
@@ -80,12 +80,13 @@ namespace BK.FriendConnector
                     _friendsChanged.Dispatch(Friends);
                 }
                 FriendshipPrizeService.UpdateClaimablePrizeData(response.ClaimableFriendsPrizes);
+                return Promise.Resolved();
             });
         }
 
         public IPromise IgnoreRequest(string playerId)
         {
-            return GameServerMediatorService.IgnoreFriendRequest(playerId).Then(response => RemoveInvite(playerId));
+            return GameServerMediatorService.IgnoreFriendRequest(playerId).Then(response => { RemoveInvite(playerId); return Promise.Resolved(); });
         }
 
         public IPromise DeleteFriend(string playerId)
@@ -94,12 +95,13 @@ namespace BK.FriendConnector
             {
                 Friends.RemoveAll(friend => friend.PublicPlayerId == playerId);
                 _friendsChanged.Dispatch(Friends);
+                return Promise.Resolved();
             });
         }
 
         public IPromise SendRequest(string requestId)
         {
-            return GameServerMediatorService.RequestAddFriend(requestId).Then(response => { });
+            return GameServerMediatorService.RequestAddFriend(requestId).Then(response => Promise.Resolved());
         }
 
         public IPromise<ServerResponseSearchFriend> SearchPlayer(string searchCode)

@@ -17,9 +17,9 @@ namespace BoardKings.Game.Communication
 		private Dictionary<string, Type> _typeCache;
 		private Dictionary<string, string> _namespaceTranslation;
 
-		public AssemblyIgnoringTypedBinder(bool ignoreNamespace)
+		public AssemblyIgnoringTypedBinder(bool doTypeStripping = false)
 		{
-			_ignoreNamespace = ignoreNamespace;
+			_ignoreNamespace = doTypeStripping;
 			_typeCache = new Dictionary<string, Type>();
 			_namespaceTranslation = new Dictionary<string, string>();
 		}

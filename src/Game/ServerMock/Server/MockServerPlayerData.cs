@@ -310,7 +310,7 @@ namespace BoardKings.Game.ServerMock.Server
 
             MockQuestGenerator.CreateMockQuestForMockPlayer(mockPlayerData);
 
-            mockPlayerData.CurrentGatchas = MockGatchaGenerator.GenerateGatchas();
+            mockPlayerData.CurrentGatchas = MockGatchaGenerator.GenerateGatchas(3, 3, 3, false);
             mockPlayerData.RollsToUnlockSteal = loginSettings.RollsToUnlockCarrotKingMinigame;
             mockPlayerData.CarrotKingPlayer = MockRandomPlayerGenerator.GenerateMinglePlayer();
             // Set after construction; playerMetaData is the same object the profile already
