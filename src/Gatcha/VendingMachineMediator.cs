@@ -42,7 +42,6 @@ using BoardKings.Themes.Data;
 using BoardKings.Themes.Signals;
 using BoardKings.Timing.Timer;
 using BoardKings.Utils;
-using BoardKings.Utils.StateMachine.Command;
 using MideRel.Extensions;
 using MideRel.Logs;
 using UnityEngine;
@@ -723,7 +722,7 @@ namespace BoardKings.Gatcha
                     {
                         int themeId = InventoryModel.InventoryData.GetAvatarTheme(contents.Avatar.AvatarId).ThemeId;
                         
-                        box.gameObject.ChangeSkin(ThemeAssetsLoader.GetPlayerSkinData(themeId), ThemeStrategies.GatchaThemeLitStrategy.Instance);
+                        box.gameObject.ChangeSkin(ThemeAssetsLoader.GetPlayerSkinData(themeId), Utils.ThemeStrategies.GatchaThemeLitStrategy.Instance);
                     }
                 });
 
