@@ -29,12 +29,12 @@ namespace BoardKings.Timing
             return (long)(seconds * TimeSpan.TicksPerSecond);
         }
 
-        public static long GetUnixTimestampInTicksFromUtcDateTime(DateTime utcDateTime)
+        public static long GetUnixTimestampInTicksFromUtcDateTime(this DateTime utcDateTime)
         {
             return (utcDateTime - UnixEpoch).Ticks;
         }
 
-        public static double GetUnixTimestampInSecondsFromUtcDateTime(DateTime utcDateTime)
+        public static double GetUnixTimestampInSecondsFromUtcDateTime(this DateTime utcDateTime)
         {
             return (utcDateTime - UnixEpoch).TotalSeconds;
         }
