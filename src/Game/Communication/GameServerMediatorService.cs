@@ -1150,7 +1150,7 @@ namespace BoardKings.Game.Communication {
 					// Logical server errors resolve with the response data, and the caller must
 					// check Result.
 					var validationType = rejectOnLogicalErrors ?
-						ResponseValidationType.All : ResponseValidationType.SystemErrorsOnly;
+						ResponseValidationType.All : ResponseValidationType.CommunicationOnly;
 
 					if (!this.ResponseHandlingService.ValidateResponse(res, endpoint, validationType,
 						FailedResponseRecoveryType.FullStateOrReconnect)) {

@@ -128,6 +128,7 @@ using BoardKings.GUI.Trial.Tournament.Effects;
 using BoardKings.GUI.Trial.Tournament.Signals;
 using BoardKings.GUI.TutorialPanel;
 using BoardKings.GUI.UICanvas;
+using BoardKings.Invite;
 using BoardKings.Inventory;
 using BoardKings.Inventory.Signals;
 using BoardKings.Jail;

@@ -450,7 +450,7 @@ namespace BoardKings.Game.StartupSequence.Commands
             // once initialization resolves.
             TournamentCampaignService.InitializeTournament().Then(() =>
             {
-                if (TournamentCampaignService.TournamentCampaignState != CampaignStateType.Inactive)
+                if (TournamentCampaignService.TournamentCampaignState != Tournament.Data.TournamentCampaignStateType.NotAvailable)
                 {
                     OnTrialInitialized();
                 }
@@ -461,7 +461,7 @@ namespace BoardKings.Game.StartupSequence.Commands
         {
             ChallengeService.InitiailizeChallenge(LoginContext.LoginResponse.ChallengeLoginData).Then(() =>
             {
-                if (ChallengeService.ChallengeState != CampaignStateType.Inactive)
+                if (ChallengeService.ChallengeState != Tournament.Data.TournamentCampaignStateType.NotAvailable)
                 {
                     OnTrialInitialized();
                 }
@@ -851,7 +851,7 @@ namespace BoardKings.Game.StartupSequence.Commands
             BoardModel.ApplyOwnedBoard(ownedBoardData);
 
             // The police count is taken from regular cops on the owned board only.
-            LocalPlayerPoliceModel.PoliceCount = ownedBoardData.GetPoliceCount(CopType.RegularCop);
+            LocalPlayerPoliceModel.PoliceCount = BoardUtils.GetPoliceCount(ownedBoardData, CopType.RegularCop);
             OwnBoardDataInitializedSignal.Dispatch();
         }
 

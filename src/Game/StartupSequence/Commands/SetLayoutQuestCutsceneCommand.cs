@@ -49,7 +49,7 @@ namespace BoardKings.Game.StartupSequence.Commands
             ServerResponseLogin loginResponse = SessionModel.LastLoginResponse;
             //Set Layout Items
             List<int> layoutItemsToSet = loginResponse.RemoteBoardOwner == null ? loginResponse.LocalQuestItemTiles : loginResponse.MingleQuestItemTiles;
-            LayoutQuestServiceUpdator.SetQuestItems(layoutItemsToSet, keepHintedItem: false);
+            LayoutQuestServiceUpdator.SetQuestItems(layoutItemsToSet, false);
             
             //Trigger Sync Event
             BuildingUpgradeData layoutQuestUpgradeData = loginResponse.Quests.FirstOrDefault(quest => quest.QuestType == QuestType.NewLayout);

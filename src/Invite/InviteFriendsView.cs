@@ -3,7 +3,7 @@ using strange.extensions.signal.impl;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace BoardKings.GUI.Invite
+namespace BoardKings.Invite
 {
     /// <summary>
     /// The invite friends panel: the reward for inviting, an invite button and a close button.

@@ -7,7 +7,7 @@ using BoardKings.LoginSettings;
 using BoardKings.Services;
 using BoardKings.Utils.StrangeIOC;
 
-namespace BoardKings.GUI.Invite
+namespace BoardKings.Invite
 {
     /// <summary>
     /// Opens the invite panel when asked, shares the game's invite link from it, and closes it on close or back.
