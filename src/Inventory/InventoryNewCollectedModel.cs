@@ -79,7 +79,7 @@ namespace BoardKings.Inventory
 		{
 			// Removes the stored entry as well, so the cleared state also holds after the next
 			// load.
-			LanviTor.DeleteKey(NEW_COLLECTED_DATA_PREFS_KEY, save: false);
+			LanviTor.DeleteKey(NEW_COLLECTED_DATA_PREFS_KEY, false);
 			_inventoryNewCollectedData = new InventoryNewCollectedData();
 			CollectionChanged.Dispatch();
 		}
@@ -96,7 +96,7 @@ namespace BoardKings.Inventory
 
 		private void SaveToDisk()
 		{
-			LanviTor.SaveObject(NEW_COLLECTED_DATA_PREFS_KEY, _inventoryNewCollectedData, save: false);
+			LanviTor.SaveObject(NEW_COLLECTED_DATA_PREFS_KEY, _inventoryNewCollectedData, false);
 		}
 	}
 }
