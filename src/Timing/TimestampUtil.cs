@@ -24,9 +24,9 @@ namespace BoardKings.Timing
             return (double)ticks / TimeSpan.TicksPerSecond;
         }
 
-        public static long GetTicksFromSeconds(double seconds)
+        public static long GetTicksFromSeconds(this long seconds)
         {
-            return (long)(seconds * TimeSpan.TicksPerSecond);
+            return seconds * TimeSpan.TicksPerSecond;
         }
 
         public static long GetUnixTimestampInTicksFromUtcDateTime(this DateTime utcDateTime)
