@@ -1,0 +1,121 @@
+// The program's start: plays the engine's part and no more. It tells the engine stand-in which root
+// objects each scene holds (the scene files are not in the repository), loads the preloader scene and
+// runs frames until the game quits. A new player's answer to "how to log in" comes from the command
+// line (Device or Facebook) and is given as the session button does.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using BoardKings.Building;
+using BoardKings.Game;
+using BoardKings.Game.Configuration;
+using BoardKings.GameCamera;
+using BoardKings.GUI.Overlay;
+using BoardKings.GUI.UICanvas;
+using BoardKings.Path;
+using BoardKings.Player.AvatarInfoPanel;
+using BoardKings.Preloader;
+using BoardKings.Preloader.UI;
+using BoardKings.Utils.DebugConsole;
+using MideRel.Configuration.Concrete;
+using StaticFiles;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Utils.GUI;
+
+namespace Start
+{
+	public static class Program
+	{
+		public const string PRELOADER_SCENE = "preloader_scene";
+		public const string MAIN_SCENE = "main_scene";
+
+		public static int Main(string[] args)
+		{
+			var answer = args.Length > 0 ? (BKSessionType?)Enum.Parse<BKSessionType>(args[0], true) : null;
+			RegisterScenes();
+			using var staticFiles = StartStaticFilesServer();
+			EngineHost.Paced = args.Contains("--paced");
+			SceneManager.LoadScene(PRELOADER_SCENE);
+			var answered = false;
+			EngineHost.Run(() =>
+			{
+				if (!answered && answer.HasValue && SceneManager.GetActiveScene().name == PRELOADER_SCENE)
+				{
+					var view = UnityEngine.Object.FindObjectOfType<PreloaderUIView>();
+					answered = view != null && AnswerSessionQuestion(view, answer.Value);
+				}
+				return false;
+			}, int.MaxValue);
+			return 0;
+		}
+
+		/// <summary>The file host that the configuration names, serving the files that ship with the game.</summary>
+		public static StaticFilesServer StartStaticFilesServer()
+		{
+			var configuration = new ConfigurationManager().GetConfiguration<StaticFilesServerConfiguration>();
+			return new StaticFilesServer(configuration.RepositoryUrl, Path.Combine(AppContext.BaseDirectory, "StaticFiles"));
+		}
+
+		/// <summary>Gives the player's choice as the session button does, once the view asks for it.</summary>
+		public static bool AnswerSessionQuestion(PreloaderUIView view, BKSessionType sessionType)
+		{
+			var container = typeof(PreloaderUIView).GetField("_loginControlsContainer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view) as GameObject;
+			if (container == null || !container.activeSelf)
+				return false;
+			view.SelectSessionType(sessionType);
+			return true;
+		}
+
+		public static void RegisterScenes()
+		{
+			EngineHost.RegisterScene(PRELOADER_SCENE, () => BuildScene("Preloader", typeof(BKPreloaderBootstrap),
+				typeof(PreloaderUIView), typeof(LoadingTipsView), typeof(CanvasScreenManager)));
+			EngineHost.RegisterScene(MAIN_SCENE, () => BuildScene("Game", typeof(BKGameRoot),
+				typeof(RootCamera), typeof(MainUICanvas), typeof(OverlayManager), typeof(PathTileStackManager),
+				typeof(CanvasScreenManager), typeof(DebugConsoleCanvas), typeof(BuildingPhotoBoothService),
+				typeof(AvatarInfoPanelManager)));
+		}
+
+		/// <summary>
+		/// A root holding the context view, with one child a scene component. The scene's layout is not
+		/// in the repository: each of the engine's own objects that a component refers to is a blank
+		/// placeholder child.
+		/// </summary>
+		static void BuildScene(string rootName, Type contextView, params Type[] components)
+		{
+			var root = new GameObject(rootName);
+			root.SetActive(false);
+			foreach (var type in components)
+			{
+				var child = new GameObject(type.Name);
+				child.transform.SetParent(root.transform);
+				AddPlaceholders(child.AddComponent(type));
+			}
+			root.AddComponent(contextView);
+			root.SetActive(true);
+		}
+
+		static void AddPlaceholders(Component component)
+		{
+			for (var type = component.GetType(); type != null && type.Assembly != typeof(Component).Assembly; type = type.BaseType)
+			{
+				foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null || field.GetValue(component) is UnityEngine.Object existing && existing != null)
+						continue;
+					var fieldType = field.FieldType;
+					var isComponent = typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract;
+					if (fieldType.Assembly != typeof(Component).Assembly || fieldType != typeof(GameObject) && !isComponent)
+						continue;
+					var placeholder = new GameObject(field.Name);
+					placeholder.transform.SetParent(component.transform);
+					if (fieldType == typeof(GameObject))
+						field.SetValue(component, placeholder);
+					else
+						field.SetValue(component, fieldType == typeof(Transform) ? placeholder.transform : placeholder.AddComponent(fieldType));
+				}
+			}
+		}
+	}
+}
