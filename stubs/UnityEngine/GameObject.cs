@@ -51,8 +51,7 @@ namespace UnityEngine
 			if (_destroyed) return null;
 			if (type == typeof(RectTransform) || type == typeof(Transform)) { if (type == typeof(RectTransform) && !(_transform is RectTransform)) ReplaceTransform(); return _transform; }
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			var c = AddComponentRaw(type);
 			if (c is MonoBehaviour mb) EngineHost.Added(mb);
 			return c;
