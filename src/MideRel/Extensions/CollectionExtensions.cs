@@ -100,6 +100,20 @@ namespace MideRel.Extensions
 			}
 		}
 
+		/// <summary>
+		/// Index of the first element that matches, or -1.
+		/// </summary>
+		public static int IndexOf<T>(this IEnumerable<T> enumerable, Func<T, bool> predicate)
+		{
+			int index = 0;
+			foreach (var item in enumerable)
+			{
+				if (predicate(item)) return index;
+				index++;
+			}
+			return -1;
+		}
+
 		public static IEnumerable<T> ConcatItems<T>(this IEnumerable<T> enumerable, params T[] items)
 		{
 			return (enumerable ?? Enumerable.Empty<T>()).Concat(items ?? new T[0]);
