@@ -8,6 +8,7 @@ using BoardKings.Utils.DelayDispatch;
 using MideRel.Appsflyer;
 using MideRel.Configuration.Concrete;
 using MideRel.Configuration.Interfaces;
+using MideRel.SaveManger;
 using strange.extensions.context.api;
 using strange.extensions.context.impl;
 using UnityEngine;
@@ -34,13 +35,32 @@ namespace BoardKings.Game
 			injectionBinder.Bind<IConfigurationManager>().To<ConfigurationManager>().ToSingleton();
 			injectionBinder.Bind<IBKLoggingService>().To<BKLoggingService>().ToSingleton();
 			injectionBinder.Bind<IBKLoadingService>().ToValue(CreateLoadingService());
-			injectionBinder.Bind<BKLoadingContext>().ToSingleton();
+			injectionBinder.Bind<BKLoadingContext>().ToValue(CreateLoadingContext());
 			injectionBinder.Bind<IDelayedDispatcher>().To<DelayedDispatcher>().ToSingleton();
 			injectionBinder.Bind<IQualitySettingsService>().To<QualitySettingsService>().ToSingleton();
 			injectionBinder.Bind<IAppsflyerManager>().To<AppsflyerManager>().ToSingleton();
 			injectionBinder.Bind<LoadLoadingTipsSignal>().ToSingleton();
 
 			commandBinder.Bind<LogoutToPreloaderSignal>().To<LogoutToPreloaderCommand>();
+		}
+
+		/// <summary>
+		/// The session starts as the one chosen at logout or used last; with neither, or when the choice was left to the
+		/// player, it is a device session.
+		/// </summary>
+		private static BKLoadingContext CreateLoadingContext()
+		{
+			BKSessionType? sessionType = BKLogoutContext.AutoUseSessionType;
+			if (!sessionType.HasValue)
+			{
+				int lastUsed = LanviTor.Load(PreloaderUtils.PLAYER_PREFS_LAST_USED_SESSION_TYPE, -1);
+				sessionType = lastUsed < 0 ? (BKSessionType?)null : (BKSessionType)lastUsed;
+			}
+			if (!sessionType.HasValue || sessionType.Value == BKSessionType.ManualLoginSelection)
+			{
+				sessionType = BKSessionType.Device;
+			}
+			return new BKLoadingContext { SessionType = sessionType.Value };
 		}
 
 		/// <summary>
