@@ -125,7 +125,7 @@ namespace UnityEngine
 		{
 			foreach (var go in _objects.ToArray()) if (Object.Alive(go) && ReferenceEquals(go._transform._parent, null)) DestroyNow(go);
 			_objects.Clear(); _behaviours.Clear(); _startQueue.Clear(); _coroutines.Clear(); _destroyQueue.Clear(); _invokes.Clear(); _nextFrame.Clear();
-			_scenes.Clear(); _sceneOrder.Clear(); _pendingScene = null; _activeScene = new Scene("", -1);
+			_scenes.Clear(); _sceneOrder.Clear(); _pendingScene = null; _deferWake = false; _activeScene = new Scene("", -1);
 			Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0; Time.frameCount = 0; Time.timeScale = 1;
 			QuitRequested = false;
 			Application.ClearLogHandlers();
@@ -149,7 +149,12 @@ namespace UnityEngine
 			foreach (var go in _objects.ToArray())
 				if (Object.Alive(go) && ReferenceEquals(go._transform._parent, null) && !go._dontDestroy && !go._asset) DestroyNow(go);
 			_activeScene = new Scene(name, SceneIndex(name));
-			Guard(build);
+			// As when the engine loads a scene: every object of the scene exists before the first Awake.
+			_deferWake = true;
+			try { Guard(build); }
+			finally { _deferWake = false; }
+			foreach (var go in _objects.ToArray())
+				if (Object.Alive(go) && ReferenceEquals(go._transform._parent, null) && go.activeInHierarchy) Activate(go);
 			Broadcast("OnLevelWasLoaded", _activeScene.buildIndex);
 		}
 
@@ -173,8 +178,10 @@ namespace UnityEngine
 
 		internal static void Added(MonoBehaviour mb) { if (mb._go.activeInHierarchy) Wake(mb); }
 
+		static bool _deferWake;
 		static void Wake(MonoBehaviour mb)
 		{
+			if (_deferWake) return;
 			if (!mb._awoken) { mb._awoken = true; Call(mb, "Awake"); }
 			if (!Object.Alive(mb) || !mb._go.activeInHierarchy) return;
 			if (mb._enabled && !mb._onEnabled) { mb._onEnabled = true; Call(mb, "OnEnable"); }
