@@ -52,13 +52,6 @@ namespace UnityEngine
 			else { var s = (float)Math.Sqrt(1 + m22 - m00 - m11) * 2; q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s); }
 			return Normalize(q);
 		}
-		public static Quaternion FromToRotation(Vector3 from, Vector3 to)
-		{
-			var a = from.normalized; var b = to.normalized; var d = Vector3.Dot(a, b);
-			if (d < -0.999999f) { var ax = Vector3.Cross(Vector3.right, a); if (ax.sqrMagnitude < 1e-6f) ax = Vector3.Cross(Vector3.up, a); return AngleAxis(180, ax); }
-			var c = Vector3.Cross(a, b);
-			return Normalize(new Quaternion(c.x, c.y, c.z, 1 + d));
-		}
 
 		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 		public static Quaternion Normalize(Quaternion q)

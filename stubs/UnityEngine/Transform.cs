@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Transform _parent;
@@ -32,40 +30,24 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => ReferenceEquals(_parent, null) ? _ls : Vector3.Scale(_parent.lossyScale, _ls);
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
+		public Vector3 up => rotation * Vector3.up;
+		public Vector3 right => rotation * Vector3.right;
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			var v = _lp + _lr * Vector3.Scale(_ls, p);
 			return ReferenceEquals(_parent, null) ? v : _parent.TransformPoint(v);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			var v = ReferenceEquals(_parent, null) ? p : _parent.InverseTransformPoint(p);
 			return Div(Quaternion.Inverse(_lr) * (v - _lp), _ls);
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 		static Vector3 Div(Vector3 a, Vector3 s) => new Vector3(s.x == 0 ? 0 : a.x / s.x, s.y == 0 ? 0 : a.y / s.y, s.z == 0 ? 0 : a.z / s.z);
 
-		public void Translate(Vector3 t) => Translate(t, Space.Self);
-		public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.World ? t : TransformDirection(t);
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-		public void Translate(Vector3 t, Transform relativeTo) => position += relativeTo ? relativeTo.TransformDirection(t) : t;
-		public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
-		public void Rotate(Vector3 euler, Space relativeTo)
-		{
-			var q = Quaternion.Euler(euler);
-			if (relativeTo == Space.Self) localRotation = _lr * q; else rotation = q * rotation;
-		}
+		public void Rotate(Vector3 euler) => localRotation = _lr * Quaternion.Euler(euler);
 		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-		public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
-		public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			if (relativeTo == Space.Self) localRotation = _lr * Quaternion.AngleAxis(angle, axis); else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
+		public void Rotate(Vector3 axis, float angle) => localRotation = _lr * Quaternion.AngleAxis(angle, axis);
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			var q = Quaternion.AngleAxis(angle, axis);
@@ -73,8 +55,6 @@ namespace UnityEngine
 			rotation = q * rotation;
 		}
 		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-		public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
 			var d = worldPosition - position;
@@ -116,7 +96,6 @@ namespace UnityEngine
 			t._lp = _lp; t._lr = _lr; t._ls = _ls;
 			if (this is RectTransform a && t is RectTransform b) a.CopyRectTo(b);
 		}
-		public void DetachChildren() { foreach (var c in _children.ToArray()) c.SetParent(null, true); }
 		public int GetSiblingIndex() => ReferenceEquals(_parent, null) ? 0 : _parent._children.IndexOf(this);
 		public void SetSiblingIndex(int index)
 		{
@@ -186,17 +165,6 @@ namespace UnityEngine
 		{
 			get => anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot);
 			set { var o = value - offsetMax; _sizeDelta += o; anchoredPosition += Vector2.Scale(o, _pivot); }
-		}
-		public void GetLocalCorners(Vector3[] corners)
-		{
-			var r = rect;
-			corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
-			corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
-		}
-		public void GetWorldCorners(Vector3[] corners)
-		{
-			GetLocalCorners(corners);
-			for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
 		}
 	}
 }
