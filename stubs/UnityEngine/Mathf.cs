@@ -5,10 +5,8 @@ namespace UnityEngine
 {
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
-		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
-		public static readonly float Epsilon = float.Epsilon;
+		public const float Deg2Rad = (float)Math.PI / 180f;
+		public const float Rad2Deg = 180f / (float)Math.PI;
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Tan(float f) => (float)Math.Tan(f);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
@@ -23,9 +21,6 @@ namespace UnityEngine
 		public static int Max(int a, int b) => a > b ? a : b;
 		public static int Max(params int[] v) { var m = v.Length > 0 ? v[0] : 0; foreach (var f in v) if (f > m) m = f; return m; }
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-		public static float Log(float f) => (float)Math.Log(f);
-		public static float Log(float f, float b) => (float)Math.Log(f, b);
-		public static float Log10(float f) => (float)Math.Log10(f);
 		public static float Ceil(float f) => (float)Math.Ceiling(f);
 		public static float Floor(float f) => (float)Math.Floor(f);
 		public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
