@@ -48,6 +48,7 @@ namespace UnityEngine
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
 		internal static void ClearLogHandlers() => logMessageReceived = null;
+		[ThreadStatic] static bool _inHandler;
 		internal static void Emit(LogType type, string message, string stack, string consoleText = null)
 		{
 			if (EngineHost.ConsoleLogging)
@@ -55,8 +56,11 @@ namespace UnityEngine
 				if (type == LogType.Log) Console.WriteLine(message);
 				else Console.Error.WriteLine($"{type}: {consoleText ?? message}");
 			}
+			if (_inHandler) return;
+			_inHandler = true;
 			try { logMessageReceived?.Invoke(message, stack, type); }
 			catch (Exception e) { Console.Error.WriteLine("Exception in a log handler: " + e); }
+			finally { _inHandler = false; }
 		}
 
 		public static string persistentDataPath => EngineHost.PersistentDataPath;
