@@ -97,13 +97,8 @@ namespace RSG
             return result;
         }
 
-        public static IPromise Sequence(params Func<IPromise>[] steps)
-        {
-            return Sequence((IEnumerable<Func<IPromise>>)steps);
-        }
-
         // Runs each step after the previous one's promise resolves.
-        public static IPromise Sequence(IEnumerable<Func<IPromise>> steps)
+        public static IPromise Sequence(params Func<IPromise>[] steps)
         {
             IPromise chain = Resolved();
             foreach (var step in steps)
