@@ -139,7 +139,8 @@ namespace DG.Tweening
         // Parts are moved in order going forward and in reverse going back, so the earliest part's values win at the start.
         internal override void Apply(float eased, bool forward)
         {
-            float time = eased * _duration;
+            // At the end every part is put at its own end, whatever the rounding of the times.
+            float time = eased >= 1f ? float.MaxValue : eased * _duration;
             if (forward)
                 for (int i = 0; i < _parts.Count; i++) Move(_parts[i], time);
             else
