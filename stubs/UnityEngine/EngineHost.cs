@@ -93,7 +93,7 @@ namespace UnityEngine
 			{
 				if (until != null && until()) return true;
 				Frame();
-				if (Paced) { var wait = (i + 1) * FrameStep - clock.Elapsed.TotalSeconds; if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait)); }
+				if (Paced) { var wait = (i + 1) * (double)FrameStep - clock.Elapsed.TotalSeconds; if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait)); }
 			}
 			if (QuitRequested) SendApplicationQuit();
 			return until != null && until();
