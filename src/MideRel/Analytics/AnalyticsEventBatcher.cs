@@ -37,9 +37,11 @@ namespace MideRel.Analytics
 			{
 				Flush();
 			}
-			else if (!_listening)
+			else
 			{
+				// Subscribed again on each event: the helper drops its subscribers on clean-up.
 				_listening = true;
+				DalbeNia.HelperGameObject.OnUpdateFrame -= OnUpdate;
 				DalbeNia.HelperGameObject.OnUpdateFrame += OnUpdate;
 			}
 		}
