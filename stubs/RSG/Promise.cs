@@ -32,40 +32,18 @@ namespace RSG
             return Then(() => { onResolved(); return (IPromise)null; });
         }
 
-        public IPromise Then(Func<IPromise> onResolved)
-        {
-            var result = new Promise();
-            _settlement.Listen(() => Settlement.Run(onResolved, result), result.Reject);
-            return result;
-        }
+        public IPromise Then(Func<IPromise> onResolved) { return _settlement.Then(onResolved); }
 
-        public IPromise<T> Then<T>(Func<IPromise<T>> onResolved)
-        {
-            var result = new Promise<T>();
-            _settlement.Listen(() => Settlement.Run(onResolved, result), result.Reject);
-            return result;
-        }
+        public IPromise<T> Then<T>(Func<IPromise<T>> onResolved) { return _settlement.Then(onResolved); }
 
         public IPromise ThenAll(Func<IEnumerable<IPromise>> chain)
         {
             return Then(() => All(chain()));
         }
 
-        public IPromise Catch(Action<Exception> onRejected)
-        {
-            var result = new Promise();
-            _settlement.Listen(result.Resolve,
-                ex => Settlement.Run(() => { onRejected(ex); return null; }, result));
-            return result;
-        }
+        public IPromise Catch(Action<Exception> onRejected) { return _settlement.Catch(onRejected); }
 
-        public IPromise Finally(Action onComplete)
-        {
-            var result = new Promise();
-            _settlement.Listen(() => Settlement.Run(() => { onComplete?.Invoke(); return null; }, result),
-                ex => Settlement.Run(() => { onComplete?.Invoke(); return Rejected(ex); }, result));
-            return result;
-        }
+        public IPromise Finally(Action onComplete) { return _settlement.Finally(onComplete); }
 
         public static IPromise Resolved()
         {
@@ -119,13 +97,8 @@ namespace RSG
             return result;
         }
 
-        public static IPromise Sequence(params Func<IPromise>[] steps)
-        {
-            return Sequence((IEnumerable<Func<IPromise>>)steps);
-        }
-
         // Runs each step after the previous one's promise resolves.
-        public static IPromise Sequence(IEnumerable<Func<IPromise>> steps)
+        public static IPromise Sequence(params Func<IPromise>[] steps)
         {
             IPromise chain = Resolved();
             foreach (var step in steps)

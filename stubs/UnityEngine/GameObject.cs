@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -12,7 +11,6 @@ namespace UnityEngine
 		internal Transform _transform;
 		internal bool _activeSelf = true;
 		internal bool _dontDestroy, _asset;
-		internal Scene _scene;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
@@ -26,7 +24,6 @@ namespace UnityEngine
 			_transform = rect ? new RectTransform() : new Transform();
 			_transform._go = this;
 			_components.Add(_transform);
-			_scene = SceneManager.GetActiveScene();
 			EngineHost.Register(this);
 		}
 
@@ -35,7 +32,6 @@ namespace UnityEngine
 		public string tag { get; set; } = "Untagged";
 		public bool CompareTag(string t) => tag == t;
 		public int layer { get; set; }
-		public Scene scene => transform.root.gameObject._dontDestroy ? default : transform.root.gameObject._scene;
 		public bool activeSelf => _activeSelf;
 		public bool activeInHierarchy => _activeSelf && !_destroyed && (ReferenceEquals(_transform._parent, null) ? !_asset : _transform._parent._go.activeInHierarchy);
 
@@ -55,8 +51,7 @@ namespace UnityEngine
 			if (_destroyed) return null;
 			if (type == typeof(RectTransform) || type == typeof(Transform)) { if (type == typeof(RectTransform) && !(_transform is RectTransform)) ReplaceTransform(); return _transform; }
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			var c = AddComponentRaw(type);
 			if (c is MonoBehaviour mb) EngineHost.Added(mb);
 			return c;
