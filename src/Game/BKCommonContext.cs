@@ -32,14 +32,19 @@ namespace BoardKings.Game
 		{
 			base.mapBindings();
 
-			injectionBinder.Bind<IConfigurationManager>().To<ConfigurationManager>().ToSingleton();
-			injectionBinder.Bind<IBKLoggingService>().To<BKLoggingService>().ToSingleton();
-			injectionBinder.Bind<IBKLoadingService>().ToValue(CreateLoadingService());
-			injectionBinder.Bind<BKLoadingContext>().ToValue(CreateLoadingContext());
+			// Made once and shared with the contexts that follow (the preloader's with the game's), so loading
+			// progress, the session choice and the loading tips carry from one scene to the next.
+			if (injectionBinder.GetBinding<IBKLoadingService>() == null)
+			{
+				injectionBinder.Bind<IConfigurationManager>().To<ConfigurationManager>().ToSingleton().CrossContext();
+				injectionBinder.Bind<IBKLoggingService>().To<BKLoggingService>().ToSingleton().CrossContext();
+				injectionBinder.Bind<IBKLoadingService>().ToValue(CreateLoadingService()).CrossContext();
+				injectionBinder.Bind<BKLoadingContext>().ToValue(CreateLoadingContext()).CrossContext();
+				injectionBinder.Bind<IQualitySettingsService>().To<QualitySettingsService>().ToSingleton().CrossContext();
+				injectionBinder.Bind<IAppsflyerManager>().To<AppsflyerManager>().ToSingleton().CrossContext();
+				injectionBinder.Bind<LoadLoadingTipsSignal>().ToSingleton().CrossContext();
+			}
 			injectionBinder.Bind<IDelayedDispatcher>().To<DelayedDispatcher>().ToSingleton();
-			injectionBinder.Bind<IQualitySettingsService>().To<QualitySettingsService>().ToSingleton();
-			injectionBinder.Bind<IAppsflyerManager>().To<AppsflyerManager>().ToSingleton();
-			injectionBinder.Bind<LoadLoadingTipsSignal>().ToSingleton();
 
 			commandBinder.Bind<LogoutToPreloaderSignal>().To<LogoutToPreloaderCommand>();
 		}
