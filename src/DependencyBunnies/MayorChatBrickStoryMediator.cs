@@ -16,6 +16,18 @@ namespace BoardKings.DependencyBunnies
         public override void OnRegister()
         {
             MediatedView.ChatFinishedSignal.AddOnce(OnChatFinished);
+            if (MediatedView.IsSetUp)
+            {
+                BeginChat();
+            }
+            else
+            {
+                MediatedView.SetUpSignal.AddOnce(BeginChat);
+            }
+        }
+
+        private void BeginChat()
+        {
             MayorSpeechStartedSignal.Dispatch(MediatedView.SpeakerPosition);
             MediatedView.StartChat();
         }

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace BoardKings.DependencyBunnies
 {
     /// <summary>
-    /// Starts the chat once the bubble is up, and when it is read ends the chat and removes the bubble.
+    /// Starts the chat once the bubble is set up, and when it is read ends the chat and removes the bubble.
     /// </summary>
     public class MayorChatMediator : Mediator
     {
@@ -16,6 +16,18 @@ namespace BoardKings.DependencyBunnies
         public override void OnRegister()
         {
             MediatedView.ChatFinishedSignal.AddOnce(OnChatFinished);
+            if (MediatedView.IsSetUp)
+            {
+                BeginChat();
+            }
+            else
+            {
+                MediatedView.SetUpSignal.AddOnce(BeginChat);
+            }
+        }
+
+        private void BeginChat()
+        {
             MayorSpeechStartedSignal.Dispatch(MediatedView.SpeakerPosition);
             MediatedView.StartChat();
         }

@@ -16,10 +16,12 @@ namespace BoardKings.DependencyBunnies
         [SerializeField] [TextArea] private string[] _lines;
 
         public readonly Signal ChatFinishedSignal = new Signal();
+        public readonly Signal SetUpSignal = new Signal();
 
         private int _currentLine;
 
         public Vector3 SpeakerPosition { get; private set; }
+        public bool IsSetUp { get; private set; }
 
         public void Setup(Sprite portrait, Vector3 speakerPosition)
         {
@@ -28,6 +30,8 @@ namespace BoardKings.DependencyBunnies
             {
                 _portrait.sprite = portrait;
             }
+            IsSetUp = true;
+            SetUpSignal.Dispatch();
         }
 
         public void StartChat()
