@@ -105,6 +105,14 @@ namespace Start
 					if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null || field.GetValue(component) is UnityEngine.Object existing && existing != null)
 						continue;
 					var fieldType = field.FieldType;
+					if (field.GetValue(component) == null && field.GetCustomAttribute<NonSerializedAttribute>() == null)
+					{
+						// The engine gives a serialized array, list or string no scene value as empty, never null.
+						if (fieldType.IsArray)
+							field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
+						else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>) || fieldType == typeof(string))
+							field.SetValue(component, fieldType == typeof(string) ? "" : Activator.CreateInstance(fieldType));
+					}
 					var isComponent = typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract;
 					if (fieldType.Assembly != typeof(Component).Assembly || fieldType != typeof(GameObject) && !isComponent)
 						continue;
