@@ -31,14 +31,19 @@ namespace BoardKings.Game
 		{
 			base.mapBindings();
 
-			injectionBinder.Bind<IConfigurationManager>().To<ConfigurationManager>().ToSingleton();
-			injectionBinder.Bind<IBKLoggingService>().To<BKLoggingService>().ToSingleton();
-			injectionBinder.Bind<IBKLoadingService>().ToValue(CreateLoadingService());
-			injectionBinder.Bind<BKLoadingContext>().ToSingleton();
+			// The first context (the preloader's) binds what the contexts share: the game context's
+			// startup reports its progress, session type and tips to the preloader's screen.
+			if (injectionBinder.GetBinding<BKLoadingContext>() == null)
+			{
+				injectionBinder.Bind<IConfigurationManager>().To<ConfigurationManager>().ToSingleton().CrossContext();
+				injectionBinder.Bind<IBKLoggingService>().To<BKLoggingService>().ToSingleton().CrossContext();
+				injectionBinder.Bind<IBKLoadingService>().ToValue(CreateLoadingService()).CrossContext();
+				injectionBinder.Bind<BKLoadingContext>().ToSingleton().CrossContext();
+				injectionBinder.Bind<LoadLoadingTipsSignal>().ToSingleton().CrossContext();
+			}
 			injectionBinder.Bind<IDelayedDispatcher>().To<DelayedDispatcher>().ToSingleton();
 			injectionBinder.Bind<IQualitySettingsService>().To<QualitySettingsService>().ToSingleton();
 			injectionBinder.Bind<IAppsflyerManager>().To<AppsflyerManager>().ToSingleton();
-			injectionBinder.Bind<LoadLoadingTipsSignal>().ToSingleton();
 
 			commandBinder.Bind<LogoutToPreloaderSignal>().To<LogoutToPreloaderCommand>();
 		}
