@@ -152,10 +152,14 @@ namespace BoardKings.Game.ServerMock.Communicator
             { }
             else if (HandleRequestResponseBusMock<ServerRequestRemoveLandmark, ServerResponseRemoveLandmark>(mockServer, endPoint, ServerEndpointsConsts.REMOVE_LANDMARK, dataAsJson, mockServer.MockServerRequestRemoveLandmark))
             { }
+            else if (HandleRequestResponseBusMock<ServerRequestCollectLandmarkReward, ServerResponseCollectLandmarkReward>(mockServer, endPoint, ServerEndpointsConsts.COLLECT_LANDMARK_REWARD, dataAsJson, mockServer.MockServerRequestCollectLandmarkReward))
+            { }
             else if (HandleRequestResponseBusMock<BaseServerResourceRequest, BaseServerPlayerResourceResponse>(mockServer, endPoint, ServerEndpointsConsts.COLLECT_BUNNIES_RESOURCES, dataAsJson, mockServer.MockServerRequestCollectBunniesResources))
             { }
             // Buildings
             else if (HandleRequestResponseBusMock<ServerRequestBuildingUpgrade, ServerResponseBuildingUpgrade>(mockServer, endPoint, ServerEndpointsConsts.BUILD, dataAsJson, mockServer.MockUpgrade))
+            { }
+            else if (HandleRequestResponseBusMock<Building.Communication.ServerRequestStartQuickRecovery, Building.Communication.ServerResponseStartQuickRecovery>(mockServer, endPoint, ServerEndpointsConsts.START_QUICK_RECOVERY_QUEST, dataAsJson, mockServer.MockServerRequestStartQuickRecovery))
             { }
             else if (HandleRequestResponseBusMock<ServerRequestLandingQuestPurchase, ServerResponseLandingQuestPurchase>(mockServer, endPoint, ServerEndpointsConsts.BUY_LANDING_QUEST, dataAsJson, mockServer.MockLandingQuestPurchase))
             { }
@@ -201,6 +205,8 @@ namespace BoardKings.Game.ServerMock.Communicator
             else if (HandleRequestResponseBusMock<ServerRequestBuyQuestItems, ServerResponseBuyQuestItems>(mockServer, endPoint, ServerEndpointsConsts.BUY_QUEST_ITEMS, dataAsJson, mockServer.RequestBuyQuestItems))
             { }
             else if (HandleRequestResponseBusMock<ServerRequestLayoutTransition, ServerResponseLayoutTransition>(mockServer, endPoint, ServerEndpointsConsts.LAYOUT_TRANSITION, dataAsJson, mockServer.RequestLayoutTransition))
+            { }
+            else if (HandleRequestResponseBusMock<BaseServerRequest, BaseServerResponse>(mockServer, endPoint, ServerEndpointsConsts.GET_MISSING_OPLOGS, dataAsJson, mockServer.MockServerRequestGetMissingOpLogs))
             { }
             else if (HandleRequestResponseBusMock<BaseServerRequest, BaseServerResponse>(mockServer, endPoint, ServerEndpointsConsts.MARK_PLAYER_OFFLINE, dataAsJson, mockServer.MockServerMarkOffline))
             { }

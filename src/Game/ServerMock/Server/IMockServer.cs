@@ -103,6 +103,9 @@ namespace BoardKings.Game.ServerMock.Server
 		/// </summary>
 		BaseServerResponse MockServerRequestGetFullUpdate(BaseServerRequest request);
 		BaseServerResponse MockServerMarkOffline(BaseServerRequest request);
+		BaseServerResponse MockServerRequestGetMissingOpLogs(BaseServerRequest request);
+		Building.Communication.ServerResponseStartQuickRecovery MockServerRequestStartQuickRecovery(Building.Communication.ServerRequestStartQuickRecovery request);
+		ServerResponseCollectLandmarkReward MockServerRequestCollectLandmarkReward(ServerRequestCollectLandmarkReward request);
 		ServerResponseStartParty MockServerStartParty(ServerRequestStartParty request);
 		ServerResponseLayoutGameOperation MockLayoutGameOperation(ServerRequestLayoutGameOperation request);
 		BaseServerResponse MockChangePlayerState(ServerRequestChangePlayerState request);

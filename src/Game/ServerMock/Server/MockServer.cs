@@ -141,6 +141,31 @@ namespace BoardKings.Game.ServerMock.Server
 
         }
 
+        /// <summary>
+        /// Starts the rebuild timer of the player's quick recovery quest; a started quest keeps its start time.
+        /// </summary>
+        public Building.Communication.ServerResponseStartQuickRecovery MockServerRequestStartQuickRecovery(Building.Communication.ServerRequestStartQuickRecovery request)
+        {
+            _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
+            var quest = _playerData.CurrentQuests == null ? null
+                : _playerData.CurrentQuests.FirstOrDefault(q => q.BuildingIndexToUpgrade == request.BuildingIndexToUpgrade
+                                                                && q.QuestType == QuestType.QuickRecovery);
+            if (quest == null)
+            {
+                return CreateInvalidResponse<Building.Communication.ServerResponseStartQuickRecovery>();
+            }
+
+            if (!quest.QuickRecoveryStartedTimeStamp.HasValue)
+            {
+                quest.QuickRecoveryStartedTimeStamp = GetCurrentServerTimestampInTicks();
+                _playerData.SavePlayerData();
+            }
+
+            var response = CreateOkResponse<Building.Communication.ServerResponseStartQuickRecovery>();
+            response.QuickRecoveryStartedTimeStamp = quest.QuickRecoveryStartedTimeStamp;
+            return response;
+        }
+
         public virtual Building.ServerResponseLandingQuestPurchase MockLandingQuestPurchase(BoardKings.Quests.ServerRequestLandingQuestPurchase LandingQuestPurchaseData)
         {
             Building.ServerResponseLandingQuestPurchase responseData = new Building.ServerResponseLandingQuestPurchase();
@@ -2983,6 +3008,16 @@ namespace BoardKings.Game.ServerMock.Server
 			return response;
 		}
 
+		/// <summary>
+		/// The mock has no other players sending real-time events, so no op log is ever missing.
+		/// </summary>
+		public BaseServerResponse MockServerRequestGetMissingOpLogs(BaseServerRequest request)
+		{
+			var response = CreateOkResponse<BaseServerResponse>();
+			response.ClientMissingOpLogEntries = new List<string>();
+			return response;
+		}
+
 		public BaseServerResponse MockServerMarkOffline(BaseServerRequest request)
         {
 	        var response = CreateOkResponse<BaseServerResponse>();
@@ -3204,6 +3239,57 @@ namespace BoardKings.Game.ServerMock.Server
             playerData.SavePlayerData();
             var response = CreateOkResponse<ServerResponseRemoveLandmark>();
             response.CurrentResources = playerData.PlayerData.Resources;
+            return response;
+        }
+
+        /// <summary>
+        /// Collects the produce of a placed landmark by its bonus type: keys or rolls (the same amounts as landing
+        /// on it) or a landmark cop on one of its tiles; then its timer restarts.
+        /// </summary>
+        public ServerResponseCollectLandmarkReward MockServerRequestCollectLandmarkReward(ServerRequestCollectLandmarkReward request)
+        {
+            _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
+            var landmark = GetLoginSettingsData().LandmarkSettings.Landmarks.FirstOrDefault(data => data.Id == request.LandmarkIdToCollectFrom);
+            int buildingIndex = _playerData.BoardData.Buildings.FindIndex(data => data.LandmarkId == request.LandmarkIdToCollectFrom);
+            if (landmark == null || buildingIndex < 0)
+            {
+                return CreateInvalidResponse<ServerResponseCollectLandmarkReward>();
+            }
+
+            BuildingData building = _playerData.BoardData.Buildings[buildingIndex];
+            if (building.IsDamaged || building.OccupiedBy != null)
+            {
+                return CreateInvalidResponse<ServerResponseCollectLandmarkReward>();
+            }
+
+            RecalculatePlayerEnergy(_playerData.PlayerData);
+            var response = CreateOkResponse<ServerResponseCollectLandmarkReward>();
+            switch (landmark.BonusType)
+            {
+                case LandmarkBonusType.LandCoins:
+                    _playerData.PlayerData.Resources += new BKResource { Keys = 500 };
+                    break;
+                case LandmarkBonusType.LandEnergy:
+                    _playerData.PlayerData.Resources += new BKResource { Energy = 5 };
+                    break;
+                case LandmarkBonusType.CopGeneration:
+                    var tile = _playerData.BoardData.Tiles.FirstOrDefault(data => data.LinkedBuildingIndex == buildingIndex && !data.HasCop);
+                    if (tile != null)
+                    {
+                        tile.HasCop = true;
+                        tile.CopType = CopType.LandmarkCop;
+                        _playerData.CopsOnBoardAmount++;
+                        response.NewCopPosition = (byte)_playerData.BoardData.Tiles.IndexOf(tile);
+                    }
+                    break;
+            }
+
+            _playerData.SavePlayerData();
+            response.CurrentResources = _playerData.PlayerData.Resources;
+            response.FullPlayerResources = _playerData.PlayerData.Resources;
+            response.CollectionIntervalInSeconds = landmark.CollectionIntervalInSeconds;
+            response.NextCollectionUnixTimestamp = GetCurrentServerTimestampInTicks()
+                + TimestampUtil.GetTicksFromSeconds(landmark.CollectionIntervalInSeconds);
             return response;
         }
 
