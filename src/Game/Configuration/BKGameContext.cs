@@ -587,6 +587,7 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<MissionPanelView>().To<MissionPanelMediator>();
 			mediationBinder.Bind<TransitionSequenceView>().To<TransitionSequenceMediator>();
 			mediationBinder.Bind<TransitionBoardView>().To<TransitionBoardMediator>();
+			mediationBinder.Bind<TransitionTileView>().To<TransitionTileMediator>();
 			mediationBinder.Bind<DependencyBunniesManagerView>().To<DependencyBunniesManagerMediator>();
 			mediationBinder.Bind<MayorDependencyBunnyView>().To<MayorDependencyBunnyMediator>();
 			mediationBinder.Bind<PoliceChiefDependencyBunnyView>().To<PoliceChiefDependencyBunnyMediator>();
