@@ -186,7 +186,7 @@ namespace BoardKings.Game.ServerMock.Communicator
             { }
             else if (HandleRequestResponseBusMock<ServerRequestSteal, ServerResponseSteal>(mockServer, endPoint, ServerEndpointsConsts.CARROT_KING_MINIGAME, dataAsJson, mockServer.MockStealFromKing))
             { }
-            else if (HandleRequestResponseBusMock<BaseServerRequest, ServerResponseCollectJailFine>(mockServer, endPoint, ServerEndpointsConsts.COLLECT_JAIL_FINE, dataAsJson, mockServer.MockCollectJailFine))
+            else if (HandleRequestResponseBusMock<BaseServerResourceRequest, ServerResponseCollectJailFine>(mockServer, endPoint, ServerEndpointsConsts.COLLECT_JAIL_FINE, dataAsJson, mockServer.MockCollectJailFine))
             { }
             else if (HandleRequestResponseBusMock<ServerRequestChooseJailAction, ServerResponseChooseJailAction>(mockServer, endPoint, ServerEndpointsConsts.CHOOSE_JAIL_ACTION, dataAsJson, mockServer.MockServerRequestChooseJailAction))
             { }

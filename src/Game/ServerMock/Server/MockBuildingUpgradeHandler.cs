@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Building;
+using BoardKings.Building.Communication;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
 using BoardKings.LevelUp.Communication;
 using BoardKings.LoginSettings;
+using BoardKings.Timing;
 using BoardKings.Tutorial;
 using MideRel.Configuration.Interfaces;
 using MideRel.Extensions;
@@ -113,7 +115,9 @@ namespace BoardKings.Game.ServerMock.Server
 				return new ServerResponseBuildingUpgrade { Result = ServerResponseStatusType.InvalidRequest };
 			}
 
-			BKResource price = quest.DiscountedPrice ?? quest.Price;
+			BKResource price = quest.QuestType == QuestType.QuickRecovery
+				? GetQuickRecoveryPrice(quest, loginSettings.BuildingFormula)
+				: quest.DiscountedPrice ?? quest.Price;
 			BKResource resources = playerData.PlayerData.Resources;
 			if (resources.Keys >= price.Keys)
 			{
@@ -137,7 +141,15 @@ namespace BoardKings.Game.ServerMock.Server
 			playerData.PlayerData.Resources = resources;
 
 			var building = playerData.BoardData.Buildings[request.BuildingIndexToUpgrade];
-			if (building.IsDamaged)
+			if (quest.QuestType == QuestType.QuickRecovery)
+			{
+				// A quick recovery rebuilds the destroyed building up to its target level.
+				building.IsDamaged = false;
+				building.Level = Math.Max(building.Level, quest.QuickRecoveryTargetLevel);
+				building.LogicalLevel = building.Level;
+				building.HighestLevel = Math.Max(building.HighestLevel, building.Level);
+			}
+			else if (building.IsDamaged)
 			{
 				building.IsDamaged = false;
 			}
@@ -187,6 +199,24 @@ namespace BoardKings.Game.ServerMock.Server
 		{
 			var ownedSkins = playerData.PlayerMetaData.AvailableBoardSkins ?? new List<int>();
 			return (loginSettings.EnabledBoardSkins ?? new byte[0]).Where(skin => !ownedSkins.Contains(skin)).ToList();
+		}
+
+		/// <summary>
+		/// Gems for the base price plus the price per target level, less the part of the rebuild time already passed.
+		/// </summary>
+		private static BKResource GetQuickRecoveryPrice(BuildingUpgradeData quest, BuildingFormula formula)
+		{
+			int fullPrice = formula.QuickRecoveryBasePrice.PremiumCurrency
+				+ quest.QuickRecoveryTargetLevel * formula.QuickRecoveryFlatPricePerLevel.PremiumCurrency;
+			if (!quest.QuickRecoveryStartedTimeStamp.HasValue)
+			{
+				return new BKResource { PremiumCurrency = fullPrice };
+			}
+
+			long duration = TimestampUtil.GetTicksFromSeconds(formula.QuickRecoverySecondsPerLevel) * quest.QuickRecoveryTargetLevel;
+			long passed = TimestampUtil.GetCurrentTimestampInTicks() - quest.QuickRecoveryStartedTimeStamp.Value;
+			double left = duration <= 0 ? 0 : 1 - (double)passed / duration;
+			return new BKResource { PremiumCurrency = Math.Max(0, (int)(fullPrice * left)) };
 		}
 
 		private static byte? GetCurrentSkinId(List<byte> unlockedThemes)
