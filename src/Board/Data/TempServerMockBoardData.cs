@@ -24,6 +24,7 @@ namespace BoardKings.Board.Data
         public const int TUTORIAL_LAYOUT_PIGGY_TILE = 3;
         public const string TUTORIAL_LAYOUT_ID = "Batel_01";
         public const int NUMBER_OF_MINIGAME_TILES = 2;
+        public const string SQUARE_BOARD_ID_SUFFIX = "TilesSquare";
 
         /// <summary>
         /// Order matters: GetNextBoardId and GenerateBoardData both walk this array, so each
@@ -51,20 +52,22 @@ namespace BoardKings.Board.Data
         /// <summary>
         /// Each TileToBuildingMap entry is a building index for the tile at that position, counted
         /// across the buildings added so far. For example, on "City1" the value 8 points at the
-        /// fourth City1 building, since "Batel" already added five (indices 0 to 4).
+        /// second City1 building, since "Batel" already added seven (indices 0 to 6).
         /// </summary>
         public static readonly TempBoardExpansion[] BoardExpansions =
             {
                 new TempBoardExpansion(
                     "Batel",
-                    15,
+                    17,
                     new[]
                     {
                         BuildingType.TownHall,
                         BuildingType.PiggyBank,
                         BuildingType.Police,
                         BuildingType.Airport,
-                        BuildingType.Gatcha
+                        BuildingType.Gatcha,
+                        BuildingType.Regular,
+                        BuildingType.None
                     },
                     new byte[]
                     {
@@ -121,7 +124,7 @@ namespace BoardKings.Board.Data
                 }),
             new TempBoardExpansion(
                 "City3",
-                19,
+                21,
                 new[]
                 {
                     BuildingType.SkatePark,
@@ -143,7 +146,7 @@ namespace BoardKings.Board.Data
                     //Fourth corner
                     5, 5, 5, 5, 5, 5,
                     //Train lines
-                    66
+                    21
                 })
         };
 
@@ -169,11 +172,12 @@ namespace BoardKings.Board.Data
 
 		/// <summary>
 		/// Returns null for an unknown id. Otherwise it applies expansions in order and returns as
-		/// soon as the requested one is applied.
+		/// soon as the requested one is applied. A square board ("20TilesSquare") has no layout id.
 		/// </summary>
 		public static BoardData GenerateBoardData(string boardId, bool hasMinigame = false)
 		{
-		    if (BoardIds.Contains(boardId) == false)
+		    var squareBoard = GetSquareBoardExpansion(boardId);
+		    if (BoardIds.Contains(boardId) == false && squareBoard == null)
 		    {
                 return null;
             }
@@ -187,8 +191,14 @@ namespace BoardKings.Board.Data
 				Level = 1,
 				TargetLevel = 1,
 				PLevel = 0,
-				LayoutId = boardId,
+				LayoutId = squareBoard == null ? boardId : null,
 			};
+
+			if (squareBoard != null)
+			{
+				ApplyExpansion(boardData, squareBoard, hasMinigame: hasMinigame);
+				return boardData;
+			}
 
             // Applying every earlier expansion first keeps building indices in later
             // TileToBuildingMap entries valid.
@@ -264,6 +274,30 @@ namespace BoardKings.Board.Data
             playerData.SetBoardData(boardData);
 
             return boardData;
+        }
+
+        /// <summary>
+        /// A board named after its tile count, e.g. "16TilesSquare": a dependency building on each
+        /// corner, a risk tile in the middle of each side and houses between, one building a tile.
+        /// </summary>
+        private static TempBoardExpansion GetSquareBoardExpansion(string boardId)
+        {
+            int tiles;
+            if (boardId == null || !boardId.EndsWith(SQUARE_BOARD_ID_SUFFIX)
+                || !int.TryParse(boardId.Substring(0, boardId.Length - SQUARE_BOARD_ID_SUFFIX.Length), out tiles)
+                || tiles < 8 || tiles > 255 || tiles % 4 != 0)
+            {
+                return null;
+            }
+
+            var side = tiles / 4;
+            var corners = new[] { BuildingType.TownHall, BuildingType.PiggyBank, BuildingType.Police, BuildingType.Airport };
+            var buildings = Enumerable.Range(0, tiles).Select(i => i % side == 0 ? corners[i / side]
+                : i % side == side / 2 ? BuildingType.None : BuildingType.Regular).ToArray();
+            return new TempBoardExpansion(boardId, tiles, buildings, Enumerable.Range(0, tiles).Select(i => (byte)i).ToArray())
+            {
+                HasDistricts = true
+            };
         }
 
         /// <summary>
