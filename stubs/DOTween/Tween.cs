@@ -34,8 +34,12 @@ namespace DG.Tweening
             bool forward = position >= _position;
             int loop = LoopAt(_position);
             _position = Mathf.Clamp(position, 0f, FullDuration);
-            // A step past the end of a loop first finishes that loop.
-            if (forward && _started && LoopAt(_position) > loop) Apply(EaseAt(1f), true);
+            // A step past the end of a loop first finishes that loop, then goes back to the start of the next.
+            if (forward && _started && LoopAt(_position) > loop)
+            {
+                Apply(EaseAt(1f), true);
+                forward = false;
+            }
             if (_position < FullDuration) _complete = false;
             if (_position < _delay)
             {
@@ -136,24 +140,23 @@ namespace DG.Tweening
 
         internal override void Startup() { }
 
-        // Parts are moved in order going forward and in reverse going back, so the earliest part's values win at the start.
+        // Going back, the parts already started are first put back in reverse order, so the earliest part's start values
+        // win; then the parts whose time has come are moved in order, so a later part in progress wins over an earlier one.
         internal override void Apply(float eased, bool forward)
         {
             // At the end every part is put at its own end, whatever the rounding of the times.
             float time = eased >= 1f ? float.MaxValue : eased * _duration;
-            if (forward)
-                for (int i = 0; i < _parts.Count; i++) Move(_parts[i], time);
-            else
-                for (int i = _parts.Count - 1; i >= 0; i--) Move(_parts[i], time);
-        }
-
-        static void Move(KeyValuePair<float, Tween> part, float time)
-        {
-            var tween = part.Value;
-            if (tween._killed) return;
-            float local = time - part.Key;
-            if (local < 0f && !tween._started) return;
-            tween.Goto(local);
+            if (!forward)
+                for (int i = _parts.Count - 1; i >= 0; i--)
+                {
+                    var tween = _parts[i].Value;
+                    if (!tween._killed && tween._started) tween.Goto(Math.Max(0f, time - _parts[i].Key));
+                }
+            foreach (var part in _parts)
+            {
+                float local = time - part.Key;
+                if (!part.Value._killed && local >= 0f) part.Value.Goto(local);
+            }
         }
 
         internal override void Kill()
