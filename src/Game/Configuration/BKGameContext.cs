@@ -128,6 +128,7 @@ using BoardKings.GUI.Trial.Tournament.Effects;
 using BoardKings.GUI.Trial.Tournament.Signals;
 using BoardKings.GUI.TutorialPanel;
 using BoardKings.GUI.UICanvas;
+using BoardKings.Invite;
 using BoardKings.Inventory;
 using BoardKings.Inventory.Signals;
 using BoardKings.Jail;
@@ -586,6 +587,7 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<MissionPanelView>().To<MissionPanelMediator>();
 			mediationBinder.Bind<TransitionSequenceView>().To<TransitionSequenceMediator>();
 			mediationBinder.Bind<TransitionBoardView>().To<TransitionBoardMediator>();
+			mediationBinder.Bind<TransitionTileView>().To<TransitionTileMediator>();
 			mediationBinder.Bind<DependencyBunniesManagerView>().To<DependencyBunniesManagerMediator>();
 			mediationBinder.Bind<MayorDependencyBunnyView>().To<MayorDependencyBunnyMediator>();
 			mediationBinder.Bind<PoliceChiefDependencyBunnyView>().To<PoliceChiefDependencyBunnyMediator>();

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -58,6 +59,11 @@ namespace MideRel.Extensions
 			return enumerable == null ? default(T) : enumerable.ElementAtOrDefault(index);
 		}
 
+		public static bool Contains<T>(this T[] array, T item)
+		{
+			return array != null && Array.IndexOf(array, item) >= 0;
+		}
+
 		/// <summary>
 		/// Index of the first equal element, or -1.
 		/// </summary>
@@ -69,6 +75,40 @@ namespace MideRel.Extensions
 			foreach (var element in enumerable)
 			{
 				if (comparer.Equals(element, item)) return index;
+				index++;
+			}
+			return -1;
+		}
+
+		public static void ForEach<T>(this IEnumerable<T> enumerable, Action<T> action)
+		{
+			foreach (var item in enumerable)
+			{
+				action(item);
+			}
+		}
+
+		/// <summary>
+		/// Calls the action with each element and its index.
+		/// </summary>
+		public static void ForEach<T>(this IEnumerable<T> enumerable, Action<int, T> action)
+		{
+			int index = 0;
+			foreach (var item in enumerable)
+			{
+				action(index++, item);
+			}
+		}
+
+		/// <summary>
+		/// Index of the first element that matches, or -1.
+		/// </summary>
+		public static int IndexOf<T>(this IEnumerable<T> enumerable, Func<T, bool> predicate)
+		{
+			int index = 0;
+			foreach (var item in enumerable)
+			{
+				if (predicate(item)) return index;
 				index++;
 			}
 			return -1;
