@@ -278,7 +278,8 @@ namespace BoardKings.Board.Data
 
         /// <summary>
         /// A board named after its tile count, e.g. "16TilesSquare": a dependency building on each
-        /// corner, a risk tile in the middle of each side and houses between, one building a tile.
+        /// corner, a risk tile in the middle of each side but the last (the vending machine's) and
+        /// houses between, one building a tile.
         /// </summary>
         private static TempBoardExpansion GetSquareBoardExpansion(string boardId)
         {
@@ -293,7 +294,7 @@ namespace BoardKings.Board.Data
             var side = tiles / 4;
             var corners = new[] { BuildingType.TownHall, BuildingType.PiggyBank, BuildingType.Police, BuildingType.Airport };
             var buildings = Enumerable.Range(0, tiles).Select(i => i % side == 0 ? corners[i / side]
-                : i % side == side / 2 ? BuildingType.None : BuildingType.Regular).ToArray();
+                : i % side == side / 2 ? (i / side == 3 ? BuildingType.Gatcha : BuildingType.None) : BuildingType.Regular).ToArray();
             return new TempBoardExpansion(boardId, tiles, buildings, Enumerable.Range(0, tiles).Select(i => (byte)i).ToArray())
             {
                 HasDistricts = true
