@@ -1,24 +1,31 @@
 // The program's start: plays the engine's part and no more. It tells the engine stand-in which root
 // objects each scene holds (the scene files are not in the repository), loads the preloader scene and
 // runs frames until the game quits. A new player's answer to "how to log in" comes from the command
-// line (Device or Facebook) and is given as the session button does.
+// line (Device or Facebook) and is given as the session button does. When the startup sequence completes,
+// the player that the game server gave is printed from the models; --until-started then quits.
 using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using BoardKings.Board;
 using BoardKings.Building;
+using BoardKings.Economy;
 using BoardKings.Game;
 using BoardKings.Game.Configuration;
 using BoardKings.GameCamera;
 using BoardKings.GUI.Overlay;
 using BoardKings.GUI.UICanvas;
+using BoardKings.Game.StartupSequence.Signals;
 using BoardKings.Path;
+using BoardKings.Player;
 using BoardKings.Player.AvatarInfoPanel;
 using BoardKings.Preloader;
 using BoardKings.Preloader.UI;
 using BoardKings.Utils.DebugConsole;
 using MideRel.Configuration.Concrete;
 using StaticFiles;
+using strange.extensions.context.impl;
+using strange.extensions.injector.api;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Utils.GUI;
@@ -32,12 +39,15 @@ namespace Start
 
 		public static int Main(string[] args)
 		{
-			var answer = args.Length > 0 ? (BKSessionType?)Enum.Parse<BKSessionType>(args[0], true) : null;
+			var answer = args.Length > 0 && !args[0].StartsWith("--") ? (BKSessionType?)Enum.Parse<BKSessionType>(args[0], true) : null;
+			var untilStarted = args.Contains("--until-started");
 			RegisterScenes();
 			using var staticFiles = StartStaticFilesServer();
 			EngineHost.Paced = args.Contains("--paced");
 			SceneManager.LoadScene(PRELOADER_SCENE);
 			var answered = false;
+			IInjectionBinder game = null;
+			var started = false;
 			EngineHost.Run(() =>
 			{
 				if (!answered && answer.HasValue && SceneManager.GetActiveScene().name == PRELOADER_SCENE)
@@ -45,9 +55,36 @@ namespace Start
 					var view = UnityEngine.Object.FindObjectOfType<PreloaderUIView>();
 					answered = view != null && AnswerSessionQuestion(view, answer.Value);
 				}
-				return false;
+				if (game == null && (game = GameInjectionBinder()) != null)
+				{
+					var binder = game;
+					binder.GetInstance<StartupSequenceCompleteSignal>().AddOnce(() =>
+					{
+						started = true;
+						Console.WriteLine(DescribePlayer(binder));
+					});
+				}
+				return untilStarted && started;
 			}, int.MaxValue);
-			return 0;
+			return started || !untilStarted ? 0 : 1;
+		}
+
+		/// <summary>The game context's injection binder, once the main scene's root has made it.</summary>
+		public static IInjectionBinder GameInjectionBinder()
+		{
+			var root = UnityEngine.Object.FindObjectOfType<BKGameRoot>();
+			return (root != null ? root.context as MVCSContext : null)?.injectionBinder;
+		}
+
+		/// <summary>The logged-in player as the game's models hold it.</summary>
+		public static string DescribePlayer(IInjectionBinder game)
+		{
+			var player = game.GetInstance<IPlayerModel>();
+			var resources = game.GetInstance<IResourcesModel>();
+			var board = game.GetInstance<IBoardModel>();
+			return $"Startup sequence complete: player {player.Name} ({player.PublicPlayerId}), board level {board.BoardLevel}, " +
+				$"score {player.Score}, keys {resources.Keys}, energy {resources.Energy}, gems {resources.PremiumCurrency}, " +
+				$"board {board.LayoutId} with {board.PathTileCount} tiles, tutorial {player.IsOnTutorial}";
 		}
 
 		/// <summary>The file host that the configuration names, serving the files that ship with the game.</summary>
