@@ -8,6 +8,7 @@ using BoardKings.Utils.DelayDispatch;
 using MideRel.Appsflyer;
 using MideRel.Configuration.Concrete;
 using MideRel.Configuration.Interfaces;
+using MideRel.SaveManger;
 using strange.extensions.context.api;
 using strange.extensions.context.impl;
 using UnityEngine;
@@ -31,21 +32,40 @@ namespace BoardKings.Game
 		{
 			base.mapBindings();
 
-			// The first context (the preloader's) binds what the contexts share: the game context's
-			// startup reports its progress, session type and tips to the preloader's screen.
-			if (injectionBinder.GetBinding<BKLoadingContext>() == null)
+			// Made once and shared with the contexts that follow (the preloader's with the game's), so loading
+			// progress, the session choice and the loading tips carry from one scene to the next.
+			if (injectionBinder.GetBinding<IBKLoadingService>() == null)
 			{
 				injectionBinder.Bind<IConfigurationManager>().To<ConfigurationManager>().ToSingleton().CrossContext();
 				injectionBinder.Bind<IBKLoggingService>().To<BKLoggingService>().ToSingleton().CrossContext();
 				injectionBinder.Bind<IBKLoadingService>().ToValue(CreateLoadingService()).CrossContext();
-				injectionBinder.Bind<BKLoadingContext>().ToSingleton().CrossContext();
+				injectionBinder.Bind<BKLoadingContext>().ToValue(CreateLoadingContext()).CrossContext();
+				injectionBinder.Bind<IQualitySettingsService>().To<QualitySettingsService>().ToSingleton().CrossContext();
+				injectionBinder.Bind<IAppsflyerManager>().To<AppsflyerManager>().ToSingleton().CrossContext();
 				injectionBinder.Bind<LoadLoadingTipsSignal>().ToSingleton().CrossContext();
 			}
 			injectionBinder.Bind<IDelayedDispatcher>().To<DelayedDispatcher>().ToSingleton();
-			injectionBinder.Bind<IQualitySettingsService>().To<QualitySettingsService>().ToSingleton();
-			injectionBinder.Bind<IAppsflyerManager>().To<AppsflyerManager>().ToSingleton();
 
 			commandBinder.Bind<LogoutToPreloaderSignal>().To<LogoutToPreloaderCommand>();
+		}
+
+		/// <summary>
+		/// The session starts as the one chosen at logout or used last; with neither, or when the choice was left to the
+		/// player, it is a device session.
+		/// </summary>
+		private static BKLoadingContext CreateLoadingContext()
+		{
+			BKSessionType? sessionType = BKLogoutContext.AutoUseSessionType;
+			if (!sessionType.HasValue)
+			{
+				int lastUsed = LanviTor.Load(PreloaderUtils.PLAYER_PREFS_LAST_USED_SESSION_TYPE, -1);
+				sessionType = lastUsed < 0 ? (BKSessionType?)null : (BKSessionType)lastUsed;
+			}
+			if (!sessionType.HasValue || sessionType.Value == BKSessionType.ManualLoginSelection)
+			{
+				sessionType = BKSessionType.Device;
+			}
+			return new BKLoadingContext { SessionType = sessionType.Value };
 		}
 
 		/// <summary>
