@@ -15,6 +15,8 @@ using BoardKings.Game.Configuration;
 using BoardKings.GameCamera;
 using BoardKings.GUI.Overlay;
 using BoardKings.GUI.UICanvas;
+using BoardKings.Game.Signals;
+using BoardKings.Game.StartupSequence.Commands;
 using BoardKings.Game.StartupSequence.Signals;
 using BoardKings.Path;
 using BoardKings.Player;
@@ -25,7 +27,6 @@ using BoardKings.Utils.DebugConsole;
 using MideRel.Configuration.Concrete;
 using StaticFiles;
 using strange.extensions.context.impl;
-using strange.extensions.injector.api;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Utils.GUI;
@@ -46,7 +47,7 @@ namespace Start
 			EngineHost.Paced = args.Contains("--paced");
 			SceneManager.LoadScene(PRELOADER_SCENE);
 			var answered = false;
-			IInjectionBinder game = null;
+			MVCSContext game = null;
 			var started = false;
 			EngineHost.Run(() =>
 			{
@@ -55,13 +56,13 @@ namespace Start
 					var view = UnityEngine.Object.FindObjectOfType<PreloaderUIView>();
 					answered = view != null && AnswerSessionQuestion(view, answer.Value);
 				}
-				if (game == null && (game = GameInjectionBinder()) != null)
+				if (game == null && (game = GameContext()) != null)
 				{
-					var binder = game;
-					binder.GetInstance<StartupSequenceCompleteSignal>().AddOnce(() =>
+					var context = game;
+					context.injectionBinder.GetInstance<StartupSequenceCompleteSignal>().AddOnce(() =>
 					{
 						started = true;
-						Console.WriteLine(DescribePlayer(binder));
+						Console.WriteLine(DescribeStartup(context));
 					});
 				}
 				return untilStarted && started;
@@ -69,20 +70,26 @@ namespace Start
 			return started || !untilStarted ? 0 : 1;
 		}
 
-		/// <summary>The game context's injection binder, once the main scene's root has made it.</summary>
-		public static IInjectionBinder GameInjectionBinder()
+		/// <summary>The game's context, once the main scene's root has made it.</summary>
+		public static MVCSContext GameContext()
 		{
 			var root = UnityEngine.Object.FindObjectOfType<BKGameRoot>();
-			return (root != null ? root.context as MVCSContext : null)?.injectionBinder;
+			return root != null ? root.context as MVCSContext : null;
 		}
 
-		/// <summary>The logged-in player as the game's models hold it.</summary>
-		public static string DescribePlayer(IInjectionBinder game)
+		/// <summary>
+		/// The startup sequence's commands up to the one that completes it (each runs when the one
+		/// before it is released), and the logged-in player as the game's models hold it.
+		/// </summary>
+		public static string DescribeStartup(MVCSContext game)
 		{
-			var player = game.GetInstance<IPlayerModel>();
-			var resources = game.GetInstance<IResourcesModel>();
-			var board = game.GetInstance<IBoardModel>();
-			return $"Startup sequence complete: player {player.Name} ({player.PublicPlayerId}), board level {board.BoardLevel}, " +
+			var commands = ((object[])game.commandBinder.GetBinding<StartSignal>().value).Cast<Type>().Select(t => t.Name).ToList();
+			var steps = string.Join(" > ", commands.Take(commands.IndexOf(nameof(StartupSequenceCompleteCommand)) + 1));
+			var player = game.injectionBinder.GetInstance<IPlayerModel>();
+			var resources = game.injectionBinder.GetInstance<IResourcesModel>();
+			var board = game.injectionBinder.GetInstance<IBoardModel>();
+			return $"Startup sequence: {steps}\n" +
+				$"Startup sequence complete: player {player.Name} ({player.PublicPlayerId}), board level {board.BoardLevel}, " +
 				$"score {player.Score}, keys {resources.Keys}, energy {resources.Energy}, gems {resources.PremiumCurrency}, " +
 				$"board {board.LayoutId} with {board.PathTileCount} tiles, tutorial {player.IsOnTutorial}";
 		}

@@ -7,7 +7,7 @@ using BoardKings.Game;
 using BoardKings.Game.StartupSequence.Signals;
 using BoardKings.Player;
 using BoardKings.Preloader.UI;
-using strange.extensions.injector.api;
+using strange.extensions.context.impl;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -34,20 +34,20 @@ namespace Game.Tests
 
 			var answered = false;
 			var started = false;
-			IInjectionBinder game = null;
+			MVCSContext game = null;
 			EngineHost.Run(() =>
 			{
 				var view = Object.FindObjectOfType<PreloaderUIView>();
 				answered = answered || view != null && Start.Program.AnswerSessionQuestion(view, BKSessionType.Device);
-				if (game == null && (game = Start.Program.GameInjectionBinder()) != null)
-					game.GetInstance<StartupSequenceCompleteSignal>().AddOnce(() => started = true);
+				if (game == null && (game = Start.Program.GameContext()) != null)
+					game.injectionBinder.GetInstance<StartupSequenceCompleteSignal>().AddOnce(() => started = true);
 				return started;
 			}, 100000);
 
 			Assert.True(started, "the startup sequence did not complete");
-			var player = game.GetInstance<IPlayerModel>();
-			var resources = game.GetInstance<IResourcesModel>();
-			var board = game.GetInstance<IBoardModel>();
+			var player = game.injectionBinder.GetInstance<IPlayerModel>();
+			var resources = game.injectionBinder.GetInstance<IResourcesModel>();
+			var board = game.injectionBinder.GetInstance<IBoardModel>();
 			Assert.Equal("default tester", player.PublicPlayerId);
 			Assert.Equal(200, resources.Keys);
 			Assert.Equal(50, resources.Energy);
