@@ -1,24 +1,32 @@
 // The program's start: plays the engine's part and no more. It tells the engine stand-in which root
 // objects each scene holds (the scene files are not in the repository), loads the preloader scene and
 // runs frames until the game quits. A new player's answer to "how to log in" comes from the command
-// line (Device or Facebook) and is given as the session button does.
+// line (Device or Facebook) and is given as the session button does. When the startup sequence completes,
+// the player that the game server gave is printed from the models; --until-started then quits.
 using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using BoardKings.Board;
 using BoardKings.Building;
+using BoardKings.Economy;
 using BoardKings.Game;
 using BoardKings.Game.Configuration;
 using BoardKings.GameCamera;
 using BoardKings.GUI.Overlay;
 using BoardKings.GUI.UICanvas;
+using BoardKings.Game.Signals;
+using BoardKings.Game.StartupSequence.Commands;
+using BoardKings.Game.StartupSequence.Signals;
 using BoardKings.Path;
+using BoardKings.Player;
 using BoardKings.Player.AvatarInfoPanel;
 using BoardKings.Preloader;
 using BoardKings.Preloader.UI;
 using BoardKings.Utils.DebugConsole;
 using MideRel.Configuration.Concrete;
 using StaticFiles;
+using strange.extensions.context.impl;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Utils.GUI;
@@ -32,12 +40,15 @@ namespace Start
 
 		public static int Main(string[] args)
 		{
-			var answer = args.Length > 0 ? (BKSessionType?)Enum.Parse<BKSessionType>(args[0], true) : null;
+			var answer = args.Length > 0 && !args[0].StartsWith("--") ? (BKSessionType?)Enum.Parse<BKSessionType>(args[0], true) : null;
+			var untilStarted = args.Contains("--until-started");
 			RegisterScenes();
 			using var staticFiles = StartStaticFilesServer();
 			EngineHost.Paced = args.Contains("--paced");
 			SceneManager.LoadScene(PRELOADER_SCENE);
 			var answered = false;
+			MVCSContext game = null;
+			var started = false;
 			EngineHost.Run(() =>
 			{
 				if (!answered && answer.HasValue && SceneManager.GetActiveScene().name == PRELOADER_SCENE)
@@ -45,9 +56,42 @@ namespace Start
 					var view = UnityEngine.Object.FindObjectOfType<PreloaderUIView>();
 					answered = view != null && AnswerSessionQuestion(view, answer.Value);
 				}
-				return false;
+				if (game == null && (game = GameContext()) != null)
+				{
+					var context = game;
+					context.injectionBinder.GetInstance<StartupSequenceCompleteSignal>().AddOnce(() =>
+					{
+						started = true;
+						Console.WriteLine(DescribeStartup(context));
+					});
+				}
+				return untilStarted && started;
 			}, int.MaxValue);
-			return 0;
+			return started || !untilStarted ? 0 : 1;
+		}
+
+		/// <summary>The game's context, once the main scene's root has made it.</summary>
+		public static MVCSContext GameContext()
+		{
+			var root = UnityEngine.Object.FindObjectOfType<BKGameRoot>();
+			return root != null ? root.context as MVCSContext : null;
+		}
+
+		/// <summary>
+		/// The startup sequence's commands up to the one that completes it (each runs when the one
+		/// before it is released), and the logged-in player as the game's models hold it.
+		/// </summary>
+		public static string DescribeStartup(MVCSContext game)
+		{
+			var commands = ((object[])game.commandBinder.GetBinding<StartSignal>().value).Cast<Type>().Select(t => t.Name).ToList();
+			var steps = string.Join(" > ", commands.Take(commands.IndexOf(nameof(StartupSequenceCompleteCommand)) + 1));
+			var player = game.injectionBinder.GetInstance<IPlayerModel>();
+			var resources = game.injectionBinder.GetInstance<IResourcesModel>();
+			var board = game.injectionBinder.GetInstance<IBoardModel>();
+			return $"Startup sequence: {steps}\n" +
+				$"Startup sequence complete: player {player.Name} ({player.PublicPlayerId}), board level {board.BoardLevel}, " +
+				$"score {player.Score}, keys {resources.Keys}, energy {resources.Energy}, gems {resources.PremiumCurrency}, " +
+				$"board {board.LayoutId} with {board.PathTileCount} tiles, tutorial {player.IsOnTutorial}";
 		}
 
 		/// <summary>The file host that the configuration names, serving the files that ship with the game.</summary>
