@@ -1,15 +1,7 @@
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
+using System.Linq;
 using BoardKings.Board;
 using BoardKings.Economy;
-using BoardKings.Game;
-using BoardKings.Game.StartupSequence.Signals;
 using BoardKings.Player;
-using BoardKings.Preloader.UI;
-using strange.extensions.context.impl;
-using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -20,34 +12,11 @@ namespace Game.Tests
 		[Fact]
 		public void StartupSequenceCompletesWithTheMockServersPlayer()
 		{
-			EngineHost.Reset();
-			EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory("boot-test").FullName;
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			EngineHost.AddResource("Configuration/StaticFilesServerConfiguration", new TextAsset(
-				$"{{ \"RepositoryUrl\": \"http://localhost:{port}/static/\", \"PreLoginFileName\": \"prelogin.json\" }}"));
-			Start.Program.RegisterScenes();
-			using var staticFiles = Start.Program.StartStaticFilesServer();
-			SceneManager.LoadScene(Start.Program.PRELOADER_SCENE);
+			var game = GameHarness.Boot();
 
-			var answered = false;
-			var started = false;
-			MVCSContext game = null;
-			EngineHost.Run(() =>
-			{
-				var view = Object.FindObjectOfType<PreloaderUIView>();
-				answered = answered || view != null && Start.Program.AnswerSessionQuestion(view, BKSessionType.Device);
-				if (game == null && (game = Start.Program.GameContext()) != null)
-					game.injectionBinder.GetInstance<StartupSequenceCompleteSignal>().AddOnce(() => started = true);
-				return started;
-			}, 100000);
-
-			Assert.True(started, "the startup sequence did not complete");
-			var player = game.injectionBinder.GetInstance<IPlayerModel>();
-			var resources = game.injectionBinder.GetInstance<IResourcesModel>();
-			var board = game.injectionBinder.GetInstance<IBoardModel>();
+			var player = game.Get<IPlayerModel>();
+			var resources = game.Get<IResourcesModel>();
+			var board = game.Get<IBoardModel>();
 			Assert.Equal("default tester", player.PublicPlayerId);
 			Assert.Equal(200, resources.Keys);
 			Assert.Equal(50, resources.Energy);
@@ -55,6 +24,19 @@ namespace Game.Tests
 			Assert.Equal(1, board.BoardLevel);
 			Assert.Equal("20TilesSquare", board.LayoutId);
 			Assert.Equal(20, board.PathTileCount);
+		}
+
+		// A second start on the same device logs the player that the mock server saved in again.
+		[Fact]
+		public void ASecondStartLogsTheSavedPlayerIn()
+		{
+			var first = GameHarness.Boot();
+			var skins = first.Get<IBoardModel>().BoardData.Buildings.Select(b => b.SkinVariation).ToArray();
+
+			var second = GameHarness.Boot(persistentDataPath: first.PersistentDataPath);
+
+			Assert.Equal("default tester", second.Get<IPlayerModel>().PublicPlayerId);
+			Assert.Equal(skins, second.Get<IBoardModel>().BoardData.Buildings.Select(b => b.SkinVariation).ToArray());
 		}
 	}
 }
