@@ -84,6 +84,7 @@ namespace BoardKings.Game.ServerMock.Server
         private const byte TOURNAMENT_PRIZE_THEME_ID = 2;
         private const byte TOURNAMENT_LANDMARK_ID = 2;
         private const byte DEFAULT_THEME_ID = 0;
+        private const int COP_GEM_PRICE = 300;
 
         private const string DEFAULT_PLAYER = "default tester";
 
@@ -168,17 +169,26 @@ namespace BoardKings.Game.ServerMock.Server
 
         public virtual Building.ServerResponseLandingQuestPurchase MockLandingQuestPurchase(BoardKings.Quests.ServerRequestLandingQuestPurchase LandingQuestPurchaseData)
         {
-            Building.ServerResponseLandingQuestPurchase responseData = new Building.ServerResponseLandingQuestPurchase();
+            _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
+            Building.ServerResponseLandingQuestPurchase responseData = CreateOkResponse<Building.ServerResponseLandingQuestPurchase>();
+            _playerData.PlayerData.Resources.PremiumCurrency -= COP_GEM_PRICE;
             responseData.NewCopPosition = GetNewCopsIndexIfNeeded();
-            responseData.LandingQuest = new Quests.LandingQuest
+            responseData.LandingQuest = CreateCopLandingQuest();
+            responseData.CurrentResources = _playerData.PlayerData.Resources.Clone();
+            _playerData.SavePlayerData();
+            return responseData;
+        }
+
+        private Quests.LandingQuest CreateCopLandingQuest()
+        {
+            return new Quests.LandingQuest
             {
                 LandedBuildingType = Building.BuildingType.Police,
                 Price = new Economy.BKResource
                 {
-                    PremiumCurrency = 300
+                    PremiumCurrency = COP_GEM_PRICE
                 }
             };
-            return responseData;
         }
 
 		public ServerResponseSetAttributionData MockSendAttributionData(ServerRequestSetAttributionData requestAttributionData)
@@ -302,6 +312,8 @@ namespace BoardKings.Game.ServerMock.Server
             // Position and traverse gains are written to the player before the landed tile is read
             // below.
             ApplyGameResourceToPlayerData(currentPlayer, traverseResult);
+            // The traversal charges one roll; a multiplier charges the rest of what it costs.
+            currentPlayer.Resources.Energy -= responseData.EnergyUsed - 1;
             responseData.PassbyBonuses = traverseResult.StepsGain;
             responseData.LandedTileBonus = traverseResult.LandGain;
             responseData.NewPosition = traverseResult.CurrentOnBoardIndex;
@@ -428,6 +440,7 @@ namespace BoardKings.Game.ServerMock.Server
             }
             else if (responseData.LandedBuilding == BuildingType.Police)
             {
+                responseData.LandingQuest = CreateCopLandingQuest();
                 if (currentPlayer.JailFinesReceived.IsZero == false)
                 {
                     // Landing on the police station pays out all stored jail fines at once and
