@@ -49,6 +49,12 @@ namespace Game.Tests
 			Assert.Equal(5, Saved().PlayerData.CurrentTile);
 			Assert.Equal(resources.Keys, Saved().PlayerData.Resources.Keys);
 			Assert.Equal(49, Saved().PlayerData.Resources.Energy);
+
+			// Passing the start wraps the position around the 20 tiles.
+			Assert.True(Roll(game, 6, 6));
+			Assert.True(Roll(game, 6, 6));
+			Assert.Equal(9, game.Get<IPlayerModel>().CurrentOnBoardIndex);
+			Assert.Equal(9, Saved().PlayerData.CurrentTile);
 		}
 
 		// Job 18: the chosen multiplier is sent with the throw and costs as many rolls as it multiplies, here and on the server.
@@ -65,7 +71,8 @@ namespace Game.Tests
 			Assert.Equal(47, Saved().PlayerData.Resources.Energy);
 		}
 
-		// Job 19: with fewer rolls than the multiplier the throw is refused and the one-click offer shows; closing it, the device player is asked to connect Facebook.
+		// Job 19: with fewer rolls than the multiplier costs the throw is refused and the one-click offer shows; closing it ends the
+		// flow while rolls are left, and with none the device player is asked to connect Facebook.
 		[Fact]
 		public void OutOfRollsRefusesTheThrowAndOffersRolls()
 		{
@@ -74,7 +81,11 @@ namespace Game.Tests
 			game.Get<ShowPopupSignal>().AddListener(popups.Add);
 			var statuses = new List<ThrowDiceStatusType>();
 			game.Get<ThrowDiceStatusSignal>().AddListener(statuses.Add);
-			game.Get<IResourcesModel>().SetEnergy(0, true);
+			var ended = 0;
+			game.Get<EndOutOfRollsSignal>().AddListener(() => ended++);
+			var multipliers = game.Get<IMultiplierService>();
+			multipliers.SetCurrentMultiplier(multipliers.MultiplierSettings.Single(s => s.Multiplier == 3).MultiplierId);
+			game.Get<IResourcesModel>().SetEnergy(2, true);
 
 			game.Get<RequestThrowDiceSignal>().Dispatch();
 			game.RunFrames(30);
@@ -82,9 +93,16 @@ namespace Game.Tests
 			Assert.Equal(new[] { ThrowDiceStatusType.NotEnoughRolls }, statuses);
 			Assert.Equal(PopupType.OneClickBuyRolls, Assert.Single(popups).PopupType);
 			Assert.Equal(0, Saved().PlayerData.CurrentTile);
-			((RSG.Promise)((ClosePopupContext)popups[0].Context).ClosedPromise).Resolve();
-			game.RunFrames(5);
+			Close(popups[0]);
+			Assert.Single(popups);
+			Assert.Equal(1, ended);
+
+			game.Get<IResourcesModel>().SetEnergy(0, true);
+			game.Get<RequestThrowDiceSignal>().Dispatch();
+			game.RunFrames(30);
+			Close(popups.Last());
 			Assert.Equal(PopupType.FacebookConnect, popups.Last().PopupType);
+			Assert.Equal(0, Saved().PlayerData.CurrentTile);
 		}
 
 		// Job 20: the server refills one roll per whole refill period and the timer's end notifies the player-data listeners.
@@ -336,6 +354,9 @@ namespace Game.Tests
 			game.Get<DiceFlowEndedSignal>().RemoveListener(done);
 			return ended;
 		}
+
+		// Closes a popup as its view does.
+		static void Close(ShowPopupData popup) => ((RSG.Promise)((ClosePopupContext)popup.Context).ClosedPromise).Resolve();
 
 		static MockServerPlayerData Saved() => MockServerPlayerData.GetPlayerData("default tester");
 	}
