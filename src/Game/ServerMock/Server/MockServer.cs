@@ -3122,15 +3122,15 @@ namespace BoardKings.Game.ServerMock.Server
         public BaseServerResponse MockChangePlayerState(ServerRequestChangePlayerState request)
         {
             MockServerPlayerData playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
+            BKResource currentResource = playerData.PlayerData.Resources;
             BKResource changeResource = new BKResource
             {
-                Keys = request.ChangeablePlayerFields.Resources.Keys ?? 0,
-                PremiumCurrency = request.ChangeablePlayerFields.Resources.Gems ?? 0,
-                Energy = request.ChangeablePlayerFields.Resources.Rolls ?? 0
+                Cash = currentResource.Cash,
+                Keys = request.ChangeablePlayerFields.Resources.Keys ?? currentResource.Keys,
+                PremiumCurrency = request.ChangeablePlayerFields.Resources.Gems ?? currentResource.PremiumCurrency,
+                Energy = request.ChangeablePlayerFields.Resources.Rolls ?? currentResource.Energy
             };
-            BKResource currentResource = playerData.PlayerData.Resources;
-            BKResource combinedResource = currentResource + changeResource;
-            playerData.PlayerData.Resources = combinedResource;
+            playerData.PlayerData.Resources = changeResource;
             playerData.SavePlayerData();
             return new BaseServerResponse
             {
