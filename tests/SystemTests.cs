@@ -1,0 +1,283 @@
+using System;
+using System.Linq;
+using BoardKings.Admin;
+using BoardKings.Analytics;
+using BoardKings.Analytics.Events;
+using BoardKings.Analytics.Signals;
+using BoardKings.Audio.Channel;
+using BoardKings.Audio.Music;
+using BoardKings.Automation;
+using BoardKings.Automation.ExtendedQueries;
+using BoardKings.Back;
+using BoardKings.Board;
+using BoardKings.Dice.Communication;
+using BoardKings.Dice.Signals;
+using BoardKings.Economy;
+using BoardKings.External.Facebook;
+using BoardKings.Game;
+using BoardKings.Game.Communication;
+using BoardKings.Game.DisplayManager;
+using BoardKings.Game.FeatureFlags;
+using BoardKings.Game.ServerMock.Server;
+using BoardKings.Game.Session;
+using BoardKings.Game.StartupSequence.Commands;
+using BoardKings.GameSettings;
+using BoardKings.GameSettings.Signals;
+using BoardKings.GUI.AdminPanel;
+using BoardKings.GUI.AdminPanel.Communication.ServerObjects;
+using BoardKings.GUI.AdminPanel.Signals;
+using BoardKings.GUI.Popup;
+using BoardKings.GUI.Popup.Signals;
+using BoardKings.Inventory;
+using BoardKings.Music;
+using BoardKings.Music.Signals;
+using BoardKings.Player.Signals;
+using BoardKings.Themes;
+using BoardKings.Themes.Signals;
+using BoardKings.Utils.DebugConsole;
+using BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals;
+using JaldeLia.TestingAutomation.Queries;
+using MideRel.Facebook.DataTypes.SdkCallResults;
+using MideRel.SaveManger;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class SystemTests
+	{
+		// Job 65: a changed visitor notifications setting goes to the server (updatesettings) and the server flag follows.
+		[Fact]
+		public void SettingsSendTheVisitorNotificationsSettingToTheServer()
+		{
+			var game = GameHarness.Boot();
+			var settings = game.Get<IGameSettingsModel>();
+			settings.VisitorNotificationsEnabled = false;
+			settings.ServerVisitorNotificationsEnabled = true;
+
+			game.Get<UpdateServerSettingsSignal>().Dispatch();
+
+			Assert.True(game.RunUntil(() => !settings.ServerVisitorNotificationsEnabled, 2000));
+			Assert.False(MockPlayer().PlayerMetaData.IsPushEnabled);
+		}
+
+		// Job 65: sound settings are saved on the device and applied to the music channel; muting keeps the volume.
+		[Fact]
+		public void SoundSettingsAreSavedAndAppliedToTheMusicChannel()
+		{
+			var game = GameHarness.Boot();
+			var channel = game.Get<IMusicManager>().Channel;
+
+			game.Get<IGameSettingsModel>().SaveAndApply(new GameSettingsData { MusicVolume = 0.6f, IsMusicMuted = true });
+
+			Assert.Equal(0.6f, channel.RelativeVolume);
+			Assert.True(channel.IsMuted);
+			var next = GameHarness.Boot(persistentDataPath: game.PersistentDataPath);
+			Assert.Equal(0.6f, next.Get<IGameSettingsModel>().ActiveSettings.MusicVolume);
+			Assert.True(next.Get<IMusicManager>().Channel.IsMuted);
+		}
+
+		// Job 67: back runs the newest registered action once; with none left, the exit popup shows only once loading completed.
+		[Fact]
+		public void BackRunsTheNewestActionThenAsksToQuitOnceLoaded()
+		{
+			var game = GameHarness.Boot();
+			var back = game.Get<IBackManager>();
+			var shown = new System.Collections.Generic.List<PopupType>();
+			game.Get<ShowPopupSignal>().AddListener(data => shown.Add(data.PopupType));
+			var calls = "";
+			back.RegisterBack("panel", () => calls += "panel");
+			back.RegisterBack("popup", () => calls += "popup");
+			var signal = game.Get<ApplicationBackSignal>();
+
+			signal.Dispatch();
+			signal.Dispatch();
+			signal.Dispatch();
+			Assert.Equal("popuppanel", calls);
+			Assert.Empty(shown);
+
+			game.Get<IBKLoadingService>().ReportProgress<CheckStartTutorialCommand>(1f);
+			signal.Dispatch();
+			Assert.Equal(new[] { PopupType.Exit }, shown);
+		}
+
+		// Job 68: the start plays the own board's music; a change fades to the new track, None stops it.
+		[Fact]
+		public void MusicFollowsTheCurrentContext()
+		{
+			var game = GameHarness.Boot();
+			var music = game.Get<IMusicManager>();
+			Assert.True(music.IsPlaying);
+			Assert.Equal("BoardMusic", PlayingMusic());
+
+			game.Get<ChangeMusicSignal>().Dispatch(MusicType.TownHall, 0.5f);
+			Assert.True(game.RunUntil(() => PlayingMusic() == "GatchaMachineMusic", 500));
+
+			game.Get<ChangeMusicSignal>().Dispatch(MusicType.None, 0f);
+			Assert.False(music.IsPlaying);
+		}
+
+		// Job 69: analytics is off as shipped: the session still counts earned and used resources, nothing is sent.
+		[Fact]
+		public void AnalyticsOffStillCountsSessionResources()
+		{
+			var game = GameHarness.Boot();
+			var analytics = game.Get<IBKAnalyticsManager>();
+			Assert.False(((BKAnalyticsManager)analytics).IsEnabled);
+			Assert.True(analytics.IsInSession);
+
+			game.Get<PlayerResourcesModifiedSignal>().Dispatch(new BKResource { Keys = 30, Energy = -2 });
+			game.Get<ReportAnalyticsErrorSignal>().Dispatch(new BKAnalyticsEventError("test", 1));
+			game.Get<ReportAnalyticsFacebookConnectedSignal>().Dispatch();
+
+			Assert.Equal(30, analytics.SessionStatistics.TotalEarned.Keys);
+			Assert.Equal(2, analytics.SessionStatistics.TotalUsed.Energy);
+			Assert.Equal(0, analytics.SessionStatistics.TotalUsed.Keys);
+		}
+
+		// Job 70: the admin panel's set resources reaches automation/setplayerstate and the models show the new values.
+		[Fact]
+		public void AdminSetsThePlayersResources()
+		{
+			var game = GameHarness.Boot();
+			var answers = new System.Collections.Generic.List<bool>();
+			game.Get<ResponseSetResourcesSignal>().AddListener((ok, error) => answers.Add(ok));
+			var resources = game.Get<IResourcesModel>();
+			var fields = PlayerResourcesFieldModel.CreatePlayerResources(gems: 77);
+			fields.PopulateDefaults(resources.Keys, resources.PremiumCurrency, resources.Energy);
+
+			game.Get<RequestSetResourcesSignal>().Dispatch(fields);
+
+			Assert.True(game.RunUntil(() => answers.Count > 0, 2000));
+			Assert.Equal(new[] { true }, answers);
+			Assert.Equal(77, resources.PremiumCurrency);
+			Assert.Equal(200, resources.Keys);
+			var saved = MockPlayer().PlayerData.Resources;
+			Assert.Equal((77, 200L, 50), (saved.PremiumCurrency, saved.Keys, saved.Energy));
+		}
+
+		// Job 71: a forced dice result goes with the next throw only.
+		[Fact]
+		public void AdminForcesTheNextDiceResult()
+		{
+			var game = GameHarness.Boot();
+			var admin = game.Get<IAdminModel>();
+			var throws = new System.Collections.Generic.List<ServerResponseDiceThrow>();
+			game.Get<ResponseDiceThrowSignal>().AddListener(throws.Add);
+			admin.NextThrowDiceResult = new byte[] { 2, 5 };
+
+			game.Get<IGameServerMediatorService>().RequestThrowDice();
+
+			Assert.True(game.RunUntil(() => throws.Count > 0, 2000));
+			Assert.Equal(new byte[] { 2, 5 }, throws[0].DiceResults);
+			Assert.Null(admin.NextThrowDiceResult);
+		}
+
+		// Job 72: the admin theme switch changes the board theme through setappearance.
+		[Fact]
+		public void AdminSwitchesTheBoardTheme()
+		{
+			var game = GameHarness.Boot();
+			var board = game.Get<IBoardModel>();
+			var done = false;
+
+			game.Get<IInventoryModel>().ChangeAppearence(new ChangeAppearanceData { BoardThemeId = 1 }, ChangeAppearanceSourceType.CheatEngine).Then(() => done = true);
+
+			Assert.True(game.RunUntil(() => done, 2000));
+			Assert.Equal(1, MockPlayer().BoardData.Skin);
+			// Theme 1's assets are not on the device: the board takes the local fallback theme.
+			Assert.False(game.Get<IThemeAssetsProvider>().IsThemeAvailable(1));
+			Assert.Equal(0, board.Skin);
+		}
+
+		// Job 73: the failable steps are the StartSignal sequence; the choice is saved, and with NoAdmin (shipped) the next start ignores it.
+		[Fact]
+		public void AdminStartupFailureIsSavedAndNoAdminIgnoresIt()
+		{
+			var game = GameHarness.Boot();
+			var admin = game.Get<IAdminModel>();
+			Assert.Equal("None", admin.FailableStartupCommands[0]);
+			Assert.Equal("Start", admin.FailableStartupCommands[1]);
+			var index = admin.FailableStartupCommands.IndexOf("PostLoginAnalytics");
+
+			admin.SetStartupCommandToFail(index);
+			Assert.True(admin.ShouldStartaupCommandFail(typeof(PostLoginAnalyticsCommand)));
+			Assert.Equal("PostLoginAnalytics", LanviTor.Load("admin.fail_startup", (string)null));
+
+			var next = GameHarness.Boot(persistentDataPath: game.PersistentDataPath);
+			Assert.True(next.Get<IFeatureFlagsModel>().NoAdmin);
+			Assert.True(next.Get<IAdminModel>().ShouldStartaupCommandFail(typeof(PostLoginAnalyticsCommand)));
+			next.Get<IAdminModel>().SetStartupCommandToFail(0);
+			Assert.Null(LanviTor.Load("admin.fail_startup", (string)null));
+		}
+
+		// Job 74: the Facebook fail simulation makes the next login fail with the chosen reason.
+		[Fact]
+		public void FacebookFailSimulationFailsTheLogin()
+		{
+			var game = GameHarness.Boot();
+			EngineHost.AddResource("Configuration/FacebookConfiguration", new TextAsset("{ \"AppId\": \"1\" }"));
+			var simulator = game.Get<IFacebookOverrideModel>();
+			simulator.SetOverrideFlag(true);
+			simulator.SetFacebookSdkCallFailReason(FacebookSdkCallFailReason.LoginResultIsInvalid);
+			Exception failure = null;
+
+			game.Get<IBKFacebookService>().Login().Fail(e => failure = e);
+
+			Assert.True(game.RunUntil(() => failure != null, 2000));
+			Assert.Equal(FacebookSdkCallFailReason.LoginResultIsInvalid, ((FacebookSdkCallFailException)failure).FacebookSdkCallFailReason);
+			simulator.Reset();
+			Assert.False(simulator.DoOverride);
+		}
+
+		// Job 74: the debug console is off as shipped: its canvas is gone and the admin's toggle does nothing.
+		[Fact]
+		public void DebugConsoleOffAsShippedIgnoresTheToggle()
+		{
+			var game = GameHarness.Boot();
+			var toggled = false;
+
+			game.Get<IDisplayManager>().UseDisplayer<IDebugConsoleDisplayer>(new Borrower(), d => { d.ToggleVisibility(); toggled = true; });
+
+			Assert.True(toggled);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<BKGameRoot>().transform.Find("DebugConsoleCanvas"));
+		}
+
+		// Job 75: the connector's queries answer from the running game; a query that can't be answered fails alone.
+		[Fact]
+		public void AutomationQueriesAnswerFromTheGame()
+		{
+			var game = GameHarness.Boot();
+			var engine = new QueryEngine();
+			engine.RegisterExtendedQueryHandler(new ExtendedQuerySelectAvatarHandler());
+			engine.RegisterExtendedQueryHandler(new ExtendedQueryBKUserDataHandler());
+
+			var user = engine.Query(new QueryRequest { QueryId = "1", QueryType = QueryRequest.EXTENDED_QUERY, Value = "BKUserData" });
+			Assert.True(user.Success, user.Error);
+			Assert.Equal(game.Get<ISessionModel>().PlayerKey, user.Results.Single().Data["UserId"]);
+			Assert.False(engine.Query(new QueryRequest { QueryType = QueryRequest.EXTENDED_QUERY, Value = "SelectAvatar" }).Success);
+			var named = engine.Query(new QueryRequest { QueryType = QueryRequest.OBJECT_NAME_QUERY, Value = "RootCamera" });
+			Assert.Equal("Game/RootCamera", named.Results.Single().Path);
+		}
+
+		// Job 75: a disabled automation configuration removes the connector and opens no socket.
+		[Fact]
+		public void DisabledAutomationRemovesTheConnector()
+		{
+			GameHarness.Boot();
+			var connector = new GameObject("automation").AddComponent<BKTestingAutomationConnector>();
+
+			connector.Initialize(new AutomationTestingConfiguration { IsEnabled = false });
+			EngineHost.Run(null, 2);
+
+			Assert.True(connector == null);
+		}
+
+		static MockServerPlayerData MockPlayer() => MockServerPlayerData.GetPlayerData("default tester");
+
+		static string PlayingMusic() => UnityEngine.Object.FindObjectsOfType<AudioSource>()
+			.Where(s => s.name.Contains("Music") && s.clip != null).Select(s => s.clip.name).SingleOrDefault();
+
+		sealed class Borrower : IDisplayBorrower { }
+	}
+}
