@@ -52,6 +52,12 @@ namespace Game.Tests
 		{
 			var game = GameHarness.Boot();
 			var settings = game.Get<IGameSettingsModel>();
+			var pushBefore = MockPlayer().PlayerMetaData.IsPushEnabled;
+			settings.VisitorNotificationsEnabled = !pushBefore;
+			settings.ServerVisitorNotificationsEnabled = !pushBefore;
+			game.Get<UpdateServerSettingsSignal>().Dispatch();
+			game.RunFrames(20);
+			Assert.Equal(pushBefore, MockPlayer().PlayerMetaData.IsPushEnabled);
 			settings.VisitorNotificationsEnabled = false;
 			settings.ServerVisitorNotificationsEnabled = true;
 
@@ -88,6 +94,9 @@ namespace Game.Tests
 			var calls = "";
 			back.RegisterBack("panel", () => calls += "panel");
 			back.RegisterBack("popup", () => calls += "popup");
+			var closed = new GameObject("closed panel").AddComponent<BackPanelTestKey>();
+			closed.gameObject.SetActive(false);
+			back.RegisterBack(closed, () => calls += "closed");
 			var signal = game.Get<ApplicationBackSignal>();
 
 			signal.Dispatch();
@@ -156,6 +165,25 @@ namespace Game.Tests
 			Assert.Equal((77, 200L, 50), (saved.PremiumCurrency, saved.Keys, saved.Energy));
 		}
 
+		// Job 70: fields left blank keep their values on the server; with no field at all nothing is sent.
+		[Fact]
+		public void AdminSetResourcesKeepsBlankFields()
+		{
+			var game = GameHarness.Boot();
+			var answers = 0;
+			game.Get<ResponseSetResourcesSignal>().AddListener((ok, error) => answers += ok ? 1 : 100);
+			var signal = game.Get<RequestSetResourcesSignal>();
+
+			signal.Dispatch(PlayerResourcesFieldModel.CreatePlayerResources(rolls: 10));
+			Assert.True(game.RunUntil(() => answers == 1, 2000));
+			signal.Dispatch(PlayerResourcesFieldModel.CreatePlayerResources());
+			Assert.True(game.RunUntil(() => answers == 2, 2000));
+
+			var saved = MockPlayer().PlayerData.Resources;
+			Assert.Equal((2000, 200L, 10), (saved.PremiumCurrency, saved.Keys, saved.Energy));
+			Assert.Equal(10, game.Get<IResourcesModel>().Energy);
+		}
+
 		// Job 71: a forced dice result goes with the next throw only.
 		[Fact]
 		public void AdminForcesTheNextDiceResult()
@@ -201,6 +229,7 @@ namespace Game.Tests
 			var index = admin.FailableStartupCommands.IndexOf("PostLoginAnalytics");
 
 			admin.SetStartupCommandToFail(index);
+			admin.SetStartupCommandToFail(admin.FailableStartupCommands.Count);
 			Assert.True(admin.ShouldStartaupCommandFail(typeof(PostLoginAnalyticsCommand)));
 			Assert.Equal("PostLoginAnalytics", LanviTor.Load("admin.fail_startup", (string)null));
 
@@ -227,6 +256,27 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => failure != null, 2000));
 			Assert.Equal(FacebookSdkCallFailReason.LoginResultIsInvalid, ((FacebookSdkCallFailException)failure).FacebookSdkCallFailReason);
 			simulator.Reset();
+			Assert.False(simulator.DoOverride);
+		}
+
+		// Job 74: after a simulated failure the login falls back to the saved Facebook token (shipped: no retries first) and clears the simulation.
+		[Fact]
+		public void FacebookFailSimulationFallsBackToTheSavedToken()
+		{
+			var game = GameHarness.Boot();
+			EngineHost.AddResource("Configuration/FacebookConfiguration", new TextAsset("{ \"AppId\": \"1\" }"));
+			var simulator = game.Get<IFacebookOverrideModel>();
+			var facebook = game.Get<IBKFacebookService>();
+			LanviTor.SaveObject("CachedAccessToken", new FacebookUserCachedData { FacebookId = "7", AccessToken = "token" }, true);
+			simulator.SetOverrideFlag(true);
+			simulator.SetFacebookSdkCallFailReason(FacebookSdkCallFailReason.ApiCallException);
+			var result = "";
+
+			facebook.Login().Then(() => result = "in").Fail(e => result = "failed");
+
+			Assert.True(game.RunUntil(() => result != "", 2000));
+			Assert.Equal("in", result);
+			Assert.True(facebook.IsLoggedInUsingCachedData);
 			Assert.False(simulator.DoOverride);
 		}
 
@@ -279,5 +329,7 @@ namespace Game.Tests
 			.Where(s => s.name.Contains("Music") && s.clip != null).Select(s => s.clip.name).SingleOrDefault();
 
 		sealed class Borrower : IDisplayBorrower { }
+
+		sealed class BackPanelTestKey : MonoBehaviour { }
 	}
 }
