@@ -4,6 +4,7 @@ using BoardKings.Admin;
 using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
 using BoardKings.Analytics.Signals;
+using BoardKings.Appsflyer.Commands;
 using BoardKings.Audio.Channel;
 using BoardKings.Audio.Music;
 using BoardKings.Automation;
@@ -15,11 +16,14 @@ using BoardKings.Dice.Signals;
 using BoardKings.Economy;
 using BoardKings.External.Facebook;
 using BoardKings.Game;
+using BoardKings.Gatcha;
+using BoardKings.Gatcha.Communication;
 using BoardKings.Game.Communication;
 using BoardKings.Game.DisplayManager;
 using BoardKings.Game.FeatureFlags;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Game.Session;
+using BoardKings.Game.Signals;
 using BoardKings.Game.StartupSequence.Commands;
 using BoardKings.GameSettings;
 using BoardKings.GameSettings.Signals;
@@ -218,6 +222,27 @@ namespace Game.Tests
 			Assert.Equal(0, board.Skin);
 		}
 
+		// Job 72: the admin's next avatar goes with the next vending machine box only.
+		[Fact]
+		public void AdminSetsTheNextAvatar()
+		{
+			var game = GameHarness.Boot();
+			var admin = game.Get<IAdminModel>();
+			var server = game.Get<IGameServerMediatorService>();
+			ServerResponseGatchaState state = null;
+			server.RequestGatchaState().Then(r => state = r);
+			Assert.True(game.RunUntil(() => state != null, 2000));
+			var box = MockPlayer().CurrentGatchas.First(g => g.BoxType != GatchaBoxType.Utility);
+			admin.NextAvatarId = 37;
+			ServerResponseBuyGatcha bought = null;
+
+			server.RequestBuyGatcha(box.BuyToken).Then(r => bought = r);
+
+			Assert.True(game.RunUntil(() => bought != null, 2000));
+			Assert.Equal(37, bought.Avatar.AvatarId);
+			Assert.Null(admin.NextAvatarId);
+		}
+
 		// Job 73: the failable steps are the StartSignal sequence; the choice is saved, and with NoAdmin (shipped) the next start ignores it.
 		[Fact]
 		public void AdminStartupFailureIsSavedAndNoAdminIgnoresIt()
@@ -238,6 +263,28 @@ namespace Game.Tests
 			Assert.True(next.Get<IAdminModel>().ShouldStartaupCommandFail(typeof(PostLoginAnalyticsCommand)));
 			next.Get<IAdminModel>().SetStartupCommandToFail(0);
 			Assert.Null(LanviTor.Load("admin.fail_startup", (string)null));
+		}
+
+		// Job 73: with the admin on, the chosen step holds the login sequence once and the choice is cleared; with NoAdmin it runs.
+		[Fact]
+		public void AdminStartupFailureHoldsTheChosenStepOnce()
+		{
+			var game = GameHarness.Boot();
+			var admin = game.Get<IAdminModel>();
+			var completed = 0;
+			game.Get<InstantLoginCompletedSignal>().AddListener(() => completed++);
+			admin.SetStartupCommandToFail(admin.FailableStartupCommands.IndexOf("AppsflyerPostLogin"));
+
+			game.Get<StartInstantLoginSignal>().Dispatch(true);
+			Assert.True(game.RunUntil(() => completed == 1, 5000));
+
+			game.Get<IFeatureFlagsModel>().NoAdmin = false;
+			game.Get<StartInstantLoginSignal>().Dispatch(true);
+			game.RunFrames(500);
+			Assert.Equal(1, completed);
+			Assert.False(admin.ShouldStartaupCommandFail(typeof(AppsflyerPostLoginCommand)));
+			game.Get<StartInstantLoginSignal>().Dispatch(true);
+			Assert.True(game.RunUntil(() => completed == 2, 5000));
 		}
 
 		// Job 74: the Facebook fail simulation makes the next login fail with the chosen reason.
