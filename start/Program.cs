@@ -44,7 +44,8 @@ namespace Start
 			var untilStarted = args.Contains("--until-started");
 			RegisterScenes();
 			using var staticFiles = StartStaticFilesServer();
-			EngineHost.Paced = args.Contains("--paced");
+			// The engine keeps its frames to the clock.
+			EngineHost.Paced = true;
 			SceneManager.LoadScene(PRELOADER_SCENE);
 			var answered = false;
 			MVCSContext game = null;
