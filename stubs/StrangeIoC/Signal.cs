@@ -1,4 +1,4 @@
-// Stand-in for StrangeIoC (strange.extensions.signal): signals call their typed listeners, then the one-shot ones, then the untyped base listeners.
+// Stand-in for StrangeIoC (strange.extensions.signal): a dispatch calls the typed listeners in the order added (one-shot ones once), then the untyped base listeners.
 using System;
 using System.Collections.Generic;
 
