@@ -30,6 +30,7 @@ using strange.extensions.context.impl;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Utils.GUI;
+using BoardKings.Utils.StrangeIoc.ApplicationLifecycle;
 
 namespace Start
 {
@@ -119,7 +120,7 @@ namespace Start
 			EngineHost.RegisterScene(MAIN_SCENE, () => BuildScene("Game", typeof(BKGameRoot),
 				typeof(RootCamera), typeof(MainUICanvas), typeof(OverlayManager), typeof(PathTileStackManager),
 				typeof(CanvasScreenManager), typeof(DebugConsoleCanvas), typeof(BuildingPhotoBoothService),
-				typeof(AvatarInfoPanelManager)));
+				typeof(AvatarInfoPanelManager), typeof(ApplicationLifecycleNotifier)));
 		}
 
 		/// <summary>
