@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using BoardKings.Appsflyer;
+using BoardKings.Appsflyer.Signals;
+using BoardKings.Economy;
+using BoardKings.External.Facebook.Signals;
+using BoardKings.Game;
+using BoardKings.Game.Communication;
+using BoardKings.Game.Signals;
+using BoardKings.Game.StartupSequence.Context;
+using BoardKings.Game.StartupSequence.Signals;
+using BoardKings.GUI.Popup;
+using BoardKings.GUI.Popup.Signals;
+using BoardKings.Player;
+using BoardKings.Preloader.UI;
+using BoardKings.RemoteEventService.OpLogs;
+using BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals;
+using MideRel.PushNotifications.Concrete;
+using MideRel.PushNotifications.Interfaces;
+using strange.extensions.context.impl;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class SessionTests : IDisposable
+	{
+		// The next session type of a logout is kept statically across scene loads: a later boot must not inherit it.
+		public void Dispose() => BKLogoutContext.SetNextSessionType(null);
+
+		// Job 6: an instant re-login runs login and post-login again and applies the server's player over the local state.
+		[Fact]
+		public void InstantReloginReappliesTheServersPlayer()
+		{
+			var game = GameHarness.Boot();
+			var resources = game.Get<IResourcesModel>();
+			resources.SetPlayerResources(new BKResource { Keys = 1, Energy = 1 });
+			var completed = false;
+			game.Get<InstantLoginCompletedSignal>().AddOnce(() => completed = true);
+
+			game.Get<StartInstantLoginSignal>().Dispatch(false);
+
+			Assert.True(game.RunUntil(() => completed));
+			Assert.Equal(200, resources.Keys);
+			Assert.Equal(50, resources.Energy);
+			var login = game.Get<LoginContext>();
+			Assert.True(login.PreTutorialLoginOccured);
+			Assert.False(login.JustFinishedTutorial);
+			Assert.True(login.LoginSequenceFinished);
+		}
+
+		// Job 7: a reconnect after login goes back to the preloader, which logs in again with the same session type unasked.
+		[Fact]
+		public void ReconnectRelaunchesWithTheSameSessionType()
+		{
+			var game = GameHarness.Boot();
+
+			game.Get<ReconnectSignal>().Dispatch();
+
+			var next = Relaunch(game, null, out var asked);
+			Assert.NotNull(next);
+			Assert.False(asked);
+			Assert.Equal(BKSessionType.Device, BKLogoutContext.AutoUseSessionType);
+			Assert.Equal("default tester", Get<IPlayerModel>(next).PublicPlayerId);
+			Assert.Equal(BKSessionType.Device, Get<BKLoadingContext>(next).SessionType);
+		}
+
+		// Job 7: a reconnect before the login sequence has finished makes the preloader ask for the session type.
+		[Fact]
+		public void ReconnectBeforeLoginFinishedAsksForTheSessionType()
+		{
+			var game = GameHarness.Boot();
+			game.Get<LoginContext>().LoginSequenceFinished = false;
+
+			game.Get<ReconnectSignal>().Dispatch();
+
+			var next = Relaunch(game, BKSessionType.Device, out var asked);
+			Assert.True(asked);
+			Assert.NotNull(next);
+			Assert.Equal("default tester", Get<IPlayerModel>(next).PublicPlayerId);
+		}
+
+		// Job 8: logging out from the settings panel (and out of Facebook) returns to the preloader's session choice.
+		[Fact]
+		public void LogoutReturnsToTheSessionChoice()
+		{
+			var game = GameHarness.Boot();
+
+			game.Get<LogoutToPreloaderSignal>().Dispatch(new LogoutToPreloaderData { SessionType = BKSessionType.ManualLoginSelection, LogOutFacebook = true });
+
+			var next = Relaunch(game, BKSessionType.Device, out var asked);
+			Assert.True(asked);
+			Assert.NotNull(next);
+			Assert.Equal("default tester", Get<IPlayerModel>(next).PublicPlayerId);
+		}
+
+		// Job 9: connecting to Facebook relaunches as a Facebook session; a Facebook user with no account can't connect.
+		[Fact]
+		public void ConnectToFacebookWithoutAnAccountShowsCantConnect()
+		{
+			var game = GameHarness.Boot();
+
+			game.Get<ConnectToFacebookSignal>().Dispatch();
+
+			var popups = new List<PopupType>();
+			MVCSContext next = null;
+			game.RunUntil(() =>
+			{
+				var context = Start.Program.GameContext();
+				if (next == null && context != null && context != game.Context)
+					Get<ShowPopupSignal>(next = context).AddListener(data => popups.Add(data.PopupType));
+				return popups.Count > 0;
+			}, 20000);
+			Assert.NotNull(next);
+			Assert.Equal(BKSessionType.Facebook, Get<BKLoadingContext>(next).SessionType);
+			Assert.Equal(new[] { PopupType.CantConnectFacebook }, popups);
+		}
+
+		// Job 10: the timeout popup's retry asks the server for a full update, which is answered.
+		[Fact]
+		public void FullUpdateAfterATimeoutIsAnswered()
+		{
+			var game = GameHarness.Boot();
+			var server = game.Get<IGameServerMediatorService>();
+			BaseServerResponse answer = null;
+
+			server.RequestFullUpdate().Then(response => { answer = response; });
+
+			Assert.True(game.RunUntil(() => answer != null, 600));
+			Assert.Equal(ServerResponseStatusType.OK, answer.Result);
+			Assert.False(server.HasRequestsInQueue);
+		}
+
+		// Job 11: a full state from the server replaces resources and position; a position is dropped while the player moves.
+		[Fact]
+		public void FullStateUpdateAppliesResourcesAndPosition()
+		{
+			var game = GameHarness.Boot();
+			var resources = game.Get<IResourcesModel>();
+			var player = game.Get<IPlayerModel>();
+			var signal = game.Get<FullStateUpdateSignal>();
+
+			signal.Dispatch(new FullStateServerResponse { FullPlayerResources = new BKResource { Keys = 7, Energy = 3 }, NewPlayerPosition = 5 });
+
+			Assert.Equal(7, resources.Keys);
+			Assert.Equal(3, resources.Energy);
+			Assert.Equal(5, player.CurrentOnBoardIndex);
+
+			player.ToggleIsInTransition(true);
+			signal.Dispatch(new FullStateServerResponse { NewPlayerPosition = 9 });
+			Assert.Equal(5, player.CurrentOnBoardIndex);
+		}
+
+		// Job 13: pausing marks the player offline and, only when energy is low, schedules the local notifications.
+		[Fact]
+		public void PauseMarksOfflineAndSchedulesNotificationsWhenEnergyIsLow()
+		{
+			var game = GameHarness.Boot();
+			var notifications = (AndroidPushNotificationsService)game.Get<IPushNotificationsService>();
+			var responses = CountResponses(game);
+			var pause = game.Get<ApplicationPauseSignal>();
+
+			pause.Dispatch(true);
+			game.RunFrames(60);
+			Assert.Equal(1, responses());
+			Assert.Empty(notifications.ScheduledNotifications);
+
+			game.Get<IResourcesModel>().SetPlayerResources(new BKResource { Keys = 200, Energy = 5 });
+			pause.Dispatch(true);
+			game.RunFrames(60);
+			Assert.Equal(2, responses());
+			Assert.Equal(2, notifications.ScheduledNotifications.Count);
+			Assert.Equal("Dice count full. Start rolling!", notifications.ScheduledNotifications[0].Message);
+		}
+
+		// Job 13: losing focus with no resources claimed sends nothing; quitting marks the player offline.
+		[Fact]
+		public void FocusLossWithoutClaimsSendsNothingAndQuitMarksOffline()
+		{
+			var game = GameHarness.Boot();
+			var responses = CountResponses(game);
+
+			game.Get<ApplicationFocusSignal>().Dispatch(false);
+			game.RunFrames(60);
+			Assert.Equal(0, responses());
+
+			game.Get<ApplicationQuitSignal>().Dispatch();
+			game.RunFrames(60);
+			Assert.Equal(1, responses());
+		}
+
+		// Job 14: the device's push token is registered with the server (the plugin gives no token at startup).
+		[Fact]
+		public void PushTokenRegistrationIsAnswered()
+		{
+			var game = GameHarness.Boot();
+			BaseServerResponse answer = null;
+
+			game.Get<IGameServerMediatorService>().RegisterPushToken("device-token").Then(response => answer = response);
+
+			Assert.True(game.RunUntil(() => answer != null, 600));
+			Assert.Equal(ServerResponseStatusType.OK, answer.Result);
+		}
+
+		// Job 15: the install's conversion data goes to the server and its processed answer fills the AppsFlyer model.
+		[Fact]
+		public void AttributionDataFillsTheAppsFlyerModel()
+		{
+			var game = GameHarness.Boot();
+			var model = game.Get<IAppsFlyerModel>();
+			Assert.False(model.IsAppsFlyerDataSet);
+
+			game.Get<AppsflyerProcessConversionDataSignal>().Dispatch();
+
+			Assert.True(game.RunUntil(() => model.IsAppsFlyerDataSet, 600));
+			Assert.Equal("MOCK_APPSFLYER_ID", model.GetAppsFlyerData().AppsFlyerId);
+			Assert.True(model.GetAppsFlyerData().IsOrganic);
+		}
+
+		// Job 16: a gap in the live events asks the server for the missing op logs; its answer is fed to the op-log provider.
+		[Fact]
+		public void MissingOpLogsAnswerReachesTheOpLogProvider()
+		{
+			var game = GameHarness.Boot();
+			var bulks = 0;
+			game.Get<IOpLogEventProvider>().MessageBulkFinishedProcessing += _ => bulks++;
+
+			game.Get<IGameServerMediatorService>().RequestMissingOpLogs();
+
+			Assert.True(game.RunUntil(() => bulks > 0, 600));
+		}
+
+		static T Get<T>(MVCSContext context) => context.injectionBinder.GetInstance<T>();
+
+		// Counts the server's answers from now on, once the requests that the startup left in flight are answered.
+		static Func<int> CountResponses(GameHarness game)
+		{
+			var server = game.Get<IGameServerMediatorService>();
+			game.RunUntil(() => !server.HasRequestsInQueue, 600);
+			var count = 0;
+			server.ResponseReceived += _ => count++;
+			return () => count;
+		}
+
+		// Runs the relaunch after a logout to the preloader (answering its session question, if it asks) until the new game has started.
+		static MVCSContext Relaunch(GameHarness game, BKSessionType? answer, out bool asked)
+		{
+			MVCSContext next = null;
+			var started = false;
+			var wasAsked = false;
+			game.RunUntil(() =>
+			{
+				var view = UnityEngine.Object.FindObjectOfType<PreloaderUIView>();
+				wasAsked |= view != null && answer.HasValue && Start.Program.AnswerSessionQuestion(view, answer.Value);
+				var context = Start.Program.GameContext();
+				if (next == null && context != null && context != game.Context)
+					Get<StartupSequenceCompleteSignal>(next = context).AddOnce(() => started = true);
+				return started;
+			}, 20000);
+			asked = wasAsked;
+			return started ? next : null;
+		}
+	}
+}
