@@ -56,7 +56,7 @@ namespace Game.Tests
 
 			game.Get<ReconnectSignal>().Dispatch();
 
-			var next = Relaunch(game, null, out var asked);
+			var next = Relaunch(game, game.Context, null, out var asked);
 			Assert.NotNull(next);
 			Assert.False(asked);
 			Assert.Equal(BKSessionType.Device, BKLogoutContext.AutoUseSessionType);
@@ -73,7 +73,7 @@ namespace Game.Tests
 
 			game.Get<ReconnectSignal>().Dispatch();
 
-			var next = Relaunch(game, BKSessionType.Device, out var asked);
+			var next = Relaunch(game, game.Context, BKSessionType.Device, out var asked);
 			Assert.True(asked);
 			Assert.NotNull(next);
 			Assert.Equal("default tester", Get<IPlayerModel>(next).PublicPlayerId);
@@ -87,13 +87,14 @@ namespace Game.Tests
 
 			game.Get<LogoutToPreloaderSignal>().Dispatch(new LogoutToPreloaderData { SessionType = BKSessionType.ManualLoginSelection, LogOutFacebook = true });
 
-			var next = Relaunch(game, BKSessionType.Device, out var asked);
+			var next = Relaunch(game, game.Context, BKSessionType.Device, out var asked);
 			Assert.True(asked);
 			Assert.NotNull(next);
 			Assert.Equal("default tester", Get<IPlayerModel>(next).PublicPlayerId);
 		}
 
-		// Job 9: connecting to Facebook relaunches as a Facebook session; a Facebook user with no account can't connect.
+		// Job 9: connecting to Facebook relaunches as a Facebook session; a Facebook user with no account can't connect,
+		// and the popup's guest choice relaunches as the device player.
 		[Fact]
 		public void ConnectToFacebookWithoutAnAccountShowsCantConnect()
 		{
@@ -113,6 +114,12 @@ namespace Game.Tests
 			Assert.NotNull(next);
 			Assert.Equal(BKSessionType.Facebook, Get<BKLoadingContext>(next).SessionType);
 			Assert.Equal(new[] { PopupType.CantConnectFacebook }, popups);
+
+			Get<LogoutToPreloaderSignal>(next).Dispatch(new LogoutToPreloaderData { SessionType = BKSessionType.Device });
+			var guest = Relaunch(game, next, null, out _);
+			Assert.NotNull(guest);
+			Assert.Equal(BKSessionType.Device, Get<BKLoadingContext>(guest).SessionType);
+			Assert.Equal("default tester", Get<IPlayerModel>(guest).PublicPlayerId);
 		}
 
 		// Job 10: the timeout popup's retry asks the server for a full update, which is answered.
@@ -242,7 +249,7 @@ namespace Game.Tests
 		}
 
 		// Runs the relaunch after a logout to the preloader (answering its session question, if it asks) until the new game has started.
-		static MVCSContext Relaunch(GameHarness game, BKSessionType? answer, out bool asked)
+		static MVCSContext Relaunch(GameHarness game, MVCSContext previous, BKSessionType? answer, out bool asked)
 		{
 			MVCSContext next = null;
 			var started = false;
@@ -252,7 +259,7 @@ namespace Game.Tests
 				var view = UnityEngine.Object.FindObjectOfType<PreloaderUIView>();
 				wasAsked |= view != null && answer.HasValue && Start.Program.AnswerSessionQuestion(view, answer.Value);
 				var context = Start.Program.GameContext();
-				if (next == null && context != null && context != game.Context)
+				if (next == null && context != null && context != previous)
 					Get<StartupSequenceCompleteSignal>(next = context).AddOnce(() => started = true);
 				return started;
 			}, 20000);
