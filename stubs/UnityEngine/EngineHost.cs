@@ -123,7 +123,9 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (var go in _objects.ToArray()) if (Object.Alive(go) && ReferenceEquals(go._transform._parent, null)) DestroyNow(go);
+			// Objects made while others are torn down (in their OnDestroy) go too.
+			for (var round = 0; round < 3; round++)
+				foreach (var go in _objects.ToArray()) if (Object.Alive(go) && ReferenceEquals(go._transform._parent, null)) DestroyNow(go);
 			_objects.Clear(); _behaviours.Clear(); _startQueue.Clear(); _coroutines.Clear(); _destroyQueue.Clear(); _invokes.Clear(); _nextFrame.Clear();
 			_scenes.Clear(); _sceneOrder.Clear(); _pendingScene = null; _deferWake = false; _activeScene = new Scene("", -1);
 			Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0; Time.frameCount = 0; Time.timeScale = 1;
