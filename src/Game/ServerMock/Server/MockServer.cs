@@ -367,6 +367,7 @@ namespace BoardKings.Game.ServerMock.Server
             {
                 responseData.VendingMachineBoxes = _playerData.CurrentGatchas.Cast<BaseGatchaData>().ToList();
                 _playerData.JustLandedOnGatcha = true;
+                responseData.IsFirstBoxPriceAllowed = true;
                 responseData.TicksToNextVendingMachineRefresh = 150000000L;
 
             }
