@@ -212,9 +212,9 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => Saved().PlayerData.Resources.Keys == keys + 10, 1000));
 		}
 
-		// Job 26: landing on the vending machine opens it with its boxes; buying a box charges its price and empties its slot.
+		// Job 26: landing on the vending machine opens it; the first box after landing is free, the next costs its price, here and on the server.
 		[Fact]
-		public void TheVendingMachineOpensOnLandingAndSellsABox()
+		public void TheVendingMachineOpensOnLandingAndSellsBoxes()
 		{
 			var game = Boot();
 			var opened = false;
@@ -224,17 +224,21 @@ namespace Game.Tests
 			Assert.True(Roll(game, 4, 6));
 			Assert.True(Roll(game, 3, 4));
 			Assert.True(opened);
-			var box = machine.MachineSlots.First(b => b != null);
 			var gems = resources.PremiumCurrency;
-			var keys = resources.Keys;
 
+			var first = machine.MachineSlots[0];
 			GatchaContentsData contents = null;
-			machine.Buy(box).Then(c => contents = c);
-
+			machine.Buy(first).Then(c => contents = c);
 			Assert.True(game.RunUntil(() => contents != null, 300));
-			Assert.Equal(gems - box.Price.PremiumCurrency, resources.PremiumCurrency);
-			Assert.Equal(keys - box.Price.Keys, resources.Keys);
-			Assert.DoesNotContain(box, machine.MachineSlots);
+			Assert.Null(machine.MachineSlots[0]);
+			Assert.Equal(gems, resources.PremiumCurrency);
+
+			var second = machine.MachineSlots[1];
+			contents = null;
+			machine.Buy(second).Then(c => contents = c);
+			Assert.True(game.RunUntil(() => contents != null, 300));
+			Assert.Equal(gems - second.Price.PremiumCurrency, resources.PremiumCurrency);
+			Assert.Equal(resources.PremiumCurrency, Saved().PlayerData.Resources.PremiumCurrency);
 		}
 
 		// Job 27 (the part that runs without the steal panel): each roll counts down the rolls to unlock the king.
