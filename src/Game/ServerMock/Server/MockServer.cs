@@ -2649,7 +2649,7 @@ namespace BoardKings.Game.ServerMock.Server
             // Below the cap, only the consumed whole periods are added. The remainder carries over
             // to the next call.
             targetPlayerData.LastReceivedEnergyTimestamp +=
-                actualEnergyGainFromLast * TimestampUtil.GetTicksFromSeconds(energySettings.EnergyRefillDurationInSeconds);
+                actualEnergyGainFromLast / energySettings.EnergyRefillAmount * TimestampUtil.GetTicksFromSeconds(energySettings.EnergyRefillDurationInSeconds);
         }
 
         /// <summary>
