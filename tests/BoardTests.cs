@@ -122,6 +122,9 @@ namespace Game.Tests
 			game.Get<IResourcesModel>().SetEnergy(10, true);
 			Assert.True(Roll(game, 1, 2));
 			Assert.Equal(10 + 2 * MockLoginSettings.GetDefaultEnergySettings().EnergyRefillAmount - 1, Saved().PlayerData.Resources.Energy);
+			// The half period not yet refilled stays counted: the next refill is due within the period, not later.
+			var due = Saved().PlayerData.LastReceivedEnergyTimestamp + TimestampUtil.GetTicksFromSeconds(MockLoginSettings.GetDefaultEnergySettings().EnergyRefillDurationInSeconds);
+			Assert.InRange(due, TimestampUtil.GetCurrentTimestampInTicks(), TimestampUtil.GetCurrentTimestampInTicks() + TimestampUtil.GetTicksFromSeconds(MockLoginSettings.GetDefaultEnergySettings().EnergyRefillDurationInSeconds));
 		}
 
 		// Job 21: a cop card sends a cop to the card's tile and changes no resources.
