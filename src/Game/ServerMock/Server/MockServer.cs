@@ -3570,6 +3570,8 @@ namespace BoardKings.Game.ServerMock.Server
 			global::Police.Communication.ServerRequestBuyPoliceRefreshOffer request)
 		{
 			var playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
+			playerData.PlayerData.Resources.PremiumCurrency -= request.ExpectedPrice;
+			playerData.SavePlayerData();
 			var numberOfTiles = playerData.BoardData.Tiles.Where(tile => tile.RiskType != RiskType.None).Select(
 				(tile) => (byte)playerData.BoardData.Tiles.GetIndexOf(tile));
 
