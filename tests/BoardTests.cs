@@ -302,18 +302,20 @@ namespace Game.Tests
 			Assert.Equal(2000, Saved().PlayerData.Resources.PremiumCurrency);
 		}
 
-		// Job 30: the police refresh offer answers with the player's resources and the cops' tiles.
+		// Job 30 (as its bubble's mediator asks; the bubble isn't in the scene): the police refresh offer is charged its price and answers with the resources.
 		[Fact]
-		public void ThePoliceRefreshOfferIsAnswered()
+		public void ThePoliceRefreshOfferIsCharged()
 		{
 			var game = Boot();
+			var price = game.Get<ILocalPlayerPoliceModel>().PoliceRefreshOfferPrice;
 			global::Police.Communication.ServerResponseBuyPoliceRefreshOffer response = null;
 
-			game.Get<IGameServerMediatorService>().BuyPoliceRefreshOffer(game.Get<ILocalPlayerPoliceModel>().PoliceRefreshOfferPrice).Then(r => response = r);
+			game.Get<IGameServerMediatorService>().BuyPoliceRefreshOffer(price).Then(r => response = r);
 
 			Assert.True(game.RunUntil(() => response != null, 300));
 			Assert.Equal(ServerResponseStatusType.OK, response.Result);
-			Assert.Equal(Saved().PlayerData.Resources.PremiumCurrency, response.CurrentResources.PremiumCurrency);
+			Assert.Equal(2000 - price, response.CurrentResources.PremiumCurrency);
+			Assert.Equal(2000 - price, Saved().PlayerData.Resources.PremiumCurrency);
 			Assert.NotNull(response.CopsPositions);
 		}
 
