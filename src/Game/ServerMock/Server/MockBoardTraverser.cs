@@ -29,6 +29,7 @@ namespace BoardKings.Game.ServerMock.Server
         /// </summary>
         public bool DoGain = true;
         public MockConfiguration MockConfiguration;
+        public int Multiplier = 1;
     }
 
     public class MockBoardTraverser
@@ -69,7 +70,7 @@ namespace BoardKings.Game.ServerMock.Server
                     // Only the final step is flagged, so the pass bonus code can treat the landing
                     // tile differently.
                     bool isLastStep = (i == config.TraversedTiles - 1);
-                    gain = GetPassByBonus(config, isLastStep);
+                    gain = GetPassByBonus(config, isLastStep) * config.Multiplier;
                 }
 
                 traversingResult += gain;
@@ -85,7 +86,7 @@ namespace BoardKings.Game.ServerMock.Server
 
             if (config.DoGain)
             {
-            result.LandGain = GetLandOnBonus(config);
+            result.LandGain = GetLandOnBonus(config) * config.Multiplier;
             }
 
             // LandGain is added here, before the landmark check below, so a landmark bonus set

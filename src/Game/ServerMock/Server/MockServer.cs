@@ -306,7 +306,8 @@ namespace BoardKings.Game.ServerMock.Server
                 IsDouble = isDouble,
                 DoGain = withGains,
                 WithProgression = withProgression,
-                MockConfiguration = _mockConfiguration
+                MockConfiguration = _mockConfiguration,
+                Multiplier = multiplier
             };
             var traverseResult = MockBoardTraverser.TraverseBoard(mockBoardTraverseConfig);
             // Position and traverse gains are written to the player before the landed tile is read
