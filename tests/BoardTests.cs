@@ -57,18 +57,23 @@ namespace Game.Tests
 			Assert.Equal(9, Saved().PlayerData.CurrentTile);
 		}
 
-		// Job 18: the chosen multiplier is sent with the throw and costs as many rolls as it multiplies, here and on the server.
+		// Job 18: the chosen multiplier is sent with the throw; it costs as many rolls as it multiplies the gains, here and on the server.
 		[Fact]
-		public void AMultiplierCostsItsRolls()
+		public void AMultiplierCostsAndPaysItsFactor()
 		{
+			var single = Boot();
+			Assert.True(Roll(single, 2, 3));
+			var gained = single.Get<IResourcesModel>().Keys - 200;
 			var game = Boot();
 			var multipliers = game.Get<IMultiplierService>();
 			multipliers.SetCurrentMultiplier(multipliers.MultiplierSettings.Single(s => s.Multiplier == 3).MultiplierId);
 
-			Assert.True(Roll(game, 1, 2));
+			Assert.True(Roll(game, 2, 3));
 
 			Assert.Equal(47, game.Get<IResourcesModel>().Energy);
 			Assert.Equal(47, Saved().PlayerData.Resources.Energy);
+			Assert.Equal(200 + 3 * gained, game.Get<IResourcesModel>().Keys);
+			Assert.Equal(200 + 3 * gained, Saved().PlayerData.Resources.Keys);
 		}
 
 		// Job 19: with fewer rolls than the multiplier costs the throw is refused and the one-click offer shows; closing it ends the
