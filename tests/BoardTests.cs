@@ -249,9 +249,10 @@ namespace Game.Tests
 			Assert.Equal(resources.PremiumCurrency, Saved().PlayerData.Resources.PremiumCurrency);
 		}
 
-		// Job 27 (the part that runs without the steal panel): each roll counts down the rolls to unlock the king.
+		// Job 27 (the steal panel isn't in the scene): each roll counts down to the king steal; the selection the flow sends is
+		// paid on the server, which picks a new king and restarts the count.
 		[Fact]
-		public void EachRollCountsDownToTheKingSteal()
+		public void RollsCountDownToTheKingStealWhichPays()
 		{
 			var game = Boot();
 			var king = game.Get<IKingStealModel>();
@@ -261,6 +262,14 @@ namespace Game.Tests
 
 			Assert.Equal(rolls - 1, king.RollsToUnlock);
 			Assert.Equal(rolls - 1, Saved().RollsToUnlockSteal);
+			var keys = Saved().PlayerData.Resources.Keys;
+			var oldKing = Saved().CarrotKingPlayer.PublicPlayerId;
+			BoardKings.Steal.Communication.ServerResponseSteal steal = null;
+			game.Get<IGameServerMediatorService>().RequestStealFromKing(1).Then(r => steal = r);
+			Assert.True(game.RunUntil(() => steal != null, 300));
+			Assert.Equal(keys + steal.GainedResources.Keys, Saved().PlayerData.Resources.Keys);
+			Assert.Equal(rolls, steal.RollsToUnlockKing);
+			Assert.NotEqual(oldKing, steal.CarrotKingPlayer.PublicPlayerId);
 		}
 
 		// Jobs 28 and 29: landing on the police sends a cop to a tile and offers a cop; buying it charges the offer's gems.
