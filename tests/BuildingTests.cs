@@ -4,8 +4,11 @@ using BoardKings.Building;
 using BoardKings.Building.Communication;
 using BoardKings.Building.Signals;
 using BoardKings.Economy;
+using BoardKings.Game.Communication;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Player;
+using BoardKings.Player.Signals;
+using BoardKings.Quests.Signals;
 using BoardKings.Quests;
 using BoardKings.Services;
 using Xunit;
@@ -35,6 +38,76 @@ namespace Game.Tests
 			Assert.False(game.Get<IPlayerEngagementService>().IsProcessingQuest);
 		}
 
+		// Job 32 rules: a quest the player can't pay is refused before any request; one the server doesn't know is rejected.
+		[Fact]
+		public void AnUpgradeThePlayerCantPayOrTheServerRejectsChangesNothing()
+		{
+			var game = GameHarness.Boot();
+			var quest = game.Get<IQuestModel>().CopyBuildingUpgradeData().First(q => q.QuestType == QuestType.Regular);
+			var building = game.Get<IBoardModel>().GetBuildingById(quest.BuildingIndexToUpgrade);
+
+			Upgrade(game, quest);
+			game.RunFrames(30);
+			Assert.Equal(0, building.Level);
+			Assert.False(game.Get<IPlayerEngagementService>().IsProcessingQuest);
+
+			GiveKeys(game, 100000);
+			Saved().CurrentQuests.RemoveAll(q => q.BuildingIndexToUpgrade == quest.BuildingIndexToUpgrade);
+			Upgrade(game, quest);
+			game.RunFrames(30);
+			Assert.Equal(0, building.Level);
+			Assert.Equal(100000, Saved().PlayerData.Resources.Keys);
+			Assert.False(game.Get<IPlayerEngagementService>().IsProcessingQuest);
+		}
+
+		// Job 33: a damaged building's quick recovery starts its timer on the server, then the rebuild pays gems and restores its level.
+		[Fact]
+		public void AQuickRecoveryStartsItsTimerAndRebuildsTheBuilding()
+		{
+			var game = Reboot(GameHarness.Boot(), saved =>
+			{
+				saved.BoardData.Buildings[1].IsDamaged = true;
+				saved.CurrentQuests.RemoveAll(q => q.BuildingIndexToUpgrade == 1);
+				saved.CurrentQuests.Add(new BuildingUpgradeData { QuestType = QuestType.QuickRecovery, BuildingIndexToUpgrade = 1, QuickRecoveryTargetLevel = 2, Enabled = true });
+			});
+			var quest = game.Get<IQuestModel>().CopyBuildingUpgradeData().Single(q => q.QuestType == QuestType.QuickRecovery);
+
+			ServerResponseStartQuickRecovery started = null;
+			game.Get<IGameServerMediatorService>().RequestStartQuickRecoveryQuest(1).Then(r => started = r);
+			Assert.True(game.RunUntil(() => started != null));
+			Assert.NotNull(started.QuickRecoveryStartedTimeStamp);
+			Assert.Equal(started.QuickRecoveryStartedTimeStamp, Saved().CurrentQuests.Single(q => q.QuestType == QuestType.QuickRecovery).QuickRecoveryStartedTimeStamp);
+
+			quest.QuickRecoveryStartedTimeStamp = started.QuickRecoveryStartedTimeStamp;
+			Upgrade(game, quest);
+			var building = game.Get<IBoardModel>().GetBuildingById(1);
+			Assert.True(game.RunUntil(() => building.Level == 2));
+			Assert.False(building.IsDamaged);
+			Assert.InRange(Saved().PlayerData.Resources.PremiumCurrency, 1, 1999);
+			Assert.DoesNotContain(Saved().CurrentQuests, q => q.QuestType == QuestType.QuickRecovery);
+		}
+
+		// Job 34: player data changes recount the quests the player can pay in keys; cleaning the quests leaves none.
+		[Fact]
+		public void AffordableQuestsFollowThePlayersKeysAndCleaningEmptiesThem()
+		{
+			var game = GameHarness.Boot();
+			var model = game.Get<IQuestModel>();
+			var quests = model.CopyBuildingUpgradeData();
+			game.Get<PlayerDataChangedSignal>().Dispatch();
+			Assert.Equal(0, model.AffordableQuestsCount);
+			Assert.Equal(quests.Min(q => q.Price.Keys), model.CheapestUnaffordableQuest.Price.Keys);
+
+			GiveKeys(game, 1000000);
+			game.Get<PlayerDataChangedSignal>().Dispatch();
+			Assert.Equal(quests.Length, model.AffordableQuestsCount);
+
+			game.Get<CleanQuestsSignal>().Dispatch();
+			game.Get<QuestDataChangedSignal>().Dispatch();
+			Assert.Empty(model.CopyBuildingUpgradeData());
+			Assert.Equal(0, model.AffordableQuestsCount);
+		}
+
 		static void Upgrade(GameHarness game, BaseQuestData quest)
 		{
 			game.Get<RequestBuildingUpgradeSignal>().Dispatch(new BuildingUpgradeRequestContext { QuestData = quest, VisualPrice = quest.Price });
@@ -42,6 +115,14 @@ namespace Game.Tests
 
 		static string Quests(System.Collections.Generic.IEnumerable<BuildingUpgradeData> quests) =>
 			string.Join(",", quests.OrderBy(q => q.BuildingIndexToUpgrade).Select(q => $"{q.QuestType}{q.BuildingIndexToUpgrade}:{q.Price.Keys}"));
+
+		// Changes the player the mock server saved, then starts the game again on the same device.
+		static GameHarness Reboot(GameHarness game, System.Action<MockServerPlayerData> change)
+		{
+			change(Saved());
+			Saved().SavePlayerData();
+			return GameHarness.Boot(persistentDataPath: game.PersistentDataPath);
+		}
 
 		static MockServerPlayerData Saved() => MockServerPlayerData.GetPlayerData("default tester");
 
