@@ -1,11 +1,14 @@
+using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Board;
+using BoardKings.Board.Data;
 using BoardKings.Building;
 using BoardKings.Building.Communication;
 using BoardKings.Building.Signals;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
 using BoardKings.Game.ServerMock.Server;
+using BoardKings.LevelUp.Communication;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
 using BoardKings.Quests.Signals;
@@ -108,6 +111,34 @@ namespace Game.Tests
 			Assert.Equal(0, model.AffordableQuestsCount);
 		}
 
+		// Jobs 36/37 (server part; the perk command needs building positions from layout data the headless board lacks):
+		// a rolls perk raises max energy and levels the airport, an expansion perk grows the board, a used offer is refused.
+		[Fact]
+		public void SelectingAnUpgradePerkAppliesItOnceOnTheServer()
+		{
+			var game = GameHarness.Boot();
+			var server = game.Get<IGameServerMediatorService>();
+			int tiles = Saved().BoardData.Tiles.Count;
+			int airport = Saved().BoardData.Buildings.FindIndex(b => b.Type == BuildingType.Airport);
+			int airportLevel = Saved().BoardData.Buildings[airport].Level;
+
+			Saved().CurrentAvailablePerks = MockPerkPopupDataGenerator.GeneratePerksData(1, new List<UpgradePerkType> { UpgradePerkType.IncreaseRollsCapacity });
+			var rolls = Run(game, server.SelectUpgradePerk("0"));
+			Assert.Equal(ServerResponseStatusType.OK, rolls.Result);
+			Assert.Equal(55, rolls.MaxEnergy);
+			Assert.Equal(airport, rolls.UpgradedBuildingIndex);
+			Assert.Equal(airportLevel + 1, Saved().BoardData.Buildings[airport].Level);
+			Assert.Equal(ServerResponseStatusType.UnsyncedData, Run(game, server.SelectUpgradePerk("0")).Result);
+
+			// The square board has no expansion; the Batel layout expands into City1.
+			Saved().SetBoardData(TempServerMockBoardData.GenerateBoardData("Batel", false));
+			tiles = Saved().BoardData.Tiles.Count;
+			Saved().CurrentAvailablePerks = MockPerkPopupDataGenerator.GeneratePerksData(1, new List<UpgradePerkType> { UpgradePerkType.Expansion });
+			var expansion = Run(game, server.SelectUpgradePerk("0"));
+			Assert.True(expansion.BoardExpansionState.Tiles.Count > tiles);
+			Assert.Equal("City1", Saved().BoardData.LayoutId);
+		}
+
 		static void Upgrade(GameHarness game, BaseQuestData quest)
 		{
 			game.Get<RequestBuildingUpgradeSignal>().Dispatch(new BuildingUpgradeRequestContext { QuestData = quest, VisualPrice = quest.Price });
@@ -122,6 +153,14 @@ namespace Game.Tests
 			change(Saved());
 			Saved().SavePlayerData();
 			return GameHarness.Boot(persistentDataPath: game.PersistentDataPath);
+		}
+
+		static T Run<T>(GameHarness game, RSG.IPromise<T> promise)
+		{
+			T result = default;
+			promise.Then(r => result = r);
+			Assert.True(game.RunUntil(() => result != null));
+			return result;
 		}
 
 		static MockServerPlayerData Saved() => MockServerPlayerData.GetPlayerData("default tester");
