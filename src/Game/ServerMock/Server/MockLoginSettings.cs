@@ -59,7 +59,12 @@ namespace BoardKings.Game.ServerMock.Server
 				},
 				LandmarkSettings = new LandmarkSettings
 				{
-					Landmarks = new LandmarkData[0],
+					Landmarks = new[]
+					{
+						new LandmarkData { Id = 1, Name = "Fountain", AnalyticsName = "Fountain", NumberOfTiles = 1, BonusType = LandmarkBonusType.LandCoins, Price = new BKResource { PremiumCurrency = 100 }, IsTimeDependent = true, CollectionIntervalInSeconds = 4 * 60 * 60 },
+						new LandmarkData { Id = 2, Name = "Windmill", AnalyticsName = "Windmill", NumberOfTiles = 1, BonusType = LandmarkBonusType.LandEnergy, Price = new BKResource { PremiumCurrency = 150 }, IsOnSale = true, SalePrice = new BKResource { PremiumCurrency = 120 }, DisplayDiscountPercent = 20, IsTimeDependent = true, CollectionIntervalInSeconds = 4 * 60 * 60 },
+						new LandmarkData { Id = 3, Name = "Watchtower", AnalyticsName = "Watchtower", NumberOfTiles = 1, BonusType = LandmarkBonusType.CopGeneration, Price = new BKResource { PremiumCurrency = 200 }, IsTimeDependent = true, CollectionIntervalInSeconds = 8 * 60 * 60 }
+					},
 					RevertPrice = new BKResource { PremiumCurrency = 10 }
 				},
 				BaseBuildingScore = 1,
