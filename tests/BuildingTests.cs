@@ -5,7 +5,9 @@ using BoardKings.Board.Data;
 using BoardKings.Building;
 using BoardKings.Building.Communication;
 using BoardKings.Building.Signals;
+using BoardKings.Analytics.Events.Landmarks;
 using BoardKings.Economy;
+using BoardKings.Landmarks;
 using BoardKings.Game.Communication;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.LevelUp.Communication;
@@ -139,6 +141,66 @@ namespace Game.Tests
 			Assert.Equal("City1", Saved().BoardData.LayoutId);
 		}
 
+		// Job 42: a landmark is bought with gems, placed on a building and removed for the revert price.
+		[Fact]
+		public void ALandmarkIsBoughtPlacedAndRemoved()
+		{
+			var game = GameHarness.Boot();
+			var landmarks = game.Get<ILandmarkService>();
+			var building = game.Get<IBoardModel>().BoardData.Buildings[1];
+
+			Assert.True(Settle(game, landmarks.BuyLandmark(1)));
+			Assert.True(landmarks.GetLandmarkData(1).IsOwned);
+			Assert.Equal(1900, game.Get<IResourcesModel>().PremiumCurrency);
+			Assert.Contains(1, Saved().PlayerMetaData.AvailableLandmarks);
+
+			Assert.True(Settle(game, landmarks.PlaceLandmark(1, 1)));
+			Assert.True(landmarks.GetLandmarkData(1).IsPlaced);
+			Assert.Equal(1, building.LandmarkId);
+			Assert.Equal(1, Saved().BoardData.Buildings[1].LandmarkId);
+
+			Assert.True(Settle(game, landmarks.RemoveLandmark(1, 1, BKAnalyticsLandmarkRemoveTriggerType.LandmarkMenu)));
+			Assert.False(landmarks.GetLandmarkData(1).IsPlaced);
+			Assert.Null(building.LandmarkId);
+			Assert.Null(Saved().BoardData.Buildings[1].LandmarkId);
+			Assert.Equal(1890, game.Get<IResourcesModel>().PremiumCurrency);
+		}
+
+		// Job 42 rules: a landmark the player can't pay, one not owned, and one not placed are refused and change nothing.
+		[Fact]
+		public void LandmarkActionsTheServerRefusesChangeNothing()
+		{
+			var game = GameHarness.Boot();
+			var landmarks = game.Get<ILandmarkService>();
+			Saved().PlayerData.Resources.PremiumCurrency = 50;
+
+			Assert.False(Settle(game, landmarks.BuyLandmark(1)));
+			Assert.False(landmarks.GetLandmarkData(1).IsOwned);
+			Assert.False(Settle(game, landmarks.PlaceLandmark(1, 1)));
+			Assert.Null(game.Get<IBoardModel>().BoardData.Buildings[1].LandmarkId);
+			Assert.False(Settle(game, landmarks.RemoveLandmark(1, 1, BKAnalyticsLandmarkRemoveTriggerType.LandmarkMenu)));
+			Assert.False(Settle(game, landmarks.BuyLandmark(99)));
+			Assert.Equal(50, Saved().PlayerData.Resources.PremiumCurrency);
+			Assert.False(game.Get<IPlayerEngagementService>().IsPlayerEngaged);
+		}
+
+		// Job 43: a placed landmark's produce is collected: the server pays its keys and both sides restart its timer.
+		[Fact]
+		public void CollectingALandmarkRewardPaysItAndRestartsItsTimer()
+		{
+			var game = GameHarness.Boot();
+			var landmarks = game.Get<ILandmarkService>();
+			Assert.True(Settle(game, landmarks.BuyLandmark(1)));
+			Assert.True(Settle(game, landmarks.PlaceLandmark(1, 1)));
+			long keys = Saved().PlayerData.Resources.Keys;
+
+			Assert.True(Settle(game, landmarks.CollectLandmarkReward(1)));
+			Assert.Equal(keys + 500, Saved().PlayerData.Resources.Keys);
+			Assert.Equal(keys + 500, game.Get<IResourcesModel>().Keys);
+			Assert.NotNull(landmarks.GetLandmarkData(1).Data.NextCollectionUnixTimestamp);
+			Assert.False(Settle(game, landmarks.CollectLandmarkReward(2)));
+		}
+
 		static void Upgrade(GameHarness game, BaseQuestData quest)
 		{
 			game.Get<RequestBuildingUpgradeSignal>().Dispatch(new BuildingUpgradeRequestContext { QuestData = quest, VisualPrice = quest.Price });
@@ -161,6 +223,15 @@ namespace Game.Tests
 			promise.Then(r => result = r);
 			Assert.True(game.RunUntil(() => result != null));
 			return result;
+		}
+
+		// Runs until the promise settles; true when it resolved.
+		static bool Settle(GameHarness game, RSG.IPromise promise)
+		{
+			bool? resolved = null;
+			promise.Then(() => { resolved = true; }).Catch(e => { resolved = false; });
+			Assert.True(game.RunUntil(() => resolved.HasValue));
+			return resolved.Value;
 		}
 
 		static MockServerPlayerData Saved() => MockServerPlayerData.GetPlayerData("default tester");
