@@ -6,7 +6,9 @@ using BoardKings.Building;
 using BoardKings.Building.Communication;
 using BoardKings.Building.Signals;
 using BoardKings.Analytics.Events.Landmarks;
+using BoardKings.Analytics.Events.Layouts;
 using BoardKings.Economy;
+using BoardKings.Layouts;
 using BoardKings.Landmarks;
 using BoardKings.Game.Communication;
 using BoardKings.Game.ServerMock.Server;
@@ -199,6 +201,37 @@ namespace Game.Tests
 			Assert.Equal(keys + 500, game.Get<IResourcesModel>().Keys);
 			Assert.NotNull(landmarks.GetLandmarkData(1).Data.NextCollectionUnixTimestamp);
 			Assert.False(Settle(game, landmarks.CollectLandmarkReward(2)));
+		}
+
+		// Job 38: the layout quest's missing items are bought with gems (refused while the gems don't reach its price),
+		// then the move to the next layout puts the player on the transition board.
+		[Fact]
+		public void ALayoutQuestBuysItsItemsAndMovesToTheNextLayout()
+		{
+			var game = Reboot(GameHarness.Boot(), saved =>
+			{
+				saved.CurrentQuests.Add(new BuildingUpgradeData
+					{ QuestType = QuestType.NewLayout, QuestItemsRequired = 6, QuestItemsBalance = 2, Price = new BKResource { PremiumCurrency = 300 }, Enabled = true });
+				// The mayor's cutscene (it needs the layout's anchors, which the headless board lacks) was seen before.
+				MideRel.SaveManger.LanviTor.SaveBool("LayoutQuestCutsceneWasSeen", true, true);
+			});
+			var layoutQuests = game.Get<ILayoutQuestService>();
+			Assert.True(layoutQuests.LayoutQuestEnabled);
+
+			Saved().PlayerData.Resources.PremiumCurrency = 299;
+			Run(game, layoutQuests.RequestBuyQuestItems());
+			Assert.Equal(2, layoutQuests.LayoutQuest.QuestItemsBalance);
+			Assert.Equal(299, game.Get<IResourcesModel>().PremiumCurrency);
+
+			Saved().PlayerData.Resources.PremiumCurrency = 2000;
+			Run(game, layoutQuests.RequestBuyQuestItems());
+			Assert.Equal(6, layoutQuests.LayoutQuest.QuestItemsBalance);
+			Assert.Equal(1700, game.Get<IResourcesModel>().PremiumCurrency);
+
+			// Server part: the client's answer handling needs building positions from layout data the headless board lacks.
+			layoutQuests.RequestLayoutTransition(BKAnalyticsEventLayoutMoved.LayoutMovedSourceType.Quest_Panel);
+			Assert.True(game.RunUntil(() => Saved().BoardData.LayoutId == "Batel"));
+			Assert.Equal(0, Saved().PlayerData.CurrentTile);
 		}
 
 		static void Upgrade(GameHarness game, BaseQuestData quest)
