@@ -8,6 +8,7 @@ using BoardKings.Building.Signals;
 using BoardKings.Analytics.Events.Landmarks;
 using BoardKings.Analytics.Events.Layouts;
 using BoardKings.Economy;
+using BoardKings.LayoutGame;
 using BoardKings.Layouts;
 using BoardKings.Landmarks;
 using BoardKings.Game.Communication;
@@ -232,6 +233,30 @@ namespace Game.Tests
 			layoutQuests.RequestLayoutTransition(BKAnalyticsEventLayoutMoved.LayoutMovedSourceType.Quest_Panel);
 			Assert.True(game.RunUntil(() => Saved().BoardData.LayoutId == "Batel"));
 			Assert.Equal(0, Saved().PlayerData.CurrentTile);
+		}
+
+		// Job 40 (server part; the mini-game's values and views aren't in the headless scene): a hit near the mark scores
+		// high, a miss low, and reaching the end points completes the game and pays its prize.
+		[Fact]
+		public void LayoutMiniGameHitsScoreAndTheLastOnePaysThePrize()
+		{
+			var game = GameHarness.Boot();
+			var server = game.Get<IGameServerMediatorService>();
+			long keys = Saved().PlayerData.Resources.Keys;
+
+			var miss = Run(game, server.RequestLayoutGameOperation(LayoutGameType.HitOrMiss, null, 0f));
+			Assert.False(miss.IsHigh);
+			Assert.Equal(10, miss.Progression.CurrentPoints);
+			Run(game, server.RequestLayoutGameOperation(LayoutGameType.HitOrMiss, null, 0.5f));
+			var hit = Run(game, server.RequestLayoutGameOperation(LayoutGameType.HitOrMiss, null, 0.6f));
+			Assert.True(hit.IsHigh);
+			Assert.False(hit.LayoutGameCompleted);
+			Assert.Equal(keys, Saved().PlayerData.Resources.Keys);
+
+			var last = Run(game, server.RequestLayoutGameOperation(LayoutGameType.HitOrMiss, null, 0.4f));
+			Assert.True(last.LayoutGameCompleted);
+			Assert.Equal(100, last.Progression.CurrentPoints);
+			Assert.Equal(keys + 1000, Saved().PlayerData.Resources.Keys);
 		}
 
 		static void Upgrade(GameHarness game, BaseQuestData quest)
