@@ -68,6 +68,7 @@ namespace BoardKings.Tutorial
                 TimeTillEndToShowTimerBarInSeconds = 6,
                 PositionInLeaderboard = 1,
                 ChallengeType = TrialTypes.SinglePlayer,
+                TrialActions = new List<MockTrialActions>(),
             };
 
             // Quest stays off by default; with 2 items per board, 10 items need 5 boards starting
