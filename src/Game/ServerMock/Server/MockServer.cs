@@ -195,6 +195,7 @@ namespace BoardKings.Game.ServerMock.Server
             _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
             PlayerData currentPlayer = _playerData.PlayerData;
             currentPlayer.Resources.PremiumCurrency += TWITTER_POPUP_PREMIUM_REWARD;
+            _playerData.SavePlayerData();
             ServerResponseTwitterRewards result = CreateOkResponse<ServerResponseTwitterRewards>();
             result.CurrentResources = currentPlayer.Resources.Clone();
             return result;
