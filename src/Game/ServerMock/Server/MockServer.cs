@@ -1368,7 +1368,8 @@ namespace BoardKings.Game.ServerMock.Server
             }
             return new BaseServerResponseLeaderboard()
             {
-                Result = ServerResponseStatusType.OK
+                Result = ServerResponseStatusType.OK,
+                LeaderboardType = deserializeObject.LeaderboardType
             };
         }
 
