@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BK.FriendConnector;
+using BoardKings.Challenge;
+using BoardKings.Economy;
+using BoardKings.Game.Communication;
+using BoardKings.Game.ServerMock.Server;
+using BoardKings.Game.Signals;
+using BoardKings.GUI.Leaderboard;
+using BoardKings.GUI.Leaderboard.Communication;
+using BoardKings.GUI.Leaderboard.Communication.Signals;
+using BoardKings.GUI.News.Signals;
+using BoardKings.Inventory;
+using BoardKings.LoginSettings;
+using BoardKings.News;
+using BoardKings.Player;
+using BoardKings.Themes.Signals;
+using BoardKings.Tournament;
+using BoardKings.Tutorial;
+using DataObjects.Player.Data.News;
+using MideRel.Configuration.Interfaces;
+using RSG;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class SocialTests
+	{
+		// Job 53: a new dice and avatar from the inventory go to the server, and its answer is applied to the models.
+		[Fact]
+		public void ChangingAppearanceAppliesTheServersAnswer()
+		{
+			var game = GameHarness.Boot();
+			var inventory = game.Get<IInventoryModel>();
+
+			Await(game, inventory.ChangeAppearence(new ChangeAppearanceData { AvatarId = 4, DiceId = 10 }));
+
+			Assert.Equal(10, inventory.SelectedDiceId);
+			Assert.Equal(4, inventory.SelectedAvatarId);
+			Assert.Equal(4, game.Get<IPlayerModel>().AvatarId);
+			Assert.Equal(10, Saved(game).PlayerMetaData.CurrentDice);
+			Assert.Equal(4, Saved(game).PlayerData.Avatar);
+		}
+
+		// Job 54: unlocking a theme through the server unlocks it in the inventory, selects it and marks it new (job 55).
+		[Fact]
+		public void UnlockingAThemeUnlocksAndSelectsIt()
+		{
+			var game = GameHarness.Boot();
+			var inventory = game.Get<IInventoryModel>();
+			int? selected = null;
+
+			Await(game, inventory.UnlockTheme(1, true).Then(theme => { selected = theme; }));
+
+			Assert.Equal(1, selected);
+			Assert.Contains(1, inventory.InventoryData.UnlockedThemeIds);
+			Assert.Equal(1, game.Get<IInventoryNewCollectedModel>().GetNewCollectedCount());
+			Assert.Contains(1, Saved(game).PlayerMetaData.AvailableBoardSkins);
+			Assert.Equal(1, Saved(game).BoardData.Skin);
+		}
+
+		// Job 54: refreshing the theme selection costs 10 gems only when more than one theme is offered.
+		[Fact]
+		public void RefreshingTheThemeSelectionChargesOnlyARefreshableSelection()
+		{
+			var game = GameHarness.Boot();
+			BoardKings.Themes.Communication.ServerResponseRefreshThemeSelection response = null;
+
+			Await(game, game.Get<IGameServerMediatorService>().RequestRefreshThemeSelection().Then(r => { response = r; }));
+
+			var price = response.IsSelectionRefreshable ? 10 : 0;
+			Assert.Equal(response.IsSelectionRefreshable, response.ThemeSelectionList.Count > 1);
+			Assert.Equal(price, response.RefreshPrice.PremiumCurrency);
+			Assert.Equal(2000 - price, response.CurrentResources.PremiumCurrency);
+			Assert.Equal(2000 - price, Saved(game).PlayerData.Resources.PremiumCurrency);
+		}
+
+		// Job 55: items collected without the server (a won dice, a completed set's theme) are marked new until the inventory resets them.
+		[Fact]
+		public void CollectedItemsAreNewUntilReset()
+		{
+			var game = GameHarness.Boot();
+			var inventory = game.Get<IInventoryModel>();
+			var collected = game.Get<IInventoryNewCollectedModel>();
+
+			inventory.UnlockDice(12);
+			inventory.UnlockTheme(3, false);
+
+			Assert.True(collected.IsDiceNew(12));
+			Assert.False(collected.IsDiceNew(10));
+			Assert.Contains(3, inventory.InventoryData.UnlockedThemeIds);
+			Assert.Equal(2, collected.GetNewCollectedCount());
+			collected.ResetAllItems();
+			Assert.Equal(0, collected.GetNewCollectedCount());
+			Assert.False(collected.IsDiceNew(12));
+		}
+
+		// Job 56: after login the friends and requests are listed; approving a request makes a friend, deleting removes one.
+		[Fact]
+		public void FriendsAreListedApprovedAndDeleted()
+		{
+			var game = GameHarness.Boot();
+			var friends = game.Get<IFriendsManagementService>();
+			Assert.True(game.RunUntil(() => friends.IsInitialized));
+			Assert.NotEmpty(friends.Friends);
+			var invite = Assert.Single(friends.Invites);
+
+			Await(game, friends.ApproveRequest(invite.Player.PublicPlayerId));
+			Assert.Empty(friends.Invites);
+			Assert.True(friends.IsFriend(new BasePlayer { PublicPlayerId = "Some ID" }));
+
+			var deleted = friends.Friends[0];
+			Await(game, friends.DeleteFriend(deleted.PublicPlayerId));
+			Assert.False(friends.IsFriend(deleted));
+
+			BoardKings.FriendConnector.Communication.Responses.ServerResponseSearchFriend found = null;
+			Await(game, friends.SearchPlayer("ABCD").Then(r => { found = r; }));
+			Assert.NotNull(found.FriendData);
+		}
+
+		// Job 58: a claimable friendship prize is granted once; claiming it again is refused.
+		[Fact]
+		public void AFriendshipPrizeIsClaimedOnlyOnce()
+		{
+			var game = GameHarness.Boot();
+			var prize = game.Get<IFriendshipPrizeService>().GetNextPrize();
+			Assert.Equal(FriendInvitePrizeType.Claimable, prize.Type);
+			var before = Saved(game).PlayerData.Resources.Clone();
+			var gsms = game.Get<IGameServerMediatorService>();
+
+			ServerResponseClaimFriendPrize claimed = null;
+			gsms.RequestClaimFriendPrize(prize.Id).Then(r => claimed = r);
+			Assert.True(game.RunUntil(() => claimed != null));
+			Assert.Equal(before + prize.Prize, Saved(game).PlayerData.Resources);
+			Assert.Equal(FriendInvitePrizeType.Claimed, claimed.FriendshipPrizeData.Prizes.First(p => p.Id == prize.Id).Type);
+
+			Exception refused = null;
+			gsms.RequestClaimFriendPrize(prize.Id).Fail(e => refused = e);
+			Assert.True(game.RunUntil(() => refused != null));
+			Assert.Equal(before + prize.Prize, Saved(game).PlayerData.Resources);
+		}
+
+		// Job 59: the leaderboard request asks for the three boards and each answer lands in its own list.
+		[Fact]
+		public void LeaderboardRequestFillsEachBoard()
+		{
+			var game = GameHarness.Boot();
+			var model = game.Get<ILeaderboardModel>();
+			var stale = new List<BasePlayer> { new BasePlayer { PublicPlayerId = "stale" } };
+			model.UpdateLeaderboardList(stale, LeaderBoardType.Regional);
+			model.UpdateLeaderboardList(stale, LeaderBoardType.Friends);
+			var updated = new List<LeaderBoardType>();
+			model.LeaderboardModelUpdated.AddListener(updated.Add);
+
+			game.Get<RequestLeaderboardSignal>().Dispatch();
+
+			Assert.True(game.RunUntil(() => updated.Contains(LeaderBoardType.Regional) && updated.Contains(LeaderBoardType.Friends)));
+			Assert.Empty(model.RegionalLeaderboardList);
+			Assert.Empty(model.FriendsLeaderboardList);
+		}
+
+		// Job 60: the twitter share reward is granted by the server and kept in the saved player.
+		[Fact]
+		public void TwitterShareRewardIsSaved()
+		{
+			var first = GameHarness.Boot();
+			var done = false;
+			Await(first, first.Get<IGameServerMediatorService>().GetTwitterShareRewards().Then(() => { done = true; }));
+			Assert.True(done);
+
+			var game = GameHarness.Boot(persistentDataPath: first.PersistentDataPath);
+			Assert.Equal(2150, game.Get<IResourcesModel>().PremiumCurrency);
+		}
+
+		// Job 61: news loaded from a response count as unread until the panel saves the read time; newer news are unread again.
+		[Fact]
+		public void NewsAreUnreadUntilTheReadTimeIsSaved()
+		{
+			var game = GameHarness.Boot();
+			var news = game.Get<INewsNotificationsModel>();
+			var saved = 0;
+			game.Get<FinishedSavingLatestNewsTimeSignal>().AddListener(() => saved++);
+
+			game.Get<SaveLatestNewsTimeSignal>().Dispatch(3);
+			Assert.Equal(0, saved);
+
+			game.Get<LoadNewsSignal>().Dispatch(new List<BaseNewsItem> { News(200), News(100) }, false);
+			Assert.Equal(2, news.NewNewsCount);
+			Assert.Equal(200, news.GetLastNewsItem().When);
+
+			game.Get<SaveLatestNewsTimeSignal>().Dispatch(3);
+			Assert.Equal(1, saved);
+			Assert.Equal(0, news.NewNewsCount);
+
+			game.Get<LoadNewsSignal>().Dispatch(new List<BaseNewsItem> { News(100), News(200), News(300) }, false);
+			Assert.Equal(1, news.NewNewsCount);
+		}
+
+		// Job 63: with a tournament running, its service reads the prizes and leaderboard and collects the prize once.
+		[Fact]
+		public void TournamentPrizeIsCollected()
+		{
+			var game = GameHarness.Boot();
+			using var _ = Relogin(game, (config, on) => config.TournamentMockConfiguration.TournamentActive = on);
+			var tournament = game.Get<ITournamentCampaignService>().ActiveTournamentService;
+			Assert.Equal("Christmas", tournament.TrialId);
+
+			Await(game, tournament.GetLeaderboard());
+			Assert.NotEmpty(tournament.Prizes);
+			Assert.NotNull(tournament.GetLeaderboardPlayerById(game.Get<IPlayerModel>().PublicPlayerId));
+
+			Await(game, tournament.CollectTrialPrize());
+			Assert.True(tournament.PrizeClaimed);
+			Assert.Equal(2300, Saved(game).PlayerData.Resources.PremiumCurrency);
+			Assert.Contains(2, Saved(game).PlayerMetaData.AvailableBoardSkins);
+		}
+
+		// Job 64: with a challenge running, the challenge service collects its prize from the server.
+		[Fact]
+		public void ChallengePrizeIsCollected()
+		{
+			var game = GameHarness.Boot();
+			using var _ = Relogin(game, (config, on) => config.ChallengeMockConfiguration.ChallengeActive = on);
+			var challenge = game.Get<IChallengeService>();
+			Assert.Equal("Challenge", challenge.TrialId);
+
+			Await(game, challenge.CollectTrialPrize());
+
+			Assert.True(challenge.PrizeClaimed);
+			Assert.Equal(2300, Saved(game).PlayerData.Resources.PremiumCurrency);
+			Assert.Equal(300, Saved(game).PlayerData.Resources.Keys);
+		}
+
+		static void Await(GameHarness game, IPromise promise)
+		{
+			var settled = false;
+			promise.Then(() => { settled = true; }).Catch(e => throw new Exception("rejected", e));
+			Assert.True(game.RunUntil(() => settled), "the promise did not resolve");
+		}
+
+		static void Await<T>(GameHarness game, IPromise<T> promise) => Await(game, promise.Then(_ => Promise.Resolved()));
+
+		static MockServerPlayerData Saved(GameHarness game) => MockServerPlayerData.GetPlayerData(game.Get<IPlayerModel>().PublicPlayerId);
+
+		static BaseNewsItem News(long when) => new BaseNewsItem(new BasePlayer { Name = "rival" }) { When = when };
+
+		// Switches on a mock setting and logs in again as the game does after the tutorial (StartInstantLoginSignal).
+		// The mock configuration outlives the game: disposing the result switches the setting off again.
+		static IDisposable Relogin(GameHarness game, Action<MockConfiguration, bool> set)
+		{
+			var config = game.Get<IConfigurationManager>().GetConfiguration<MockConfiguration>();
+			set(config, true);
+			var done = false;
+			game.Get<InstantLoginCompletedSignal>().AddOnce(() => done = true);
+			game.Get<StartInstantLoginSignal>().Dispatch(false);
+			Assert.True(game.RunUntil(() => done), "the instant login did not complete");
+			return new Undo(() => set(config, false));
+		}
+
+		sealed class Undo : IDisposable
+		{
+			readonly Action _undo;
+			public Undo(Action undo) { _undo = undo; }
+			public void Dispose() => _undo();
+		}
+	}
+}
