@@ -15,8 +15,10 @@ using BoardKings.Inventory;
 using BoardKings.LoginSettings;
 using BoardKings.News;
 using BoardKings.Player;
+using BoardKings.PlayerTrial.Data;
 using BoardKings.Themes.Signals;
 using BoardKings.Tournament;
+using BoardKings.Tournament.Data;
 using BoardKings.Tutorial;
 using DataObjects.Player.Data.News;
 using MideRel.Configuration.Interfaces;
@@ -160,6 +162,28 @@ namespace Game.Tests
 			Assert.Empty(model.FriendsLeaderboardList);
 		}
 
+		// Job 59: a friends board from the server drops players without an id, ranks by score and finds the player's place.
+		[Fact]
+		public void FriendsBoardIsRankedByScore()
+		{
+			var game = GameHarness.Boot();
+			var model = game.Get<ILeaderboardModel>();
+			var me = game.Get<IPlayerModel>().GetBasePlayerClone();
+			var board = new List<BasePlayer>
+			{
+				new BasePlayer { PublicPlayerId = "low", Score = me.Score - 1 },
+				new BasePlayer { PublicPlayerId = null, Score = me.Score + 900 },
+				me,
+				new BasePlayer { PublicPlayerId = "high", Score = me.Score + 100 },
+			};
+
+			game.Get<ResponseLeaderboardSignal>().Dispatch(board, LeaderBoardType.Friends);
+
+			Assert.Equal(new[] { "high", me.PublicPlayerId, "low" }, model.FriendsLeaderboardList.Select(p => p.PublicPlayerId).ToArray());
+			Assert.Equal(2, model.GetFriendLeaderboardPlayerPlace());
+			Assert.Equal(0, model.GetGlobalLeaderboardPlayerPlace());
+		}
+
 		// Job 60: the twitter share reward is granted by the server and kept in the saved player.
 		[Fact]
 		public void TwitterShareRewardIsSaved()
@@ -214,6 +238,14 @@ namespace Game.Tests
 			Assert.True(tournament.PrizeClaimed);
 			Assert.Equal(2300, Saved(game).PlayerData.Resources.PremiumCurrency);
 			Assert.Contains(2, Saved(game).PlayerMetaData.AvailableBoardSkins);
+
+			// A trial the server doesn't know is refused and its prize stays unclaimed.
+			var unknown = new TournamentService(game.Get<IGameServerMediatorService>(), new TrialServiceData("Easter", "Easter", TournamentStateType.Complete));
+			Exception refused = null;
+			unknown.CollectTrialPrize().Catch(e => refused = e);
+			Assert.True(game.RunUntil(() => refused != null));
+			Assert.False(unknown.PrizeClaimed);
+			Assert.Equal(2300, Saved(game).PlayerData.Resources.PremiumCurrency);
 		}
 
 		// Job 64: with a challenge running, the challenge service collects its prize from the server.
