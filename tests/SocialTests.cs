@@ -45,6 +45,23 @@ namespace Game.Tests
 			Assert.Equal(4, Saved(game).PlayerData.Avatar);
 		}
 
+		// Job 53: choosing a theme the player doesn't own buys it at its price; choosing it again costs nothing.
+		[Fact]
+		public void ChoosingAnUnownedThemeBuysItOnce()
+		{
+			var game = GameHarness.Boot();
+			var inventory = game.Get<IInventoryModel>();
+
+			Await(game, inventory.ChangeAppearence(new ChangeAppearanceData { BoardThemeId = 2 }));
+			Assert.Equal(1800, game.Get<IResourcesModel>().PremiumCurrency);
+			Assert.Contains(2, Saved(game).PlayerMetaData.AvailableBoardSkins);
+			Assert.Equal(2, Saved(game).BoardData.Skin);
+
+			Await(game, inventory.ChangeAppearence(new ChangeAppearanceData { BoardThemeId = 0 }));
+			Await(game, inventory.ChangeAppearence(new ChangeAppearanceData { BoardThemeId = 2 }));
+			Assert.Equal(1800, game.Get<IResourcesModel>().PremiumCurrency);
+		}
+
 		// Job 54: unlocking a theme through the server unlocks it in the inventory, selects it and marks it new (job 55).
 		[Fact]
 		public void UnlockingAThemeUnlocksAndSelectsIt()
