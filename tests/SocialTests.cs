@@ -20,6 +20,9 @@ using BoardKings.Themes.Signals;
 using BoardKings.Tournament;
 using BoardKings.Tournament.Data;
 using BoardKings.Tutorial;
+using BoardKings.Twitter;
+using BoardKings.Twitter.Popup;
+using BoardKings.Twitter.Signals;
 using DataObjects.Player.Data.News;
 using MideRel.Configuration.Interfaces;
 using RSG;
@@ -212,6 +215,25 @@ namespace Game.Tests
 
 			var game = GameHarness.Boot(persistentDataPath: first.PersistentDataPath);
 			Assert.Equal(2150, game.Get<IResourcesModel>().PremiumCurrency);
+		}
+
+		// Job 60: the share popup is offered on its event until it is closed, in any way (the board's creation, which
+		// starts it at login, doesn't run headless: the flow manager is started here as PostLoginCommand does).
+		[Fact]
+		public void TwitterPopupIsOfferedUntilClosed()
+		{
+			var game = GameHarness.Boot();
+			var flow = game.Get<ITwitterShareFlowManager>();
+			flow.Initialize(150, TwitterPopupModeType.OnLogin);
+			Assert.True(flow.ShouldShowPopupOnEvent(TwitterPopupModeType.OnLogin));
+			Assert.False(flow.ShouldShowPopupOnEvent(TwitterPopupModeType.OnOutOfRolls));
+			TwitterPopupCloseType? closed = null;
+			flow.DisplayPopup().Then(type => { closed = type; });
+
+			game.Get<TwitterPopupClosedSignal>().Dispatch(TwitterPopupCloseType.Dismiss);
+
+			Assert.Equal(TwitterPopupCloseType.Dismiss, closed);
+			Assert.False(flow.ShouldShowPopupOnEvent(TwitterPopupModeType.OnLogin));
 		}
 
 		// Job 61: news loaded from a response count as unread until the panel saves the read time; newer news are unread again.
