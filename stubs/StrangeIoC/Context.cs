@@ -107,6 +107,8 @@ namespace strange.extensions.context.impl
 		{
 			Live.Remove(this);
 			if (firstContext == this) firstContext = null;
+			// Cross-context bindings go with the last context that could share them.
+			if (Live.Count == 0) InjectionBinder.CrossContextBindings.Clear();
 		}
 	}
 
