@@ -18,6 +18,9 @@ using BoardKings.Mingleboard.Data;
 using BoardKings.Mingleboard.Signals;
 using BoardKings.MiniGames.PiggyBank.Communication.Signals;
 using BoardKings.Navigation;
+using BoardKings.MissionPanel.Signals;
+using BoardKings.PartyMode;
+using BoardKings.PartyMode.Communication;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
 using BoardKings.Shop;
@@ -211,6 +214,52 @@ namespace Game.Tests
 			Assert.Equal(2000, resources.PremiumCurrency);
 			Assert.Equal(2000, Mock().PlayerData.Resources.PremiumCurrency);
 			Assert.Empty(Mock().IapTransactionIdsToBundles);
+		}
+
+		// Job 51: a promotion's bundle is bought directly through the server, and a navigation button opens the
+		// shop at its section; quests aren't offered on a rival board.
+		[Fact]
+		public void NavigationOffersBuyOrOpenTheirTarget()
+		{
+			var game = GameHarness.Boot();
+			var resources = game.Get<IResourcesModel>();
+			var navigation = game.Get<INavigationService>();
+			var bundle = game.Get<IShopModel>().ShopItems.First(b => !b.IsInApp() && b.FirstItem.ItemType == PurchaseItemType.Keys);
+			ShopOpenParameters opened = null;
+			game.Get<OpenShopSignal>().AddListener(p => opened = p);
+
+			navigation.Navigate(NavigationActionType.ItemBundlePurchase, NavigationSourceType.Promotion, bundle);
+			navigation.Navigate(NavigationActionType.GemStore, NavigationSourceType.NavigationButton);
+			game.RunUntil(() => resources.Keys != 200, 600);
+
+			Assert.Equal(200 + bundle.FirstItem.Amount, resources.Keys);
+			Assert.Equal(ShopSectionType.Premium, opened.SectionItemType);
+			Assert.Equal(PurchaseTriggerType.NavigationButton, opened.PurchaseTriggerType);
+
+			Travel(game);
+			var questsOpened = false;
+			game.Get<OpenMissionPanelSignal>().AddListener(() => questsOpened = true);
+			navigation.Navigate(NavigationActionType.QuestPanel, NavigationSourceType.NavigationButton);
+			Assert.False(questsOpened);
+		}
+
+		// Job 52: starting a party asks the server, which answers with the party's resources and spends the
+		// player's right to a party (the party manager's view isn't in the scene, so the party service has no
+		// manager and the confirm popup's request is made directly).
+		[Fact]
+		public void StartingAPartyUsesUpTheRightToIt()
+		{
+			var game = GameHarness.Boot();
+			Mock().PlayerData.StateFlags |= PlayerStateFlags.AbleToStartParty;
+			ServerResponseStartParty party = null;
+
+			game.Get<IGameServerMediatorService>().StartParty().Then(r => party = r);
+			game.RunUntil(() => party != null, 600);
+
+			Assert.NotNull(party);
+			Assert.False(party.CollectiblePartyResources.IsZero);
+			Assert.Equal((PlayerStateFlags)0, Mock().PlayerData.StateFlags & PlayerStateFlags.AbleToStartParty);
+			Assert.False(game.Get<IPartyModeService>().HasPartyPending);
 		}
 
 		static MockServerPlayerData Mock() => MockServerPlayerData.GetPlayerData("default tester");
