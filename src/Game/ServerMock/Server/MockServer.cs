@@ -195,6 +195,7 @@ namespace BoardKings.Game.ServerMock.Server
             _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
             PlayerData currentPlayer = _playerData.PlayerData;
             currentPlayer.Resources.PremiumCurrency += TWITTER_POPUP_PREMIUM_REWARD;
+            _playerData.SavePlayerData();
             ServerResponseTwitterRewards result = CreateOkResponse<ServerResponseTwitterRewards>();
             result.CurrentResources = currentPlayer.Resources.Clone();
             return result;
@@ -1367,7 +1368,8 @@ namespace BoardKings.Game.ServerMock.Server
             }
             return new BaseServerResponseLeaderboard()
             {
-                Result = ServerResponseStatusType.OK
+                Result = ServerResponseStatusType.OK,
+                LeaderboardType = deserializeObject.LeaderboardType
             };
         }
 
@@ -3122,15 +3124,15 @@ namespace BoardKings.Game.ServerMock.Server
         public BaseServerResponse MockChangePlayerState(ServerRequestChangePlayerState request)
         {
             MockServerPlayerData playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
+            BKResource currentResource = playerData.PlayerData.Resources;
             BKResource changeResource = new BKResource
             {
-                Keys = request.ChangeablePlayerFields.Resources.Keys ?? 0,
-                PremiumCurrency = request.ChangeablePlayerFields.Resources.Gems ?? 0,
-                Energy = request.ChangeablePlayerFields.Resources.Rolls ?? 0
+                Cash = currentResource.Cash,
+                Keys = request.ChangeablePlayerFields.Resources.Keys ?? currentResource.Keys,
+                PremiumCurrency = request.ChangeablePlayerFields.Resources.Gems ?? currentResource.PremiumCurrency,
+                Energy = request.ChangeablePlayerFields.Resources.Rolls ?? currentResource.Energy
             };
-            BKResource currentResource = playerData.PlayerData.Resources;
-            BKResource combinedResource = currentResource + changeResource;
-            playerData.PlayerData.Resources = combinedResource;
+            playerData.PlayerData.Resources = changeResource;
             playerData.SavePlayerData();
             return new BaseServerResponse
             {
