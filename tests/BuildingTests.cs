@@ -7,6 +7,8 @@ using BoardKings.Building.Communication;
 using BoardKings.Building.Signals;
 using BoardKings.Analytics.Events.Landmarks;
 using BoardKings.Analytics.Events.Layouts;
+using BoardKings.Dice;
+using BoardKings.Dice.Signals;
 using BoardKings.Economy;
 using BoardKings.LayoutGame;
 using BoardKings.Layouts;
@@ -66,6 +68,41 @@ namespace Game.Tests
 			Assert.Equal(0, building.Level);
 			Assert.Equal(100000, Saved().PlayerData.Resources.Keys);
 			Assert.False(game.Get<IPlayerEngagementService>().IsProcessingQuest);
+		}
+
+		// Job 32 rule: from the gem-filler level on, a player holding most of the keys price pays the rest in gems.
+		[Fact]
+		public void AnUpgradeShortOfKeysIsFilledWithGemsFromTheFillerLevel()
+		{
+			BuildingUpgradeData saved = null;
+			var game = Reboot(GameHarness.Boot(), data =>
+			{
+				data.BoardData.PLevel = 1;
+				saved = data.CurrentQuests.First(q => q.QuestType == QuestType.Regular);
+				saved.DiscountedPrice = null;
+				data.PlayerData.Resources.Keys = saved.Price.Keys * 9 / 10;
+			});
+			var quest = game.Get<IQuestModel>().CopyBuildingUpgradeData().First(q => q.BuildingIndexToUpgrade == saved.BuildingIndexToUpgrade);
+			long missingKeys = quest.Price.Keys - saved.Price.Keys * 9 / 10;
+
+			Upgrade(game, quest);
+
+			Assert.True(game.RunUntil(() => game.Get<IBoardModel>().GetBuildingById(quest.BuildingIndexToUpgrade).Level == 1));
+			Assert.Equal(0, Saved().PlayerData.Resources.Keys);
+			Assert.Equal(2000 - (missingKeys + 99) / 100, Saved().PlayerData.Resources.PremiumCurrency);
+		}
+
+		// Job 39 rule: a transition dice throw with no transition under way is cancelled.
+		[Fact]
+		public void ATransitionDiceThrowWithoutATransitionIsCancelled()
+		{
+			var game = GameHarness.Boot();
+			ThrowDiceStatusType? status = null;
+			game.Get<ThrowDiceStatusSignal>().AddListener(s => status = s);
+
+			game.Get<RequestTransitionDiceThrowSignal>().Dispatch();
+
+			Assert.Equal(ThrowDiceStatusType.Cancelled, status);
 		}
 
 		// Job 33: a damaged building's quick recovery starts its timer on the server, then the rebuild pays gems and restores its level.
