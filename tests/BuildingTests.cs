@@ -10,6 +10,9 @@ using BoardKings.Analytics.Events.Layouts;
 using BoardKings.Dice;
 using BoardKings.Dice.Signals;
 using BoardKings.Economy;
+using BoardKings.GUI.Popup;
+using BoardKings.GUI.Popup.Signals;
+using BoardKings.LevelUp.Signals;
 using BoardKings.LayoutGame;
 using BoardKings.Layouts;
 using BoardKings.Landmarks;
@@ -151,6 +154,27 @@ namespace Game.Tests
 			game.Get<QuestDataChangedSignal>().Dispatch();
 			Assert.Empty(model.CopyBuildingUpgradeData());
 			Assert.Equal(0, model.AffordableQuestsCount);
+		}
+
+		// Job 36: the town upgrade quest levels the town hall up and opens the level-up popup.
+		[Fact]
+		public void TheTownUpgradeQuestStartsTheLevelUp()
+		{
+			var game = GameHarness.Boot();
+			GiveKeys(game, 100000);
+			var quest = game.Get<IQuestModel>().CopyBuildingUpgradeData().Single(q => q.QuestType == QuestType.CityUpgrade);
+			var townHall = game.Get<IBoardModel>().GetBuildingById(quest.BuildingIndexToUpgrade);
+			int level = townHall.Level;
+			bool preLevelUp = false;
+			var popups = new List<PopupType>();
+			game.Get<PreLevelUpSignal>().AddListener(() => preLevelUp = true);
+			game.Get<ShowPopupSignal>().AddListener(p => popups.Add(p.PopupType));
+
+			Upgrade(game, quest);
+
+			Assert.True(game.RunUntil(() => preLevelUp));
+			Assert.Equal(level + 1, townHall.Level);
+			Assert.Contains(PopupType.LevelUp, popups);
 		}
 
 		// Jobs 36/37 (server part; the perk command needs building positions from layout data the headless board lacks):
