@@ -30,7 +30,7 @@ namespace Game.Tests
 {
 	public class BuildingTests
 	{
-		// Job 32: a build quest the player can pay in keys upgrades the building; keys, score and quests follow the server.
+		// Job 32: a build quest the player can pay in keys upgrades the building; the server takes the keys, the client takes its new quests.
 		[Fact]
 		public void UpgradingABuildingPaysTheQuestAndRaisesItsLevel()
 		{
