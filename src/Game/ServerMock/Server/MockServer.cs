@@ -205,6 +205,7 @@ namespace BoardKings.Game.ServerMock.Server
             _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
             PlayerData currentPlayer = _playerData.PlayerData;
             currentPlayer.Resources.PremiumCurrency += TWITTER_POPUP_PREMIUM_REWARD;
+            _playerData.SavePlayerData();
             ServerResponseTwitterRewards result = CreateOkResponse<ServerResponseTwitterRewards>();
             result.CurrentResources = currentPlayer.Resources.Clone();
             return result;
@@ -1382,7 +1383,8 @@ namespace BoardKings.Game.ServerMock.Server
             }
             return new BaseServerResponseLeaderboard()
             {
-                Result = ServerResponseStatusType.OK
+                Result = ServerResponseStatusType.OK,
+                LeaderboardType = deserializeObject.LeaderboardType
             };
         }
 

@@ -1,0 +1,367 @@
+using System.Collections.Generic;
+using System.Linq;
+using BoardKings.Board;
+using BoardKings.Board.Data;
+using BoardKings.Building;
+using BoardKings.Building.Communication;
+using BoardKings.Building.Signals;
+using BoardKings.Analytics.Events.Landmarks;
+using BoardKings.Analytics.Events.Layouts;
+using BoardKings.Dice;
+using BoardKings.Dice.Signals;
+using BoardKings.Economy;
+using BoardKings.GUI.Popup;
+using BoardKings.GUI.Popup.Signals;
+using BoardKings.LevelUp.Signals;
+using BoardKings.LayoutGame;
+using BoardKings.Layouts;
+using BoardKings.Landmarks;
+using BoardKings.Game.Communication;
+using BoardKings.Game.ServerMock.Server;
+using BoardKings.LevelUp.Communication;
+using BoardKings.Player;
+using BoardKings.Player.Signals;
+using BoardKings.Quests.Signals;
+using BoardKings.Quests;
+using BoardKings.Services;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class BuildingTests
+	{
+		// Job 32: a build quest the player can pay in keys upgrades the building; the server takes the keys, the client takes its new quests.
+		[Fact]
+		public void UpgradingABuildingPaysTheQuestAndRaisesItsLevel()
+		{
+			var game = GameHarness.Boot();
+			GiveKeys(game, 100000);
+			var quest = game.Get<IQuestModel>().CopyBuildingUpgradeData().First(q => q.QuestType == QuestType.Regular);
+			var building = game.Get<IBoardModel>().GetBuildingById(quest.BuildingIndexToUpgrade);
+
+			Upgrade(game, quest);
+
+			Assert.True(game.RunUntil(() => building.Level == 1));
+			// The upgrade animation (a view not in the scene) tells the sequence to go on.
+			game.Get<UpgradeAnimationCompleteSignal>().Dispatch();
+			game.RunFrames(10);
+			Assert.Equal(Quests(Saved().CurrentQuests), Quests(game.Get<IQuestModel>().CopyBuildingUpgradeData()));
+			Assert.InRange(Saved().PlayerData.Resources.Keys, 100000 - quest.Price.Keys, 99999);
+			Assert.Equal(1, Saved().BoardData.Buildings[quest.BuildingIndexToUpgrade].Level);
+			Assert.False(game.Get<IPlayerEngagementService>().IsProcessingQuest);
+		}
+
+		// Job 32 rules: a quest the player can't pay is refused before any request; one the server doesn't know is rejected.
+		[Fact]
+		public void AnUpgradeThePlayerCantPayOrTheServerRejectsChangesNothing()
+		{
+			var game = GameHarness.Boot();
+			var quest = game.Get<IQuestModel>().CopyBuildingUpgradeData().First(q => q.QuestType == QuestType.Regular);
+			var building = game.Get<IBoardModel>().GetBuildingById(quest.BuildingIndexToUpgrade);
+
+			Upgrade(game, quest);
+			game.RunFrames(30);
+			Assert.Equal(0, building.Level);
+			Assert.False(game.Get<IPlayerEngagementService>().IsProcessingQuest);
+
+			GiveKeys(game, 100000);
+			Saved().CurrentQuests.RemoveAll(q => q.BuildingIndexToUpgrade == quest.BuildingIndexToUpgrade);
+			Upgrade(game, quest);
+			game.RunFrames(30);
+			Assert.Equal(0, building.Level);
+			Assert.Equal(100000, Saved().PlayerData.Resources.Keys);
+			Assert.False(game.Get<IPlayerEngagementService>().IsProcessingQuest);
+		}
+
+		// Job 32 rule: from the gem-filler level on, a player holding most of the keys price pays the rest in gems.
+		[Fact]
+		public void AnUpgradeShortOfKeysIsFilledWithGemsFromTheFillerLevel()
+		{
+			BuildingUpgradeData saved = null;
+			var game = Reboot(GameHarness.Boot(), data =>
+			{
+				data.BoardData.PLevel = 1;
+				saved = data.CurrentQuests.First(q => q.QuestType == QuestType.Regular);
+				saved.DiscountedPrice = null;
+				data.PlayerData.Resources.Keys = saved.Price.Keys * 9 / 10;
+			});
+			var quest = game.Get<IQuestModel>().CopyBuildingUpgradeData().First(q => q.BuildingIndexToUpgrade == saved.BuildingIndexToUpgrade);
+			long missingKeys = quest.Price.Keys - saved.Price.Keys * 9 / 10;
+
+			Upgrade(game, quest);
+
+			Assert.True(game.RunUntil(() => game.Get<IBoardModel>().GetBuildingById(quest.BuildingIndexToUpgrade).Level == 1));
+			Assert.Equal(0, Saved().PlayerData.Resources.Keys);
+			Assert.Equal(2000 - (missingKeys + 99) / 100, Saved().PlayerData.Resources.PremiumCurrency);
+		}
+
+		// Job 39 rule: a transition dice throw with no transition under way is cancelled.
+		[Fact]
+		public void ATransitionDiceThrowWithoutATransitionIsCancelled()
+		{
+			var game = GameHarness.Boot();
+			ThrowDiceStatusType? status = null;
+			game.Get<ThrowDiceStatusSignal>().AddListener(s => status = s);
+
+			game.Get<RequestTransitionDiceThrowSignal>().Dispatch();
+
+			Assert.Equal(ThrowDiceStatusType.Cancelled, status);
+		}
+
+		// Job 33: a damaged building's quick recovery starts its timer on the server, then the rebuild pays gems and restores its level.
+		[Fact]
+		public void AQuickRecoveryStartsItsTimerAndRebuildsTheBuilding()
+		{
+			var game = Reboot(GameHarness.Boot(), saved =>
+			{
+				saved.BoardData.Buildings[1].IsDamaged = true;
+				saved.CurrentQuests.RemoveAll(q => q.BuildingIndexToUpgrade == 1);
+				saved.CurrentQuests.Add(new BuildingUpgradeData { QuestType = QuestType.QuickRecovery, BuildingIndexToUpgrade = 1, QuickRecoveryTargetLevel = 2, Enabled = true });
+			});
+			var quest = game.Get<IQuestModel>().CopyBuildingUpgradeData().Single(q => q.QuestType == QuestType.QuickRecovery);
+
+			ServerResponseStartQuickRecovery started = null;
+			game.Get<IGameServerMediatorService>().RequestStartQuickRecoveryQuest(1).Then(r => started = r);
+			Assert.True(game.RunUntil(() => started != null));
+			Assert.NotNull(started.QuickRecoveryStartedTimeStamp);
+			Assert.Equal(started.QuickRecoveryStartedTimeStamp, Saved().CurrentQuests.Single(q => q.QuestType == QuestType.QuickRecovery).QuickRecoveryStartedTimeStamp);
+
+			quest.QuickRecoveryStartedTimeStamp = started.QuickRecoveryStartedTimeStamp;
+			Upgrade(game, quest);
+			var building = game.Get<IBoardModel>().GetBuildingById(1);
+			Assert.True(game.RunUntil(() => building.Level == 2));
+			Assert.False(building.IsDamaged);
+			Assert.InRange(Saved().PlayerData.Resources.PremiumCurrency, 1, 1999);
+			Assert.DoesNotContain(Saved().CurrentQuests, q => q.QuestType == QuestType.QuickRecovery);
+		}
+
+		// Job 34: player data changes recount the quests the player can pay in keys; cleaning the quests leaves none.
+		[Fact]
+		public void AffordableQuestsFollowThePlayersKeysAndCleaningEmptiesThem()
+		{
+			var game = GameHarness.Boot();
+			var model = game.Get<IQuestModel>();
+			var quests = model.CopyBuildingUpgradeData();
+			game.Get<PlayerDataChangedSignal>().Dispatch();
+			Assert.Equal(0, model.AffordableQuestsCount);
+			Assert.Equal(quests.Min(q => q.Price.Keys), model.CheapestUnaffordableQuest.Price.Keys);
+
+			GiveKeys(game, 1000000);
+			game.Get<PlayerDataChangedSignal>().Dispatch();
+			Assert.Equal(quests.Length, model.AffordableQuestsCount);
+
+			game.Get<CleanQuestsSignal>().Dispatch();
+			game.Get<QuestDataChangedSignal>().Dispatch();
+			Assert.Empty(model.CopyBuildingUpgradeData());
+			Assert.Equal(0, model.AffordableQuestsCount);
+		}
+
+		// Job 36: the town upgrade quest levels the town hall up and opens the level-up popup.
+		[Fact]
+		public void TheTownUpgradeQuestStartsTheLevelUp()
+		{
+			var game = GameHarness.Boot();
+			GiveKeys(game, 100000);
+			var quest = game.Get<IQuestModel>().CopyBuildingUpgradeData().Single(q => q.QuestType == QuestType.CityUpgrade);
+			var townHall = game.Get<IBoardModel>().GetBuildingById(quest.BuildingIndexToUpgrade);
+			int level = townHall.Level;
+			bool preLevelUp = false;
+			var popups = new List<PopupType>();
+			game.Get<PreLevelUpSignal>().AddListener(() => preLevelUp = true);
+			game.Get<ShowPopupSignal>().AddListener(p => popups.Add(p.PopupType));
+
+			Upgrade(game, quest);
+
+			Assert.True(game.RunUntil(() => preLevelUp));
+			Assert.Equal(level + 1, townHall.Level);
+			Assert.Contains(PopupType.LevelUp, popups);
+		}
+
+		// Jobs 36/37 (server part; the perk command needs building positions from layout data the headless board lacks):
+		// a rolls perk raises max energy and levels the airport, an expansion perk grows the board, a used offer is refused.
+		[Fact]
+		public void SelectingAnUpgradePerkAppliesItOnceOnTheServer()
+		{
+			var game = GameHarness.Boot();
+			var server = game.Get<IGameServerMediatorService>();
+			int tiles = Saved().BoardData.Tiles.Count;
+			int airport = Saved().BoardData.Buildings.FindIndex(b => b.Type == BuildingType.Airport);
+			int airportLevel = Saved().BoardData.Buildings[airport].Level;
+
+			Saved().CurrentAvailablePerks = MockPerkPopupDataGenerator.GeneratePerksData(1, new List<UpgradePerkType> { UpgradePerkType.IncreaseRollsCapacity });
+			var rolls = Run(game, server.SelectUpgradePerk("0"));
+			Assert.Equal(ServerResponseStatusType.OK, rolls.Result);
+			Assert.Equal(55, rolls.MaxEnergy);
+			Assert.Equal(airport, rolls.UpgradedBuildingIndex);
+			Assert.Equal(airportLevel + 1, Saved().BoardData.Buildings[airport].Level);
+			Assert.Equal(ServerResponseStatusType.UnsyncedData, Run(game, server.SelectUpgradePerk("0")).Result);
+
+			// The square board has no expansion; the Batel layout expands into City1.
+			Saved().SetBoardData(TempServerMockBoardData.GenerateBoardData("Batel", false));
+			tiles = Saved().BoardData.Tiles.Count;
+			Saved().CurrentAvailablePerks = MockPerkPopupDataGenerator.GeneratePerksData(1, new List<UpgradePerkType> { UpgradePerkType.Expansion });
+			var expansion = Run(game, server.SelectUpgradePerk("0"));
+			Assert.True(expansion.BoardExpansionState.Tiles.Count > tiles);
+			Assert.Equal("City1", Saved().BoardData.LayoutId);
+		}
+
+		// Job 42: a landmark is bought with gems, placed on a building and removed for the revert price.
+		[Fact]
+		public void ALandmarkIsBoughtPlacedAndRemoved()
+		{
+			var game = GameHarness.Boot();
+			var landmarks = game.Get<ILandmarkService>();
+			var building = game.Get<IBoardModel>().BoardData.Buildings[1];
+
+			Assert.True(Settle(game, landmarks.BuyLandmark(1)));
+			Assert.True(landmarks.GetLandmarkData(1).IsOwned);
+			Assert.Equal(1900, game.Get<IResourcesModel>().PremiumCurrency);
+			Assert.Contains(1, Saved().PlayerMetaData.AvailableLandmarks);
+
+			Assert.True(Settle(game, landmarks.PlaceLandmark(1, 1)));
+			Assert.True(landmarks.GetLandmarkData(1).IsPlaced);
+			Assert.Equal(1, building.LandmarkId);
+			Assert.Equal(1, Saved().BoardData.Buildings[1].LandmarkId);
+
+			Assert.True(Settle(game, landmarks.RemoveLandmark(1, 1, BKAnalyticsLandmarkRemoveTriggerType.LandmarkMenu)));
+			Assert.False(landmarks.GetLandmarkData(1).IsPlaced);
+			Assert.Null(building.LandmarkId);
+			Assert.Null(Saved().BoardData.Buildings[1].LandmarkId);
+			Assert.Equal(1890, game.Get<IResourcesModel>().PremiumCurrency);
+		}
+
+		// Job 42 rules: a landmark the player can't pay, one not owned, and one not placed are refused and change nothing.
+		[Fact]
+		public void LandmarkActionsTheServerRefusesChangeNothing()
+		{
+			var game = GameHarness.Boot();
+			var landmarks = game.Get<ILandmarkService>();
+			Saved().PlayerData.Resources.PremiumCurrency = 50;
+
+			Assert.False(Settle(game, landmarks.BuyLandmark(1)));
+			Assert.False(landmarks.GetLandmarkData(1).IsOwned);
+			Assert.False(Settle(game, landmarks.PlaceLandmark(1, 1)));
+			Assert.Null(game.Get<IBoardModel>().BoardData.Buildings[1].LandmarkId);
+			Assert.False(Settle(game, landmarks.RemoveLandmark(1, 1, BKAnalyticsLandmarkRemoveTriggerType.LandmarkMenu)));
+			Assert.False(Settle(game, landmarks.BuyLandmark(99)));
+			Assert.Equal(50, Saved().PlayerData.Resources.PremiumCurrency);
+			Assert.False(game.Get<IPlayerEngagementService>().IsPlayerEngaged);
+		}
+
+		// Job 43: a placed landmark's produce is collected: the server pays its keys and both sides restart its timer.
+		[Fact]
+		public void CollectingALandmarkRewardPaysItAndRestartsItsTimer()
+		{
+			var game = GameHarness.Boot();
+			var landmarks = game.Get<ILandmarkService>();
+			Assert.True(Settle(game, landmarks.BuyLandmark(1)));
+			Assert.True(Settle(game, landmarks.PlaceLandmark(1, 1)));
+			long keys = Saved().PlayerData.Resources.Keys;
+
+			Assert.True(Settle(game, landmarks.CollectLandmarkReward(1)));
+			Assert.Equal(keys + 500, Saved().PlayerData.Resources.Keys);
+			Assert.Equal(keys + 500, game.Get<IResourcesModel>().Keys);
+			Assert.NotNull(landmarks.GetLandmarkData(1).Data.NextCollectionUnixTimestamp);
+			Assert.False(Settle(game, landmarks.CollectLandmarkReward(2)));
+		}
+
+		// Job 38: the layout quest's missing items are bought with gems (refused while the gems don't reach its price),
+		// then the move to the next layout puts the player on the transition board.
+		[Fact]
+		public void ALayoutQuestBuysItsItemsAndMovesToTheNextLayout()
+		{
+			var game = Reboot(GameHarness.Boot(), saved =>
+			{
+				saved.CurrentQuests.Add(new BuildingUpgradeData
+					{ QuestType = QuestType.NewLayout, QuestItemsRequired = 6, QuestItemsBalance = 2, Price = new BKResource { PremiumCurrency = 300 }, Enabled = true });
+				// The mayor's cutscene (it needs the layout's anchors, which the headless board lacks) was seen before.
+				MideRel.SaveManger.LanviTor.SaveBool("LayoutQuestCutsceneWasSeen", true, true);
+			});
+			var layoutQuests = game.Get<ILayoutQuestService>();
+			Assert.True(layoutQuests.LayoutQuestEnabled);
+
+			Saved().PlayerData.Resources.PremiumCurrency = 299;
+			Run(game, layoutQuests.RequestBuyQuestItems());
+			Assert.Equal(2, layoutQuests.LayoutQuest.QuestItemsBalance);
+			Assert.Equal(299, game.Get<IResourcesModel>().PremiumCurrency);
+
+			Saved().PlayerData.Resources.PremiumCurrency = 2000;
+			Run(game, layoutQuests.RequestBuyQuestItems());
+			Assert.Equal(6, layoutQuests.LayoutQuest.QuestItemsBalance);
+			Assert.Equal(1700, game.Get<IResourcesModel>().PremiumCurrency);
+
+			// Server part: the client's answer handling needs building positions from layout data the headless board lacks.
+			layoutQuests.RequestLayoutTransition(BKAnalyticsEventLayoutMoved.LayoutMovedSourceType.Quest_Panel);
+			Assert.True(game.RunUntil(() => Saved().BoardData.LayoutId == "Batel"));
+			Assert.Equal(0, Saved().PlayerData.CurrentTile);
+		}
+
+		// Job 40 (server part; the mini-game's values and views aren't in the headless scene): a hit near the mark scores
+		// high, a miss low, and reaching the end points completes the game and pays its prize.
+		[Fact]
+		public void LayoutMiniGameHitsScoreAndTheLastOnePaysThePrize()
+		{
+			var game = GameHarness.Boot();
+			var server = game.Get<IGameServerMediatorService>();
+			long keys = Saved().PlayerData.Resources.Keys;
+
+			var miss = Run(game, server.RequestLayoutGameOperation(LayoutGameType.HitOrMiss, null, 0f));
+			Assert.False(miss.IsHigh);
+			Assert.Equal(10, miss.Progression.CurrentPoints);
+			Run(game, server.RequestLayoutGameOperation(LayoutGameType.HitOrMiss, null, 0.5f));
+			var hit = Run(game, server.RequestLayoutGameOperation(LayoutGameType.HitOrMiss, null, 0.6f));
+			Assert.True(hit.IsHigh);
+			Assert.False(hit.LayoutGameCompleted);
+			Assert.Equal(keys, Saved().PlayerData.Resources.Keys);
+
+			var last = Run(game, server.RequestLayoutGameOperation(LayoutGameType.HitOrMiss, null, 0.4f));
+			Assert.True(last.LayoutGameCompleted);
+			Assert.Equal(100, last.Progression.CurrentPoints);
+			Assert.Equal(keys + 1000, Saved().PlayerData.Resources.Keys);
+		}
+
+		static void Upgrade(GameHarness game, BaseQuestData quest)
+		{
+			game.Get<RequestBuildingUpgradeSignal>().Dispatch(new BuildingUpgradeRequestContext { QuestData = quest, VisualPrice = quest.Price });
+		}
+
+		static string Quests(System.Collections.Generic.IEnumerable<BuildingUpgradeData> quests) =>
+			string.Join(",", quests.OrderBy(q => q.BuildingIndexToUpgrade).Select(q => $"{q.QuestType}{q.BuildingIndexToUpgrade}:{q.Price.Keys}"));
+
+		// Changes the player the mock server saved, then starts the game again on the same device.
+		static GameHarness Reboot(GameHarness game, System.Action<MockServerPlayerData> change)
+		{
+			change(Saved());
+			Saved().SavePlayerData();
+			return GameHarness.Boot(persistentDataPath: game.PersistentDataPath);
+		}
+
+		static T Run<T>(GameHarness game, RSG.IPromise<T> promise)
+		{
+			T result = default;
+			promise.Then(r => result = r);
+			Assert.True(game.RunUntil(() => result != null));
+			return result;
+		}
+
+		// Runs until the promise settles; true when it resolved.
+		static bool Settle(GameHarness game, RSG.IPromise promise)
+		{
+			bool? resolved = null;
+			promise.Then(() => { resolved = true; }).Catch(e => { resolved = false; });
+			Assert.True(game.RunUntil(() => resolved.HasValue));
+			return resolved.Value;
+		}
+
+		static MockServerPlayerData Saved() => MockServerPlayerData.GetPlayerData("default tester");
+
+		// Gives the player keys on the server and in the client, as a purchase would.
+		static void GiveKeys(GameHarness game, long keys)
+		{
+			var saved = Saved();
+			saved.PlayerData.Resources.Keys = keys;
+			saved.SavePlayerData();
+			game.Get<IResourcesModel>().SetPlayerResources(saved.PlayerData.Resources);
+		}
+	}
+}
