@@ -110,7 +110,7 @@ namespace Game.Tests
 			Assert.Equal(0, Saved().PlayerData.CurrentTile);
 		}
 
-		// Job 20: the server refills one roll per whole refill period and the timer's end notifies the player-data listeners.
+		// Job 20: the server refills energy for each whole refill period and the timer's end notifies the player-data listeners.
 		[Fact]
 		public void EnergyRefillsOnTheTimer()
 		{
