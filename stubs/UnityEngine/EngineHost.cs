@@ -19,7 +19,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup => unscaledTime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 	}
 
@@ -58,7 +57,6 @@ namespace UnityEngine
 			if (!_scenes.ContainsKey(name)) _sceneOrder.Add(name);
 			_scenes[name] = build;
 		}
-		public static void LoadScene(string name) => LoadSceneNow(name);
 
 		public static void Frame()
 		{
@@ -112,8 +110,6 @@ namespace UnityEngine
 			Resources.Folder.Added[path] = asset;
 		}
 
-		public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
-		public static void SendApplicationFocus(bool focus) => Broadcast("OnApplicationFocus", focus);
 		public static void SendApplicationQuit() => Broadcast("OnApplicationQuit");
 		static void Broadcast(string method, params object[] args)
 		{
@@ -385,7 +381,6 @@ namespace UnityEngine
 		// ---- Invoke ----
 		internal static void AddInvoke(MonoBehaviour mb, string name, float time, float rate) => _invokes.Add((mb, name, Time.time + time, rate));
 		internal static void CancelInvokes(MonoBehaviour mb, string name) => _invokes.RemoveAll(i => ReferenceEquals(i.mb, mb) && (name == null || i.name == name));
-		internal static bool IsInvoking(MonoBehaviour mb, string name) => _invokes.Any(i => ReferenceEquals(i.mb, mb) && (name == null || i.name == name));
 		static void RunInvokes()
 		{
 			foreach (var inv in _invokes.ToArray())

@@ -43,7 +43,5 @@ namespace UnityEngine
     public static class Social
     {
         public static ISocialPlatform Active { get; set; } = new Local();
-        public static ILocalUser localUser => Active.localUser;
-        public static void ShowAchievementsUI() => Active.ShowAchievementsUI();
     }
 }
