@@ -20,7 +20,6 @@ namespace UnityEngine
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public Keyframe[] keys { get => (Keyframe[])(m_Curve ?? new Keyframe[0]).Clone(); set => m_Curve = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToArray(); }
 		public int length => m_Curve?.Length ?? 0;
-		public Keyframe this[int index] => m_Curve[index];
 
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{

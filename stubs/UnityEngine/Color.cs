@@ -21,12 +21,6 @@ namespace UnityEngine
 		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
 		public static Color Lerp(Color x, Color y, float t) => LerpUnclamped(x, y, Mathf.Clamp01(t));
 		public static Color LerpUnclamped(Color x, Color y, float t) => new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-		public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
-		public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-		public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
-		public static Color operator *(Color x, float f) => new Color(x.r * f, x.g * f, x.b * f, x.a * f);
-		public static Color operator *(float f, Color x) => x * f;
-		public static Color operator /(Color x, float f) => new Color(x.r / f, x.g / f, x.b / f, x.a / f);
 		public static bool operator ==(Color x, Color y) => x.Equals(y);
 		public static bool operator !=(Color x, Color y) => !x.Equals(y);
 		public bool Equals(Color o) => r == o.r && g == o.g && b == o.b && a == o.a;
@@ -40,7 +34,6 @@ namespace UnityEngine
 		public byte r, g, b, a;
 		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		static byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-		public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
 		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
 		public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
 	}
@@ -75,7 +68,5 @@ namespace UnityEngine
 				default: return false;
 			}
 		}
-		public static string ToHtmlStringRGB(Color c) { Color32 k = c; return $"{k.r:X2}{k.g:X2}{k.b:X2}"; }
-		public static string ToHtmlStringRGBA(Color c) { Color32 k = c; return $"{k.r:X2}{k.g:X2}{k.b:X2}{k.a:X2}"; }
 	}
 }

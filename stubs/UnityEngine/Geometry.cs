@@ -8,8 +8,6 @@ namespace UnityEngine
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-		public static Rect zero => new Rect(0, 0, 0, 0);
-		public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
 		public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
 		public Vector2 center { get => new Vector2(x + width / 2f, y + height / 2f); set { x = value.x - width / 2f; y = value.y - height / 2f; } }
 		public Vector2 min => new Vector2(xMin, yMin);
@@ -18,10 +16,6 @@ namespace UnityEngine
 		public float yMin { get => Math.Min(y, y + height); set { var m = yMax; y = value; height = m - y; } }
 		public float xMax { get => Math.Max(x, x + width); set => width = value - x; }
 		public float yMax { get => Math.Max(y, y + height); set => height = value - y; }
-		public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-		public bool Contains(Vector3 p) => Contains((Vector2)p);
-		public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-		public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
 		public bool Equals(Rect o) => x == o.x && y == o.y && width == o.width && height == o.height;
 		public override bool Equals(object o) => o is Rect r && Equals(r);
 		public override int GetHashCode() => HashCode.Combine(x, y, width, height);
@@ -40,9 +34,6 @@ namespace UnityEngine
 		public void SetMinMax(Vector3 mn, Vector3 mx) { _extents = (mx - mn) * 0.5f; _center = mn + _extents; }
 		public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-		public bool Contains(Vector3 p) { var a = min; var b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
-		public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
-		public static bool operator !=(Bounds a, Bounds b) => !(a == b);
 		public bool Equals(Bounds o) => _center.Equals(o._center) && _extents.Equals(o._extents);
 		public override bool Equals(object o) => o is Bounds b && Equals(b);
 		public override int GetHashCode() => HashCode.Combine(_center, _extents);
@@ -67,7 +58,6 @@ namespace UnityEngine
 		public Plane(Vector3 a, Vector3 b, Vector3 c) { _normal = Vector3.Cross(b - a, c - a).normalized; _distance = -Vector3.Dot(_normal, a); }
 		public Vector3 normal { get => _normal; set => _normal = value; }
 		public float distance { get => _distance; set => _distance = value; }
-		public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(_normal, p) + _distance;
 		public bool Raycast(Ray ray, out float enter)
 		{
 			var vdot = Vector3.Dot(ray.direction, _normal); var ndot = -Vector3.Dot(ray.origin, _normal) - _distance;

@@ -13,13 +13,11 @@ namespace UnityEngine
 		public static float Abs(float f) => Math.Abs(f);
 		public static int Abs(int f) => Math.Abs(f);
 		public static float Min(float a, float b) => a < b ? a : b;
-		public static float Min(params float[] v) { var m = v.Length > 0 ? v[0] : 0; foreach (var f in v) if (f < m) m = f; return m; }
 		public static int Min(int a, int b) => a < b ? a : b;
 		public static int Min(params int[] v) { var m = v.Length > 0 ? v[0] : 0; foreach (var f in v) if (f < m) m = f; return m; }
 		public static float Max(float a, float b) => a > b ? a : b;
 		public static float Max(params float[] v) { var m = v.Length > 0 ? v[0] : 0; foreach (var f in v) if (f > m) m = f; return m; }
 		public static int Max(int a, int b) => a > b ? a : b;
-		public static int Max(params int[] v) { var m = v.Length > 0 ? v[0] : 0; foreach (var f in v) if (f > m) m = f; return m; }
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 		public static float Ceil(float f) => (float)Math.Ceiling(f);
 		public static float Floor(float f) => (float)Math.Floor(f);

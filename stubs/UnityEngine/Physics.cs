@@ -22,7 +22,6 @@ namespace UnityEngine
         static readonly List<string> layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         public int value { get; set; }
         public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;

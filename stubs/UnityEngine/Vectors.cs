@@ -12,7 +12,6 @@ namespace UnityEngine
 		public static Vector2 up => new Vector2(0, 1);
 		public static Vector2 down => new Vector2(0, -1);
 		public static Vector2 right => new Vector2(1, 0);
-		public float this[int i] { get => i == 0 ? x : y; set { if (i == 0) x = value; else y = value; } }
 		public float sqrMagnitude => x * x + y * y;
 		public float magnitude => (float)Math.Sqrt(sqrMagnitude);
 		public Vector2 normalized { get { var m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -23,10 +22,7 @@ namespace UnityEngine
 		public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
 		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
 		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
 		public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
 		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
@@ -36,7 +32,6 @@ namespace UnityEngine
 		public override bool Equals(object o) => o is Vector2 v && Equals(v);
 		public override int GetHashCode() => HashCode.Combine(x, y);
 		public override string ToString() => $"({x:F1}, {y:F1})";
-		public string ToString(string f) => $"({x.ToString(f)}, {y.ToString(f)})";
 	}
 
 	public struct Vector3 : IEquatable<Vector3>
@@ -55,7 +50,6 @@ namespace UnityEngine
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => (float)Math.Sqrt(sqrMagnitude);
 		public Vector3 normalized => Normalize(this);
-		public void Set(float nx, float ny, float nz) { x = nx; y = ny; z = nz; }
 		public static Vector3 Normalize(Vector3 v) { var m = v.magnitude; return m > 1e-5f ? v / m : zero; }
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
@@ -81,7 +75,6 @@ namespace UnityEngine
 		public override bool Equals(object o) => o is Vector3 v && Equals(v);
 		public override int GetHashCode() => HashCode.Combine(x, y, z);
 		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
-		public string ToString(string f) => $"({x.ToString(f)}, {y.ToString(f)}, {z.ToString(f)})";
 	}
 
 	public struct Vector4
