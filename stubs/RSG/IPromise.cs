@@ -26,15 +26,6 @@ namespace RSG
         new IPromise<T> Catch(Action<Exception> onRejected);
     }
 
-    public static class PromiseThenExtensions
-    {
-        // Lets a caller name the value type of a Then whose handler returns nothing: promise.Then<T>(value => ...).
-        public static IPromise<T> Then<T>(this IPromise<T> promise, Action<T> onResolved)
-        {
-            return promise.Then(onResolved);
-        }
-    }
-
     public interface IPendingPromise
     {
         void Resolve();

@@ -52,16 +52,10 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => triggers.Add(StringToHash(name));
         public void SetTrigger(int id) => triggers.Add(id);
-        public void ResetTrigger(string name) => triggers.Remove(StringToHash(name));
         public void ResetTrigger(int id) => triggers.Remove(id);
         public void SetBool(string name, bool value) => parameters[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => parameters[id] = value;
-        public void SetInteger(string name, int value) => parameters[StringToHash(name)] = value;
         public void SetInteger(int id, int value) => parameters[id] = value;
-        public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
-        public void SetFloat(int id, float value) => parameters[id] = value;
-        public float GetFloat(string name) => GetFloat(StringToHash(name));
-        public float GetFloat(int id) => parameters.TryGetValue(id, out var v) && v is float f ? f : 0f;
 
         // Nothing plays over time: a state is taken as played through (normalizedTime 1) unless a time is given.
         void Enter(string name, int hash, int layer, float normalizedTime)
@@ -107,7 +101,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
         public AnimationClip clip { get; set; }
-        public bool isPlaying => false;
         public AnimationState this[string name]
         {
             get
@@ -119,6 +112,5 @@ namespace UnityEngine
         public bool Play() => clip != null;
         public bool Play(string animation) => states.ContainsKey(animation);
         public void Stop() { }
-        public bool IsPlaying(string name) => false;
     }
 }

@@ -19,8 +19,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() { foreach (UnityAction d in Listeners) d(); }
     }
 

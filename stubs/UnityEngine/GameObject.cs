@@ -30,7 +30,6 @@ namespace UnityEngine
 		public Transform transform => _transform;
 		public GameObject gameObject => this;
 		public string tag { get; set; } = "Untagged";
-		public bool CompareTag(string t) => tag == t;
 		public int layer { get; set; }
 		public bool activeSelf => _activeSelf;
 		public bool activeInHierarchy => _activeSelf && !_destroyed && (ReferenceEquals(_transform._parent, null) ? !_asset : _transform._parent._go.activeInHierarchy);
@@ -120,10 +119,7 @@ namespace UnityEngine
 		internal GameObject _go;
 		public GameObject gameObject => _go;
 		public Transform transform => _go?._transform;
-		public string tag { get => _go.tag; set => _go.tag = value; }
-		public bool CompareTag(string t) => _go.CompareTag(t);
 		public T GetComponent<T>() => _go.GetComponent<T>();
-		public Component GetComponent(Type type) => _go.GetComponent(type);
 		public T[] GetComponents<T>() => _go.GetComponents<T>();
 		public T GetComponentInChildren<T>() => _go.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => _go.GetComponentsInChildren<T>();

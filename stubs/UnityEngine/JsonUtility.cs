@@ -58,14 +58,6 @@ namespace UnityEngine
 		public static string ToJson(object obj) => ToJson(obj, false);
 		public static string ToJson(object obj, bool prettyPrint)
 			=> obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Settings);
-		public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-		public static object FromJson(string json, Type type)
-		{
-			if (string.IsNullOrEmpty(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
-			if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-			try { return JsonConvert.DeserializeObject(json, type, Settings); }
-			catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
-		}
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
 		{
 			if (string.IsNullOrEmpty(json)) return;

@@ -37,7 +37,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) => EngineHost.QueueDestroy(obj, t);
 		public static void DestroyImmediate(Object obj) { if (Alive(obj)) EngineHost.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyImmediate(obj);
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -60,10 +59,7 @@ namespace UnityEngine
 		}
 
 		public static Object Instantiate(Object original) => Clone(original, null, false, null);
-		public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null);
 		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, (position, rotation));
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, true, (position, rotation));
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null);
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null);
@@ -188,7 +184,6 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			var so = (ScriptableObject)Activator.CreateInstance(type, true);
@@ -206,7 +201,6 @@ namespace UnityEngine
 		public TextAsset(string text) { _text = text ?? ""; _bytes = System.Text.Encoding.UTF8.GetBytes(_text); }
 		internal TextAsset(string name, byte[] bytes) { _name = name; _bytes = bytes; _text = System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); }
 		public string text => _text;
-		public byte[] bytes => _bytes;
 		public override string ToString() => _text;
 	}
 }

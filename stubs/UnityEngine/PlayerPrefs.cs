@@ -37,13 +37,10 @@ namespace UnityEngine
 		public static void SetString(string key, string value) => Set(key, new JValue(value ?? ""));
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out var v) && v.Type == JTokenType.Integer ? (int)v : defaultValue;
-		public static float GetFloat(string key) => GetFloat(key, 0f);
 		public static float GetFloat(string key, float defaultValue) => Values.TryGetValue(key, out var v) && v.Type == JTokenType.Float ? (float)v : defaultValue;
 		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var v) && v.Type == JTokenType.String ? (string)v : defaultValue;
-		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save()
 		{
 			var o = new JObject();

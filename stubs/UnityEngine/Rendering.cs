@@ -6,21 +6,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         static readonly List<Camera> all = new List<Camera>();
-        public static Camera main
-        {
-            get
-            {
-                all.RemoveAll(c => c == null);
-                Camera any = null;
-                foreach (var c in all)
-                {
-                    if (!c.isActiveAndEnabled) continue;
-                    if (c.CompareTag("MainCamera")) return c;
-                    if (any == null) any = c;
-                }
-                return any;
-            }
-        }
         public Camera() { all.Add(this); }
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
@@ -90,8 +75,8 @@ namespace UnityEngine
         }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
-    public class TrailRenderer : Renderer { public float time { get; set; } = 5f; public float startWidth { get; set; } = 1f; public void Clear() { } }
+    public class SkinnedMeshRenderer : Renderer { }
+    public class TrailRenderer : Renderer { public float time { get; set; } = 5f; public float startWidth { get; set; } = 1f; }
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
@@ -101,7 +86,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
-        public static Shader Find(string name) => new Shader { name = name };
         public static void SetGlobalFloat(string n, float v) => globals[n] = v;
         public static void SetGlobalTexture(string n, Texture v) => globals[n] = v;
         public static void SetGlobalColor(string n, Color v) => globals[n] = v;
@@ -115,7 +99,6 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { if (source == null) return; shader = source.shader; name = source.name; CopyPropertiesFromMaterial(source); }
         public Shader shader { get; set; }
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Vector2 mainTextureOffset { get; set; }
         public void CopyPropertiesFromMaterial(Material mat)
         {
@@ -128,8 +111,6 @@ namespace UnityEngine
         public Color GetColor(string n) => Get<Color>(n);
         public void SetFloat(string n, float v) => props[n] = v;
         public float GetFloat(string n) => Get<float>(n);
-        public void SetInt(string n, int v) => props[n] = (float)v;
-        public int GetInt(string n) => (int)Get<float>(n);
         public void SetTexture(string n, Texture v) => props[n] = v;
         public Texture GetTexture(string n) => Get<Texture>(n);
     }
@@ -227,7 +208,6 @@ namespace UnityEngine
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawIcon(Vector3 center, string name) { }
-        public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
     }
 
     public static class GUI

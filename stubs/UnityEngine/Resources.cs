@@ -118,11 +118,7 @@ namespace UnityEngine
 		public static Object Load(string path) => Folder.Load(path, typeof(Object));
 		public static Object Load(string path, Type systemTypeInstance) => Folder.Load(path, systemTypeInstance);
 		public static T Load<T>(string path) where T : Object => Folder.Load(path, typeof(T)) as T;
-		public static Object[] LoadAll(string path) => Folder.LoadAll(path, typeof(Object));
-		public static Object[] LoadAll(string path, Type systemTypeInstance) => Folder.LoadAll(path, systemTypeInstance);
 		public static T[] LoadAll<T>(string path) where T : Object => Folder.LoadAll(path, typeof(T)).Cast<T>().ToArray();
-		public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
 		public static ResourceRequest LoadAsync(string path, Type type)
 		{
 			var r = new ResourceRequest();
@@ -154,7 +150,6 @@ namespace UnityEngine
 		public string[] GetAllAssetNames() => _folder.AllNames();
 		public Object LoadAsset(string name) => _folder.Load(name, typeof(Object));
 		public Object LoadAsset(string name, Type type) => _folder.Load(name, type);
-		public T LoadAsset<T>(string name) where T : Object => _folder.Load(name, typeof(T)) as T;
 		public Object[] LoadAssetWithSubAssets(string name, Type type) { var o = _folder.Load(name, type); return o == null ? new Object[0] : new[] { o }; }
 		public AssetBundleRequest LoadAssetAsync(string name, Type type)
 		{

@@ -60,7 +60,6 @@ namespace UnityEngine
 			var d = worldPosition - position;
 			if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
 		}
-		public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
 		public Transform parent { get => _parent; set => SetParent(value, true); }
 		public Transform root { get { var t = this; while (!ReferenceEquals(t._parent, null)) t = t._parent; return t; } }

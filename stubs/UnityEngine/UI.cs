@@ -19,7 +19,6 @@ namespace UnityEngine
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
         public float scaleFactor { get; set; } = 1f;
-        public int sortingOrder { get; set; }
     }
 
     public class CanvasGroup : Behaviour
@@ -70,8 +69,6 @@ namespace UnityEngine.UI
         public int fontSize { get; set; } = 14;
         public TextAnchor alignment { get; set; }
         public bool supportRichText { get; set; } = true;
-        // No font metrics: a line is taken as high as the font size.
-        public virtual float preferredHeight => txt.Split('\n').Length * fontSize;
     }
 
     public class Image : MaskableGraphic
@@ -79,7 +76,6 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         float fill = 1f;
         public Sprite sprite { get; set; }
-        public Type type { get; set; }
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
     }
 
@@ -99,8 +95,6 @@ namespace UnityEngine.UI
     public class ToggleGroup : UIBehaviour
     {
         readonly List<Toggle> toggles = new List<Toggle>();
-        internal void Register(Toggle t) { if (!toggles.Contains(t)) toggles.Add(t); }
-        internal void Unregister(Toggle t) => toggles.Remove(t);
         internal void NotifyToggleOn(Toggle on) { foreach (var t in toggles.ToArray()) if (t != on) t.isOn = false; }
         public IEnumerable<Toggle> ActiveToggles() { foreach (var t in toggles.ToArray()) if (t.isOn) yield return t; }
     }
@@ -111,11 +105,6 @@ namespace UnityEngine.UI
         bool on;
         ToggleGroup grp;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        public ToggleGroup group
-        {
-            get => grp;
-            set { grp?.Unregister(this); grp = value; grp?.Register(this); if (on) grp?.NotifyToggleOn(this); }
-        }
         public bool isOn
         {
             get => on;

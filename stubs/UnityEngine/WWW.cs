@@ -53,7 +53,6 @@ namespace UnityEngine
 
 		public string url { get; }
 		public bool isDone => _done;
-		public float progress => _done ? 1f : 0f;
 		public string error => _done ? _error : null;
 		public byte[] bytes => _done ? _bytes ?? new byte[0] : new byte[0];
 		public string text => _done && _bytes != null ? Encoding.UTF8.GetString(_bytes) : "";
