@@ -5,7 +5,6 @@ using System;
 public class Inject : Attribute
 {
 	public Inject() { }
-	public Inject(object n) { name = n; }
 	public object name { get; set; }
 }
 

@@ -7,11 +7,9 @@ namespace UnityEngine
 	{
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 		public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
 		public Vector2 center { get => new Vector2(x + width / 2f, y + height / 2f); set { x = value.x - width / 2f; y = value.y - height / 2f; } }
 		public Vector2 min => new Vector2(xMin, yMin);
-		public Vector2 max => new Vector2(xMax, yMax);
 		public float xMin { get => Math.Min(x, x + width); set { var m = xMax; x = value; width = m - x; } }
 		public float yMin { get => Math.Min(y, y + height); set { var m = yMax; y = value; height = m - y; } }
 		public float xMax { get => Math.Max(x, x + width); set => width = value - x; }
@@ -54,7 +52,6 @@ namespace UnityEngine
 	{
 		Vector3 _normal; float _distance;
 		public Plane(Vector3 inNormal, Vector3 inPoint) { _normal = inNormal.normalized; _distance = -Vector3.Dot(_normal, inPoint); }
-		public Plane(Vector3 inNormal, float d) { _normal = inNormal.normalized; _distance = d; }
 		public Plane(Vector3 a, Vector3 b, Vector3 c) { _normal = Vector3.Cross(b - a, c - a).normalized; _distance = -Vector3.Dot(_normal, a); }
 		public Vector3 normal { get => _normal; set => _normal = value; }
 		public float distance { get => _distance; set => _distance = value; }

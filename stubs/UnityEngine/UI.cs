@@ -73,7 +73,6 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         float fill = 1f;
         public Sprite sprite { get; set; }
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
