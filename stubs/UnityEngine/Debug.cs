@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Debug (to the console), LogType, StackTraceUtility, Application, SystemInfo.
 using System;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace UnityEngine
 {
