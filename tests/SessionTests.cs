@@ -14,7 +14,7 @@ using BoardKings.GUI.Popup.Signals;
 using BoardKings.Player;
 using BoardKings.Preloader.UI;
 using BoardKings.RemoteEventService.OpLogs;
-using BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals;
+using UnityEngine;
 using MideRel.PushNotifications.Concrete;
 using MideRel.PushNotifications.Interfaces;
 using strange.extensions.context.impl;
@@ -157,22 +157,21 @@ namespace Game.Tests
 			Assert.Equal(5, player.CurrentOnBoardIndex);
 		}
 
-		// Job 13: pausing marks the player offline and, only when energy is low, schedules the local notifications.
+		// Job 13: the engine's pause marks the player offline and, only when energy is low, schedules the local notifications.
 		[Fact]
 		public void PauseMarksOfflineAndSchedulesNotificationsWhenEnergyIsLow()
 		{
 			var game = GameHarness.Boot();
 			var notifications = (AndroidPushNotificationsService)game.Get<IPushNotificationsService>();
 			var responses = CountResponses(game);
-			var pause = game.Get<ApplicationPauseSignal>();
 
-			pause.Dispatch(true);
+			EngineHost.SendApplicationPause(true);
 			game.RunFrames(60);
 			Assert.Equal(1, responses());
 			Assert.Empty(notifications.ScheduledNotifications);
 
 			game.Get<IResourcesModel>().SetPlayerResources(new BKResource { Keys = 200, Energy = 5 });
-			pause.Dispatch(true);
+			EngineHost.SendApplicationPause(true);
 			game.RunFrames(60);
 			Assert.Equal(2, responses());
 			Assert.Equal(2, notifications.ScheduledNotifications.Count);
@@ -186,11 +185,11 @@ namespace Game.Tests
 			var game = GameHarness.Boot();
 			var responses = CountResponses(game);
 
-			game.Get<ApplicationFocusSignal>().Dispatch(false);
+			EngineHost.SendApplicationFocus(false);
 			game.RunFrames(60);
 			Assert.Equal(0, responses());
 
-			game.Get<ApplicationQuitSignal>().Dispatch();
+			EngineHost.SendApplicationQuit();
 			game.RunFrames(60);
 			Assert.Equal(1, responses());
 		}

@@ -110,6 +110,9 @@ namespace UnityEngine
 			Resources.Folder.Added[path] = asset;
 		}
 
+		// The device pausing or leaving the app, as the engine tells every behaviour.
+		public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
+		public static void SendApplicationFocus(bool focus) => Broadcast("OnApplicationFocus", focus);
 		public static void SendApplicationQuit() => Broadcast("OnApplicationQuit");
 		static void Broadcast(string method, params object[] args)
 		{
