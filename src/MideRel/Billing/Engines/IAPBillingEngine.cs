@@ -8,8 +8,8 @@ using MideRel.Billing.ProductObject;
 namespace MideRel.Billing.Engines
 {
 	/// <summary>
-	/// The in-app purchase store of a build without a store account: it opens with no pending
-	/// purchases, lists no products, and every purchase comes back unpaid (canceled).
+	/// Stand-in for the app store's in-app purchases (Unity IAP), which can't be had here: it opens with
+	/// no pending purchases, lists no products, and every purchase comes back unpaid (canceled).
 	/// </summary>
 	public class IAPBillingEngine : IBillingEngine
 	{
