@@ -7,6 +7,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using BoardKings.Automation;
 using BoardKings.Board;
 using BoardKings.Building;
 using BoardKings.Economy;
@@ -120,7 +121,7 @@ namespace Start
 			EngineHost.RegisterScene(MAIN_SCENE, () => BuildScene("Game", typeof(BKGameRoot),
 				typeof(RootCamera), typeof(MainUICanvas), typeof(OverlayManager), typeof(PathTileStackManager),
 				typeof(CanvasScreenManager), typeof(DebugConsoleCanvas), typeof(BuildingPhotoBoothService),
-				typeof(AvatarInfoPanelManager), typeof(ApplicationLifecycleNotifier)));
+				typeof(AvatarInfoPanelManager), typeof(ApplicationLifecycleNotifier), typeof(BKTestingAutomationConnector)));
 		}
 
 		/// <summary>

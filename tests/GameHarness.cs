@@ -30,10 +30,14 @@ namespace Game.Tests
 		public MVCSContext Context { get; private set; }
 		public string PersistentDataPath { get; private set; }
 
-		/// <summary>Boots until the startup sequence completes; a path that held a game before gives its saved player.</summary>
-		public static GameHarness Boot(BKSessionType session = BKSessionType.Device, string persistentDataPath = null)
+		/// <summary>
+		/// Boots until the startup sequence completes; a path that held a game before gives its saved player. Setup runs
+		/// on the fresh engine before the start (e.g. resources that override the shipped configuration).
+		/// </summary>
+		public static GameHarness Boot(BKSessionType session = BKSessionType.Device, string persistentDataPath = null, Action setup = null)
 		{
 			EngineHost.Reset();
+			setup?.Invoke();
 			// The mock server keeps its players in memory as well as in PlayerPrefs: a boot starts a new server process.
 			typeof(MockServerPlayerData).GetField("_savedPlayers", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			var harness = new GameHarness { PersistentDataPath = persistentDataPath ?? Directory.CreateTempSubdirectory("game-test").FullName };

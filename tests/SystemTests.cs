@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using BestHTTP.SocketIO;
 using BoardKings.Admin;
 using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
@@ -7,7 +8,6 @@ using BoardKings.Analytics.Signals;
 using BoardKings.Appsflyer.Commands;
 using BoardKings.Audio.Music;
 using BoardKings.Automation;
-using BoardKings.Automation.ExtendedQueries;
 using BoardKings.Back;
 using BoardKings.Board;
 using BoardKings.Dice.Communication;
@@ -39,6 +39,7 @@ using BoardKings.Themes;
 using BoardKings.Themes.Signals;
 using BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals;
 using JaldeLia.TestingAutomation.Queries;
+using LitJson;
 using MideRel.Facebook.DataTypes.SdkCallResults;
 using MideRel.SaveManger;
 using UnityEngine;
@@ -338,34 +339,32 @@ namespace Game.Tests
 			Assert.Null(UnityEngine.Object.FindObjectOfType<BKGameRoot>().transform.Find("DebugConsoleCanvas"));
 		}
 
-		// Job 75: the connector's queries answer from the running game; a query that can't be answered fails alone.
+		// Job 75: the automation connector is off as shipped (no connector, no socket); turned on, it connects to the
+		// configured server and answers the queries the socket delivers from the running game.
 		[Fact]
-		public void AutomationQueriesAnswerFromTheGame()
+		public void AutomationConnectorAnswersTheServerOnlyWhenTurnedOn()
 		{
-			var game = GameHarness.Boot();
-			var engine = new QueryEngine();
-			engine.RegisterExtendedQueryHandler(new ExtendedQuerySelectAvatarHandler());
-			engine.RegisterExtendedQueryHandler(new ExtendedQueryBKUserDataHandler());
+			SocketManager.Opened = null;
+			GameHarness.Boot();
+			Assert.Null(UnityEngine.Object.FindObjectOfType<BKTestingAutomationConnector>());
+			Assert.Null(SocketManager.Opened);
 
-			var user = engine.Query(new QueryRequest { QueryId = "1", QueryType = QueryRequest.EXTENDED_QUERY, Value = "BKUserData" });
+			var game = GameHarness.Boot(setup: () => EngineHost.AddResource("Configuration/AutomationTestingConfiguration", new TextAsset(
+				"{ \"IsEnabled\": true, \"ServerAddress\": \"127.0.0.1\", \"ServerPort\": \"3001\", \"ServerUriTemplate\": \"http://{0}:{1}/\" }")));
+			var socket = SocketManager.Opened.Socket;
+			QueryResponse Ask(string type, string value)
+			{
+				socket.Deliver("Query", $"{{ \"QueryId\": \"1\", \"QueryType\": \"{type}\", \"Value\": \"{value}\" }}");
+				return JsonMapper.ToObject<QueryResponse>((string)socket.Sent.Last().Args[0]);
+			}
+
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<BKTestingAutomationConnector>());
+			Assert.Equal("http://127.0.0.1:3001/", SocketManager.Opened.Uri.ToString());
+			var user = Ask(QueryRequest.EXTENDED_QUERY, "BKUserData");
 			Assert.True(user.Success, user.Error);
 			Assert.Equal(game.Get<ISessionModel>().PlayerKey, user.Results.Single().Data["UserId"]);
-			Assert.False(engine.Query(new QueryRequest { QueryType = QueryRequest.EXTENDED_QUERY, Value = "SelectAvatar" }).Success);
-			var named = engine.Query(new QueryRequest { QueryType = QueryRequest.OBJECT_NAME_QUERY, Value = "RootCamera" });
-			Assert.Equal("Game/RootCamera", named.Results.Single().Path);
-		}
-
-		// Job 75: a disabled automation configuration removes the connector and opens no socket.
-		[Fact]
-		public void DisabledAutomationRemovesTheConnector()
-		{
-			GameHarness.Boot();
-			var connector = new GameObject("automation").AddComponent<BKTestingAutomationConnector>();
-
-			connector.Initialize(new AutomationTestingConfiguration { IsEnabled = false });
-			EngineHost.Run(null, 2);
-
-			Assert.True(connector == null);
+			Assert.False(Ask(QueryRequest.EXTENDED_QUERY, "SelectAvatar").Success);
+			Assert.Equal("Game/RootCamera", Ask(QueryRequest.OBJECT_NAME_QUERY, "RootCamera").Results.Single().Path);
 		}
 
 		static MockServerPlayerData MockPlayer() => MockServerPlayerData.GetPlayerData("default tester");

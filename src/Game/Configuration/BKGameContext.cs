@@ -10,6 +10,7 @@ using BoardKings.Audio.Configuration;
 using BoardKings.Audio.Manager;
 using BoardKings.Audio.Music;
 using BoardKings.Audio.SFX;
+using BoardKings.Automation;
 using BoardKings.Avatars;
 using BoardKings.Back;
 using BoardKings.Board;
@@ -1140,6 +1141,7 @@ namespace BoardKings.Game.Configuration
 			IBKLoggingService loggingService = injectionBinder.GetInstance<IBKLoggingService>();
 
 			SetupDebugCanvas(configurationManager);
+			UnityEngine.Object.FindObjectOfType<BKTestingAutomationConnector>().Initialize(configurationManager.GetConfiguration<AutomationTestingConfiguration>());
 			SetupPushNotifications(configurationManager);
 			SetupInfraLogging(configurationManager, loggingService);
 			SetupVideoRewards(configurationManager);
