@@ -24,6 +24,14 @@ using BoardKings.Player.Signals;
 using BoardKings.Quests.Signals;
 using BoardKings.Quests;
 using BoardKings.Services;
+using BoardKings.Game.Configuration;
+using BoardKings.GameCamera;
+using BoardKings.Layouts.Definitions;
+using BoardKings.LoginSettings;
+using BoardKings.MissionPanel.Signals;
+using BoardKings.Path.Data;
+using MideRel.Configuration.Interfaces;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -154,6 +162,31 @@ namespace Game.Tests
 			game.Get<QuestDataChangedSignal>().Dispatch();
 			Assert.Empty(model.CopyBuildingUpgradeData());
 			Assert.Equal(0, model.AffordableQuestsCount);
+		}
+
+		// Job 35: viewing a district moves the camera to that district's anchor in the current layout, each dispatch its own.
+		[Fact]
+		public void ViewingADistrictMovesTheCameraToItsAnchor()
+		{
+			var game = GameHarness.Boot();
+			// The headless board has no layout data: the current layout gets two districts' camera anchors.
+			string layoutId = game.Get<IBoardModel>().LayoutId;
+			game.Get<IConfigurationManager>().GetConfiguration<LayoutSettingsConfiguration>().LocalLayouts = new[] { new LayoutBundleData { Id = layoutId } };
+			var layout = (SO_LayoutConnections)ScriptableObject.CreateInstance(typeof(SO_LayoutConnections));
+			layout.Layout = new GameObject().AddComponent<DefinitionLayout>();
+			layout.Layout.Anchors = new LayoutAnchors { DistrictsCameras = new DistrictsCamerasDefinitions { Piggy = Anchor(1), Police = Anchor(2) } };
+			EngineHost.AddResource($"Layouts/{layoutId}/LayoutConfig", layout);
+			var moves = new List<Vector3>();
+			game.Get<IGameCameraService>().MoveCameraToPosition.AddListener(m => moves.Add(m.WorldPosition));
+			var exceptions = new List<string>();
+			Application.logMessageReceived += (m, s, t) => { if (t == LogType.Exception) exceptions.Add(m); };
+
+			game.Get<ShowDistrictAreaSignal>().Dispatch(DistrictType.Piggy);
+			game.Get<ShowDistrictAreaSignal>().Dispatch(DistrictType.Police);
+			game.RunFrames(10);
+
+			Assert.Equal(new[] { new Vector3(1, 0, 0), new Vector3(2, 0, 0) }, moves);
+			Assert.Empty(exceptions);
 		}
 
 		// Job 36: the town upgrade quest levels the town hall up and opens the level-up popup.
@@ -318,6 +351,13 @@ namespace Game.Tests
 			Assert.True(last.LayoutGameCompleted);
 			Assert.Equal(100, last.Progression.CurrentPoints);
 			Assert.Equal(keys + 1000, Saved().PlayerData.Resources.Keys);
+		}
+
+		static CameraDefinition Anchor(float x)
+		{
+			var point = new GameObject().transform;
+			point.position = new Vector3(x, 0, 0);
+			return new CameraDefinition { CameraPoint = point };
 		}
 
 		static void Upgrade(GameHarness game, BaseQuestData quest)

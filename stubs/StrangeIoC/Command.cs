@@ -159,7 +159,7 @@ namespace strange.extensions.command.impl
 			Command command = null;
 			Stack<Command> pool;
 			if (binding.IsPooled && _pools.TryGetValue(type, out pool) && pool.Count > 0) command = pool.Pop();
-			if (command == null) command = (Command)injector.Construct(type);
+			if (command == null) command = (Command)injector.Construct(type, values);
 			command.Reset();
 			command.Binder = this;
 			command.injectionBinder = _injectionBinder;

@@ -227,18 +227,22 @@ namespace strange.extensions.injector.impl
 			foreach (var m in info.Members)
 			{
 				object v;
-				if (overrides == null || m.name != null || !overrides.TryGetValue(m.type, out v))
-				{
-					try { v = _binder.GetInstance(m.type, m.name); }
-					catch (InjectionException e)
-					{ throw new InjectionException("StrangeIoC: cannot inject " + target.GetType().FullName + "." + m.member.Name + ": " + e.Message, e); }
-				}
+				try { v = Resolve(m.type, m.name, overrides); }
+				catch (InjectionException e)
+				{ throw new InjectionException("StrangeIoC: cannot inject " + target.GetType().FullName + "." + m.member.Name + ": " + e.Message, e); }
 				var p = m.member as PropertyInfo;
 				if (p != null) p.SetValue(target, v);
 				else ((FieldInfo)m.member).SetValue(target, v);
 			}
 			foreach (var pc in info.PostConstructs) Invoke(pc, target);
 			return target;
+		}
+
+		// An unnamed value from the overrides (a dispatched signal's values, by type), else the bindings.
+		private object Resolve(Type type, object name, IDictionary<Type, object> overrides)
+		{
+			object v;
+			return overrides != null && name == null && overrides.TryGetValue(type, out v) ? v : _binder.GetInstance(type, name);
 		}
 
 		internal static bool WasInjected(object target)
@@ -258,8 +262,8 @@ namespace strange.extensions.injector.impl
 			return Inject(Construct(type), overrides);
 		}
 
-		// A [Construct] constructor, else the parameterless one, else the one with the fewest parameters; parameters come from the bindings.
-		internal object Construct(Type type)
+		// A [Construct] constructor, else the parameterless one, else the one with the fewest parameters; parameters come from the overrides, else the bindings.
+		internal object Construct(Type type, IDictionary<Type, object> overrides = null)
 		{
 			if (type.IsAbstract || type.IsInterface)
 				throw new InjectionException("StrangeIoC: " + type.FullName + " is bound to no concrete type.");
@@ -268,7 +272,7 @@ namespace strange.extensions.injector.impl
 				?? ctors.Where(c => c.IsPublic).OrderBy(c => c.GetParameters().Length).FirstOrDefault()
 				?? ctors.OrderBy(c => c.GetParameters().Length).FirstOrDefault();
 			if (ctor == null) throw new InjectionException("StrangeIoC: " + type.FullName + " has no constructor.");
-			var args = ctor.GetParameters().Select(p => _binder.GetInstance(p.ParameterType)).ToArray();
+			var args = ctor.GetParameters().Select(p => Resolve(p.ParameterType, null, overrides)).ToArray();
 			try { return ctor.Invoke(args); }
 			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw(); throw; }
 		}
