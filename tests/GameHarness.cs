@@ -9,6 +9,7 @@ using BoardKings.Game.StartupSequence.Signals;
 using BoardKings.Preloader.UI;
 using StaticFiles;
 using strange.extensions.context.impl;
+using strange.extensions.signal.impl;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -31,11 +32,14 @@ namespace Game.Tests
 		public string PersistentDataPath { get; private set; }
 
 		/// <summary>
-		/// Boots until the startup sequence completes; a path that held a game before gives its saved player. Setup runs
-		/// on the fresh engine before the start (e.g. resources that override the shipped configuration).
+		/// Boots until the startup sequence completes (or the signal until is dispatched); a path that held a game before
+		/// gives its saved player. Setup runs on the fresh engine before the start (e.g. resources that override the
+		/// shipped configuration).
 		/// </summary>
-		public static GameHarness Boot(BKSessionType session = BKSessionType.Device, string persistentDataPath = null, Action setup = null)
+		public static GameHarness Boot(BKSessionType session = BKSessionType.Device, string persistentDataPath = null, Action setup = null,
+			Type until = null)
 		{
+			until ??= typeof(StartupSequenceCompleteSignal);
 			EngineHost.Reset();
 			setup?.Invoke();
 			// The mock server keeps its players in memory as well as in PlayerPrefs: a boot starts a new server process.
@@ -63,10 +67,10 @@ namespace Game.Tests
 				var view = UnityEngine.Object.FindObjectOfType<PreloaderUIView>();
 				answered = answered || view != null && Start.Program.AnswerSessionQuestion(view, session);
 				if (harness.Context == null && (harness.Context = Start.Program.GameContext()) != null)
-					harness.Get<StartupSequenceCompleteSignal>().AddOnce(() => started = true);
+					((Signal)harness.Context.injectionBinder.GetInstance(until)).AddOnce(() => started = true);
 				return started;
 			}, 100000);
-			Assert.True(started, "the startup sequence did not complete");
+			Assert.True(started, $"{until.Name} was not dispatched");
 			return harness;
 		}
 

@@ -2,21 +2,27 @@ using System;
 using System.Collections.Generic;
 using BoardKings.Appsflyer;
 using BoardKings.Appsflyer.Signals;
+using BoardKings.Board;
 using BoardKings.Economy;
 using BoardKings.External.Facebook.Signals;
 using BoardKings.Game;
 using BoardKings.Game.Communication;
+using BoardKings.Game.DisplayManager;
 using BoardKings.Game.Signals;
 using BoardKings.Game.StartupSequence.Context;
 using BoardKings.Game.StartupSequence.Signals;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
+using BoardKings.GUI.TutorialPanel;
 using BoardKings.Player;
 using BoardKings.Preloader.UI;
 using BoardKings.RemoteEventService.OpLogs;
+using BoardKings.Tutorial.Server;
+using BoardKings.Tutorial.Signals;
 using UnityEngine;
 using MideRel.PushNotifications.Concrete;
 using MideRel.PushNotifications.Interfaces;
+using MideRel.ServerComms.Interfaces;
 using strange.extensions.context.impl;
 using Xunit;
 
@@ -26,6 +32,20 @@ namespace Game.Tests
 	{
 		// The next session type of a logout is kept statically across scene loads: a later boot must not inherit it.
 		public void Dispose() => BKLogoutContext.SetNextSessionType(null);
+
+		// Job 5: with the tutorial on, the tutorial's mock server answers a new player's login (its 16-tile board) and
+		// StartTutorialSignal's sequence runs to its first step, StartTutorialCommand, which borrows the tutorial panel's view.
+		[Fact]
+		public void TheTutorialsLoginIsAnsweredAndItsFirstStepBorrowsTheTutorialPanel()
+		{
+			var game = GameHarness.Boot(setup: () => EngineHost.AddResource("Configuration/TutorialConfiguration",
+				new TextAsset("{ \"SkipTutorial\": false }")), until: typeof(StartTutorialSignal));
+
+			Assert.IsType<TutorialGameServerCommunicator>(game.Get<IServerCommunicator>());
+			Assert.Equal(16, game.Get<IBoardModel>().PathTileCount);
+			// A borrowed view is not lent again (an unregistered one that nobody borrowed throws).
+			Assert.Null(game.Get<IDisplayManager>().BorrowDisplayer<ITutorialDisplayer>(new SystemTests.Borrower()));
+		}
 
 		// Job 6: an instant re-login runs login and post-login again and applies the server's player over the local state.
 		[Fact]

@@ -372,7 +372,7 @@ namespace Game.Tests
 		static string PlayingMusic() => UnityEngine.Object.FindObjectsOfType<AudioSource>()
 			.Where(s => s.name.Contains("Music") && s.clip != null).Select(s => s.clip.name).SingleOrDefault();
 
-		sealed class Borrower : IDisplayBorrower { }
+		internal sealed class Borrower : IDisplayBorrower { }
 
 		sealed class BackPanelTestKey : MonoBehaviour { }
 	}

@@ -177,7 +177,9 @@ namespace BoardKings.Board.Data
 		public static BoardData GenerateBoardData(string boardId, bool hasMinigame = false)
 		{
 		    var squareBoard = GetSquareBoardExpansion(boardId);
-		    if (BoardIds.Contains(boardId) == false && squareBoard == null)
+		    // The tutorial's layout is the Batel board.
+		    var expansionId = boardId == TUTORIAL_LAYOUT_ID ? "Batel" : boardId;
+		    if (BoardIds.Contains(expansionId) == false && squareBoard == null)
 		    {
                 return null;
             }
@@ -205,7 +207,7 @@ namespace BoardKings.Board.Data
             foreach (var expansion in BoardExpansions)
             {
                 ApplyExpansion(boardData, expansion, hasMinigame: hasMinigame);
-                if (boardId == expansion.BoardId)
+                if (expansionId == expansion.BoardId)
                 {
                     return boardData;
                 }
