@@ -379,7 +379,7 @@ namespace Game.Tests
 		}
 
 		// Closes a popup as its view does.
-		static void Close(ShowPopupData popup) => ((RSG.Promise)((ClosePopupContext)popup.Context).ClosedPromise).Resolve();
+		internal static void Close(ShowPopupData popup) => ((RSG.Promise)((ClosePopupContext)popup.Context).ClosedPromise).Resolve();
 
 		static MockServerPlayerData Saved() => MockServerPlayerData.GetPlayerData("default tester");
 	}

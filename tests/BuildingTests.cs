@@ -18,6 +18,7 @@ using BoardKings.Layouts;
 using BoardKings.Landmarks;
 using BoardKings.Game.Communication;
 using BoardKings.Game.ServerMock.Server;
+using BoardKings.Game.StartupSequence.Context;
 using BoardKings.LevelUp.Communication;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
@@ -189,7 +190,8 @@ namespace Game.Tests
 			Assert.Empty(exceptions);
 		}
 
-		// Job 36: the town upgrade quest levels the town hall up and opens the level-up popup.
+		// Job 36: the town upgrade quest levels the town hall up, opens the level-up popup and, once it closes, offers the
+		// server's perks; a login before one is picked carries the same perks, and the server applies the one picked.
 		[Fact]
 		public void TheTownUpgradeQuestStartsTheLevelUp()
 		{
@@ -199,15 +201,23 @@ namespace Game.Tests
 			var townHall = game.Get<IBoardModel>().GetBuildingById(quest.BuildingIndexToUpgrade);
 			int level = townHall.Level;
 			bool preLevelUp = false;
+			UpgradePerkPopupData perks = null;
 			var popups = new List<PopupType>();
 			game.Get<PreLevelUpSignal>().AddListener(() => preLevelUp = true);
-			game.Get<ShowPopupSignal>().AddListener(p => popups.Add(p.PopupType));
+			game.Get<LevelUpSignal>().AddListener(c => perks = c.PerksData);
+			game.Get<ShowPopupSignal>().AddListener(p => { popups.Add(p.PopupType); if (p.PopupType == PopupType.LevelUp) BoardTests.Close(p); });
 
 			Upgrade(game, quest);
 
-			Assert.True(game.RunUntil(() => preLevelUp));
+			Assert.True(game.RunUntil(() => preLevelUp && perks != null));
 			Assert.Equal(level + 1, townHall.Level);
 			Assert.Contains(PopupType.LevelUp, popups);
+			Assert.Equal(2, perks.Perks.Count);
+			var next = GameHarness.Boot(persistentDataPath: game.PersistentDataPath);
+			Assert.Equal(Perks(perks), Perks(next.Get<LoginContext>().LoginResponse.UpgradePerkPopupData));
+			var rolls = perks.Perks.Single(p => p.PerkType == UpgradePerkType.IncreaseRollsCapacity);
+			Assert.Equal(55, Run(next, next.Get<IGameServerMediatorService>().SelectUpgradePerk(rolls.BuyToken)).MaxEnergy);
+			Assert.Null(Saved().CurrentAvailablePerks);
 		}
 
 		// Jobs 36/37 (server part; the perk command needs building positions from layout data the headless board lacks):
@@ -392,6 +402,8 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => resolved.HasValue));
 			return resolved.Value;
 		}
+
+		static string Perks(UpgradePerkPopupData perks) => string.Join(",", perks.Perks.Select(p => $"{p.BuyToken}:{p.PerkType}:{p.Amount}"));
 
 		static MockServerPlayerData Saved() => MockServerPlayerData.GetPlayerData("default tester");
 

@@ -20,6 +20,7 @@ namespace BoardKings.Game.ServerMock.Server
 	{
 		private const int NEXT_BUNNY_SCORE_AFTER_UPGRADE = 300;
 		private const float PREMIUM_EXCHANGE_RATIO = 100f;
+		private const int LEVEL_UP_PERKS = 2;
 
 		/// <summary>
 		/// Converts the first CityUpgrade quest to a NewLayout quest, or adds a NewLayout quest if
@@ -172,6 +173,13 @@ namespace BoardKings.Game.ServerMock.Server
 				MockQuestGenerator.CreateMockQuestForMockPlayer(playerData);
 			}
 
+			// A town hall level-up offers perks, kept until one is selected.
+			if (quest.QuestType == QuestType.CityUpgrade)
+			{
+				playerData.CurrentAvailablePerks = MockPerkPopupDataGenerator.GeneratePerksData(LEVEL_UP_PERKS, configurationManager
+					.GetConfiguration<MockConfiguration>().AvailablePerks.Where(p => p.IsAvailable).Select(p => p.PerkType).ToList());
+			}
+
 			List<byte> themeSelection = useUnlockThemes ? GetLockedThemes(playerData, loginSettings) : null;
 			playerData.SavePlayerData();
 
@@ -188,7 +196,8 @@ namespace BoardKings.Game.ServerMock.Server
 				MaxEnergy = playerData.PlayerData.MaxEnergy,
 				ThemeSelectionList = themeSelection,
 				CurrentSkinId = themeSelection == null ? null : GetCurrentSkinId(themeSelection),
-				NextBunnyScore = playerData.PlayerData.Score + NEXT_BUNNY_SCORE_AFTER_UPGRADE
+				NextBunnyScore = playerData.PlayerData.Score + NEXT_BUNNY_SCORE_AFTER_UPGRADE,
+				UpgradePerkPopupData = playerData.CurrentAvailablePerks
 			};
 		}
 
