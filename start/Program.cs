@@ -14,6 +14,7 @@ using BoardKings.Game;
 using BoardKings.Game.Configuration;
 using BoardKings.GameCamera;
 using BoardKings.GUI.Overlay;
+using BoardKings.GUI.Popup;
 using BoardKings.GUI.UICanvas;
 using BoardKings.Game.Signals;
 using BoardKings.Game.StartupSequence.Commands;
@@ -120,7 +121,7 @@ namespace Start
 			EngineHost.RegisterScene(MAIN_SCENE, () => BuildScene("Game", typeof(BKGameRoot),
 				typeof(RootCamera), typeof(MainUICanvas), typeof(OverlayManager), typeof(PathTileStackManager),
 				typeof(CanvasScreenManager), typeof(DebugConsoleCanvas), typeof(BuildingPhotoBoothService),
-				typeof(AvatarInfoPanelManager), typeof(ApplicationLifecycleNotifier)));
+				typeof(AvatarInfoPanelManager), typeof(ApplicationLifecycleNotifier), typeof(PopupManagerView)));
 		}
 
 		/// <summary>
@@ -136,40 +137,10 @@ namespace Start
 			{
 				var child = new GameObject(type.Name);
 				child.transform.SetParent(root.transform);
-				AddPlaceholders(child.AddComponent(type));
+				EngineHost.AddPlaceholders(child.AddComponent(type));
 			}
 			root.AddComponent(contextView);
 			root.SetActive(true);
-		}
-
-		static void AddPlaceholders(Component component)
-		{
-			for (var type = component.GetType(); type != null && type.Assembly != typeof(Component).Assembly; type = type.BaseType)
-			{
-				foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null || field.GetValue(component) is UnityEngine.Object existing && existing != null)
-						continue;
-					var fieldType = field.FieldType;
-					if (field.GetValue(component) == null && field.GetCustomAttribute<NonSerializedAttribute>() == null)
-					{
-						// The engine gives a serialized array, list or string no scene value as empty, never null.
-						if (fieldType.IsArray)
-							field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
-						else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>) || fieldType == typeof(string))
-							field.SetValue(component, fieldType == typeof(string) ? "" : Activator.CreateInstance(fieldType));
-					}
-					var isComponent = typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract;
-					if (fieldType.Assembly != typeof(Component).Assembly || fieldType != typeof(GameObject) && !isComponent)
-						continue;
-					var placeholder = new GameObject(field.Name);
-					placeholder.transform.SetParent(component.transform);
-					if (fieldType == typeof(GameObject))
-						field.SetValue(component, placeholder);
-					else
-						field.SetValue(component, fieldType == typeof(Transform) ? placeholder.transform : placeholder.AddComponent(fieldType));
-				}
-			}
 		}
 	}
 }

@@ -97,6 +97,7 @@ namespace Game.Tests
 
 			Assert.Equal(new[] { ThrowDiceStatusType.NotEnoughRolls }, statuses);
 			Assert.Equal(PopupType.OneClickBuyRolls, Assert.Single(popups).PopupType);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<BoardKings.GUI.Popup.OneClickBuy.PopupOneClickBuyRollsMediator>());
 			Assert.Equal(0, Saved().PlayerData.CurrentTile);
 			Close(popups[0]);
 			Assert.Single(popups);

@@ -85,7 +85,36 @@ namespace Game.Tests
 			Assert.True(next.Get<IMusicManager>().Channel.IsMuted);
 		}
 
-		// Job 67: back runs the newest registered action once; with none left, the exit popup shows only once loading completed.
+		// Job 66: the popup manager opens the first popup asked for, queues the next and ignores one already queued; each close shows the next.
+		[Fact]
+		public void PopupsOpenOneAtATimeInTheOrderAsked()
+		{
+			var game = GameHarness.Boot();
+			var manager = game.Get<IDisplayManager>().BorrowDisplayer<IPopupManagerDisplayer>(new Borrower());
+			var queue = UnityEngine.Object.FindObjectOfType<PopupManagerView>();
+			var emptied = 0;
+			queue.PopupQueueEmptiedSignal.AddListener(() => emptied++);
+			var show = game.Get<ShowPopupSignal>();
+
+			show.Dispatch(new ShowPopupData(PopupType.Exit));
+			show.Dispatch(new ShowPopupData(PopupType.Credits));
+			show.Dispatch(new ShowPopupData(PopupType.Exit));
+			game.RunFrames(1);
+
+			Assert.IsType<PopupManagerMediator>(manager);
+			Assert.Equal(2, queue.QueueCount);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupExitMediator>());
+			Assert.Null(UnityEngine.Object.FindObjectOfType<PopupCreditsView>());
+			UnityEngine.Object.FindObjectOfType<PopupExitView>().Close();
+			game.RunFrames(1);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupCreditsMediator>());
+			UnityEngine.Object.FindObjectOfType<PopupCreditsView>().Close();
+			Assert.Equal(0, queue.QueueCount);
+			Assert.Equal(1, emptied);
+		}
+
+		// Job 67: back runs the newest registered action once; with none left, the exit popup shows once loading completed (the
+		// popup manager makes the back manager at boot, so it heard the boot complete the loading).
 		[Fact]
 		public void BackRunsTheNewestActionThenAsksToQuitOnceLoaded()
 		{
@@ -101,7 +130,6 @@ namespace Game.Tests
 			back.RegisterBack(closed, () => calls += "closed");
 			var signal = game.Get<ApplicationBackSignal>();
 
-			signal.Dispatch();
 			signal.Dispatch();
 			signal.Dispatch();
 			Assert.Equal("popuppanel", calls);

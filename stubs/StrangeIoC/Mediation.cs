@@ -52,14 +52,14 @@ namespace strange.extensions.mediation.impl
 		private void Register(bool enabledAlready)
 		{
 			if (RegisteredContext != null || Removed) return;
-			var context = FindContext();
+			var context = FindContext(enabledAlready);
 			if (context == null) return;
 			RegisteredContext = context;
 			context.AddView(this, enabledAlready && isActiveAndEnabled);
 		}
 
-		// The context of the nearest ContextView up the parents (also while that context is still being made), else the first context.
-		private Context FindContext()
+		// The context of the nearest ContextView up the parents (also while that context is still being made), else (from Start) the first context.
+		private Context FindContext(bool orFirst)
 		{
 			for (var t = transform; t != null; t = t.parent)
 			{
@@ -69,7 +69,7 @@ namespace strange.extensions.mediation.impl
 				var making = Context.Live.Find(c => ReferenceEquals(c.GetContextView(), t.gameObject));
 				if (making != null) return making;
 			}
-			return Context.firstContext as Context;
+			return orFirst ? Context.firstContext as Context : null;
 		}
 	}
 

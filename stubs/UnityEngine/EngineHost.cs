@@ -110,6 +110,37 @@ namespace UnityEngine
 			Resources.Folder.Added[path] = asset;
 		}
 
+		// A component as a scene or prefab file holds it when its layout is not at hand: each of the engine's own objects that it
+		// refers to is a blank placeholder child, and a serialized array, list or string with no value is empty, never null.
+		public static void AddPlaceholders(Component component)
+		{
+			for (var type = component.GetType(); type != null && type.Assembly != typeof(Component).Assembly; type = type.BaseType)
+			{
+				foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null || field.GetValue(component) is Object existing && existing != null)
+						continue;
+					var fieldType = field.FieldType;
+					if (field.GetValue(component) == null && field.GetCustomAttribute<NonSerializedAttribute>() == null)
+					{
+						if (fieldType.IsArray)
+							field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
+						else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>) || fieldType == typeof(string))
+							field.SetValue(component, fieldType == typeof(string) ? "" : Activator.CreateInstance(fieldType));
+					}
+					var isComponent = typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract;
+					if (fieldType.Assembly != typeof(Component).Assembly || fieldType != typeof(GameObject) && !isComponent)
+						continue;
+					var placeholder = new GameObject(field.Name);
+					placeholder.transform.SetParent(component.transform);
+					if (fieldType == typeof(GameObject))
+						field.SetValue(component, placeholder);
+					else
+						field.SetValue(component, fieldType == typeof(Transform) ? placeholder.transform : placeholder.AddComponent(fieldType));
+				}
+			}
+		}
+
 		// The device pausing or leaving the app, as the engine tells every behaviour.
 		public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused);
 		public static void SendApplicationFocus(bool focus) => Broadcast("OnApplicationFocus", focus);

@@ -7,8 +7,9 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-	// Loads "<path>.<ext>" under a root folder: TextAsset from .txt/.json/.bytes, a ScriptableObject from .json,
-	// anything else as a blank placeholder of the asked type named after the file; a missing file gives null.
+	// Loads "<path>.<ext>" under a root folder: TextAsset from .txt/.json/.bytes, a ScriptableObject from .json, a GameObject
+	// with the components a .prefab names, anything else as a blank placeholder of the asked type named after the file; a
+	// missing file gives null.
 	internal sealed class AssetFolder
 	{
 		static readonly string[] TextExt = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml" };
@@ -83,6 +84,10 @@ namespace UnityEngine
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				var go = EngineHost.MakeAsset(new GameObject(name));
+				// A prefab file names its components' full type names, one a line; each gets blank placeholders.
+				if (ext == ".prefab")
+					foreach (var typeName in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0))
+						EngineHost.AddPlaceholders(go.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).First(t => t != null)));
 				if (type == typeof(GameObject)) return go;
 				return type.IsAbstract ? null : go.AddComponent(type);
 			}
