@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
 	// Loads "<path>.<ext>" under a root folder: TextAsset from .txt/.json/.bytes, a ScriptableObject from .json, a GameObject
-	// with the components a .prefab names, anything else as a blank placeholder of the asked type named after the file; a
+	// with the components and named children a .prefab names, anything else as a blank placeholder of the asked type named after the file; a
 	// missing file gives null.
 	internal sealed class AssetFolder
 	{
@@ -84,10 +84,7 @@ namespace UnityEngine
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				var go = EngineHost.MakeAsset(new GameObject(name));
-				// A prefab file names its components' full type names, one a line; each gets blank placeholders.
-				if (ext == ".prefab")
-					foreach (var typeName in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0))
-						EngineHost.AddPlaceholders(go.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).First(t => t != null)));
+				if (ext == ".prefab") ReadPrefab(go, File.ReadAllLines(file));
 				if (type == typeof(GameObject)) return go;
 				return type.IsAbstract ? null : go.AddComponent(type);
 			}
@@ -99,6 +96,43 @@ namespace UnityEngine
 			catch (Exception) { obj = (Object)RuntimeHelpers.GetUninitializedObject(type); }
 			obj._name = name;
 			return obj;
+		}
+
+		// A prefab file names its components' full type names, one a line; "name: types" is a child of that name with those
+		// components, which fills the view's serialized field of that name (an array field takes one element a line, in
+		// order). Each component gets blank placeholders for the rest.
+		static void ReadPrefab(GameObject go, string[] lines)
+		{
+			static Type Find(string typeName) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).First(t => t != null);
+			var components = new List<Component>();
+			var children = new List<GameObject>();
+			foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
+			{
+				var colon = line.IndexOf(':');
+				var owner = go;
+				if (colon >= 0)
+				{
+					owner = new GameObject(line.Substring(0, colon).Trim());
+					owner.transform.SetParent(go.transform);
+					children.Add(owner);
+				}
+				foreach (var typeName in line.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
+					components.Add(owner.AddComponent(Find(typeName)));
+			}
+			foreach (var view in go.GetComponents<Component>())
+				for (var t = view.GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
+					foreach (var field in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+					{
+						var named = children.Where(c => c.name == field.Name).ToArray();
+						if (named.Length == 0 || !field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) continue;
+						var elementType = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
+						var parts = named.Select(c => elementType == typeof(GameObject) ? (object)c : c.GetComponent(elementType)).ToArray();
+						if (!field.FieldType.IsArray) { field.SetValue(view, parts[0]); continue; }
+						var array = Array.CreateInstance(elementType, parts.Length);
+						Array.Copy(parts, array, parts.Length);
+						field.SetValue(view, array);
+					}
+			foreach (var component in components) EngineHost.AddPlaceholders(component);
 		}
 
 		internal Object[] LoadAll(string path, Type type)
