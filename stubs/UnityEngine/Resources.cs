@@ -100,38 +100,43 @@ namespace UnityEngine
 
 		// A prefab file names its components' full type names, one a line; "name: types" is a child of that name with those
 		// components, which fills the view's serialized field of that name (an array field takes one element a line, in
-		// order). Each component gets blank placeholders for the rest.
-		static void ReadPrefab(GameObject go, string[] lines)
+		// order); "name/inner: types" is a child of that child, which fills its components' field "inner" the same way.
+		// Each component gets blank placeholders for the rest.
+		internal static void ReadPrefab(GameObject go, string[] lines)
 		{
 			static Type Find(string typeName) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).First(t => t != null);
 			var components = new List<Component>();
-			var children = new List<GameObject>();
+			var children = new List<(GameObject parent, string path, GameObject child)>();
 			foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
 			{
 				var colon = line.IndexOf(':');
 				var owner = go;
 				if (colon >= 0)
 				{
-					owner = new GameObject(line.Substring(0, colon).Trim());
-					owner.transform.SetParent(go.transform);
-					children.Add(owner);
+					var path = line.Substring(0, colon).Trim();
+					var slash = path.LastIndexOf('/');
+					var parent = slash < 0 ? go : children.Last(c => c.path == path.Substring(0, slash)).child;
+					owner = new GameObject(path.Substring(slash + 1));
+					owner.transform.SetParent(parent.transform);
+					children.Add((parent, path, owner));
 				}
 				foreach (var typeName in line.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
 					components.Add(owner.AddComponent(Find(typeName)));
 			}
-			foreach (var view in go.GetComponents<Component>())
-				for (var t = view.GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
-					foreach (var field in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-					{
-						var named = children.Where(c => c.name == field.Name).ToArray();
-						if (named.Length == 0 || !field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) continue;
-						var elementType = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
-						var parts = named.Select(c => elementType == typeof(GameObject) ? (object)c : c.GetComponent(elementType)).ToArray();
-						if (!field.FieldType.IsArray) { field.SetValue(view, parts[0]); continue; }
-						var array = Array.CreateInstance(elementType, parts.Length);
-						Array.Copy(parts, array, parts.Length);
-						field.SetValue(view, array);
-					}
+			foreach (var holder in children.Select(c => c.child).Prepend(go))
+				foreach (var view in holder.GetComponents<Component>())
+					for (var t = view.GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
+						foreach (var field in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+						{
+							var named = children.Where(c => c.parent == holder && c.child.name == field.Name).Select(c => c.child).ToArray();
+							if (named.Length == 0 || !field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) continue;
+							var elementType = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
+							var parts = named.Select(c => elementType == typeof(GameObject) ? (object)c : c.GetComponent(elementType)).ToArray();
+							if (!field.FieldType.IsArray) { field.SetValue(view, parts[0]); continue; }
+							var array = Array.CreateInstance(elementType, parts.Length);
+							Array.Copy(parts, array, parts.Length);
+							field.SetValue(view, array);
+						}
 			foreach (var component in components) EngineHost.AddPlaceholders(component);
 		}
 
