@@ -139,10 +139,24 @@ namespace Start
 			{
 				var child = new GameObject(type.Name);
 				child.transform.SetParent(root.transform);
-				EngineHost.AddPlaceholders(child.AddComponent(type));
+				var component = child.AddComponent(type);
+				EngineHost.AddPlaceholders(component);
+				if (component is OverlayManager) AddOverlays(component);
 			}
 			root.AddComponent(contextView);
 			root.SetActive(true);
+		}
+
+		/// <summary>The overlay manager's screen blockers (transparent, opaque, invisible): each a hidden child that shows and hides at once.</summary>
+		static void AddOverlays(Component manager)
+		{
+			foreach (var name in new[] { "_transparent", "_opaque", "_invisible" })
+			{
+				var overlay = new GameObject(name);
+				overlay.SetActive(false);
+				overlay.transform.SetParent(manager.transform);
+				typeof(OverlayManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, overlay.AddComponent<ImmediateOverlay>());
+			}
 		}
 	}
 }
