@@ -2,12 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BK.FriendConnector;
+using BoardKings.Building;
 using BoardKings.Challenge;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Game.Signals;
 using BoardKings.GUI.Leaderboard;
+using BoardKings.GUI.Popup;
+using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.Leaderboard.Communication;
 using BoardKings.GUI.Leaderboard.Communication.Signals;
 using BoardKings.GUI.News.Signals;
@@ -258,6 +261,40 @@ namespace Game.Tests
 
 			game.Get<LoadNewsSignal>().Dispatch(new List<BaseNewsItem> { News(100), News(200), News(300) }, false);
 			Assert.Equal(1, news.NewNewsCount);
+		}
+
+		// Job 62: five stars open the store page and then the thanks popup, which answers the caller on ok; two stars open the
+		// sorry popup instead.
+		[Fact]
+		public void RatingOpensTheStoreOrSaysSorry()
+		{
+			var game = GameHarness.Boot();
+			var logs = new List<string>();
+			UnityEngine.Application.logMessageReceived += (m, _, _) => logs.Add(m);
+			var high = new RateUsData { CallbackPromise = new Promise() };
+			var answered = 0;
+			high.CallbackPromise.Then(() => answered++);
+			game.Get<ShowPopupSignal>().Dispatch(new ShowPopupData(PopupType.RateUsStars, high, PopupPriorityType.Critical));
+			game.RunFrames(1);
+
+			UnityEngine.Object.FindObjectOfType<PopupRateUsStarsView>().GetElement("star5Button").OnPointerClick(null);
+			game.RunFrames(1);
+
+			Assert.Contains(logs, l => l.StartsWith("OpenURL: https://play.google.com/store/apps/details?id="));
+			Assert.Equal(5, high.SelectedAmountOfStart);
+			Assert.Equal(0, answered);
+			UnityEngine.Object.FindObjectOfType<PopupRateUsThanksView>().GetElement("okButton").OnPointerClick(null);
+			Assert.Equal(1, answered);
+
+			logs.Clear();
+			game.Get<ShowPopupSignal>().Dispatch(new ShowPopupData(PopupType.RateUsStars, new RateUsData(), PopupPriorityType.Critical));
+			game.RunFrames(1);
+			UnityEngine.Object.FindObjectOfType<PopupRateUsStarsView>().GetElement("star2Button").OnPointerClick(null);
+			game.RunFrames(1);
+
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupRateUsSorryMediator>());
+			Assert.Null(UnityEngine.Object.FindObjectOfType<PopupRateUsThanksView>());
+			Assert.DoesNotContain(logs, l => l.StartsWith("OpenURL"));
 		}
 
 		// Job 63: with a tournament running, its service reads the prizes and leaderboard and collects the prize once.

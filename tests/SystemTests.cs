@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using BestHTTP.SocketIO;
+using BK.FriendConnector;
 using BoardKings.Admin;
 using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
@@ -10,6 +12,7 @@ using BoardKings.Audio.Music;
 using BoardKings.Automation;
 using BoardKings.Back;
 using BoardKings.Board;
+using BoardKings.Building;
 using BoardKings.Dice.Communication;
 using BoardKings.Dice.Signals;
 using BoardKings.Economy;
@@ -30,19 +33,28 @@ using BoardKings.GUI.AdminPanel;
 using BoardKings.GUI.AdminPanel.Communication.ServerObjects;
 using BoardKings.GUI.AdminPanel.Signals;
 using BoardKings.GUI.Popup;
+using BoardKings.GUI.Popup.PartyMode;
 using BoardKings.GUI.Popup.Signals;
+using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.Inventory;
+using BoardKings.Landmarks;
+using BoardKings.LoginSettings;
 using BoardKings.Music;
 using BoardKings.Music.Signals;
+using BoardKings.Navigation;
 using BoardKings.Player.Signals;
+using BoardKings.Promotion;
+using BoardKings.Shop;
 using BoardKings.Themes;
 using BoardKings.Themes.Signals;
 using BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals;
+using BoardKings.VideoReward;
 using JaldeLia.TestingAutomation.Queries;
 using LitJson;
 using MideRel.Facebook.DataTypes.SdkCallResults;
 using MideRel.SaveManger;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -112,6 +124,127 @@ namespace Game.Tests
 			UnityEngine.Object.FindObjectOfType<PopupCreditsView>().Close();
 			Assert.Equal(0, queue.QueueCount);
 			Assert.Equal(1, emptied);
+		}
+
+		// Job 66: each popup the code shows opens from its prefab with the context its caller gives (out of rolls, as the roll
+		// popups are), with its mediator and no exception; each close shows the next, and the queue empties.
+		[Fact]
+		public void EveryPopupOpensWithItsCallersContextInTurn()
+		{
+			var game = GameHarness.Boot();
+			game.Get<IResourcesModel>().SetEnergy(0);
+			var friends = game.Get<IFriendsManagementService>();
+			Assert.True(game.RunUntil(() => friends.IsInitialized));
+			var problems = new System.Collections.Generic.List<string>();
+			Application.logMessageReceived += (m, _, t) => { if (t == LogType.Exception || m.Contains("popup template")) problems.Add(m); };
+			var image = new Uri(System.IO.Path.Combine(game.PersistentDataPath, "promotion.png")).AbsoluteUri;
+			System.IO.File.WriteAllBytes(new Uri(image).LocalPath, new byte[] { 1 });
+			var promotions = game.Get<IPromotionManager>();
+			promotions.InitializeStandalonePopup(new PromotionPopupData { PromoPopupID = "promotion", BackgroundUrl = image, CenterCoordinates = new Coordinates(),
+				Buttons = new[] { new PromotionButton { ButtonImageURL = image, PopupAction = NavigationActionType.Redirect, ButtonCoordinates = new Coordinates() } } });
+			promotions.ShowPromotion("promotion", PromotionTriggerByType.Intro);
+			Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<PopupPromotionView>() != null, 2000));
+			var popups = new (PopupType Type, object Context)[]
+			{
+				(PopupType.FacebookConnect, new ClosePopupContext()), (PopupType.CantConnectFacebook, null),
+				(PopupType.FacebookConnectSuccess, new BKResource { Cash = 1000, PremiumCurrency = 5, Energy = 20 }),
+				(PopupType.BreakingChanges, null), (PopupType.OutOfRolls, new OutOfRollsPopupContext(game.Get<IShopModel>().OneClickBuyRollsOffer)),
+				(PopupType.OutOfCoinsStore, null), (PopupType.OutOfCoins, PurchaseTriggerType.Board), (PopupType.NoConnection, null),
+				(PopupType.ConnectionTimeOut, null), (PopupType.OutOfGems, PurchaseTriggerType.LandmarkBar), (PopupType.SomethingWrong, 7),
+				(PopupType.GatchaComingSoon, new ClosePopupContext()), (PopupType.Welcome, null), (PopupType.Credits, null),
+				(PopupType.InviteABuddy, new ClosePopupContext()), (PopupType.PermissionNeeded, null), (PopupType.EnterName, new ClosePopupContext()),
+				(PopupType.VideoCapReached, null), (PopupType.TwitterShare, null), (PopupType.RateUsSorry, new RateUsData()),
+				(PopupType.RateUsStars, new RateUsData()), (PopupType.RateUsThanks, new RateUsData()), (PopupType.SearchInGameFriends, null),
+				(PopupType.FriendshipInvitation, friends.Invites[0].Player), (PopupType.PlaceLandmark, new ConfirmPopupContext()),
+				(PopupType.RevertLandmark, new ConfirmPurchasePopupContext()), (PopupType.BuyOverCap, new ConfirmPurchasePopupContext()),
+				(PopupType.CantPlaceLandmark, CantPlaceLandmarkReasonType.LandmarkCapacityReached), (PopupType.Exit, null),
+				(PopupType.DeleteFriend, friends.Friends[0]), (PopupType.Confirm, new ConfirmPurchasePopupContext { ConfirmPopupGemPrice = 10 }),
+				(PopupType.LandmarksComingSoon, new ClosePopupContext()), (PopupType.LandmarksCapUpdate, new ClosePopupContext()),
+				(PopupType.LandmarksUnlocked, new ClosePopupContext()), (PopupType.LandmarksHelp, null), (PopupType.LevelUp, new ClosePopupContext()),
+				(PopupType.OneClickBuyRolls, new OutOfRollsPopupContext(game.Get<IShopModel>().OneClickBuyRollsOffer)), (PopupType.ChargeHelp, null),
+				(PopupType.AfterPurchaseParty, new PartyPopupContext(45)), (PopupType.FullWallet, PurchaseTriggerType.QuestMenu),
+				(PopupType.OutOfResources, PurchaseTriggerType.Board), (PopupType.OutOfResourcesSale, PurchaseTriggerType.Board),
+				(PopupType.PlayerDispute, 42), (PopupType.PlayerServerTimeout, -1),
+			};
+			foreach (var popup in popups)
+				game.Get<ShowPopupSignal>().Dispatch(new ShowPopupData(popup.Type, popup.Context, PopupPriorityType.Critical));
+			var queue = UnityEngine.Object.FindObjectOfType<PopupManagerView>();
+			var opened = new System.Collections.Generic.List<string>();
+
+			while (queue.QueueCount > 0 && opened.Count <= popups.Length)
+			{
+				game.RunFrames(1);
+				var shown = UnityEngine.Object.FindObjectsOfType<PopupView>().Single();
+				Assert.True(shown.GetComponent<strange.extensions.mediation.impl.Mediator>() != null, shown.name);
+				opened.Add(shown.name);
+				shown.Close();
+			}
+
+			Assert.Equal(popups.Select(p => $"Popup_{p.Type}(Clone)").Prepend("Popup_Promotion(Clone)"), opened);
+			Assert.Empty(problems);
+		}
+
+		// Job 66: named elements reach their handlers: out of gems opens the shop and closes, the video cap's play button
+		// closes it and starts a video, a disputed response's popup shows its error code and retries by reconnecting.
+		[Fact]
+		public void PopupElementsReachTheirHandlersByName()
+		{
+			var game = GameHarness.Boot();
+			var shop = new System.Collections.Generic.List<PurchaseTriggerType>();
+			game.Get<OpenShopSignal>().AddListener(p => shop.Add(p.PurchaseTriggerType));
+			var videos = new System.Collections.Generic.List<RewardVideoSequenceTriggerType>();
+			game.Get<StartRewardVideoCardSequenceSignal>().AddListener(videos.Add);
+			var reconnects = 0;
+			game.Get<ReconnectSignal>().AddListener(() => reconnects++);
+			var show = game.Get<ShowPopupSignal>();
+			PopupView Shown() => UnityEngine.Object.FindObjectsOfType<PopupView>().SingleOrDefault();
+
+			show.Dispatch(new ShowPopupData(PopupType.OutOfGems, PurchaseTriggerType.LandmarkBar, PopupPriorityType.Critical));
+			game.RunFrames(1);
+			Shown().GetElement("goToStoreButton").OnPointerClick(null);
+			Assert.Equal(new[] { PurchaseTriggerType.LandmarkBar }, shop);
+			Assert.Null(Shown());
+
+			show.Dispatch(new ShowPopupData(PopupType.VideoCapReached, null, PopupPriorityType.Critical));
+			game.RunFrames(1);
+			Shown().GetElement("PlayVideoButton").OnPointerClick(null);
+			Assert.Equal(new[] { RewardVideoSequenceTriggerType.OutOfVideo }, videos);
+			Assert.Null(Shown());
+
+			show.Dispatch(new ShowPopupData(PopupType.PlayerDispute, 42, PopupPriorityType.Critical));
+			game.RunFrames(1);
+			Assert.IsType<PopupSomethingWrongView>(Shown());
+			Assert.Equal("Error code: 42", Shown().GetElement("errorCodeText").GetText());
+			Shown().GetElement("retryButton").OnPointerClick(null);
+			Assert.Equal(1, reconnects);
+		}
+
+		// Job 66: a help popup pages through its pages; a popup asked for meanwhile opens once it closes.
+		[Fact]
+		public void HelpPopupPagesThenTheNextPopupOpens()
+		{
+			var game = GameHarness.Boot();
+			game.Get<ShowPopupSignal>().Dispatch(new ShowPopupData(PopupType.LandmarksHelp, null, PopupPriorityType.Regular));
+			game.Get<ShowPopupSignal>().Dispatch(new ShowPopupData(PopupType.Exit, null, PopupPriorityType.Critical));
+			game.RunFrames(1);
+			var help = UnityEngine.Object.FindObjectOfType<PopupLandmarksHelpView>();
+			var pages = (Animator[])typeof(BasePopupHelpView).GetField("_pages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(help);
+			Button Child(string name) => help.GetComponentsInChildren<Button>(true).Single(b => b.name == name);
+			Assert.Equal(4, pages.Length);
+			Assert.Equal(new[] { true, false, false, false }, pages.Select(p => p.gameObject.activeSelf));
+			Assert.False(Child("_prevButton").interactable);
+
+			help.MoveToNextPage();
+			help.MoveToNextPage();
+			help.MoveToNextPage();
+
+			Assert.True(pages[3].gameObject.activeSelf);
+			Assert.False(Child("_nextButton").interactable);
+			Assert.True(Child("_prevButton").interactable);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<PopupExitView>());
+			help.Close();
+			game.RunFrames(1);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupExitMediator>());
 		}
 
 		// Job 67: back runs the newest registered action once; with none left, the exit popup shows once loading completed (the

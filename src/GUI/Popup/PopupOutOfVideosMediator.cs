@@ -61,10 +61,8 @@ namespace BoardKings.GUI.Popup
 
             popupConfig.SetOnClick(CLOSE_BUTTON_NAME, OnCloseClicked);
             popupConfig.SetOnClick(OK_BUTTON_NAME, OnCloseClicked);
-            // The play button gets two handlers: the popup closes and the reward video sequence
-            // starts.
-            popupConfig.SetOnClick(PLAY_VIDEO_BUTTON_NAME, OnCloseClicked);
-            popupConfig.SetOnClick(PLAY_VIDEO_BUTTON_NAME, () => StartRewardVideoCardSequenceSignal.Dispatch(RewardVideoSequenceTriggerType.OutOfVideo));
+            // The play button closes the popup and starts the reward video sequence.
+            popupConfig.SetOnClick(PLAY_VIDEO_BUTTON_NAME, () => { OnCloseClicked(); StartRewardVideoCardSequenceSignal.Dispatch(RewardVideoSequenceTriggerType.OutOfVideo); });
             popupConfig.ApplyToPopup(MediatedPopupOutOfVideosView);
         }
 
