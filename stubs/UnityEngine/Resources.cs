@@ -8,8 +8,8 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
 	// Loads "<path>.<ext>" under a root folder: TextAsset from .txt/.json/.bytes, a ScriptableObject from .json, a GameObject
-	// with the components and named children a .prefab names, anything else as a blank placeholder of the asked type named after the file; a
-	// missing file gives null.
+	// with the components and named children a .prefab names, anything else as a blank placeholder of the asked type named
+	// after the file; a missing file gives null.
 	internal sealed class AssetFolder
 	{
 		static readonly string[] TextExt = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml" };
@@ -102,7 +102,7 @@ namespace UnityEngine
 		// components, which fills the view's serialized field of that name (an array field takes one element a line, in
 		// order); "name/inner: types" is a child of that child, which fills its components' field "inner" the same way.
 		// Each component gets blank placeholders for the rest.
-		internal static void ReadPrefab(GameObject go, string[] lines)
+		static void ReadPrefab(GameObject go, string[] lines)
 		{
 			static Type Find(string typeName) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).First(t => t != null);
 			var components = new List<Component>();
