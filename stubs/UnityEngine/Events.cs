@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Events): events whose listeners are really called.
+// Stand-in for the Unity engine (UnityEngine.Events): events whose listeners, and the persistent calls a prefab sets, are really called.
 using System;
 using System.Collections.Generic;
 
@@ -10,6 +10,10 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         readonly List<Delegate> listeners = new List<Delegate>();
+        // A prefab's persistent calls: a copy made by Instantiate calls the copy of its target.
+        readonly List<PersistentCall> persistentCalls = new List<PersistentCall>();
+        internal void AddPersistentCall(Object target, string methodName) => persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+        protected void InvokePersistentCalls() { foreach (var c in persistentCalls.ToArray()) c.target.GetType().GetMethod(c.methodName, Type.EmptyTypes).Invoke(c.target, null); }
         protected void Add(Delegate d) { if (d != null) listeners.Add(d); }
         protected void Remove(Delegate d) { int i = listeners.LastIndexOf(d); if (i >= 0) listeners.RemoveAt(i); }
         protected Delegate[] Listeners => listeners.ToArray();
@@ -17,9 +21,16 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
+    internal class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+    }
+
+    [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void Invoke() { foreach (UnityAction d in Listeners) d(); }
+        public void Invoke() { InvokePersistentCalls(); foreach (UnityAction d in Listeners) d(); }
     }
 
     [Serializable]

@@ -100,8 +100,9 @@ namespace UnityEngine
 
 		// A prefab file names its components' full type names, one a line; "name: types" is a child of that name with those
 		// components, which fills the view's serialized field of that name (an array field takes one element a line, in
-		// order); "name/inner: types" is a child of that child, which fills its components' field "inner" the same way.
-		// Each component gets blank placeholders for the rest.
+		// order); "name/inner: types" is a child of that child, which fills its components' field "inner" the same way;
+		// "name: types > Method" also gives the child's button a persistent click call to the public method of that name on
+		// the component of the child's parent that has it. Each component gets blank placeholders for the rest.
 		static void ReadPrefab(GameObject go, string[] lines)
 		{
 			static Type Find(string typeName) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).First(t => t != null);
@@ -120,8 +121,13 @@ namespace UnityEngine
 					owner.transform.SetParent(parent.transform);
 					children.Add((parent, path, owner));
 				}
-				foreach (var typeName in line.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
+				var call = line.IndexOf('>');
+				foreach (var typeName in line.Substring(colon + 1, (call < 0 ? line.Length : call) - colon - 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
 					components.Add(owner.AddComponent(Find(typeName)));
+				if (call < 0) continue;
+				var method = line.Substring(call + 1).Trim();
+				var target = owner.transform.parent.GetComponents<Component>().First(c => c.GetType().GetMethod(method, Type.EmptyTypes) != null);
+				owner.GetComponent<UI.Button>().onClick.AddPersistentCall(target, method);
 			}
 			foreach (var holder in children.Select(c => c.child).Prepend(go))
 				foreach (var view in holder.GetComponents<Component>())
