@@ -219,6 +219,25 @@ namespace Game.Tests
 			Assert.Equal(1, reconnects);
 		}
 
+		// Job 10: the connection time-out popup's button closes it and asks the server for a full update (GetFullUpdate).
+		[Fact]
+		public void ConnectionTimeOutButtonClosesAndRequestsAFullUpdate()
+		{
+			var game = GameHarness.Boot();
+			var server = game.Get<IGameServerMediatorService>();
+			Assert.True(game.RunUntil(() => !server.HasRequestsInQueue, 600));
+			var sent = new System.Collections.Generic.List<string>();
+			game.Get<MideRel.ServerComms.Interfaces.IServerCommunicator>().OnSendRequest += e => sent.Add(e.Url);
+			game.Get<ShowPopupSignal>().Dispatch(new ShowPopupData(PopupType.ConnectionTimeOut, null, PopupPriorityType.Critical));
+			game.RunFrames(1);
+
+			UnityEngine.Object.FindObjectOfType<PopupConnectionTimeOutView>().GetComponentInChildren<Button>().OnPointerClick(null);
+
+			Assert.Null(UnityEngine.Object.FindObjectOfType<PopupConnectionTimeOutView>());
+			Assert.True(game.RunUntil(() => !server.HasRequestsInQueue, 600));
+			Assert.Contains("/GetFullUpdate/", sent.Single());
+		}
+
 		// Job 66: a help popup pages through its pages; a popup asked for meanwhile opens once it closes.
 		[Fact]
 		public void HelpPopupPagesThenTheNextPopupOpens()
@@ -248,7 +267,8 @@ namespace Game.Tests
 		}
 
 		// Job 67: back runs the newest registered action once; with none left, the exit popup shows once loading completed (the
-		// popup manager makes the back manager at boot, so it heard the boot complete the loading).
+		// popup manager makes the back manager at boot, so it heard the boot complete the loading); its continue button closes it,
+		// its quit button asks the application to quit.
 		[Fact]
 		public void BackRunsTheNewestActionThenAsksToQuitOnceLoaded()
 		{
@@ -272,6 +292,12 @@ namespace Game.Tests
 			game.Get<IBKLoadingService>().ReportProgress<CheckStartTutorialCommand>(1f);
 			signal.Dispatch();
 			Assert.Equal(new[] { PopupType.Exit }, shown);
+			Button Exit(string name) { game.RunFrames(1); return UnityEngine.Object.FindObjectOfType<PopupExitView>().GetComponentsInChildren<Button>().Single(b => b.name == name); }
+			Exit("continueButton").OnPointerClick(null);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<PopupExitView>());
+			signal.Dispatch();
+			Exit("quitButton").OnPointerClick(null);
+			Assert.True(EngineHost.QuitRequested);
 		}
 
 		// Job 68: the start plays the own board's music; a change fades to the new track, None stops it.
