@@ -17,6 +17,7 @@ using BoardKings.Gatcha;
 using BoardKings.Gatcha.Signals;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
+using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
 using BoardKings.Police;
@@ -24,6 +25,7 @@ using BoardKings.Police.Signals;
 using BoardKings.Population;
 using BoardKings.Quests;
 using BoardKings.Services;
+using BoardKings.Shop;
 using BoardKings.Steal;
 using BoardKings.Timing;
 using BoardKings.VideoReward;
@@ -76,8 +78,9 @@ namespace Game.Tests
 			Assert.Equal(200 + 3 * gained, Saved().PlayerData.Resources.Keys);
 		}
 
-		// Job 19: with fewer rolls than the multiplier costs the throw is refused and the one-click offer shows; closing it ends the
-		// flow while rolls are left, and with none the device player is asked to connect Facebook.
+		// Job 19: with fewer rolls than the multiplier costs the throw is refused and the one-click offer shows; its close button ends
+		// the flow while rolls are left; with none its buy button asks to buy the offer (unpaid) and after its close button the
+		// device player is asked to connect Facebook.
 		[Fact]
 		public void OutOfRollsRefusesTheThrowAndOffersRolls()
 		{
@@ -91,6 +94,8 @@ namespace Game.Tests
 			var multipliers = game.Get<IMultiplierService>();
 			multipliers.SetCurrentMultiplier(multipliers.MultiplierSettings.Single(s => s.Multiplier == 3).MultiplierId);
 			game.Get<IResourcesModel>().SetEnergy(2, true);
+			void Click(string button) => UnityEngine.Object.FindObjectOfType<BoardKings.GUI.Popup.OneClickBuy.PopupOneClickBuyRollsView>()
+				.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == button).OnPointerClick(null);
 
 			game.Get<RequestThrowDiceSignal>().Dispatch();
 			game.RunFrames(30);
@@ -99,14 +104,20 @@ namespace Game.Tests
 			Assert.Equal(PopupType.OneClickBuyRolls, Assert.Single(popups).PopupType);
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<BoardKings.GUI.Popup.OneClickBuy.PopupOneClickBuyRollsMediator>());
 			Assert.Equal(0, Saved().PlayerData.CurrentTile);
-			Close(popups[0]);
+			Click("closeButton");
 			Assert.Single(popups);
 			Assert.Equal(1, ended);
 
+			var bought = new List<ItemsBundle>();
+			game.Get<RequestItemPurchaseSignal>().AddListener((bundle, source) => bought.Add(bundle));
 			game.Get<IResourcesModel>().SetEnergy(0, true);
 			game.Get<RequestThrowDiceSignal>().Dispatch();
 			game.RunFrames(30);
-			Close(popups.Last());
+			Click("buyButton");
+			game.RunFrames(30);
+			Assert.Equal(((OutOfRollsPopupContext)popups.Last().Context).RollsBundle, Assert.Single(bought));
+			Click("closeButton");
+			Assert.Null(UnityEngine.Object.FindObjectOfType<BoardKings.GUI.Popup.OneClickBuy.PopupOneClickBuyRollsView>());
 			Assert.Equal(PopupType.FacebookConnect, popups.Last().PopupType);
 			Assert.Equal(0, Saved().PlayerData.CurrentTile);
 		}

@@ -6,7 +6,6 @@ using BoardKings.Board;
 using BoardKings.Dice;
 using BoardKings.Dice.Signals;
 using BoardKings.Economy;
-using BoardKings.Game.Communication;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
@@ -242,17 +241,22 @@ namespace Game.Tests
 			Assert.False(questsOpened);
 		}
 
-		// Job 52: starting a party asks the server, which answers with the party's resources and spends the
-		// player's right to a party (the party manager's view isn't in the scene, so the party service has no
-		// manager and the confirm popup's request is made directly).
+		// Job 52: the after-purchase party popup's start button closes it and asks the server, which answers with the
+		// party's resources and spends the player's right to a party (the party manager's view isn't in the scene, so
+		// the popup is shown as it shows it).
 		[Fact]
 		public void StartingAPartyUsesUpTheRightToIt()
 		{
 			var game = GameHarness.Boot();
 			Mock().PlayerData.StateFlags |= PlayerStateFlags.AbleToStartParty;
 			ServerResponseStartParty party = null;
+			var context = new BoardKings.GUI.Popup.PartyMode.PartyPopupContext(30);
+			context.ClosedPromise.Then(r => party = r);
+			game.Get<ShowPopupSignal>().Dispatch(new ShowPopupData(PopupType.AfterPurchaseParty, context, PopupPriorityType.Regular));
+			game.RunFrames(1);
 
-			game.Get<IGameServerMediatorService>().StartParty().Then(r => party = r);
+			UnityEngine.Object.FindObjectOfType<PopupView>().GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == "startButton").OnPointerClick(null);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<PopupView>());
 			game.RunUntil(() => party != null, 600);
 
 			Assert.NotNull(party);
