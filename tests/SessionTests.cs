@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using BoardKings.Appsflyer;
 using BoardKings.Appsflyer.Signals;
 using BoardKings.Board;
@@ -11,14 +13,18 @@ using BoardKings.Game.DisplayManager;
 using BoardKings.Game.Signals;
 using BoardKings.Game.StartupSequence.Context;
 using BoardKings.Game.StartupSequence.Signals;
+using BoardKings.GUI.FacebookRewardsComponent;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.TutorialPanel;
+using BoardKings.LoginSettings;
+using BoardKings.Navigation;
 using BoardKings.Player;
 using BoardKings.Preloader.UI;
 using BoardKings.RemoteEventService.OpLogs;
 using BoardKings.Tutorial.Server;
 using BoardKings.Tutorial.Signals;
+using BoardKings.Utils;
 using UnityEngine;
 using MideRel.PushNotifications.Concrete;
 using MideRel.PushNotifications.Interfaces;
@@ -140,6 +146,28 @@ namespace Game.Tests
 			Assert.NotNull(guest);
 			Assert.Equal(BKSessionType.Device, Get<BKLoadingContext>(guest).SessionType);
 			Assert.Equal("default tester", Get<IPlayerModel>(guest).PublicPlayerId);
+		}
+
+		// Job 9: the Facebook connect popup (as navigation opens it) shows its rewards view with the login settings' Facebook
+		// bonuses, and its connect button asks to connect.
+		[Fact]
+		public void FacebookConnectPopupsButtonConnects()
+		{
+			var game = GameHarness.Boot();
+			var connected = false;
+			game.Get<ConnectToFacebookSignal>().AddListener(() => connected = true);
+
+			game.Get<INavigationService>().Navigate(NavigationActionType.FacebookConnect, NavigationSourceType.NavigationButton);
+			game.RunFrames(1);
+
+			// The view that the popup's dialog copied from its rewards prefab, as the player sees it.
+			var view = (FacebookRewardsComponentView)typeof(FacebookRewardsDialog).GetField("_prefab", BindingFlags.NonPublic | BindingFlags.Instance)
+				.GetValue(UnityEngine.Object.FindObjectOfType<FacebookRewardsDialog>());
+			var bonus = game.Get<ILoginSettingsModel>().GetFacebookConnectBonuses();
+			Assert.Equal(new[] { "+" + bonus.Keys.GetShortFormatCash(), "+" + bonus.PremiumCurrency, "+" + bonus.Energy },
+				view.GetComponentsInChildren<UnityEngine.UI.Text>().Select(text => text.text));
+			view.GetComponentInChildren<UnityEngine.UI.Button>().OnPointerClick(null);
+			Assert.True(connected);
 		}
 
 		// Job 10: the timeout popup's retry asks the server for a full update, which is answered.

@@ -219,7 +219,8 @@ namespace Game.Tests
 			Assert.Equal(1, reconnects);
 		}
 
-		// Job 66: a help popup pages through its pages; a popup asked for meanwhile opens once it closes.
+		// Job 66: a help popup pages back and forth by its buttons, and next stops at the last page; a popup asked for
+		// meanwhile opens once it closes.
 		[Fact]
 		public void HelpPopupPagesThenTheNextPopupOpens()
 		{
@@ -234,9 +235,12 @@ namespace Game.Tests
 			Assert.Equal(new[] { true, false, false, false }, pages.Select(p => p.gameObject.activeSelf));
 			Assert.False(Child("_prevButton").interactable);
 
-			help.MoveToNextPage();
-			help.MoveToNextPage();
-			help.MoveToNextPage();
+			Child("_nextButton").OnPointerClick(null);
+			Assert.True(pages[1].gameObject.activeSelf);
+			Assert.True(Child("_prevButton").interactable);
+			Child("_prevButton").OnPointerClick(null);
+			Assert.False(Child("_prevButton").interactable);
+			for (var i = 0; i < 4; i++) Child("_nextButton").OnPointerClick(null);
 
 			Assert.True(pages[3].gameObject.activeSelf);
 			Assert.False(Child("_nextButton").interactable);
