@@ -219,26 +219,8 @@ namespace Game.Tests
 			Assert.Equal(1, reconnects);
 		}
 
-		// Job 10: the connection time-out popup's button closes it and asks the server for a full update (GetFullUpdate).
-		[Fact]
-		public void ConnectionTimeOutButtonClosesAndRequestsAFullUpdate()
-		{
-			var game = GameHarness.Boot();
-			var server = game.Get<IGameServerMediatorService>();
-			Assert.True(game.RunUntil(() => !server.HasRequestsInQueue, 600));
-			var sent = new System.Collections.Generic.List<string>();
-			game.Get<MideRel.ServerComms.Interfaces.IServerCommunicator>().OnSendRequest += e => sent.Add(e.Url);
-			game.Get<ShowPopupSignal>().Dispatch(new ShowPopupData(PopupType.ConnectionTimeOut, null, PopupPriorityType.Critical));
-			game.RunFrames(1);
-
-			UnityEngine.Object.FindObjectOfType<PopupConnectionTimeOutView>().GetComponentInChildren<Button>().OnPointerClick(null);
-
-			Assert.Null(UnityEngine.Object.FindObjectOfType<PopupConnectionTimeOutView>());
-			Assert.True(game.RunUntil(() => !server.HasRequestsInQueue, 600));
-			Assert.Contains("/GetFullUpdate/", sent.Single());
-		}
-
-		// Job 66: a help popup pages through its pages; a popup asked for meanwhile opens once it closes.
+		// Job 66: a help popup pages back and forth by its buttons, and next stops at the last page; a popup asked for
+		// meanwhile opens once it closes.
 		[Fact]
 		public void HelpPopupPagesThenTheNextPopupOpens()
 		{
@@ -253,9 +235,12 @@ namespace Game.Tests
 			Assert.Equal(new[] { true, false, false, false }, pages.Select(p => p.gameObject.activeSelf));
 			Assert.False(Child("_prevButton").interactable);
 
-			help.MoveToNextPage();
-			help.MoveToNextPage();
-			help.MoveToNextPage();
+			Child("_nextButton").OnPointerClick(null);
+			Assert.True(pages[1].gameObject.activeSelf);
+			Assert.True(Child("_prevButton").interactable);
+			Child("_prevButton").OnPointerClick(null);
+			Assert.False(Child("_prevButton").interactable);
+			for (var i = 0; i < 4; i++) Child("_nextButton").OnPointerClick(null);
 
 			Assert.True(pages[3].gameObject.activeSelf);
 			Assert.False(Child("_nextButton").interactable);

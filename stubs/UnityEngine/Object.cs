@@ -121,7 +121,8 @@ namespace UnityEngine
 			return go;
 		}
 
-		// The fields a copy carries: the serialized ones (public or [SerializeField]); for the stand-in's own engine types, all of them.
+		// The fields a copy carries: the serialized ones (public or [SerializeField], of a type the engine serializes); for the
+		// stand-in's own engine types, all of them. The others keep the copy's own initial values.
 		static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
 		static FieldInfo[] CopiedFields(Type type)
 		{
@@ -131,12 +132,19 @@ namespace UnityEngine
 			{
 				var engine = IsEngineType(t);
 				foreach (var fi in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!IsDelegate(fi.FieldType) && (engine || (!fi.IsDefined(typeof(NonSerializedAttribute)) && !fi.IsInitOnly && (fi.IsPublic || fi.IsDefined(typeof(SerializeField), true)))))
+					if (!IsDelegate(fi.FieldType) && (engine || (!fi.IsDefined(typeof(NonSerializedAttribute)) && !fi.IsInitOnly && (fi.IsPublic || fi.IsDefined(typeof(SerializeField), true)) && Serialized(fi.FieldType))))
 						list.Add(fi);
 			}
 			return s_fields[type] = list.ToArray();
 		}
 		static bool IsEngineType(Type t) => t.Assembly == typeof(Object).Assembly && t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
+		// Primitives, enums, strings, engine objects and types, [Serializable] types, and arrays and lists of them.
+		static bool Serialized(Type t)
+		{
+			if (t.IsArray) t = t.GetElementType();
+			else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) t = t.GetGenericArguments()[0];
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsEngineType(t) || t.IsDefined(typeof(SerializableAttribute), false);
+		}
 		static bool IsDelegate(Type t)
 		{
 			if (t.IsArray) t = t.GetElementType();
