@@ -1,15 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using BK.FriendConnector;
+using BoardKings.Analytics;
+using BoardKings.Analytics.Events;
 using BoardKings.Building;
 using BoardKings.Challenge;
+using BoardKings.Dice.Signals;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
 using BoardKings.Game.ServerMock.Server;
+using BoardKings.Game.Session;
 using BoardKings.Game.Signals;
 using BoardKings.GUI.Leaderboard;
 using BoardKings.GUI.Popup;
+using BoardKings.GUI.Popup.OneClickBuy;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.Leaderboard.Communication;
 using BoardKings.GUI.Leaderboard.Communication.Signals;
@@ -29,6 +35,7 @@ using BoardKings.Twitter.Signals;
 using DataObjects.Player.Data.News;
 using MideRel.Configuration.Interfaces;
 using RSG;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -142,6 +149,40 @@ namespace Game.Tests
 			BoardKings.FriendConnector.Communication.Responses.ServerResponseSearchFriend found = null;
 			Await(game, friends.SearchPlayer("ABCD").Then(r => { found = r; }));
 			Assert.NotNull(found.FriendData);
+		}
+
+		// Job 57: out of rolls again after the first time's Facebook offer, the invite-a-buddy popup's invite button reports the
+		// click with the login's share URL and hands the share sheet the title and the message holding the URL.
+		[Fact]
+		public void InviteButtonSharesTheLoginsInviteLink()
+		{
+			var game = GameHarness.Boot();
+			var analytics = DispatchProxy.Create<IBKAnalyticsManager, AnalyticsRecorder>();
+			var recorder = (AnalyticsRecorder)(object)analytics;
+			recorder.Real = game.Get<IBKAnalyticsManager>();
+			game.Context.injectionBinder.Unbind<IBKAnalyticsManager>();
+			game.Context.injectionBinder.Bind<IBKAnalyticsManager>().ToValue(analytics);
+			var warnings = new List<string>();
+			Application.logMessageReceived += (m, s, t) => { if (t == LogType.Warning) warnings.Add(m); };
+			game.Get<IResourcesModel>().SetEnergy(0, true);
+			void OutOfRolls()
+			{
+				game.Get<RequestThrowDiceSignal>().Dispatch();
+				game.RunFrames(30);
+				UnityEngine.Object.FindObjectOfType<PopupOneClickBuyRollsView>().OnCloseClicked();
+				game.RunFrames(1);
+			}
+
+			OutOfRolls();
+			UnityEngine.Object.FindObjectOfType<PopupFacebookConnectView>().GetElement("closeButton").OnPointerClick(null);
+			OutOfRolls();
+			UnityEngine.Object.FindObjectOfType<PopupInviteABuddyView>().GetElement("inviteButton").OnPointerClick(null);
+
+			var invite = game.Get<ISessionModel>().LastLoginResponse.InviteMetaData;
+			Assert.Equal(invite.ShareURL, Assert.Single(recorder.Sent.OfType<BKAnalyticsEventInviteFriendClicked>()).LinkID);
+			var message = string.Format(invite.InviteMessageFormat, invite.ShareURL);
+			Assert.Contains(invite.ShareURL, message);
+			Assert.Contains(warnings, w => w.EndsWith($"No share sheet for \"{invite.InviteTitle}\": {message}"));
 		}
 
 		// Job 58: a claimable friendship prize is granted once; claiming it again is refused.
@@ -364,6 +405,20 @@ namespace Game.Tests
 			game.Get<StartInstantLoginSignal>().Dispatch(false);
 			Assert.True(game.RunUntil(() => done), "the instant login did not complete");
 			return new Undo(() => set(config, false));
+		}
+
+		// Keeps the session events sent through it and passes every call on to the game's analytics manager.
+		public class AnalyticsRecorder : DispatchProxy
+		{
+			public IBKAnalyticsManager Real;
+			public readonly List<object> Sent = new List<object>();
+
+			protected override object Invoke(MethodInfo method, object[] args)
+			{
+				if (method.Name == nameof(IBKAnalyticsManager.SendSessionEvent))
+					Sent.Add(args[0]);
+				return method.Invoke(Real, args);
+			}
 		}
 
 		sealed class Undo : IDisposable

@@ -627,6 +627,7 @@ namespace BoardKings.Game.ServerMock.Server
                 CurrentPremiumShop = GenerateMockShop(),
                 NavigationOffer = GenerateNavigationOffer(),
                 FriendRequestPlayer = GenerateFriendRequestPlayer(),
+                InviteMetaData = GenerateInviteMetaData(),
                 ForbiddenWords = "ass|fuck",
                 NameRegex = "^[0-9A-Za-z ]*$" ,
                 PromotionalPopups = GenerateMockPromotionalPopupData(),
@@ -903,6 +904,19 @@ namespace BoardKings.Game.ServerMock.Server
                 Name = "alksdf",
                 Avatar = 3,
                 PublicPlayerId = "randomid"
+            };
+        }
+
+        private InviteMetaData GenerateInviteMetaData()
+        {
+            // The player's id is its share code; the share URL carries it escaped.
+            string shareCode = _playerData.PlayerData.PublicPlayerId;
+            return new InviteMetaData
+            {
+                ShareCode = shareCode,
+                ShareURL = "https://invite.example.com/?code=" + Uri.EscapeDataString(shareCode),
+                InviteMessageFormat = "Come build your town and roll against mine: {0}",
+                InviteTitle = "Play with me"
             };
         }
 
