@@ -169,7 +169,8 @@ namespace Game.Tests
 			{
 				game.Get<RequestThrowDiceSignal>().Dispatch();
 				game.RunFrames(30);
-				UnityEngine.Object.FindObjectOfType<PopupOneClickBuyRollsView>().OnCloseClicked();
+				UnityEngine.Object.FindObjectOfType<PopupOneClickBuyRollsView>().GetComponentsInChildren<UnityEngine.UI.Button>()
+					.Single(b => b.name == "closeButton").OnPointerClick(null);
 				game.RunFrames(1);
 			}
 
