@@ -141,16 +141,13 @@ namespace UnityEngine
 		// Primitives, enums, strings, engine objects and types, [Serializable] types, and arrays and lists of them.
 		static bool Serialized(Type t)
 		{
-			if (t.IsArray) t = t.GetElementType();
-			else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) t = t.GetGenericArguments()[0];
+			t = Element(t);
 			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsEngineType(t) || t.IsDefined(typeof(SerializableAttribute), false);
 		}
-		static bool IsDelegate(Type t)
-		{
-			if (t.IsArray) t = t.GetElementType();
-			else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) t = t.GetGenericArguments()[0];
-			return typeof(Delegate).IsAssignableFrom(t);
-		}
+		static bool IsDelegate(Type t) => typeof(Delegate).IsAssignableFrom(Element(t));
+		// An array's or a list's element type; any other type itself.
+		static Type Element(Type t) => t.IsArray ? t.GetElementType()
+			: t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : t;
 
 		static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
 		{
