@@ -124,6 +124,10 @@ namespace BoardKings.Animation
         /// </summary>
         public void SkipToEnd()
         {
+            if (!_animating)
+            {
+                return;
+            }
             _animationProgress = 1;
         }
 
