@@ -38,10 +38,11 @@ public class AnimationEventDelegator : MonoBehaviour
 	{
 		if (!_animationEventsPromise.ContainsKey(animationEventName)) return;
 
-		_animationEventsPromise[animationEventName].Resolve();
-		// Each promise resolves once and is then dropped, so the next request for that name waits
+		var promise = _animationEventsPromise[animationEventName];
+		// Each promise is dropped before it resolves once, so the next request for that name waits
 		// for the next firing.
 		_animationEventsPromise.Remove(animationEventName);
+		promise.Resolve();
 	}
 	#endregion
 
