@@ -47,6 +47,13 @@ namespace UnityEngine
 		internal readonly float _seconds;
 		public WaitForSeconds(float seconds) { _seconds = seconds; }
 	}
+	// Waits in real time, whatever the time scale.
+	public class WaitForSecondsRealtime : CustomYieldInstruction
+	{
+		readonly float _until;
+		public WaitForSecondsRealtime(float time) { _until = Time.unscaledTime + time; }
+		public override bool keepWaiting => Time.unscaledTime < _until;
+	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator

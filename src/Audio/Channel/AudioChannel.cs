@@ -185,9 +185,9 @@ namespace BoardKings.Audio.Channel
 				yield break;
 			}
 
-			// Waits for the clip's length in scaled game time, then stops the token and calls
+			// Waits for the clip's length in real time, then stops the token and calls
 			// onEnd.
-			yield return new WaitForSeconds(audioClip.length);
+			yield return new WaitForSecondsRealtime(audioClip.length);
 			
 			audioPlaybackToken.Stop();
 			
