@@ -69,6 +69,7 @@ namespace BoardKings.Audio.Channel
 
         public void Stop()
         {
+            StopAllCoroutines();
             CachedAudioSource.Stop();
             CachedAudioSource.clip = null;
 
