@@ -30,11 +30,13 @@ namespace BoardKings.Audio.Music
         {
             // The switch runs as a coroutine on a shared helper object, so the fade wait does not
             // block the caller.
+            _changeRequestId++;
             DalbeNia.HelperGameObject.StartCoroutine(ChangeMusic(musicName, fadeDuration));
         }
 
         public void Stop()
         {
+            _changeRequestId++;
             if (_currentAudioPlaybackToken == null)
             {
                 return;
@@ -46,6 +48,7 @@ namespace BoardKings.Audio.Music
 
         public void FadeOutAndStop(float duration)
         {
+            _changeRequestId++;
             if (_currentAudioPlaybackToken == null || _currentAudioPlaybackToken.IsAlreadyStopped)
             {
                 return;
@@ -76,6 +79,7 @@ namespace BoardKings.Audio.Music
         public readonly IAudioManager AudioManager;
 
         private IAudioPlaybackToken _currentAudioPlaybackToken;
+        private int _changeRequestId;
 
         private IEnumerator ChangeMusic(string musicName, float fadeDuration)
         {
@@ -84,10 +88,15 @@ namespace BoardKings.Audio.Music
                 if (fadeDuration > 0f)
                 {
                     this.FadeOutAndStop(fadeDuration);
+                    int requestId = _changeRequestId;
                     // Waits the fade length before starting the new track, so the old player is
                     // usually free again. The fade measures its time frame by frame, though, so
                     // the two may not end on the same frame.
                     yield return new WaitForSeconds(fadeDuration);
+                    if (requestId != _changeRequestId)
+                    {
+                        yield break;
+                    }
                 }
                 else
                 {
