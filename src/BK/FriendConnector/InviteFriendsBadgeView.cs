@@ -63,7 +63,7 @@ namespace BK.FriendConnector {
 
         public override void ToggleBadgeText(bool show)
         {
-            if (_unclaimedPrizesContainer != null) {
+            if (_badgeTextContainer != null) {
                 _badgeTextContainer.SafeSetActive(show);
             } else {
                 base.ToggleBadgeText(show);
