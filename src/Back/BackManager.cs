@@ -127,9 +127,9 @@ namespace BoardKings.Back {
 				else {
 					MonoBehaviour gObject = backRegistration.Key as MonoBehaviour;
 
-					// A MonoBehaviour key that is inactive or disabled is dropped and the search
+					// A MonoBehaviour key that is destroyed, inactive or disabled is dropped and the search
 					// goes on to older entries.
-					if((gObject != null) && !gObject.isActiveAndEnabled) {
+					if((backRegistration.Key is MonoBehaviour) && (gObject == null || !gObject.isActiveAndEnabled)) {
 						_backList.RemoveAt(i);
 
 					}
