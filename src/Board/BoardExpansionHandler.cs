@@ -88,7 +88,7 @@ namespace BoardKings.Board
             // Both coroutines are started before either is awaited, so the ground and glue
             // animations run in parallel.
             var groundCoro = GroundScaleOut(scaleDifference);
-            var glueCoro = _glueHandler.PreExpansionRoutine();
+            var glueCoro = StartCoroutine(_glueHandler.PreExpansionRoutine());
             yield return groundCoro;
             yield return glueCoro;
             PlayerExpansionParticleEffects();
