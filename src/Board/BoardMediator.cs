@@ -105,6 +105,7 @@ namespace BoardKings.Board
 		public override void OnRegister()
 		{
 			ApplyNewThemeSignal.AddListener(OnBoardSkinChanged);
+			MediatedBoardView.RedrawShadowsSignal.RemoveListener(BoardGraphicChangedSignal.Dispatch);
 			MediatedBoardView.RedrawShadowsSignal.AddListener(BoardGraphicChangedSignal.Dispatch);
 			base.OnRegister();
 		}
@@ -124,6 +125,7 @@ namespace BoardKings.Board
 			PlayPostExpandAnimationSignal.AddListener(OnPostExpandAnimationRequested);
 
 			QualitySettingsService.QualityChangedSignal.AddListener(OnQualityChanged);
+			MediatedBoardView.RedrawShadowsSignal.AddListener(BoardGraphicChangedSignal.Dispatch);
 		}
 
 		private void RemoveAllListeners()
@@ -132,8 +134,8 @@ namespace BoardKings.Board
 			PlayPreExpandAnimationSignal.RemoveListener(OnPreExpandAnimationRequested);
 			PlayPostExpandAnimationSignal.RemoveListener(OnPostExpandAnimationRequested);
 			// This removes every listener on RedrawShadowsSignal, including the
-			// BoardGraphicChangedSignal forwarding added in OnRegister, and RegisterToSignals does
-			// not add it back.
+			// BoardGraphicChangedSignal forwarding added in OnRegister; RegisterToSignals adds it
+			// back.
 			MediatedBoardView.RedrawShadowsSignal.RemoveAllListeners();
 		}
 
