@@ -262,6 +262,8 @@ namespace BoardKings.Board {
             _buildingAttachmentsCache.Clear();
             if(IsOwnBoard) {
                 ApplyOwnedBoard(boardData);
+            } else {
+                _progressionLevel = null;
             }
         }
 
