@@ -99,7 +99,7 @@ namespace BoardKings.Board
 			{
 				// If the theme promise has already resolved, the callback runs for this
 				// late-registered tile as well, so it does not stay unthemed.
-				_currentThemePromise.Then(building.ApplyTheme);
+				_currentThemePromise.Then(skinData => ApplyThemeOnBuilding(skinData, building));
 			}
 		}
 
