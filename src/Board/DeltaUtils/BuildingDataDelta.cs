@@ -32,7 +32,9 @@ namespace BoardKings.Board.DeltaUtils
 
         public bool HasDelta {
             get {
-                return LevelDelta != 0
+                return this == OnlyAExists
+                    || this == OnlyBExists
+                    || LevelDelta != 0
                     || SkinVariationDelta != 0
                     || DamageDelta != BoolDeltaType.None
                     || OccupyStatusDelta != OccupyDelta.None;
