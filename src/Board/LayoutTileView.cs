@@ -31,8 +31,8 @@ namespace BoardKings.Board
         /// </summary>
         private int _cashedStealRollsToUnlock = 0;
         /// <summary>
-        /// _wasInitialized keeps the unlock FX from firing on the first unlock seen, which is the
-        /// tile's initial state. _wasUnlocked keeps repeat calls from re-running the unlock.
+        /// _wasInitialized keeps the unlock FX from firing when the first state seen, which is the
+        /// tile's initial state, is already unlocked. _wasUnlocked keeps repeat calls from re-running the unlock.
         /// </summary>
         private bool _wasInitialized;
         private bool _wasUnlocked;
@@ -277,6 +277,7 @@ namespace BoardKings.Board
             }
             else
             {
+                _wasInitialized = true;
                 _wasUnlocked = false;
                 _tilesController.SetStealState(TileContext, false);
                 _tilesController.SetStealFxActiveState(TileContext, false);
