@@ -819,6 +819,7 @@ namespace BoardKings.Board
             if (LayoutQuestService.QuestItemsDistribution == null)
             {
                 ShowHideLayoutQuestItems(_layoutQuestTiles, false);
+                _layoutQuestTiles.Clear();
                 return;
             }
 
@@ -828,9 +829,9 @@ namespace BoardKings.Board
             var tilesToAdd = LayoutQuestService.QuestItemsDistribution.Except(_layoutQuestTiles).ToList();
             ShowHideLayoutQuestItems(tilesToAdd, true);
 
-            // Stores the service's list itself, so the next comparison uses whatever that list
-            // holds then.
-            _layoutQuestTiles = LayoutQuestService.QuestItemsDistribution;
+            // Stores a copy of the service's list, so the next comparison uses the items held
+            // now.
+            _layoutQuestTiles = new List<int>(LayoutQuestService.QuestItemsDistribution);
         }
 
         private void ShowHideLayoutQuestItems(List<int> tiles, bool state)
