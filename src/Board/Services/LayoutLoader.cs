@@ -42,8 +42,17 @@ namespace BoardKings.Board.Services
 			{
 				promise = GetLayoutFromRemotePromise(layoutData);
 
-				// Layout not in cache, build new one and add to cache (or reject) so it never has to be loaded again
+				// Layout not in cache, build new one and add to cache so it never has to be loaded again; a rejected one is dropped so it can be retried
 				_layoutCache.Add(layoutData.Id, promise);
+				var cachedPromise = promise;
+				promise.Catch(ex =>
+				{
+					IPromise<SO_LayoutConnections> current;
+					if(_layoutCache.TryGetValue(layoutData.Id, out current) && current == cachedPromise)
+					{
+						_layoutCache.Remove(layoutData.Id);
+					}
+				});
 			}
 
 			return promise;
