@@ -39,11 +39,10 @@ namespace BoardKings.Building.BuildingLoader.Local
         /// </summary>
         public BuildingAvailabilityType GetBuildingAvailability(BuildingData buildingData)
         {
-            // GetBuildingConfiguration throws rather than returning null, so an unknown building
-            // id raises an exception here instead of reporting Never.
+            // An unknown building id has no configuration entry and is reported as Never.
             byte buildingId = BoardKingsConfiguration.GetZeroBasedBuildingId(buildingData.Type, 
                 buildingData.SkinVariation);
-            BuildingConfigurationData buildingConfiguration = GetBuildingConfiguration(buildingId, 
+            BuildingConfigurationData buildingConfiguration = GetBuildingConfigurationOrNull(buildingId, 
                 buildingData.Type);
 
             if (buildingConfiguration == null || buildingConfiguration.Levels < buildingData.Level)
