@@ -55,7 +55,16 @@ namespace BoardKings.Building.BuildingLoader.ProxyMultiple
         public IPromise PreloadBuilding(BuildingData buildingData)
         {
             IBuildingLoader internalBuildingLoader = GetInternalLoaderForBuilding(buildingData);
-            // No loader found gives null here, unlike LoadBuilding, which rejects in that case.
+            // No loader found gives a rejected promise here, like LoadBuilding.
+            if (internalBuildingLoader == null)
+            {
+                Promise failPromise = new Promise();
+                string message = string.Format(ERROR_NO_SUITABLE_BUILDING_LOADER_TEMPLATE, 
+                    buildingData.BuildingIdentifier);
+                Exception exception = new Exception(message);
+                failPromise.Reject(exception);
+                return failPromise;
+            }
             return internalBuildingLoader.PreloadBuilding(buildingData);
         }
 
