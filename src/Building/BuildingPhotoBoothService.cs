@@ -199,6 +199,12 @@ namespace BoardKings.Building
                 }
 
                 loadedBuilding.CleanUp();
+            }).Catch(ex =>
+            {
+                if (result.CurState == PromiseState.Pending)
+                {
+                    result.Reject(ex);
+                }
             });
             return result;
         }
@@ -216,6 +222,12 @@ namespace BoardKings.Building
             {
                 ResolvePromiseWithBuildingSprite(result, loadedBuilding.GameObject, _photoBooth);
                 loadedBuilding.CleanUp();
+            }).Catch(ex =>
+            {
+                if (result.CurState == PromiseState.Pending)
+                {
+                    result.Reject(ex);
+                }
             });
             return result;
         }
