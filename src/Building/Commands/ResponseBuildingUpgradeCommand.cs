@@ -441,8 +441,8 @@ namespace BoardKings.Building.Commands
         }
 
         /// <summary>
-        /// The promise returned here is never resolved in this method, so the FOV change chained on
-        /// it runs only if something else resolves it.
+        /// The promise returned here is resolved after the delay, which runs the FOV change chained
+        /// on it.
         /// </summary>
         private IPromise ZoomCameraOnTownHall()
         {
@@ -452,6 +452,7 @@ namespace BoardKings.Building.Commands
                 {
                     promise.ThenAll(() => GUICamera.ChangeFOV(GUICamera.ZOOM_OUT_VALUE));
                     TurnOffUI();
+                    promise.Resolve();
                 },
                 START_ZOOM_DELAY);
 
