@@ -18,6 +18,7 @@ namespace BoardKings.Building.Damage
         private const float SHADER_PARAM_DARK_POWER = 0.5f;
 
         private Animator _animator;
+        private Coroutine _damageRoutine;
         private List<IDamageableComponent> _damageableComponents = new List<IDamageableComponent>();
 
         private static readonly int IsDamagedHash = Animator.StringToHash ("IsDamaged");
@@ -59,11 +60,18 @@ namespace BoardKings.Building.Damage
             }
 
             if (animate)
-                StartCoroutine(DamageAnimationRoutine());
+                _damageRoutine = StartCoroutine(DamageAnimationRoutine());
         }
 
         public void Fix()
         {
+            if (_damageRoutine != null)
+            {
+                StopCoroutine(_damageRoutine);
+                _damageRoutine = null;
+                RemoveTemporaryMaterialInstances();
+            }
+
             foreach (IDamageableComponent damageableComponent in DamageableComponents)
             {
                 damageableComponent.Fix();
@@ -115,6 +123,7 @@ namespace BoardKings.Building.Damage
 
             // Restores the shared damaged material and destroys the copies.
             RemoveTemporaryMaterialInstances();
+            _damageRoutine = null;
         }
         
         private void SetupTemporaryMaterialInstances()
