@@ -26,6 +26,7 @@ namespace BoardKings.Cards
         private bool _isShowingCard;
         private bool _blockActivation;
         private BoardKings.EngageButton.IEngageButtonState _invisibleButtonState;
+        private Coroutine _activationCoroutine;
 
         [Inject]
         public ISFXManager SFXManager { get; private set; }
@@ -87,7 +88,11 @@ namespace BoardKings.Cards
             // The timeout starts now, but activation stays blocked until the entry animation
             // finishes. A timeout that elapses before then does nothing.
             float cardDuration = MediatedView.GetCardDuration(_currentResponse.Card.Type);
-            StartCoroutine(DelayedActivateCard(cardDuration));
+            if (_activationCoroutine != null)
+            {
+                StopCoroutine(_activationCoroutine);
+            }
+            _activationCoroutine = StartCoroutine(DelayedActivateCard(cardDuration));
 
             // Set after AddOnce is registered, so the listener clears this flag when the
             // appearance finishes.
