@@ -47,8 +47,8 @@ namespace BoardKings.DependencyBunnies
             }
             #endregion
             /// <summary>
-            /// The range runs from previousMax up to previousMax plus the probability. A
-            /// probability of zero gives a range that is a single number.
+            /// The range runs from previousMax up to, but not including, previousMax plus the
+            /// probability. A probability of zero gives an empty range.
             /// </summary>
             public void CalculateNumberRange(int previousMax) {
                 RandomNumberRangeBeginning = previousMax;
@@ -506,7 +506,7 @@ namespace BoardKings.DependencyBunnies
             IdleAnimation firstIdleAnimtion = _idleAnimations[0];
             IdleAnimation lastIdleAnimation = _idleAnimations[_idleAnimations.Length - 1];
             // The integer overload of Random.Range excludes its upper bound. With probabilities 3,
-            // 5 and 2 it rolls 0 to 9 across the ranges [0,3], [3,8] and [8,10].
+            // 5 and 2 it rolls 0 to 9 across the ranges [0,3), [3,8) and [8,10).
             int randomNumber = UnityEngine.Random.Range(firstIdleAnimtion.RandomNumberRangeBeginning, lastIdleAnimation.RandomNumberRangeEnd);
             while (true)
             {
@@ -528,9 +528,9 @@ namespace BoardKings.DependencyBunnies
         private IdleAnimation GetIdleAnimation(int randomNumber) {
             for (int i = 0; i < _idleAnimations.Length; i++) {
                 var idleAnim = _idleAnimations[i];
-                // Both ends are inclusive, so a value on the border between two ranges goes to the
-                // earlier entry. With ranges [0,3] and [3,8], a roll of 3 picks the first one.
-                if (idleAnim.RandomNumberRangeBeginning <= randomNumber && idleAnim.RandomNumberRangeEnd >= randomNumber) {
+                // The beginning is inclusive and the end exclusive, so a value on the border between
+                // two ranges goes to the later entry. With ranges [0,3) and [3,8), a roll of 3 picks the second one.
+                if (idleAnim.RandomNumberRangeBeginning <= randomNumber && idleAnim.RandomNumberRangeEnd > randomNumber) {
                     return idleAnim;
                 }
             }
