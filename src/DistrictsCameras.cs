@@ -16,10 +16,10 @@ public class DistrictsCameras {
     public Camera         Train;
 
     /// <summary>
-    /// This returns true only when all four cameras are unassigned, not when all are present.
+    /// This returns true only when all four cameras are assigned.
     /// </summary>
     public bool IsAllCamerasExists() {
-        if ( Police == null && TownHall == null && Piggy == null && Train == null ) {
+        if ( Police != null && TownHall != null && Piggy != null && Train != null ) {
             return true;
         }
         return false;
