@@ -27,8 +27,9 @@ namespace BoardKings.Effects
 
         public void CleanUp()
         {
-            // Unlike BasicEmitterEffect, this leaves OnParticlesFinish, IsPlaying and the
-            // transform as they are.
+            // Unlike BasicEmitterEffect, this leaves the transform as it is.
+            IsPlaying = false;
+            OnParticlesFinish = null;
             _particleSystem.gameObject.SetActive(false);
         }
 
