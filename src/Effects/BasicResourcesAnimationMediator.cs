@@ -45,11 +45,6 @@ namespace BoardKings.Effects
 
         private void OnResourceChange(ResourceIndicationContext context)
         {
-            // An inactive mediator drops the event here, so the view's cache for inactive objects
-            // is reached only when this mediator is active.
-            if (!gameObject.activeInHierarchy)
-                return;
-
             // Each view animates only its own resource type; other views on the same signal skip
             // the event.
             if (!context.AnimateToUI)
@@ -57,6 +52,14 @@ namespace BoardKings.Effects
 
             if (context.ResourceType != MediatedView.TargetResource)
                 return;
+
+            // An inactive mediator does not animate the event, but still resolves its promise.
+            if (!gameObject.activeInHierarchy)
+            {
+                if (context.Promise.CurState == PromiseState.Pending)
+                    context.Promise.Resolve();
+                return;
+            }
 
             ShowResourceChange(context.ResourceType, context.WorldPosition, context.ResourceAmount, context.Promise);
         }

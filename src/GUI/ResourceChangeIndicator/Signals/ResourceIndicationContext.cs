@@ -7,8 +7,8 @@ using UnityEngine;
 namespace BoardKings.GUI.ResourceChangeIndicator.Signals
 {
     /// <summary>
-    /// Describes one popup request. Each instance makes its own Promise, but nothing shown ever
-    /// resolves it.
+    /// Describes one popup request. Each instance makes its own Promise, which the resources
+    /// animation of its resource type resolves.
     /// </summary>
     public class ResourceIndicationContext
     {
