@@ -87,6 +87,7 @@ namespace BoardKings.Effects
         private Vector3 _startWorldPoint = Vector3.zero;
 
         private readonly List<CachedEffectData> _cachedEffects = new List<CachedEffectData>();
+        private readonly HashSet<Promise> _pendingPromises = new HashSet<Promise>();
 
         public readonly Signal ObjectReachedDestinationSignal = new Signal();
         
@@ -113,13 +114,20 @@ namespace BoardKings.Effects
             base.OnDisable();
             
             // Coroutines stop when the object is disabled, so tokens still in flight are sent back
-            // to the pool here. Their promises are not resolved.
+            // to the pool here. Their pending promises are resolved.
             foreach (var animatingObject in _animatingObjects)
             {
                 DestroyPrefab(animatingObject);
             }
             
             _animatingObjects.Clear();
+            var pendingPromises = new List<Promise>(_pendingPromises);
+            _pendingPromises.Clear();
+            foreach (var pendingPromise in pendingPromises)
+            {
+                if (pendingPromise.CurState == PromiseState.Pending)
+                    pendingPromise.Resolve();
+            }
             // Requests cached while inactive are dropped on disable.
             ClearCachedEffects();
         }
@@ -135,8 +143,15 @@ namespace BoardKings.Effects
             }
 
             // Example: an amount of 500 animates 30 tokens. A count of 0 or less spawns nothing
-            // and never resolves the promise.
+            // and resolves the promise at once.
             count = (long) Mathf.Min(count, MAX_ANIMATED_OBJECTS_COUNT);
+            if (count <= 0)
+            {
+                if (promise.CurState == PromiseState.Pending)
+                    promise.Resolve();
+                return;
+            }
+            _pendingPromises.Add(promise);
             _startWorldPoint = worldPosition;
 
             if (_startDelay == 0)
@@ -262,6 +277,7 @@ namespace BoardKings.Effects
             ObjectReachedDestinationSignal.Dispatch();
             // The promise may already be settled by an earlier token or by other code, so it is
             // resolved only while it is pending.
+            _pendingPromises.Remove(promise);
             if (promise.CurState == PromiseState.Pending)
                 promise.Resolve();
         }
