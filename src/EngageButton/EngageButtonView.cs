@@ -154,11 +154,12 @@ namespace BoardKings.EngageButton
 		/// </summary>
 		public bool IsVisible
 		{
-			// Reads the container's active flag while the setter toggles the bar and rolls info
-			// instead, so the getter does not reflect the setter.
+			// Reads the container's active flag; the setter toggles the container along with the
+			// bar and rolls info.
 			get { return _visualsContainer.activeSelf; } 
 			set
 			{
+				_visualsContainer.SafeSetActive(value);
 				_energyBar.gameObject.SafeSetActive(value);
 				_rollsInfoView.gameObject.SafeSetActive(value);
 			}
