@@ -281,11 +281,11 @@ namespace BoardKings.External.Facebook
 
 		private void InternalLogin()
 		{
-			// With no connection, only the no-connection prompt is shown and the login promise is
-			// left pending.
+			// With no connection, the no-connection prompt is shown and the login fails.
 			if (!ConnectivityService.IsInternetReachable)
 			{
 				ConnectivityService.ShowNoConnection(true, null);
+				FailLogin(new Exception("No internet connection"));
 				return;
 			}
 			IPromise iPromise = null;
