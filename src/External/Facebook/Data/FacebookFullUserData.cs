@@ -19,8 +19,8 @@ namespace BoardKings.External.Facebook.Data
 
 		public bool IsFriendWith(string friendId)
 		{
-			// Unlike CanInviteToPlay, this does not guard a null friends collection.
-			return PlayingFriends.ContainsFriendWithId(friendId);
+			// Like CanInviteToPlay, this guards a null friends collection.
+			return PlayingFriends != null && PlayingFriends.ContainsFriendWithId(friendId);
 		}
 
 		public bool CanInviteToPlay(string friendId)
