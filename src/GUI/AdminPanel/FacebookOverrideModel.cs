@@ -34,8 +34,8 @@ namespace BoardKings.GUI.AdminPanel
                     return null;
                 }
                 
-                // The stored reason is read once and then cached, so later writes through
-                // SetFacebookSdkCallFailReason or Reset do not change the reason this instance
+                // The stored reason is read once and then cached; SetFacebookSdkCallFailReason
+                // updates the cache too, but Reset does not change the reason this instance
                 // returns unless the cached value is None.
                 if(_failReason == FacebookSdkCallFailReason.None)
                 {
@@ -56,6 +56,7 @@ namespace BoardKings.GUI.AdminPanel
         public void SetFacebookSdkCallFailReason(FacebookSdkCallFailReason facebookSdkCallFailReason)
         {
             PlayerPrefs.SetInt(FACEBOOK_LOGIN_ERROR_KEY, (int)facebookSdkCallFailReason);
+            _failReason = facebookSdkCallFailReason;
         }
 
         public void SetOverrideFlag(bool shouldOverride)
