@@ -28,6 +28,8 @@ namespace BoardKings.EngageButton
 		[SerializeField]
 		private Image _flatAvatarImage;
 
+		private IProfilePictureLoader _profilePictureLoader;
+
 		private static readonly int AnimatorTriggerOpen = Animator.StringToHash(name: "Open");
 		private static readonly int AnimatorTriggerClose = Animator.StringToHash(name: "Close");
 
@@ -40,9 +42,13 @@ namespace BoardKings.EngageButton
 		}
 
 		public void SetData(MinglePlayer player, IProfilePictureProvider profilePictureProvider) {
+			if (_profilePictureLoader != null) {
+				_profilePictureLoader.UpdateSprite = null;
+			}
 			var profilePictureLoader = profilePictureProvider.GetProfilePictureLoader(player);
 			// The avatar arrives through a callback, so it may appear after the texts.
 			profilePictureLoader.UpdateSprite = ApplySprite;
+			_profilePictureLoader = profilePictureLoader;
 			
 			_nameText.text = player.Name;
 			_scoreText.text = StringFormattingUtils.GetCommaCurrency(player.Score);

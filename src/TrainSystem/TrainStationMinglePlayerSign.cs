@@ -28,13 +28,19 @@ namespace BoardKings.TrainSystem
         [SerializeField] private MoveTween _moveTween = null;
 
         private Action _onTweenEnd = null;
+        private IProfilePictureLoader _profilePictureLoader = null;
 
         public void UpdateTitle(MinglePlayer ownerData, IProfilePictureProvider profilePictureProvider)
         {
+            if (_profilePictureLoader != null)
+            {
+                _profilePictureLoader.UpdateSprite = null;
+            }
             // The avatar may arrive later; ApplySprite is set as the loader's callback rather than
             // read now.
             IProfilePictureLoader loader = profilePictureProvider.GetProfilePictureLoader(ownerData);
             loader.UpdateSprite = ApplySprite;
+            _profilePictureLoader = loader;
 
             _userBoardTitle.text = string.Format(TITLE_FORMAT, ownerData.Name);
             // N0 adds group separators and no decimals, e.g. 1234567 shows as 1,234,567 under a

@@ -51,6 +51,11 @@ namespace BoardKings.GUI.Base
                 // the new picture loads.
                 _profileImage.sprite = defaultAvatarSprite;
 
+                if (_profilePictureLoader != null)
+                {
+                    _profilePictureLoader.UpdateSprite = null;
+                }
+
                 _profilePictureLoader = loader;
 
                 // Repeat this call when every the picture loader has finished loading its buffered requests
