@@ -19,6 +19,8 @@ namespace BoardKings.GUI.Base
 
 		private Material _sharedMaterial;
 
+		private IProfilePictureLoader _profilePictureLoader;
+
 		public virtual void SetupView(BasePlayer player, IProfilePictureProvider profilePictureProvider, Transform buildingModelRoot = null, Transform occupyAnchor = null)
 		{
 			// A null player resets the sign to its shared material instead of showing a picture.
@@ -27,10 +29,12 @@ namespace BoardKings.GUI.Base
 				Cleanup();
 				return;
 			}
+			DetachProfilePictureLoader();
 			if (profilePictureProvider != null)
 			{
 				IProfilePictureLoader profilePictureLoader = profilePictureProvider.GetProfilePictureLoader(player);
 				profilePictureLoader.UpdateSprite = ApplySprite;
+				_profilePictureLoader = profilePictureLoader;
 			}
 			if (!(buildingModelRoot == null) || !(occupyAnchor == null))
 			{
@@ -46,10 +50,27 @@ namespace BoardKings.GUI.Base
 		/// </summary>
 		private void ApplySprite(Sprite playerAvatarSprite)
 		{
-			_sharedMaterial = _faceRenderer.sharedMaterial;
-			_savedMaterial = new Material(_faceRenderer.sharedMaterial);
+			if (_sharedMaterial == null)
+			{
+				_sharedMaterial = _faceRenderer.sharedMaterial;
+			}
+			Material previousMaterial = _savedMaterial;
+			_savedMaterial = new Material(_sharedMaterial);
 			_savedMaterial.SetTexture("_MainTex", playerAvatarSprite.texture);
 			_faceRenderer.material = _savedMaterial;
+			if (previousMaterial != null)
+			{
+				Object.Destroy(previousMaterial);
+			}
+		}
+
+		private void DetachProfilePictureLoader()
+		{
+			if (_profilePictureLoader != null)
+			{
+				_profilePictureLoader.UpdateSprite = null;
+				_profilePictureLoader = null;
+			}
 		}
 
 		/// <summary>
@@ -58,6 +79,7 @@ namespace BoardKings.GUI.Base
 		/// </summary>
 		public virtual void Cleanup()
 		{
+			DetachProfilePictureLoader();
 			if (_sharedMaterial != null)
 			{
 				_faceRenderer.material = _sharedMaterial;
