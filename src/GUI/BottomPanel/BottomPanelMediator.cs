@@ -90,8 +90,8 @@ namespace BoardKings.GUI.BottomPanel
         /// </summary>
         private bool _isClosing;
         /// <summary>
-        /// Set once a party is about to start while the shop is open. It is never cleared, because
-        /// the reset in OnCloseShop sits after the early return.
+        /// Set once a party is about to start while the shop is open. It is cleared when the shop
+        /// closes.
         /// </summary>
         private bool _partyStarting;
         private bool _gatchaIsShowing;
@@ -410,6 +410,7 @@ namespace BoardKings.GUI.BottomPanel
             }
 
             CloseUIPanelSignal.Dispatch(UIPanelType.ComingSoonBar, immediate);
+            _showingComingSoon = false;
         }
 
         private void HideInventoryPanel(bool userInitiatedHide, bool immediate)
@@ -536,6 +537,7 @@ namespace BoardKings.GUI.BottomPanel
             // A pending or starting party takes over after the shop, so no panel is restored.
             if (_partyStarting || PartyModeService.HasPartyPending)
             {
+                _partyStarting = false;
                 return;
             }
 
