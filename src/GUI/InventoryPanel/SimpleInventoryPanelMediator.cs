@@ -195,12 +195,13 @@ namespace BoardKings.GUI.InventoryPanel
         /// </summary>
         private void SetInventoryThemeTimer(int selectedThemeIndex)
         {
-            // The prize theme id is compared with the box's sorting index here and in
-            // UpdateTournamentTimer, so the timer appears only when the two numbers match.
+            // The prize theme id is compared with the theme id of the box at the given sorting
+            // index here and in UpdateTournamentTimer.
             if (TournamentCampaignService.TournamentCampaignState == TournamentCampaignStateType.Running
                 && TournamentCampaignService.ActiveTournamentService != null
                 && TournamentCampaignService.ActiveTournamentService.PrizeThemeId != null &&
-                TournamentCampaignService.ActiveTournamentService.PrizeThemeId == selectedThemeIndex)
+                TournamentCampaignService.ActiveTournamentService.PrizeThemeId ==
+                InventoryModel.InventoryData.GetThemeByOrder(selectedThemeIndex).ThemeId)
             {
                 TournamentCampaignService.ActiveTournamentTimerUpdated += UpdateTournamentTimer;
             }
@@ -221,7 +222,7 @@ namespace BoardKings.GUI.InventoryPanel
             var isSelectedThemeIdForPrize = TournamentCampaignService.ActiveTournamentService != null &&
                                             TournamentCampaignService.ActiveTournamentService.PrizeThemeId != null &&
                                             TournamentCampaignService.ActiveTournamentService.PrizeThemeId ==
-                                            MediatedView.ActiveBoxIndex;
+                                            InventoryModel.InventoryData.GetThemeByOrder(MediatedView.ActiveBoxIndex).ThemeId;
             var showTournamentTimer = tournamentCampaignIsRunning && isSelectedThemeIdForPrize;
             MediatedView.SetTournamentThemeCounterVisibility(showTournamentTimer);
             if (showTournamentTimer)
@@ -415,7 +416,8 @@ namespace BoardKings.GUI.InventoryPanel
 
         public IPromise ShowInventoryCompleteSetAnimation(int diceId)
         {
-            var dieThemeSortingIndex = InventoryModel.InventoryData.GetDiceSortingIndex(diceId);
+            var dieThemeSortingIndex = InventoryModel.InventoryData.GetThemeSortingIndex(
+                InventoryModel.InventoryData.GetDiceTheme(diceId).ThemeId);
             // Sorting index 0 means the die belongs to the first theme.
             var isFirstTheme = dieThemeSortingIndex == 0;
             
@@ -562,7 +564,8 @@ namespace BoardKings.GUI.InventoryPanel
             SFXManager.Play("TapClick");
 
             //Check if we double clicked on the current selected avatar or dice
-            if (_inventoryElementsSelectionData[inventoryElementType].ThemeIndex == (byte) themeIndex &&
+            if (inventoryElementType == InventoryElementType.Avatar &&
+                _inventoryElementsSelectionData[inventoryElementType].ThemeIndex == (byte) themeIndex &&
                 _inventoryElementsSelectionData[inventoryElementType].Index == (byte) index)
             {
                 var avatarData = GetAvatar(themeIndex, index);
