@@ -51,7 +51,13 @@ namespace BoardKings.GUI.LevelUp
 				return controller;				
 			}
 
-			return LoadPerkCard(perkType);
+			controller = LoadPerkCard(perkType);
+			if (controller != null)
+			{
+				_perkControllers[perkType] = controller;
+			}
+
+			return controller;
         }
 
         /// <summary>
