@@ -202,6 +202,10 @@ namespace BoardKings.GUI.LevelUp
 						CallbackPromise = _signalContext.CallbackPromise
 					});
 				}
+				else
+				{
+					_signalContext.CallbackPromise.Resolve();
+				}
 				
 				ChangeMusicSignal.Dispatch(MusicType.Local, 0f);
 				TownHallService.FinishSequence();
