@@ -53,8 +53,8 @@ namespace BoardKings.GUI.MainPanel
       }
 
       /// <summary>
-      /// A null energySettings counts as zero bonuses. With no bonuses, the bonus tab keeps
-      /// whatever state it had before.
+      /// A null energySettings counts as zero bonuses. With no bonuses, the bonus tab is
+      /// hidden.
       /// </summary>
       public void SetRollsInfoType(EnergySettings energySettings)
       {
@@ -80,6 +80,10 @@ namespace BoardKings.GUI.MainPanel
             RollsViewType secondType;
             GetRollsDoubleBonusType(energySettings, out firstType, out secondType);
             SetRollsMultiInfo(firstType, secondType);
+         }
+         else
+         {
+            _bonusTab.SafeSetActive(false);
          }
 
          // Only the SuperSize energy bar is ever set here, so the bar does not shrink back when
