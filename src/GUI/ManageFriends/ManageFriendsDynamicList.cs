@@ -105,6 +105,7 @@ namespace BoardKings.GUI.ManageFriends
                 {
                     // The header objects are single scene instances that are reused, not
                     // instantiated per row.
+                    Destroy(listItem.gameObject);
                     _pendingInvitesHeader.gameObject.SetActive(true);
                     return _pendingInvitesHeader;
                 }
@@ -116,6 +117,7 @@ namespace BoardKings.GUI.ManageFriends
                 int friendIndex = index - pendingInviteStartIndex;
                 if (friendIndex == 0)
                 {
+                    Destroy(listItem.gameObject);
                     _friendsHeader.gameObject.SetActive(true);
                     return _friendsHeader;
                 }
