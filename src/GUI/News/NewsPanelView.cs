@@ -34,9 +34,9 @@ namespace BoardKings.GUI.News
 		{
 			_profilePictureProvider = profilePictureProvider;
 
-			// New items are appended to what is already held, so an entry already in the list is
-			// added again if it comes in a second time.
-			_currentNews.AddRange(newsList);
+			// New items are appended to what is already held; an entry already in the list is
+			// not added again if it comes in a second time.
+			_currentNews.AddRange(newsList.Where(x => !_currentNews.Contains(x)).ToList());
 			// Ordering by SecondsAgo ascending puts the newest entry first.
 			_currentNews = _currentNews.OrderBy(x => x.SecondsAgo).ToList();
 			
