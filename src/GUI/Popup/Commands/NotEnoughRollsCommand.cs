@@ -118,7 +118,7 @@ namespace BoardKings.GUI.Popup.Commands
 		private IPromise ShowTwitterSharePopupFlow()
 		{
 			// Resolves only after the optional Facebook connect popup closes. If DisplayPopup
-			// rejects, this promise never settles.
+			// rejects, this promise rejects too.
 			var twitterPromise = new Promise();
 			
 			TwitterShareFlowManager.DisplayPopup().Then((closeType) =>
@@ -126,13 +126,13 @@ namespace BoardKings.GUI.Popup.Commands
 				if (closeType == TwitterPopupCloseType.Dismiss)
 				{
 					// Different from the Invite Popup, since we are impressing on the player to connect.
-					ShowFacebookConnectPopup().Then(() => twitterPromise.Resolve());
+					ShowFacebookConnectPopup().Then(() => twitterPromise.Resolve()).Catch(ex => twitterPromise.Reject(ex));
 				}
 				else
 				{
 					twitterPromise.Resolve();
 				}
-			});
+			}).Catch(ex => twitterPromise.Reject(ex));
 
 			return twitterPromise;
 		}
