@@ -60,10 +60,10 @@ namespace BoardKings.GUI.Popup
         {
             base.OnPopupShown(source);
 
-            // The cast yields null when the context is not a BasePlayer, and the next line then
-            // throws before the view's own null check can close the popup.
+            // The cast yields null when the context is not a BasePlayer, which is left to the
+            // view's own null check to close the popup.
             _player = source.Context as BasePlayer;
-            _playerId = _player.PublicPlayerId;
+            _playerId = _player != null ? _player.PublicPlayerId : null;
             MediatedPopupView.Initialize(_player, ProfielPictureProvider);
 
             SendRemovePopupOpenedAnalyticEvent();

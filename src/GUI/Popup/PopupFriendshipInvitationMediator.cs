@@ -51,10 +51,10 @@ namespace BoardKings.GUI.Popup
         {
             base.OnPopupShown(source);
                 
-            // A context that is not a BasePlayer yields null and the next line throws before the
+            // A context that is not a BasePlayer yields null, which is left to the
             // view's null check.
             var player = source.Context as BasePlayer;
-            _playerId = player.PublicPlayerId;
+            _playerId = player != null ? player.PublicPlayerId : null;
             MedaitedPopupFriendshipInvitationView.Initialize(player, ProfielPictureProvider);
         }
 
