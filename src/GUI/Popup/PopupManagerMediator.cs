@@ -85,6 +85,7 @@ namespace BoardKings.GUI.Popup
         {
             if(_disabledPopups.Contains(showPopupData.PopupType))
             {
+                HandlePopupLoadingDropped(showPopupData.PopupType);
                 return;
             }
             
@@ -98,6 +99,7 @@ namespace BoardKings.GUI.Popup
 
             if (popupView == null)
             {
+                HandlePopupLoadingDropped(showPopupData.PopupType);
                 return;
             }
             
@@ -125,6 +127,17 @@ namespace BoardKings.GUI.Popup
                 // Only an unannounced popup shown straight away opens a new busy period; queued
                 // ones already belong to one.
                 _popupQueueEmptied = new Promise();
+            }
+        }
+        
+        private void HandlePopupLoadingDropped(PopupType popupType)
+        {
+            // An announced popup that will not be shown no longer holds the busy period open.
+            if (_loadingPopups.Remove(popupType) && _loadingPopups.IsNullOrEmpty()
+                && MediatedPopupManagerView.QueueCount == 0
+                && _popupQueueEmptied.CurState == PromiseState.Pending)
+            {
+                _popupQueueEmptied.Resolve();
             }
         }
         
