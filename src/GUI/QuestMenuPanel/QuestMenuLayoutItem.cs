@@ -48,8 +48,8 @@ namespace BoardKings.GUI.QuestMenuPanel
 		    _lockButton.gameObject.SetActive(locked);
 		    _completeButton.gameObject.SetActive(!locked && countCollected);
 
-		    // With bricks missing the buy button is selected even when locked and hidden.
-		    _selectedButton = countCollected ? (locked ? _lockButton : _completeButton) : _buyButton;
+		    // The selected button is always the visible one; locked selects the lock button.
+		    _selectedButton = locked ? _lockButton : (countCollected ? _completeButton : _buyButton);
 		    _descriptionLabel.text = countCollected ? BRICKS_COLLECTED_DESCRIPTION : BRICKS_MISSING_DESCRIPTION;
 
 		    _itemsCounter.text = string.Format(ITEMS_COUNTER_FORMAT, payload.UpgradeData.QuestItemsBalance, payload.UpgradeData.QuestItemsRequired);
