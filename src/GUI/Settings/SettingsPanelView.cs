@@ -156,7 +156,7 @@ namespace BoardKings.GUI.Settings
             var maxQualitySetting = _qualityNamingDictionary.Count;
             maxQualitySetting--;
             _lowerQualityButton.SetActive(qualitySettingType != QualitySettingType.Fast);
-            _higherQualityButton.SetActive((int)qualitySettingType < maxQualitySetting - 1);
+            _higherQualityButton.SetActive((int)qualitySettingType < maxQualitySetting);
             _qualityLevel = qualitySettingType;
         }
 
