@@ -33,9 +33,10 @@ namespace BoardKings.GUI.Shop {
         }
 
         public void InitializeBadgeSystem() {
-            // Badges are initialized only for bundles with badges. Otherwise the controller keeps
-            // its previous state, because Reset is not called here.
+            // Badges are initialized only for bundles with badges. Otherwise the controller is
+            // reset, so no state from a previous bundle remains.
             if (Bundle == null || !Bundle.HasBadges) {
+                _saleItemController.Reset();
                 return;
             }
 
