@@ -318,6 +318,7 @@ namespace BoardKings.GUI.SidePanel
 
                 BackManager.UnregisterBack(MediatedView);
                 BackManager.UnregisterBack(this);
+                _contentStack.Clear();
 
                 BKEventService.PublishEvent(BKEventType.ExitSidePanel);
             }
@@ -348,8 +349,13 @@ namespace BoardKings.GUI.SidePanel
             {
                 case MainMenuButtonStateType.Back:
                     SFXManager.Play("GeneralClick", false, null);
-                    // Pops the current content; Last() throws if the stack is then empty, so Back
-                    // expects at least two entries.
+                    // Pops the current content; with only one entry left the whole panel closes
+                    // instead.
+                    if (_contentStack.Count <= 1)
+                    {
+                        Hide();
+                        break;
+                    }
                     _contentStack.RemoveAt(_contentStack.Count - 1);
                     MediatedView.PlayContentTransitionBackward(MediatedView.ActiveContent, _contentStack.Last());
                     BackManager.UnregisterBack(this);
