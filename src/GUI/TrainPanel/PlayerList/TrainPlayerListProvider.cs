@@ -89,10 +89,15 @@ namespace BoardKings.GUI.TrainPanel.PlayerList
                 if (minglePlayer.RevengeTimeEndTimeStamp != null)
                 {
                     // Fires once the remaining time to the revenge end has elapsed. Its delay is
-                    // taken from server time, and the row index captured here is removed.
+                    // taken from server time, and the row captured here is removed at its current index.
+                    TrainListItemWrapper rowData = _playerList[dataIndex];
                     _tickerTimers.Add(listItem, _timeRunner.FireTimer((float)_timeTranslator.GetTimeSpanBetweenServerTimeAndParam(minglePlayer.RevengeTimeEndTimeStamp.Value).TotalSeconds, (timer) =>
                     {
-                        RemoveItem(dataIndex);
+                        int currentIndex = _playerList.IndexOf(rowData);
+                        if (currentIndex >= 0)
+                        {
+                            RemoveItem(currentIndex);
+                        }
                     }));
                 }
             }
