@@ -22,9 +22,10 @@ namespace BoardKings.GUI.Trial.Tournament.Effects
             }
 
             tournamentAnimationResource.ApplyObjectToAllBodies(itemBodyPrefab);
-            // The reference points at the instance, and that instance's object is then destroyed.
+            // The reference points at the instance, which is kept hidden under this view so it lives as long as the view.
             _animatedPrefab = tournamentAnimationResource;
-            Destroy(tournamentAnimationResource.gameObject);
+            tournamentAnimationResource.gameObject.SetActive(false);
+            tournamentAnimationResource.transform.SetParent(transform, false);
         }
     }
 }
