@@ -15,6 +15,7 @@ namespace BoardKings.GUI.Utils
 
         private float _targetValue;
         private Coroutine _slideRoutine;
+        private Promise _slidePromise;
 
         public float GetValue()
         {
@@ -23,11 +24,14 @@ namespace BoardKings.GUI.Utils
 
         public IPromise SetValue(float value, bool immediate = false)
         {
-            // A superseded slide is stopped, and its promise then never resolves.
+            // A superseded slide is stopped, and its promise is resolved.
             if (_slideRoutine != null)
             {
                 StopCoroutine(_slideRoutine);
                 _slideRoutine = null;
+                var pendingPromise = _slidePromise;
+                _slidePromise = null;
+                pendingPromise?.Resolve();
             }
 
             _targetValue = value;
@@ -39,6 +43,7 @@ namespace BoardKings.GUI.Utils
             }
 
             var finishPromise = new Promise();
+            _slidePromise = finishPromise;
             _slideRoutine = StartCoroutine(SlideRoutine(finishPromise));
 
             return finishPromise;
@@ -62,6 +67,7 @@ namespace BoardKings.GUI.Utils
             // The loop ends before ratio 1, so the final value is set exactly here.
             _slider.value = _targetValue;
             _slideRoutine = null;
+            _slidePromise = null;
             finishPromise.Resolve();
         }
     }
