@@ -44,13 +44,19 @@ namespace Game.Tests
 		[Fact]
 		public void TheTutorialsLoginIsAnsweredAndItsFirstStepBorrowsTheTutorialPanel()
 		{
-			var game = GameHarness.Boot(setup: () => EngineHost.AddResource("Configuration/TutorialConfiguration",
-				new TextAsset("{ \"SkipTutorial\": false }")), until: typeof(StartTutorialSignal));
+			var errors = new List<string>();
+			var game = GameHarness.Boot(setup: () =>
+			{
+				EngineHost.AddResource("Configuration/TutorialConfiguration", new TextAsset("{ \"SkipTutorial\": false }"));
+				Application.logMessageReceived += (m, s, t) => { if (t == LogType.Error) errors.Add(m); };
+			}, until: typeof(StartTutorialSignal));
 
 			Assert.IsType<TutorialGameServerCommunicator>(game.Get<IServerCommunicator>());
 			Assert.Equal(16, game.Get<IBoardModel>().PathTileCount);
-			// A borrowed view is not lent again (an unregistered one that nobody borrowed throws).
-			Assert.Null(game.Get<IDisplayManager>().BorrowDisplayer<ITutorialDisplayer>(new SystemTests.Borrower()));
+			// The tutorial panel's view is not in a scene here, so StartTutorialCommand's borrow of it fails; a failed
+			// borrow leaves the view unborrowed, and the unregistered view still throws.
+			Assert.Contains(errors, e => e.Contains(nameof(ITutorialDisplayer)) && e.Contains("StartTutorialCommand"));
+			Assert.Throws<KeyNotFoundException>(() => game.Get<IDisplayManager>().BorrowDisplayer<ITutorialDisplayer>(new SystemTests.Borrower()));
 		}
 
 		// Job 6: an instant re-login runs login and post-login again and applies the server's player over the local state.

@@ -54,10 +54,11 @@ namespace BoardKings.Game.DisplayManager
                 return null;
             }
 
+            // The lookup happens before the borrow is recorded, so an unregistered type throws
+            // KeyNotFoundException without marking the type as borrowed.
+            IDisplayer display = _managedDisplays[type];
             _borrowedInstances[type] = borrower;
-            // The borrow is recorded before the lookup, so an unregistered type throws
-            // KeyNotFoundException and leaves the type marked as borrowed.
-            return _managedDisplays[type] as T;
+            return display as T;
         }
 
         public void ReturnDisplayer<T>(T displayer, IDisplayBorrower borrower) where T : class, IDisplayer
@@ -78,12 +79,16 @@ namespace BoardKings.Game.DisplayManager
         }
 
         /// <summary>
-        /// Borrow, use and return in one call. If the display is already lent, the action receives
-        /// null, and the return then fails the null check on the displayer.
+        /// Borrow, use and return in one call. If the display is already lent, only the borrow
+        /// warning is logged and the action is not invoked.
         /// </summary>
         public void UseDisplayer<T>(IDisplayBorrower borrower, Action<T> useAction) where T : class, IDisplayer
         {
             T displayer = BorrowDisplayer<T>(borrower);
+            if (displayer == null)
+            {
+                return;
+            }
             useAction.SafeInvoke(displayer);
             ReturnDisplayer(displayer, borrower);
         }
