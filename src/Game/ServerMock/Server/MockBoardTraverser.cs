@@ -108,7 +108,7 @@ namespace BoardKings.Game.ServerMock.Server
                 result.LandedOnBuilding = landedBuilding.Type;
             }
             // Runs even when landedBuilding is null, so this line needs a building to be present.
-            if (landedBuilding.LandmarkId != null)
+            if (config.DoGain && landedBuilding.LandmarkId != null)
             {
                 LandmarkBonusType bonusType = LandmarkBonusType.LandEnergy;
                 // When the config forces a bonus type, it wins over the landmark settings from
