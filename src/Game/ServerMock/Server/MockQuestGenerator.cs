@@ -33,7 +33,8 @@ namespace BoardKings.Game.ServerMock.Server
 			{
 				// Only the first new quest can be a town upgrade, and only when no CityUpgrade
 				// quest is open yet.
-				bool isCityQuest = (playerData.CurrentQuests.FirstOrDefault(data => data.QuestType == QuestType.CityUpgrade) == null) && i == 0;
+				bool isCityQuest = (playerData.CurrentQuests.FirstOrDefault(data => data.QuestType == QuestType.CityUpgrade) == null) && i == 0
+				                   && possibleBuildingQuests[QuestType.CityUpgrade].Count > 0;
 				// PopFirst/PopRandom consume candidates so no building gets two quests in one
 				// pass; an empty list ends creation early through the null check below.
 				var building = isCityQuest ? possibleBuildingQuests[QuestType.CityUpgrade].PopFirst() : possibleBuildingQuests[QuestType.Regular].PopRandom();
@@ -135,9 +136,9 @@ namespace BoardKings.Game.ServerMock.Server
 			{
 				var buildingOnBoard = damagedBuildings[i];
 
-				// Only buildings whose Type equals the enum default get a repair quest; other
-				// damaged buildings get none.
-				if (buildingOnBoard.Type == default(BuildingType))
+				// Every damaged building collected as a repair candidate gets a repair
+				// quest.
+				if (buildingOnBoard.IsDamaged)
 				{
 					var price = new BKResource
 					{
