@@ -470,7 +470,7 @@ namespace BoardKings.Game.ServerMock.Server
             // gainedResources is added to the response snapshot, which was cloned before the card
             // was applied.
             responseData.CurrentResources += gainedResources;
-            if (responseData.Card != null && responseData.Card.ThrowResult != null)
+            if (responseData.Card != null && responseData.Card.ThrowResult != null && IsMoveCard(responseData.Card.Type))
             {
                 // A move card carries its own nested throw. Its resource snapshot, taken after
                 // that extra move, replaces the response snapshot.
@@ -2003,12 +2003,11 @@ namespace BoardKings.Game.ServerMock.Server
                 if (buildingOnRoute.Type == BuildingType.Airport)
                 {
                     ApplyGoBackResponse(response, returnQuests);
-                    break;
+                    return;
                 }
             }
 
-            // The stored tile is still the position on the attacked board, even after
-            // ApplyGoBackResponse set the train station index.
+            // The stored tile is the position on the attacked board.
             playerData.CurrentTile = currentTile;
             response.NewPosition = currentTile;
 
