@@ -277,6 +277,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 
             var serverTimestamp = TimestampUtil.GetSecondsFromTicks(LoginContext.LoginResponse.ServerTimestamp);
             var lastReceivedEnergyTimestamp = LoginContext.LoginResponse.Player.LastReceivedEnergyTimestamp;
+            var serverTimestampInTicks = LoginContext.LoginResponse.ServerTimestamp;
             // A server timestamp of zero marks an older response shape, so time is read from the
             // DateTime fields instead of the tick fields.
             var isLegacyMode = LoginContext.LoginResponse.ServerTimestamp == 0;
@@ -287,6 +288,7 @@ namespace BoardKings.Game.StartupSequence.Commands
                 var serverTimeUtc = LoginContext.LoginResponse.ServerTime.ToUniversalTime();
                 serverTimestamp = TimestampUtil.GetUnixTimestampInSecondsFromUtcDateTime(serverTimeUtc);
                 lastReceivedEnergyTimestamp = TimestampUtil.GetUnixTimestampInTicksFromUtcDateTime(LoginContext.LoginResponse.Player.LastReceivedEnergyTime);
+                serverTimestampInTicks = TimestampUtil.GetUnixTimestampInTicksFromUtcDateTime(serverTimeUtc);
             }
 
             // Set before any model that reads server time is initialized below.
@@ -305,7 +307,7 @@ namespace BoardKings.Game.StartupSequence.Commands
             // Converts the tick gap between the server timestamp and the last energy grant into
             // seconds. For example, with a 30 second gap and a 300 second refill duration, the
             // timer starts 30 seconds into a 300 second cycle.
-            var secondsSinceLastEnergyRefill = TimestampUtil.GetSecondsFromTicks(LoginContext.LoginResponse.ServerTimestamp - lastReceivedEnergyTimestamp);
+            var secondsSinceLastEnergyRefill = TimestampUtil.GetSecondsFromTicks(serverTimestampInTicks - lastReceivedEnergyTimestamp);
             var energyRefillDurationInSeconds = LoginContext.LoginResponse.CurrentEnergySettings.EnergyRefillDurationInSeconds;
 
             PlayerModel.EnergyTimer = new PassiveCyclicTimer(secondsSinceLastEnergyRefill, energyRefillDurationInSeconds);
