@@ -160,6 +160,7 @@ namespace BoardKings.Game.StartupSequence.Commands {
             UpdateFacebookConfiguration(preLoginData);
             UpdateServerConfiguration(preLoginData);
             UpdateCommunityLinks(preLoginData);
+            UpdateTwitterSettings(preLoginData);
             UpdateCustomFlags(preLoginData);
             
             // The logging service is reinitialised only if it is already bound, so that it picks
