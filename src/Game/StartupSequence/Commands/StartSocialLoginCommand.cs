@@ -280,7 +280,7 @@ namespace BoardKings.Game.StartupSequence.Commands
                 BKLoggingService.Log(AUTHENTICATION_FAILED_LOG_MESSAGE, MideRel.Logs.LogLevelType.Error);
                 loginPromise.ReportFail(e);
             }
-            SaveShouldSocialLogin(loginIdCachedSuccessful);
+            LanviTor.SaveInt(GetSocialLoginSaveKey(), loginIdCachedSuccessful ? 1 : 0);
             LoadingService.ReportProgress<StartSocialLoginCommand>(1f);
             ReportSocialLoginEndToAnalytics(loginIdCachedSuccessful, retriesPerformed, e);
         }
