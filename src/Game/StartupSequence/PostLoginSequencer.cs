@@ -10,7 +10,7 @@ namespace BoardKings.Game.StartupSequence
     /// </summary>
     public class PostLoginSequencer : IPostLoginSequencer
     {
-        public int PendingSequenceItems { get { return _sequenceQueue.Count; } }
+        public int PendingSequenceItems { get { return _sequenceQueue.Count + (_currentItem != null ? 1 : 0); } }
 
         public void AddToSequence(IPostLoginSequenceItem sequenceItem)
         {
@@ -40,6 +40,7 @@ namespace BoardKings.Game.StartupSequence
             // Unsubscribes before the next item starts, so a repeated Done from a finished item
             // does not move the sequence on again.
             _currentItem.Done -= OnSequenceItemDone;
+            _currentItem = null;
             RunSequence();
         }
 
