@@ -202,7 +202,7 @@ namespace BoardKings.GameCamera
         //ex could be used during combat, to prevent movement but still show combat animation.
         private void OnForceInteractionDisabled()
         {
-            if (_userInteractionEnabled == false)
+            if (_userInteractionEnabled == false && _currentState == CameraStateType.LockedToPosition)
             {
                 return;
             }
@@ -221,7 +221,7 @@ namespace BoardKings.GameCamera
         /// </summary>
         private void OnSetUserInteractionEnabled(bool isEnabled)
         {
-            if (isEnabled == _userInteractionEnabled)
+            if (isEnabled == _userInteractionEnabled && (isEnabled || _currentState != CameraStateType.Idle))
             {
                 return;
             }
