@@ -41,12 +41,15 @@ namespace BoardKings.GameCamera
                 yield break;
             }
 
-            _isShaking = true;
+            // The resting pose is captured only when no shake is running, so a shake that replaces
+            // one already running keeps the earlier rest pose.
+            if (_isShaking == false)
+            {
+                _originalPosition = transform.localPosition;
+                _originalLocalEuler = transform.localEulerAngles;
+            }
 
-            // The resting pose is captured at the start of each shake, so a shake that replaces
-            // one already running takes the shaken pose as its rest.
-            _originalPosition = transform.localPosition;
-            _originalLocalEuler = transform.localEulerAngles;
+            _isShaking = true;
 
             _shakeInstance = new CameraShakeInstance(shakeData.Magnitude, shakeData.Roughness, shakeData.FadeInTime, shakeData.FadeOutTime);
             _shakeInstance.PositionInfluence = shakeData.PositionInfluence;
