@@ -203,7 +203,10 @@ namespace BoardKings.GameCamera
             _cameraFOVTween.OnTweenComplete += delegate
             {
                 _activeTransitionsCount--;
-                RecalculateTargetData();
+                if (!_cameraGoToTween.IsRunning)
+                {
+                    RecalculateTargetData();
+                }
                 CameraFinishedMove.Dispatch(false);
             };
 
@@ -294,6 +297,7 @@ namespace BoardKings.GameCamera
             _boardCenter = _worldCenter;
             _maxTileCount = maxTileCount;
             _isInDefaultPosition = false;
+            _cameraDefaultPosition = GetCameraDefault();
 
             SnapToDefaultPosition();
             UpdateBoundaries();
@@ -395,6 +399,7 @@ namespace BoardKings.GameCamera
                 : Quaternion.LookRotation(moveCameraData.LookAt - CachedTransform.position, Vector3.up);
 
             CachedTransform.rotation = rotation;
+            RecalculateTargetData();
         }
 
         public void StartMoveCameraToDefaultPositionAndFOV()
@@ -406,6 +411,7 @@ namespace BoardKings.GameCamera
                 CameraFinishedMoveToDefaultPosition.Dispatch();
                 return;
             }
+            StopAllCameraTweensExcept(_cameraGoToDefaultTween);
             _cameraGoToDefaultTween.Play(0, 1, _tweenDuration, _cameraEasing);
             _fromFOVAnimationValue = _mainCamera.fieldOfView;
             // Forced to 1 because the rotation lerp starts from a look at _targetPosition and
@@ -422,6 +428,7 @@ namespace BoardKings.GameCamera
             CachedTransform.rotation = _currentDefaultCameraRotation;
             _mainCamera.fieldOfView = _defaultFOV;
             _isInDefaultPosition = true;
+            RecalculateTargetData();
         }
 
         public void StartFollowTarget(Transform target)
