@@ -194,13 +194,17 @@ namespace BoardKings.Gatcha
 
                 _boxOpenState = VendingMachineBoxOpenStateType.IdleAnimation;
                 // A separate promise wraps the delay so a skip click can resolve idle early;
-                // resolving it again when the delay fires is not guarded here.
-                _idleDelayPromise = new Promise();
+                // the delay only resolves it if it is still pending.
+                var idlePromise = new Promise();
+                _idleDelayPromise = idlePromise;
                 delayedDispatcher.DelayedPromise(_idleBoxDuration).Then(() =>
                 {
-                    _idleDelayPromise.Resolve();
+                    if (idlePromise.CurState == PromiseState.Pending)
+                    {
+                        idlePromise.Resolve();
+                    }
                 });
-                return _idleDelayPromise;
+                return idlePromise;
             }).Then(() =>
             {
                 Animator.SetTrigger(AnimationTriggerStopIdle);
