@@ -540,6 +540,7 @@ namespace BoardKings.Gatcha
                     // Cleared after the resolve attempt. Buys that did not resolve within the
                     // timeout are dropped from this session.
                     _boughtGatchas.Clear();
+                    _avatarsIdToGatchaContentsData.Clear();
                     MediatedView.ClearFallenBoxes();
                     MediatedView.ViewState = VendingMachineViewState.LowPoly;
                     
@@ -743,6 +744,9 @@ namespace BoardKings.Gatcha
                     return Promise.Resolved();
                 });
 
+            }).Catch(exception =>
+            {
+                BkLoggingService.Log("Error buying box " + exception, LogLevelType.Error);
             }) as Promise;
         }
         
