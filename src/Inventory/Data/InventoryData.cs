@@ -135,9 +135,8 @@ namespace BoardKings.Inventory.Data {
 
 			_avatarsById[avatar.AvatarId] = avatar;
 
-			if(avatar.TimesCollected > 0) {
-				// Duplicates are not filtered, so collecting the same avatar again appends its id
-				// again.
+			if(avatar.TimesCollected > 0 && !UnlockedAvatarIds.Contains(avatar.AvatarId)) {
+				// Ids already unlocked are not appended again.
 				UnlockedAvatarIds = UnlockedAvatarIds.ConcatItems(avatar.AvatarId).ToArray();
 			}
 		}
