@@ -96,7 +96,7 @@ namespace BoardKings.Inventory
 			}
 
 			//check the index first and if that's it then we are good. otherwise search for it
-			if (IdolsTypeOrder[avatarType] == avatarType)
+			if (avatarType < IdolsTypeOrder.Length && IdolsTypeOrder[avatarType] == avatarType)
 			{
 				// The type sits at its own index, so the index equals the type value.
 				return avatarType;
