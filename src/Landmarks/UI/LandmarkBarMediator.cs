@@ -266,6 +266,7 @@ namespace BoardKings.Landmarks.UI
             bool toggleBarOff = (_landmarkBarStateType == LandmarkBarStateType.OpenFromBuildingOnBuilding
                                 || _landmarkBarStateType == LandmarkBarStateType.OpenFromBuildingOnLandmark)
                                           && _selectedBuilding != null
+                                          && landmarkBarTriggerData.BuildingTileData != null
                                           && _selectedBuilding.BuildingIndex == landmarkBarTriggerData.BuildingTileData.BuildingIndex;
 
             if (toggleBarOff)
