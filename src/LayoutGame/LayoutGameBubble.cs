@@ -141,14 +141,18 @@ namespace BoardKings.LayoutGame {
 
 		/// <summary>
 		/// Does nothing when the bubble is already in the requested state; otherwise it calls
-		/// OpenBubble in both cases.
+		/// OpenBubble or CloseBubble to match the requested state.
 		/// </summary>
 		public void SafeSetOpenState(bool state) {
 			if (state == IsOpen) {
 				return;
 			}
 
-			OpenBubble();
+			if (state) {
+				OpenBubble();
+			} else {
+				CloseBubble();
+			}
 		}
 
 		public override void OpenBubble() {
