@@ -614,7 +614,7 @@ namespace BoardKings.LayoutGame
                     isReverse ? progression.StartPoints : progression.EndPoints,
                     response.NumberOfCompletedMiniGames,
                     _gameData.AggregatedId,
-                    Math.Abs(progression.CurrentPoints - _latestProgression.CurrentPoints),
+                    _latestProgression != null ? Math.Abs(progression.CurrentPoints - _latestProgression.CurrentPoints) : 0,
                     BKAnalyticsEventLayoutGameEnd.LayoutGameTrigger.Rolls
                 );
             }
