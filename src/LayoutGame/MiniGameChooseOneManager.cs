@@ -358,7 +358,8 @@ namespace BoardKings.LayoutGame
 
 		IEnumerator ThrowSelected ()
 		{
-			flyingObject = _selectedItem.TryGetInnerObject ().transform;
+			var innerObject = _selectedItem.TryGetInnerObject ();
+			flyingObject = innerObject != null ? innerObject.transform : null;
 			
 			MiniGameFlyData flyData = _connections.ChooseOneData.FlyData;
 
