@@ -156,6 +156,13 @@ namespace BoardKings.LayoutTransition
                 _transitionBoardMediator.RepositionBoard(_transitionBoardPosition);
 
                 boardLoadedPromise.Resolve(layoutConfig);
+            })
+            .Catch(ex =>
+            {
+                if (boardLoadedPromise.CurState == PromiseState.Pending)
+                {
+                    boardLoadedPromise.Reject(ex);
+                }
             });
         }
 
