@@ -437,7 +437,10 @@ namespace BoardKings.Layouts
         /// </summary>
         private void HandlePostTransition(ServerResponseLayoutTransition response)
         {
-            QuestModel.SetBuildingUpgradeData(response.NewQuests.ToArray(), false);
+            if (response.NewQuests != null)
+            {
+                QuestModel.SetBuildingUpgradeData(response.NewQuests.ToArray(), false);
+            }
             SetCutsceneSeen(false);
         }
 
