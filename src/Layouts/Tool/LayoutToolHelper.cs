@@ -177,15 +177,14 @@ namespace BoardKings.Layouts.Tool
                 // Get last tile transform data
                 var lastTransform = tiles[tiles.Count - 1].transform;
 
-                // One unit behind the last tile, facing back along it; these values never reach
-                // the outputs.
+                // One unit behind the last tile, facing back along it.
                 resultPos = lastTransform.position - lastTransform.forward;
                 resultRot = Quaternion.LookRotation(-lastTransform.forward);
             }
 
-            // The outputs are always the board centre, whatever is in the tile list.
-            pos = Vector3.zero; // Board center
-            rot = Quaternion.identity; // Board center
+            // With an empty tile list the outputs are the board centre.
+            pos = resultPos;
+            rot = resultRot;
         }
 
         /// <summary>
