@@ -122,8 +122,8 @@ namespace BoardKings.Layouts.Tool {
                     ProgressOuterRenderer.sharedMaterial = tileData.Data.Materials.Progress;
                 }
 
-                // A missing EditorHelpers child throws here before the null check is reached.
-                _helpersHolder = all.Find(x => x.name == "EditorHelpers").transform;
+                // A missing EditorHelpers child leaves the holder null, which the check below handles.
+                _helpersHolder = all.Find(x => x.name == "EditorHelpers");
                 if (_helpersHolder != null) {
                     Helpers = _helpersHolder.GetComponentsInChildren<Transform>(true).ToList();
                     // GetComponentsInChildren includes the holder itself, so it is removed to keep
