@@ -207,8 +207,8 @@ namespace BoardKings.Layouts.Tool
 
             foreach (ToolDefinitionTile tile in Connections.Tiles.Tiles)
             {
-                // Tiles without a building add no entry, so every later tile shifts down one slot
-                // and per-tile arrays stop lining up with tile ids.
+                // Tiles without a building add a placeholder entry (-1 building), so per-tile
+                // arrays stay lined up with tile ids.
                 if (tile.Building != null)
                 {
                     if(Types.IsDependency(tile.Type))
@@ -223,6 +223,9 @@ namespace BoardKings.Layouts.Tool
                 else
                 {
                     Debug.Log("NO BUILDING!!!!!");
+                    TileToDistrictMap.Add(districts);
+                    TileToBuildingMap.Add(-1);
+                    BuildingsLevels.Add(0);
                 }
             }
 
