@@ -363,8 +363,8 @@ namespace BoardKings.Layouts.Tool
 		}
 
 		/// <summary>
-		/// Tiles are spaced 360 / count degrees apart at radius, so count must not be 0. Unlike the
-		/// other builders, Tiles is not refreshed here.
+		/// Tiles are spaced 360 / count degrees apart at radius, so count must not be 0. Like the
+		/// other builders, Tiles is refreshed at the end.
 		/// </summary>
 		public void InitTilesInCircle(int count, float radius, string modelName)
 		{
@@ -387,6 +387,7 @@ namespace BoardKings.Layouts.Tool
 				HelperRedirectFocus helper = tile.Controller.Body.Model.AddComponent<HelperRedirectFocus>();
 				helper.Tile = tile;
 			}
+			GetTiles();
 		}
 
 		public void SetTheme(ThemeTileData themeData)
@@ -508,14 +509,13 @@ namespace BoardKings.Layouts.Tool
 
 		/// <summary>
 		/// Each tile takes a random colour from the list, nudged in red and green by up to
-		/// MAX_COLOR_OFFSET according to its position. The line before it divides by Count - 1, so
-		/// a single-colour list throws.
+		/// MAX_COLOR_OFFSET according to its position.
 		/// </summary>
 		public void SetPartyColors(List<Color> colors)
 		{
 			foreach (ToolDefinitionTile tile in Tiles) {
 
-				Color c = colors[tile.Id % (colors.Count-1)];
+				Color c = colors[tile.Id % colors.Count];
 				c = colors[UnityEngine.Random.Range(0, colors.Count)];
 				Vector3 pos = tile.transform.position;
 				c.r += (Mathf.Sin(pos.x + pos.y + pos.z) * HALF + HALF) * MAX_COLOR_OFFSET;
