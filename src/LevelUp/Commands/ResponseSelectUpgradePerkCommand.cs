@@ -226,10 +226,10 @@ namespace BoardKings.LevelUp.Commands
 
         private IPromise SyncNewQuests()
         {
-            var quests = _paramServerResponseSelectPerk.NewQuests.ToArray();
+            var quests = _paramServerResponseSelectPerk.NewQuests?.ToArray();
 
             // remove any quick expansion quests
-            if (_paramServerResponseSelectPerk.BoardExpansionState != null)
+            if (quests != null && _paramServerResponseSelectPerk.BoardExpansionState != null)
             {
                 // During an expansion, quick-expansion quests are kept out of the initial quest
                 // set. Each one is added later by its crane callback in SetUpCraneInDelay.
@@ -241,6 +241,9 @@ namespace BoardKings.LevelUp.Commands
 
             if (_paramServerResponseSelectPerk.LocalQuestItemTiles != null)
                 LayoutQuestServiceUpdator.SetQuestItems(_paramServerResponseSelectPerk.LocalQuestItemTiles);
+
+            if (quests == null)
+                return Promise.Resolved();
 
             QuestModel.SetBuildingUpgradeData(quests);
 
