@@ -30,6 +30,10 @@ namespace MideRel.Facebook
 		}
 		public void RevokeLogin(Action<bool> callback)
 		{
+			if (null == _sdkMediator) {
+				callback.SafeInvoke(false);
+				return;
+			}
 			_sdkMediator.RevokeLogin(callback);
 		}
 		public void LogOut(Action successCallback, Action<FacebookSdkCallFailReason, string> failedCallback)
