@@ -20,8 +20,8 @@ namespace BoardKings.Analytics.Sender
 
         private void SubmitEvent(SerializedEventToSend eventToSend)
         {
-            // ASCII encoding turns characters outside ASCII into '?'.
-            byte[] data = System.Text.Encoding.ASCII.GetBytes(eventToSend.SerializedEvent);
+            // The event is sent as UTF-8 bytes.
+            byte[] data = System.Text.Encoding.UTF8.GetBytes(eventToSend.SerializedEvent);
             
             DalbeNia.HelperGameObject.StartCoroutine(SendEventCoroutine(eventToSend.SendToUrl, data));
         }

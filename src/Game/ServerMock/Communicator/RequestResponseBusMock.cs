@@ -85,9 +85,8 @@ namespace BoardKings.Game.ServerMock.Communicator
                                .TrimEnd('/')
                                .TrimStart('/');
 
-            // The body is decoded as ASCII, so any byte above 127 turns into '?' before
-            // deserialization. A null postData throws here.
-            string dataAsJson = Encoding.ASCII.GetString(postData);
+            // The body is decoded as UTF-8, as the client sends it. A null postData throws here.
+            string dataAsJson = Encoding.UTF8.GetString(postData);
 
             // Login
             if (HandleRequestResponseBusMock<ServerRequestLogin, ServerResponseLogin>(mockServer, endPoint, ServerEndpointsConsts.LOGIN, dataAsJson, mockServer.MockLogin))

@@ -233,8 +233,8 @@ namespace MideRel.ServerComms.GameServerComms
 
         protected virtual byte[] SerializeRequest(object request)
         {
-            // ASCII encoding turns each non-ASCII character of the JSON into '?'.
-            return Encoding.ASCII.GetBytes(this.GetRequestString(request));
+            // The JSON is sent as UTF-8 bytes.
+            return Encoding.UTF8.GetBytes(this.GetRequestString(request));
         }
 
         protected virtual string GetRequestString(object request)
