@@ -147,6 +147,12 @@ namespace MideRel.Textures
 			JellyCoroutine<TextureLoadData> coroutine = new JellyCoroutine<TextureLoadData>(GetTexture(textureURL, timeoutSeconds, fallbackTexture, loadFromWebIfNotCachced));
 			yield return coroutine;
 
+			if (coroutine.Exception != null)
+			{
+				yield return new TextureLoadDataWithIdentifier(identifier, false, fallbackTexture);
+				yield break;
+			}
+
 			yield return new TextureLoadDataWithIdentifier(identifier, coroutine.Value.DidLoad, coroutine.Value.Texture);
 		}
 
@@ -409,9 +415,8 @@ namespace MideRel.Textures
 		/// <param name="textureURL">The URL.</param>
 		private static string GetFilePath(string textureURL)
 		{
-			// There is no separator between the directory and the file name, so the file sits next
-			// to persistentDataPath rather than inside it.
-			return Application.persistentDataPath + GetFileNameByURL(textureURL);
+			// The file name is joined to persistentDataPath so the file sits inside it.
+			return System.IO.Path.Combine(Application.persistentDataPath, GetFileNameByURL(textureURL));
 		}
 
 		#endregion
