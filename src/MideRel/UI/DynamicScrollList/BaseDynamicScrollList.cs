@@ -215,6 +215,7 @@ namespace MideRel.UI.DynamicScrollList
 		{
 			// Clear disposes the old items through the old provider before it is replaced.
 			Clear();
+			ResetPositionsToTop();
 
 			_provider = provider;
 			CalculateRemainingItemSize();
@@ -226,6 +227,7 @@ namespace MideRel.UI.DynamicScrollList
 		/// </summary>
 		public void ForceRefresh()
 		{
+			ClearAllCachedItems();
 			RefreshAllItemPositionsAndData();
 		}
 
@@ -320,7 +322,7 @@ namespace MideRel.UI.DynamicScrollList
 		public void OnDrag(PointerEventData eventData)
 		{
 			_isDragging = true;
-			Vector2 currentDragPosition = eventData.pointerCurrentRaycast.screenPosition;
+			Vector2 currentDragPosition = eventData.position;
 			float currentVerticalDragDelta = GetScrollAxisOffset(currentDragPosition) - GetScrollAxisOffset(_originDragPosition);
 			_originDragPosition = currentDragPosition;
 
@@ -442,8 +444,8 @@ namespace MideRel.UI.DynamicScrollList
 		{
 			if (_showHalfItemsAtMax)
 			{
-				// Always uses rect.width, even when scrolling vertically.
-				_remainingItemSize = TotalItemScrollAxisSize - (CachedRectTransform.rect.width % TotalItemScrollAxisSize);
+				// Uses the rect size along the scroll axis.
+				_remainingItemSize = TotalItemScrollAxisSize - (GetScrollAxisOffset(CachedRectTransform.rect) % TotalItemScrollAxisSize);
 			}
 			else
 			{
