@@ -219,7 +219,6 @@ namespace MideRel.VideoReward.Adapters.SupersonicVideo
 		/// </summary>
 		private void OnVideoAdClosed()
 		{
-			IsCurrentlyPlayingVideo = false;
 			DalbeNia.HelperGameObject.StartCoroutine(HandlePostVideo(Time.time));
 		}
 
@@ -237,14 +236,16 @@ namespace MideRel.VideoReward.Adapters.SupersonicVideo
 				_lastVideoResult = RewardVideoResultType.VideoNotRewarded;
 			}
 
+			IsCurrentlyPlayingVideo = false;
 			InvokeCallback(_lastVideoResult.Value);
 		}
 
 		private void InvokeCallback(RewardVideoResultType resultType)
 		{
-			// Cleared after one call so the caller is notified only once per show.
-			_callback.SafeInvoke(resultType);
+			// Cleared before the call so the caller is notified only once per show.
+			var callback = _callback;
 			_callback = null;
+			callback.SafeInvoke(resultType);
 		}
 	}
 }
