@@ -186,6 +186,7 @@ namespace BoardKings.MiniGames.BaseDropMiniGame {
 			// Flags are cleared so every run fires highlight and event exactly once.
 			_passedHighlight = false;
 			_passedEvent = false;
+			_miniGameUI.OnClick -= OnPlayerTap;
 
 			GoToIdleState();
 
