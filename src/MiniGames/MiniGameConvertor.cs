@@ -136,6 +136,7 @@ namespace MiniGames
             toolData.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnInputResulRecived,MiniGameMainEventType.OnInputRecived.ToString()));
             toolData.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnLowResalt,  MiniGameMainEventType.OnLowResult.ToString()));
             toolData.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnHighResalt, MiniGameMainEventType.OnHighResult.ToString()));
+            toolData.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnNonFatalHit, "OnNonFatalHit"));
             toolData.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnFatalHit, MiniGameMainEventType.OnFatalHit.ToString()));
             toolData.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnGameTargetReached, MiniGameMainEventType.OnGameTrargetReached.ToString()));
             toolData.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnCollect, MiniGameMainEventType.OnCollectReward.ToString()));
