@@ -149,6 +149,7 @@ namespace BoardKings.MiniGames.PiggyBank
                 
                 ResourcesIndicationService.IndicateResources(indicatorContext);
                 ResourcesModel.ModifyResources(_lastResponse.PiggyBankStealGainResources);
+                _lastResponse = null;
             }
 
             yield return null;
@@ -164,6 +165,7 @@ namespace BoardKings.MiniGames.PiggyBank
         private void OnReceiveMiniGameServerResult(ServerRequestPiggyBankMiniGame request, ServerResponsePiggyBankMiniGame response)
         {
             // Flags a no-carrot outcome before Execute so the view can play the matching result.
+            MediatedView.NoCarrotsResult = false;
             if (response.PiggyBankStealGainResources.Keys == 0)
             {
                 MediatedView.NoCarrotsResult = true;
