@@ -57,8 +57,7 @@ namespace BoardKings.MissionPanel
 
         public void Refresh()
         {
-            // Uses the last snapped index; before any snap this is 0, the first item, even when
-            // the start was another district.
+            // Uses the last snapped index; before any snap this is the starting district's index.
             DistrictScreenScrollItemController districtScreenController = GetDistrictScreenController(_selectedIndex);
 
             if (districtScreenController == null)
@@ -150,6 +149,7 @@ namespace BoardKings.MissionPanel
             }
 
             // Moves the content with no animation; index stays 0 when no screen exists at all.
+            _selectedIndex = index;
             _scrollSnapper.ApplyContentPositionToIndex(index);
         }
 
