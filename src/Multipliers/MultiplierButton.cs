@@ -124,6 +124,8 @@ namespace BoardKings.Multipliers
         {
             if (immediate)
             {
+                transform.localScale = show ? Vector3.one : Vector3.zero;
+                _buttonBackground.raycastTarget = show;
                 GameObjectUtils.SafeSetActive(gameObject, show);
                 return;
             }
@@ -158,11 +160,10 @@ namespace BoardKings.Multipliers
 
             _isPlayingLockedAnimation = true;
 
-            // On later plays the hide step is appended again before the show sequence is replayed.
+            // On later plays the already built show sequence, with its hide step, is replayed.
             if (_showLockedSequence != null)
             {
-                _showLockedSequence.AppendInterval(_lockAnimationReverseDelay).Append(_hideLockedSequence.Play());
-                _showLockedSequence.Play();
+                _showLockedSequence.Restart();
             }
             else
             {
@@ -174,6 +175,7 @@ namespace BoardKings.Multipliers
                 // Recyclable sequences are kept and rewound instead of being rebuilt on each
                 // click.
                 _showLockedSequence.SetRecyclable(true);
+                _showLockedSequence.SetAutoKill(false);
                 _showLockedSequence.Insert(0f, _buttonTextGroup.DOFade(0f, _lockAnimationFadeDuration));
                 _showLockedSequence.Insert(0f, _lockIconHolder.DOScale(_lockAnimationScale, _lockAnimationFadeDuration)
                     .SetEase(_lockScaleAnimationCurve));
@@ -185,6 +187,7 @@ namespace BoardKings.Multipliers
 
                 _hideLockedSequence = DOTween.Sequence();
                 _hideLockedSequence.SetRecyclable(true);
+                _hideLockedSequence.SetAutoKill(false);
                 _hideLockedSequence.Insert(0f, _unlockText.DOFade(0f, _lockAnimationFadeDuration));
                 _hideLockedSequence.Insert(0f, _lockIconHolder.DOScale(_lockAnimationScale, _lockAnimationFadeDuration)
                     .SetEase(_lockScaleAnimationCurve));

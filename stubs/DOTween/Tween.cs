@@ -19,7 +19,7 @@ namespace DG.Tweening
         internal Ease _ease = Ease.OutQuad;
         internal Func<float, float> _easeCurve;
         internal Action _onComplete;
-        internal bool _playing = true, _killed, _complete, _nested, _started;
+        internal bool _playing = true, _killed, _complete, _nested, _started, _autoKill = true;
         internal float _position;
 
         internal float FullDuration { get { return _loops < 0 ? float.PositiveInfinity : _delay + _duration * _loops; } }
@@ -198,14 +198,14 @@ namespace DG.Tweening
 
         internal static void Remove(Tween tween) { _active.Remove(tween); }
 
-        // A completed tween is killed, as tweens are by default.
+        // A completed tween is killed, as tweens are by default, unless its auto-kill is off.
         internal static void Step(float deltaTime)
         {
             foreach (var tween in _active.ToArray())
             {
                 if (tween._killed || !tween._playing || tween._complete) continue;
                 tween.Goto(tween._position + deltaTime);
-                if (tween._complete) tween.Kill();
+                if (tween._complete && tween._autoKill) tween.Kill();
             }
         }
 

@@ -16,6 +16,8 @@ namespace DG.Tweening
 
         public static T OnComplete<T>(this T t, Action action) where T : Tween { t._onComplete = action; return t; }
 
+        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { t._autoKill = autoKillOnCompletion; return t; }
+
         // Recycling only saves allocations in the real library; nothing to keep here.
         public static T SetRecyclable<T>(this T t, bool recyclable) where T : Tween { return t; }
     }
