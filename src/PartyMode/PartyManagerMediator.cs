@@ -138,9 +138,11 @@ namespace BoardKings.PartyMode
 		private void ProcessPartyResponse(ServerResponseStartParty response, int partyDuration)
 		{
 			// A null response means the popup closed without a started party; darkness and tile
-			// party mode stay as they were.
+			// party mode are switched back off.
 			if (response == null)
 			{
+				MediatedView.ToggleDarkness(false);
+				PathTileController.TogglePartyMode(false);
 				return;
 			}
 

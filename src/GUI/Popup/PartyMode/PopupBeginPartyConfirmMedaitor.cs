@@ -13,8 +13,8 @@ namespace BoardKings.GUI.Popup.PartyMode
     public class PartyPopupContext
     {
         /// <summary>
-        /// Resolved only on a successful StartParty; never rejected here, so callers waiting on it
-        /// stay pending when the request fails or the device is offline.
+        /// Resolved with the response on a successful StartParty, and with null when the request
+        /// fails or the device is offline; never rejected here.
         /// </summary>
         public RSG.Promise<ServerResponseStartParty> ClosedPromise { get; private set; }
         public int PartyDuration { get; private set; }
@@ -98,6 +98,7 @@ namespace BoardKings.GUI.Popup.PartyMode
             if (!ConnectivityService.IsInternetReachable)
             {
                 ShowPopupSignal.Dispatch(new ShowPopupData(PopupType.SomethingWrong, null, PopupPriorityType.Critical));
+                ResolveWithoutParty();
                 return;
             }
             
@@ -117,9 +118,19 @@ namespace BoardKings.GUI.Popup.PartyMode
                 .Catch(ex =>
                 {
                     // Any StartParty failure shows the critical SomethingWrong popup; the context
-                    // promise is left unresolved.
+                    // promise is resolved without a party.
                     ShowPopupSignal.Dispatch(new ShowPopupData(PopupType.SomethingWrong, null, PopupPriorityType.Critical));
+                    ResolveWithoutParty();
                 });
+        }
+
+        private void ResolveWithoutParty()
+        {
+            // A context already resolved with the party (a failure in its handlers) is left as it is.
+            if (_popupContext != null && _popupContext.ClosedPromise.CurState == RSG.PromiseState.Pending)
+            {
+                _popupContext.ClosedPromise.Resolve(null);
+            }
         }
     }
 }
