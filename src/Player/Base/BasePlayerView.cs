@@ -298,7 +298,7 @@ namespace BoardKings.Player.Base
 				// target height. Both use the curve mirrored around 0.5, with a peak at
 				// _maxJumpYValue above the end point.
 				if (animationLerpValue < 0.5f)
-					newPos.y = placeToJumpFrom.y + _maxJumpYValue * _jumpCurve.Evaluate(animationLerpValue / 0.5f);
+					newPos.y = startingPos.y + _maxJumpYValue * _jumpCurve.Evaluate(animationLerpValue / 0.5f);
 				else
 					newPos.y = placeToJumpTo.y + _maxJumpYValue * _jumpCurve.Evaluate(1 - (animationLerpValue - 0.5f) / 0.5f);
 				transform.position = newPos;
