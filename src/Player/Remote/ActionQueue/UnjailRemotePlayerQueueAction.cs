@@ -27,8 +27,6 @@ namespace BoardKings.Player.Remote.ActionQueue
         public override void ApplyFinalState(RemotePlayerView remotePlayerView)
         {
             remotePlayerView.HideJailInstant();
-            // The view is disposed once the final state is applied.
-            remotePlayerView.Dispose();
         }
 
         public override void Update(RemotePlayerView remotePlayerView, float elapsedExecutionTime)
