@@ -73,9 +73,8 @@ namespace BoardKings.Player.Remote
             _remotePlayerViewPool = new FastPool(_remotePlayerViewPrefab.gameObject);
 
             _realTimeLockManager = new RealTimeLockManager();
-            // Unsubscribed in OnDestroy; DisposeAll and the snap methods replace the manager
-            // without moving this subscription, so later managers never raise AllLocksCleared
-            // here.
+            // Unsubscribed in OnDestroy; DisposeAll and the snap methods move this subscription
+            // to each manager they create.
             _realTimeLockManager.AllLocksCleared += OnAllLocksCleared;
         }
 
@@ -89,6 +88,13 @@ namespace BoardKings.Player.Remote
         private void OnAllLocksCleared()
         {
             AllLocksCleared.SafeInvoke();
+        }
+
+        private void ReplaceLockManager()
+        {
+            _realTimeLockManager.AllLocksCleared -= OnAllLocksCleared;
+            _realTimeLockManager = new RealTimeLockManager();
+            _realTimeLockManager.AllLocksCleared += OnAllLocksCleared;
         }
 
         /// <summary>
@@ -241,16 +247,15 @@ namespace BoardKings.Player.Remote
                     pathTileStackManager, themeAssetsProvider, inventoryData);
             }
 
-            RemotePlayerView remotePlayerView = GetRemotePlayerView(playerId);
-            var moveAction = new MoveQueueAction(queuedActionService, tileMovementContext);
-            remotePlayerView.QueueAction(moveAction);
-
-            // Checked only after the action is queued, so a null context still reaches the queue
-            // before the exception.
+            // Checked before the action is queued, so a null context never reaches the queue.
             if (tileMovementContext == null)
             {
                 throw new InvalidOperationException("Got null move data when moving remote player");
             }
+
+            RemotePlayerView remotePlayerView = GetRemotePlayerView(playerId);
+            var moveAction = new MoveQueueAction(queuedActionService, tileMovementContext);
+            remotePlayerView.QueueAction(moveAction);
         }
 
         /// <summary>
@@ -266,7 +271,7 @@ namespace BoardKings.Player.Remote
             }
 
             // Pausing is not refreshed here; no views remain to refresh.
-            _realTimeLockManager = new RealTimeLockManager();
+            ReplaceLockManager();
         }
 
         public void QueueAction(string playerId, IQueueAction queueAction)
@@ -294,7 +299,7 @@ namespace BoardKings.Player.Remote
             }
 
             // A fresh manager discards every lock, so the refresh below resumes all views.
-            _realTimeLockManager = new RealTimeLockManager();
+            ReplaceLockManager();
             
             RefreshQueuePausingForAllViews();
         }
