@@ -34,6 +34,7 @@ namespace BoardKings.Player.Remote
             ManagingRemotePlayerCollectionView = null;
             HideJailInstant();
             ClearActionQueue();
+            _currentQueueAction = null;
         }
 
         /// <summary>
@@ -98,9 +99,10 @@ namespace BoardKings.Player.Remote
         }
 
         /// <summary>
-        /// Applies final states in FIFO order; the current action, if any, is not finalized here.
+        /// Applies final states in FIFO order, starting with the current action, if any.
         /// </summary>
         public void SnapStateToEndOfQueue() {
+            FinalizeLastProcessedQueueAction();
             while (_actionQueue.Count > 0) {
                 IQueueAction action = _actionQueue.Dequeue();
                 action.ApplyFinalState(this);
