@@ -238,12 +238,13 @@ namespace BoardKings.Promotion
 		private void LoadPromotion(PromotionWrapper promotion)
 		{
 			Promise loadImagesPromise = new Promise();
+			string overlayToken = null;
 
 			try
 			{
-				// The overlay token is a single field, so overlapping loads overwrite it and only
-				// the latest overlay is hidden by its token.
-				LoadingOverlayManager.Show(OverlayType.Transparent, out _loadingOverlayToken, null, true);
+				// Each load keeps its own overlay token, so overlapping loads each hide their own
+				// overlay.
+				LoadingOverlayManager.Show(OverlayType.Transparent, out overlayToken, null, true);
 			}
 			catch (Exception e)
 			{
@@ -280,11 +281,13 @@ namespace BoardKings.Promotion
 
 			Action onSuccess = () =>
 			{
+				_loadingOverlayToken = overlayToken;
 				DoneLoadingImages(true, loadImagesPromise);
 			};
 
 			Action<string> onFail = (failMessage) =>
 			{
+				_loadingOverlayToken = overlayToken;
 				DoneLoadingImages(false, loadImagesPromise, failMessage);
 			};
 
