@@ -165,7 +165,7 @@ namespace BoardKings.Quests
 		{
 			// Any click, even without quest data, cancels a pending tutorial hint.
 			_cancleBunnysShown = true;
-			if (MediatedBaseBuildingQuestView.QuestData == null)
+			if (MediatedBaseBuildingQuestView.QuestData == null || MediatedBaseBuildingQuestView.QuestData.UpgradeData == null)
 			{
 				return;
 			}
@@ -213,6 +213,9 @@ namespace BoardKings.Quests
 				return;
 
 			_bunnysToken = string.Empty;
+			if (MediatedBaseBuildingQuestView.QuestData == null || MediatedBaseBuildingQuestView.QuestData.UpgradeData == null)
+				return;
+
 			_isBunnysShown = true;
 
 			bool isRepair = MediatedBaseBuildingQuestView.QuestData.UpgradeData.QuestType == QuestType.Repair;
