@@ -57,7 +57,7 @@ namespace BoardKings.Quests
         /// </summary>
         protected void RecalculatePrice()
         {
-            BuildingUpgradeData data = CanAlmostAffordBuildingQuestView.QuestData.UpgradeData;
+            BuildingUpgradeData data = CanAlmostAffordBuildingQuestView.QuestData?.UpgradeData;
 
             if (data == null)
             {
@@ -106,8 +106,10 @@ namespace BoardKings.Quests
                 return;
             }
 
-            // If the player can pay the full price, the normal purchase path is taken.
-            if (ResourcesModel.CanPlayerAffordResource(CanAlmostAffordBuildingQuestView.QuestData.UpgradeData.Price))
+            // If the player can pay the full price, or there is no gem price to fill the gap with,
+            // the normal purchase path is taken.
+            if (ResourcesModel.CanPlayerAffordResource(CanAlmostAffordBuildingQuestView.QuestData.UpgradeData.Price)
+                || !CanAlmostAffordBuildingQuestView.QuestData.UpgradeData.FullGemPrice.HasValue)
             {
                 base.OnRequestQuestBuyClick();
                 return;
