@@ -155,6 +155,11 @@ namespace BoardKings.Quests
 		{
 			if (IsOpen)
 			{
+				if (!_isButtonPressable)
+				{
+					return;
+				}
+
 				QuestButtonPressedSignal.Dispatch();
 				// Set after the dispatch; it is reset to true only when the bubble opens again.
 				_isButtonPressable = false;
