@@ -406,7 +406,7 @@ namespace BoardKings.Quests
             int woodPrice = upgradeData.QuickRecoveryTargetLevel * formula.QuickRecoveryFlatPricePerLevel.PremiumCurrency;
             int totalPrice = stonePrice + woodPrice;
 
-            if (upgradeData.QuickRecoveryStartedTimeStamp == null)
+            if (upgradeData.QuickRecoveryStartedTimeStamp == null || upgradeData.QuickRecoveryStartedTimeStamp <= 0)
             {
                 return totalPrice;
             }
