@@ -99,6 +99,12 @@ namespace BoardKings.Quests
 
         private void OnPlayerDataChanged()
         {
+            // Setup has not assigned quest data yet; SetupFinished triggers the first refresh.
+            if (QuestPanelMetaView.QuestData == null)
+            {
+                return;
+            }
+
             // With no active progression quest the progress passed on is 0.
             var currentProgress = QuestModel.ActiveProgressionQuest != null ? QuestModel.ActiveProgressionQuest.CurrentProgress : 0;
             var buildingAffordable = QuestModel.GetUpgradeAffordability(QuestPanelMetaView.QuestData.UpgradeData);
