@@ -123,9 +123,12 @@ namespace BoardKings.RemoteEventService
             }
 
             var firstExpectedSequenceNumber = _lastDispatchedSequenceNumber + 1;
-            // Upper bound assumes every queued and skipped number lies in the run after the last
-            // dispatched one. With last=5, two queued and one skip, it checks 6 to 8.
-            var lastExpectedSequenceNumber = _lastDispatchedSequenceNumber + QueueSize + _skipSequenceNumbers.Count;
+            // Upper bound is the highest queued number; with nothing queued there is no gap.
+            if (QueueSize == 0)
+            {
+                return missingSequeceNumbers;
+            }
+            var lastExpectedSequenceNumber = _queuedMessages.Keys.Max();
 
             for (long expectedSequenceNumber = firstExpectedSequenceNumber; expectedSequenceNumber <= lastExpectedSequenceNumber; ++expectedSequenceNumber)
             {
@@ -157,7 +160,7 @@ namespace BoardKings.RemoteEventService
                 return dispatchableMessages;
             }
             var firstExpectedSequenceNumber = _lastDispatchedSequenceNumber + 1;
-            // Same bound as GetMissingSequenceNumbers; a skip recorded beyond it stays in the set
+            // Bound counts queued and skipped numbers; a skip recorded beyond it stays in the set
             // for a later pass.
             var lastExpectedSqeuenceNumber = _lastDispatchedSequenceNumber + QueueSize + _skipSequenceNumbers.Count;
 
