@@ -71,9 +71,9 @@ namespace BoardKings.Services
 
         public void SaveSmartData()
         {
-            // Must follow LoadSmartData or SetSmartData, since the data field may still be null
-            // here.
-            if (_smartResourceData.IsEmpty())
+            // Saves nothing unless LoadSmartData or SetSmartData has set the data field, which may
+            // still be null here.
+            if (_smartResourceData == null || _smartResourceData.IsEmpty())
             {
                 return;
             }
