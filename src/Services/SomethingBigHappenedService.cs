@@ -208,7 +208,7 @@ namespace BoardKings.Services
                 new KeyValuePair<SomethingBigHappenedActionType, SomethingBigHappenedType>(somethingBigHappenedAction, whatHappened);
             
             //invoke all callbacks on this specific event
-            foreach (var item in _actionTypeToEventDictionary[kvp])
+            foreach (var item in _actionTypeToEventDictionary[kvp].ToList())
             {
                 // SafeInvoke is used for every callback; both arguments are passed back so one
                 // callback registered on several pairs can tell which one fired.
