@@ -162,10 +162,9 @@ namespace BoardKings.Shop
                     }
                 }
             }
-            if(_specialOfferData != null)
+            if(_specialOfferData != null && _specialOfferData.StoreBundle != null)
             {
-                // The offer's StoreBundle is added without a null check, so a special offer with
-                // no bundle puts a null entry in the list.
+                // A special offer with no bundle adds nothing to the list.
                 _allItemsBundles.Add(_specialOfferData.StoreBundle);
             }
 
