@@ -1,3 +1,4 @@
+using System;
 using BoardKings.Game.Communication;
 using BoardKings.Steal.Communication;
 using BoardKings.Steal.Context;
@@ -22,9 +23,15 @@ namespace BoardKings.Steal.Commands
         {
             Retain();
             var responsePromise = GameServerMediatorService.RequestStealFromKing(StealContext.SelectedIndex);
-            // There is no rejection handler, so a failed request leaves the command retained and
-            // the flow stalls.
+            // A failed request fails the command and releases it so the flow does not stall.
             responsePromise.Then(OnStealResponse);
+            responsePromise.Fail(OnStealFailed);
+        }
+
+        private void OnStealFailed(Exception exception)
+        {
+            Fail();
+            Release();
         }
 
         private void OnStealResponse(ServerResponseSteal response)
