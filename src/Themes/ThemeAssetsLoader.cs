@@ -386,14 +386,16 @@ namespace BoardKings.Themes
                 // This path logs through the injected logging service, while the synchronous path
                 // uses the constructor's logger.
                 BkLoggingService.Log("Couldn't find asset bundle for theme " + themeId + " ThemeAssetProvider:" + _provider, LogLevelType.Error);
+                doneAction(null);
                 yield break;
             }
             var assetPath = assetBundle.GetAllAssetNames().FirstOrDefault(s => s.Contains(resourceName.ToLower()));
 
-            // When no bundle name matches, doneAction is never called, so the field the caller
+            // When no bundle name matches, doneAction receives null, so the field the caller
             // would set keeps its default.
             if (assetPath == null)
             {
+                doneAction(null);
                 yield break;
             }
 
