@@ -89,9 +89,10 @@ namespace BoardKings.Themes
 
 			AnalyizeLocallyAvailableThemes(themes);
 
-			// Every theme not served from Resources gets a tracked download, including outdated
-			// embedded themes whose newer bundle is already cached.
-			var themesToDownload = themes.Where((theme) => !_themesToLoadFromResources.Contains(theme));
+			// Every theme not served from Resources, apart from those updated in the background
+			// below, gets a tracked download, including outdated embedded themes whose newer bundle
+			// is already cached.
+			var themesToDownload = themes.Where((theme) => !_themesToLoadFromResources.Contains(theme) && !_localThemesToUpdateInBackground.Contains(theme));
 			foreach (ThemeData theme in themesToDownload)
 			{
 				// The failure is recorded and then rethrown, so callers still waiting on this
@@ -226,7 +227,7 @@ namespace BoardKings.Themes
 			{
 				return Promise.Resolved();
 			}
-			else if(_themesToLoadFromResources.Any(theme => theme.ThemeId == themeId))
+			else if(_themesToLoadFromResources.Any(theme => theme.ThemeId == themeId) || _localThemesToUpdateInBackground.Any(theme => theme.ThemeId == themeId))
 			{
 				return Promise.Resolved();
 			}
