@@ -238,6 +238,7 @@ namespace BoardKings.Tournament
         private void InternalInitializeTournament()
         {
             TournamentCampaignState = TournamentCampaignStateType.Running;
+            IsBarTimerVisible = false;
             ActiveTournamentPlayerScore = _loginData.TournamentScore;
             IsPlayerEligibleForTrial = _loginData.InTournamentLeaderboard;
             // A negative threshold is clamped to 0, so the bar timer then appears only when the
@@ -428,9 +429,12 @@ namespace BoardKings.Tournament
             {
                 ResetCampaignService();
                 InitializeLoginData(response.TournamentLoginData);
-                // The promise is not observed here; a failure leaves the new tournament
-                // uninitialised with no report.
-                InitializeTournament();
+                // A failure marks the campaign as not available, so score updates are ignored.
+                InitializeTournament().Catch((exception) =>
+                {
+                    TournamentCampaignState = TournamentCampaignStateType.NotAvailable;
+                    StopTimer();
+                });
             }
         }
 
