@@ -109,10 +109,10 @@ namespace BoardKings.TrainSystem.Tracks
         {
             Vector3 rearPivotRelativeToCenter = _rearConnectionPivot.position - CachedTransform.position;
             
-            // The offset is added rather than subtracted: with the rear pivot at (0,0,-2) and a
-            // target of (0,0,10) the centre moves to (0,0,8), the same point the front-pivot
-            // method reaches for a front pivot at (0,0,2).
-            CachedTransform.position = worldPosition + rearPivotRelativeToCenter;
+            // The offset is subtracted, as in the front-pivot method: with the rear pivot at
+            // (0,0,-2) and a target of (0,0,10) the centre moves to (0,0,12), so the rear pivot
+            // lands on the target.
+            CachedTransform.position = worldPosition - rearPivotRelativeToCenter;
         }
 
         private IEnumerator ScaleTween(Transform tweened, float sourceScale, float targetScale, float duration,
