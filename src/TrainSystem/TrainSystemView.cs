@@ -288,8 +288,8 @@ namespace BoardKings.TrainSystem
         {
             _isLooping = false;
             // Duration is distance divided by speed. For example, 5 units at speed 5 with a factor
-            // of 2.5 gives 0.4 s. If the distance is zero, the duration is 0/0 and the loop runs
-            // through with NaN values.
+            // of 2.5 gives 0.4 s. If the distance is zero, the train is placed at the target in one
+            // frame.
             float duration = distance / trainSpeed;
             float elapsed = 0;
             do
@@ -310,7 +310,7 @@ namespace BoardKings.TrainSystem
 
                 elapsed += Time.deltaTime;
                 // Clamped so the last frame lands exactly on the target before the loop exits.
-                float progressionPercentage = Mathf.Min(elapsed, duration) / duration;
+                float progressionPercentage = duration > 0 ? Mathf.Min(elapsed, duration) / duration : 1f;
                 float positionPercentage;
                 switch(moveType)
                 {
