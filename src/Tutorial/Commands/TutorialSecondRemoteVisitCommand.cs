@@ -76,11 +76,15 @@ namespace BoardKings.Tutorial.Commands
         }
 
         /// <summary>
-        /// Can be reached from both the signal and the timer; the flag stops the timer from
-        /// repeating it, but a second call from the signal is not guarded.
+        /// Can be reached from both the signal and the timer; the flag stops either caller from
+        /// repeating it.
         /// </summary>
         private void SendAutoTrainSelection()
         {
+            if (_trainSelectionHappened)
+            {
+                return;
+            }
             _trainSelectionHappened = true;
             if (!BKFacebookService.IsLoggedIn)
             {
