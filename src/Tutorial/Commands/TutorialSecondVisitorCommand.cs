@@ -103,6 +103,7 @@ namespace BoardKings.Tutorial.Commands
         private void VisitorEnteredJail()
         {
             _isVisitorJailed = true;
+            _waitForZoom = true;
             DelayedDispatcher.Dispatch(ZoomToFix, DELAY_BEFORE_ZOOM_TO_FIX);
         }
 
@@ -122,6 +123,7 @@ namespace BoardKings.Tutorial.Commands
             }
             else
             {
+                _waitForZoom = false;
                 FinishFixStep();
             }
         }
