@@ -173,7 +173,7 @@ namespace BoardKings.Tutorial.Server
                                    MostRecentOplogMetadata = new RemotePlayerOplogMetadata
                                                                  {
                                                                      SequenceNumber = 0,
-                                                                     UnixTime = DateTime.Now.Ticks
+                                                                     UnixTime = TimestampUtil.GetCurrentTimestampInTicks()
                                                                  },
                                    PassByBonuses = MockLoginSettings.GetProgressionPassByBonuses(),
                                    CurrentPremiumShop = SessionModel.LastLoginResponse.CurrentPremiumShop,

@@ -3,6 +3,7 @@ using BoardKings.Game.Communication;
 using BoardKings.RemoteEventService.Generic;
 using BoardKings.RemoteEventService.Messages.Players;
 using BoardKings.RemoteEventService.Messages.Players.Common;
+using BoardKings.Timing;
 using BoardKings.Tutorial.Server.Realtime;
 using Newtonsoft.Json;
 
@@ -81,7 +82,7 @@ namespace BoardKings.Tutorial.Server
                 {
                     Message = message,
                     SequenceNumber = _currentSequence,
-                    UnixTimestamp = DateTime.Now.Ticks
+                    UnixTimestamp = TimestampUtil.GetCurrentTimestampInTicks()
                 };
             // The number is advanced for each message, so envelope sequence numbers keep
             // increasing.
