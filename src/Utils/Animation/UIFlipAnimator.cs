@@ -46,13 +46,14 @@ namespace BoardKings.Utils.Animation
             InitFaces(frontFaceContent, backFaceContent, flipDirection);
             // Scale x shrinks to 0, faces switch while the object has no width, then it grows to
             // the negated scale. Example: 1 goes to 0, then to -1.
-            flipPromise = ScaleXTo(objectTransform, fromXScale, 0);
-            flipPromise.Then(() =>
+            flipPromise = new Promise();
+            ScaleXTo(objectTransform, fromXScale, 0).Then(() =>
             {
                 SwitchContent(frontFaceContent, backFaceContent, flipDirection);
                 return ScaleXTo(objectTransform, 0, toXScale);
             })
-            .Finally(() => { _gameObjectsCurrentlyFlipping.Remove(objectToFlip); });
+            .Finally(() => { _gameObjectsCurrentlyFlipping.Remove(objectToFlip); })
+            .Then(() => flipPromise.Resolve());
 
             _gameObjectsCurrentlyFlipping.Add(objectToFlip, flipPromise);
             return flipPromise;
