@@ -33,6 +33,11 @@ namespace BoardKings.Utils.Extensions
 			// For 1234 with 2 digits, scale is 10^(4-2) = 100 and Truncate(12.34) = 12, giving
 			// 1200; negative values truncate toward zero.
 			double scale = Math.Pow(10, Math.Floor(Math.Log10(Math.Abs(targetNumber))) + 1 - digits);
+			if (scale < 1)
+			{
+				double factor = Math.Round(1 / scale);
+				return Math.Truncate(targetNumber * factor) / factor;
+			}
 			return scale * Math.Truncate(targetNumber / scale);
 		}
 
@@ -45,8 +50,8 @@ namespace BoardKings.Utils.Extensions
 			
 			double scale = Math.Pow(10, Math.Floor(Math.Log10(Math.Abs(targetNumber))) + 1);
 			// Math.Round uses banker's rounding by default, so ties round to the even digit; the
-			// cast back to long truncates any floating error.
-			return (long)(scale * Math.Round(targetNumber / scale, digits));
+			// product is rounded before the cast back to long to remove any floating error.
+			return (long)Math.Round(scale * Math.Round(targetNumber / scale, digits));
 		}
 
 		public static long TruncateToSignificantDigits(this long targetNumber, int digits)
