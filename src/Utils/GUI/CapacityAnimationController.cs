@@ -66,9 +66,14 @@ namespace BoardKings.Utils.GUI
 				_runningRoutines.Add(newRoutine);
 			}
 
-			// With additionCount 0, no routine ever resolves this promise until the next Play or
-			// Stop.
-			return _currentPlayPromise;
+			// With additionCount 0, no routine would resolve this promise, so it is resolved here.
+			var playPromise = _currentPlayPromise;
+			if (additionCount <= 0)
+			{
+				ResolvePlay(true);
+			}
+
+			return playPromise;
 		}
 
 		private void SetSprite(Image prefabImage, Sprite baseTargetImage)
@@ -121,6 +126,8 @@ namespace BoardKings.Utils.GUI
 				time += Time.deltaTime;
 				yield return null;
 			}
+
+			target.rectTransform.localScale = _animationCurve.Evaluate(1f) * Vector3.one;
 
 			// The first routine to finish resolves the promise; later ones find it null and
 			// return.
