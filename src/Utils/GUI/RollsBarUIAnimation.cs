@@ -123,8 +123,8 @@ namespace BoardKings.Utils.GUI
 
             float deltaRolls = NewMaxRolls - OldMaxRolls;
 
-            // Divides by the max increase, so equal old and new maxima give a division by zero.
-            float startRollsMaxFullValue = OldMaxRolls / deltaRolls;
+            // Divides by the max increase; equal old and new maxima use a unit scale instead.
+            float startRollsMaxFullValue = (deltaRolls != 0f) ? OldMaxRolls / deltaRolls : 1f;
             float currentRollsMaxFullValue = startRollsMaxFullValue + (deltaRolls * totalRollsChangeAlpha);
 
             float currentRollsValue = (float) newDisplayedRolls / (float) newDisplayedMaxRolls;
