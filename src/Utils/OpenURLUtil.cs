@@ -53,7 +53,7 @@ namespace BoardKings.Utils
 
             // Subject and body are URL-escaped so newlines, spaces and '&' survive inside the
             // mailto query.
-            mail = string.Format(SUPPORT_MAIL_FORMAT, mail, WWW.EscapeURL(subject), WWW.EscapeURL(mailBody.ToString()));
+            mail = string.Format(SUPPORT_MAIL_FORMAT, mail, WWW.EscapeURL(subject).Replace("+", "%20"), WWW.EscapeURL(mailBody.ToString()).Replace("+", "%20"));
             OpenURL(mail);
         }
 
