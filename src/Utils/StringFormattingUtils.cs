@@ -23,9 +23,9 @@ namespace BoardKings.Utils
         private const string PERSENTAGE_FORMAT =                "{0}%";                 // 50%
         private const string SUFFIX_CURRENCY_FORMAT =           "\u00A0{0}";            // 5,200M good for spacing from text to currency value
         private const string SUFFIX_CURRENCY_FORMAT_NO_SPACE =  "{0}";                  // 5.2M good for make some space in UI
-        private const string TICKER_HOURS_TEXT_FORMAT =         "{0:#.}H {1:#.}M";      // 7H 10M
+        private const string TICKER_HOURS_TEXT_FORMAT =         "{0:0}H {1:0}M";        // 7H 10M
         private const string TICKER_MINUTES_TEXT_FORMAT =       "{0:00}:{1:00}";        // 00:08
-        private const string TICKER_DAYS_TEXT_FORMAT =          "{0:#.}D {1:#.}H {2:#.}M";// X D X H X M
+        private const string TICKER_DAYS_TEXT_FORMAT =          "{0:0}D {1:0}H {2:0}M";// X D X H X M
 
         private const string COINS =        "COINS";
         private const string ENERGY =       "ROLLS";
