@@ -107,8 +107,14 @@ namespace BoardKings.VideoReward
             ThrowIfNotInitialized();
             if (_internalAdapter.IsVideoAvailable)
             {
-               _availableVideoCount--;
-               _internalAdapter.PlayVideo(onVideoEnded);
+               _internalAdapter.PlayVideo(result =>
+               {
+                   OnVideoWatched(result);
+                   if (onVideoEnded != null)
+                   {
+                       onVideoEnded(result);
+                   }
+               });
             }
         }
 
