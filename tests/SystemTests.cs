@@ -301,6 +301,20 @@ namespace Game.Tests
 			Assert.False(music.IsPlaying);
 		}
 
+		// Job 68: None given while a faded change still waits for its fade stops the music for good; the waiting track never starts.
+		[Fact]
+		public void StoppingTheMusicCancelsAWaitingFadedChange()
+		{
+			var game = GameHarness.Boot();
+			var music = game.Get<IMusicManager>();
+
+			game.Get<ChangeMusicSignal>().Dispatch(MusicType.TownHall, 0.5f);
+			game.Get<ChangeMusicSignal>().Dispatch(MusicType.None, 0f);
+			game.RunFrames(60);
+			Assert.False(music.IsPlaying);
+			Assert.Null(PlayingMusic());
+		}
+
 		// Job 69: analytics is off as shipped: the session still counts earned and used resources, nothing is sent.
 		[Fact]
 		public void AnalyticsOffStillCountsSessionResources()
