@@ -285,6 +285,23 @@ namespace Game.Tests
 			Assert.True(EngineHost.QuitRequested);
 		}
 
+		// Job 67: a panel destroyed without unregistering is dropped; back runs the older action instead.
+		[Fact]
+		public void BackDropsTheActionOfADestroyedPanel()
+		{
+			var game = GameHarness.Boot();
+			var back = game.Get<IBackManager>();
+			var calls = "";
+			back.RegisterBack("panel", () => calls += "panel");
+			var gone = new GameObject("destroyed panel").AddComponent<BackPanelTestKey>();
+			back.RegisterBack(gone, () => calls += "destroyed");
+			UnityEngine.Object.Destroy(gone.gameObject);
+			game.RunFrames(1);
+
+			game.Get<ApplicationBackSignal>().Dispatch();
+			Assert.Equal("panel", calls);
+		}
+
 		// Job 68: the start plays the own board's music; a change fades to the new track, None stops it.
 		[Fact]
 		public void MusicFollowsTheCurrentContext()
