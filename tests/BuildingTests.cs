@@ -220,6 +220,22 @@ namespace Game.Tests
 			Assert.Null(Saved().CurrentAvailablePerks);
 		}
 
+		// Job 36: after the zoom delay, the town upgrade sets the UI camera's field of view to the zoom-out value.
+		[Fact]
+		public void TheTownUpgradeZoomsTheUICameraOut()
+		{
+			var game = GameHarness.Boot();
+			var camera = new GameObject(GUICamera.CAMERA_OBJECT_NAME).AddComponent<Camera>();
+			camera.fieldOfView = 40f;
+			GiveKeys(game, 100000);
+			var quest = game.Get<IQuestModel>().CopyBuildingUpgradeData().Single(q => q.QuestType == QuestType.CityUpgrade);
+			game.Get<ShowPopupSignal>().AddListener(p => { if (p.PopupType == PopupType.LevelUp) BoardTests.Close(p); });
+
+			Upgrade(game, quest);
+
+			Assert.True(game.RunUntil(() => camera.fieldOfView == GUICamera.ZOOM_OUT_VALUE));
+		}
+
 		// Jobs 36/37 (server part; the perk command needs building positions from layout data the headless board lacks):
 		// a rolls perk raises max energy and levels the airport, an expansion perk grows the board, a used offer is refused.
 		[Fact]
