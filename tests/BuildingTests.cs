@@ -190,6 +190,22 @@ namespace Game.Tests
 			Assert.Empty(exceptions);
 		}
 
+		// Job 35: the mission panel's photo of a building whose model fails to load (none ship with the headless game) is
+		// rejected, not left pending for every caller.
+		[Fact]
+		public void ABuildingPhotoWhoseModelFailsToLoadIsRejected()
+		{
+			var game = GameHarness.Boot();
+			var building = game.Get<IBoardModel>().GetBuildingById(0);
+			building.Level = 1;
+
+			bool? resolved = null;
+			game.Get<IBuildingPhotoBoothService>().GetSpriteForBuilding(building).Then(s => { resolved = true; }).Catch(e => { resolved = false; });
+
+			Assert.True(game.RunUntil(() => resolved.HasValue));
+			Assert.False(resolved.Value);
+		}
+
 		// Job 36: the town upgrade quest levels the town hall up, opens the level-up popup and, once it closes, offers the
 		// server's perks; a login before one is picked carries the same perks, and the server applies the one picked.
 		[Fact]
