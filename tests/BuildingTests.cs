@@ -104,6 +104,24 @@ namespace Game.Tests
 			Assert.Equal(2000 - (missingKeys + 99) / 100, Saved().PlayerData.Resources.PremiumCurrency);
 		}
 
+		// Job 32: with the town hall damaged (so no town upgrade can be offered) the server still offers build quests, and
+		// the damaged town hall gets its repair quest.
+		[Fact]
+		public void ADamagedTownHallStillLeavesBuildQuestsAndGetsItsRepair()
+		{
+			var townHall = -1;
+			var game = Reboot(GameHarness.Boot(), saved =>
+			{
+				townHall = saved.BoardData.Buildings.FindIndex(b => b.Type == BuildingType.TownHall && b.Level > 0);
+				saved.BoardData.Buildings[townHall].IsDamaged = true;
+				saved.CurrentQuests.Clear();
+			});
+
+			var quests = game.Get<IQuestModel>().CopyBuildingUpgradeData();
+			Assert.Contains(quests, q => q.QuestType == QuestType.Regular);
+			Assert.Contains(quests, q => q.QuestType == QuestType.Repair && q.BuildingIndexToUpgrade == townHall);
+		}
+
 		// Job 39 rule: a transition dice throw with no transition under way is cancelled.
 		[Fact]
 		public void ATransitionDiceThrowWithoutATransitionIsCancelled()
