@@ -126,6 +126,22 @@ namespace Game.Tests
 			Assert.Equal(1, emptied);
 		}
 
+		// Job 66: a popup announced as loading that is then not shown (its type disabled) doesn't keep the queue busy.
+		[Fact]
+		public void AnAnnouncedPopupThatIsNotShownLetsTheQueueEmpty()
+		{
+			var game = GameHarness.Boot();
+			var manager = game.Get<IDisplayManager>().BorrowDisplayer<IPopupManagerDisplayer>(new Borrower());
+			manager.DisablePopup(PopupType.Promotion);
+
+			game.Get<LoadingPopupSignal>().Dispatch(PopupType.Promotion);
+			game.Get<ShowPopupSignal>().Dispatch(new ShowPopupData(PopupType.Promotion));
+
+			var emptied = false;
+			manager.PopupQueueEmptied.Then(() => emptied = true);
+			Assert.True(emptied);
+		}
+
 		// Job 66: each popup the code shows opens from its prefab with the context its caller gives (out of rolls, as the roll
 		// popups are), with its mediator and no exception; each close shows the next, and the queue empties.
 		[Fact]
