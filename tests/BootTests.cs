@@ -1,6 +1,8 @@
+using System;
 using System.Linq;
 using BoardKings.Board;
 using BoardKings.Economy;
+using BoardKings.Game.StartupSequence;
 using BoardKings.Player;
 using Xunit;
 
@@ -37,6 +39,31 @@ namespace Game.Tests
 
 			Assert.Equal("default tester", second.Get<IPlayerModel>().PublicPlayerId);
 			Assert.Equal(skins, second.Get<IBoardModel>().BoardData.Buildings.Select(b => b.SkinVariation).ToArray());
+		}
+
+		// Job 4: the post-login sequencer counts the item still running as pending until it is done.
+		[Fact]
+		public void ThePostLoginSequenceCountsTheRunningItemUntilDone()
+		{
+			var game = GameHarness.Boot();
+			var sequencer = game.Get<IPostLoginSequencer>();
+			var item = new SequenceItem();
+
+			sequencer.AddToSequence(item);
+			sequencer.RunSequence();
+
+			Assert.True(item.Ran);
+			Assert.Equal(1, sequencer.PendingSequenceItems);
+			item.Finish();
+			Assert.Equal(0, sequencer.PendingSequenceItems);
+		}
+
+		class SequenceItem : IPostLoginSequenceItem
+		{
+			public event Action Done;
+			public bool Ran { get; private set; }
+			public void Run() => Ran = true;
+			public void Finish() => Done?.Invoke();
 		}
 	}
 }
