@@ -128,6 +128,20 @@ namespace Game.Tests
 			Assert.False(collected.IsDiceNew(12));
 		}
 
+		// Job 55: an avatar collected a second time (a duplicate from a box) stays listed once among the unlocked avatars.
+		[Fact]
+		public void AnAvatarCollectedTwiceIsUnlockedOnce()
+		{
+			var game = GameHarness.Boot();
+			var inventory = game.Get<IInventoryModel>();
+
+			inventory.CollectAvatar(new AvatarData { AvatarId = 5, TimesCollected = 1 });
+			inventory.CollectAvatar(new AvatarData { AvatarId = 5, TimesCollected = 2 });
+
+			Assert.Single(inventory.InventoryData.UnlockedAvatarIds, id => id == 5);
+			Assert.Equal(2, inventory.InventoryData.GetAvatarById(5).TimesCollected);
+		}
+
 		// Job 56: after login the friends and requests are listed; approving a request makes a friend, deleting removes one.
 		[Fact]
 		public void FriendsAreListedApprovedAndDeleted()
