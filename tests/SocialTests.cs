@@ -165,6 +165,21 @@ namespace Game.Tests
 			Assert.NotNull(found.FriendData);
 		}
 
+		// Job 56: a search for a code with letters outside ASCII sends them to the server as they are (the JSON body is
+		// UTF-8).
+		[Fact]
+		public void AFriendSearchSendsItsCodeWhole()
+		{
+			var game = GameHarness.Boot();
+			var bodies = new List<string>();
+			((MideRel.ServerComms.GameServerComms.GameServerCommunicator)game.Get<MideRel.ServerComms.Interfaces.IServerCommunicator>())
+				.OnSendRequest += e => bodies.Add(System.Text.Encoding.UTF8.GetString(e.PostData));
+
+			Await(game, game.Get<IFriendsManagementService>().SearchPlayer("Zo\u00eb-\u5317"));
+
+			Assert.Contains(bodies, b => b.Contains("\"FriendCode\":\"Zo\u00eb-\u5317\""));
+		}
+
 		// Job 57: out of rolls again after the first time's Facebook offer, the invite-a-buddy popup's invite button reports the
 		// click with the login's share URL and hands the share sheet the title and the message holding the URL.
 		[Fact]
