@@ -162,6 +162,20 @@ namespace Game.Tests
 			Assert.DoesNotContain(Saved().CurrentQuests, q => q.QuestType == QuestType.QuickRecovery);
 		}
 
+		// Job 33: a quick recovery not started yet (its start time stamp 0, as the quest model reads it) costs its full price.
+		[Fact]
+		public void AQuickRecoveryNotStartedCostsItsFullPrice()
+		{
+			var game = GameHarness.Boot();
+			var quests = game.Get<IQuestModel>();
+			var formula = game.Get<ILoginSettingsModel>().LoginSettings.BuildingFormula;
+			var quest = new BuildingUpgradeData { QuestType = QuestType.QuickRecovery, QuickRecoveryTargetLevel = 2, QuickRecoveryStartedTimeStamp = 0 };
+			var fullPrice = formula.QuickRecoveryBasePrice.PremiumCurrency + 2 * formula.QuickRecoveryFlatPricePerLevel.PremiumCurrency;
+
+			Assert.True(fullPrice > 0);
+			Assert.Equal(fullPrice, quests.CalculateQuickRecoveryQuestCurrentPrice(formula, quest, quests.CalculateQuickRecoveryEndTime(formula, quest)));
+		}
+
 		// Job 34: player data changes recount the quests the player can pay in keys; cleaning the quests leaves none.
 		[Fact]
 		public void AffordableQuestsFollowThePlayersKeysAndCleaningEmptiesThem()
