@@ -23,6 +23,7 @@ using BoardKings.Player;
 using BoardKings.Player.Signals;
 using BoardKings.Shop;
 using BoardKings.TrainSystem.Signals;
+using BoardKings.Utils;
 using Xunit;
 
 namespace Game.Tests
@@ -189,6 +190,14 @@ namespace Game.Tests
 			Assert.Equal(2000 - bundle.Price, resources.PremiumCurrency);
 			Assert.Equal(resources.Keys, Mock().PlayerData.Resources.Keys);
 			Assert.Equal(2000 - bundle.Price, Mock().PlayerData.Resources.PremiumCurrency);
+		}
+
+		// Job 49: the shop shows an amount over 9,999 to three significant digits: 10,100 coins read 10.1K, not 10K.
+		[Fact]
+		public void ShopAmountsKeepThreeSignificantDigits()
+		{
+			Assert.Equal("10.1K", StringFormattingUtils.GetCommaShortFormatCash(10100, 9999L));
+			Assert.Equal("11.7K", StringFormattingUtils.GetCommaShortFormatCash(11700, 9999L));
 		}
 
 		// Job 50: billing answers unpaid, so a real-money bundle is not granted and its server transaction is cancelled.
