@@ -32,6 +32,7 @@ using BoardKings.Tutorial;
 using BoardKings.Twitter;
 using BoardKings.Twitter.Popup;
 using BoardKings.Twitter.Signals;
+using BoardKings.Utils;
 using DataObjects.Player.Data.News;
 using MideRel.Configuration.Interfaces;
 using RSG;
@@ -393,6 +394,14 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => refused != null));
 			Assert.False(unknown.PrizeClaimed);
 			Assert.Equal(2300, Saved(game).PlayerData.Resources.PremiumCurrency);
+		}
+
+		// Job 63: the tournament counter shows a zero count of hours or minutes: 7 hours read 7H 0M, 1 day 5 minutes 1D 0H 5M.
+		[Fact]
+		public void TournamentTimeLeftShowsZeroCounts()
+		{
+			Assert.Equal("7H 0M", TimeSpan.FromHours(7).ToTimerDisplayFormat());
+			Assert.Equal("1D 0H 5M", new TimeSpan(1, 0, 5, 0).ToTimerDisplayFormat(true));
 		}
 
 		// Job 64: with a challenge running, the challenge service collects its prize from the server.
