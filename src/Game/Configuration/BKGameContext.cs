@@ -1195,7 +1195,7 @@ namespace BoardKings.Game.Configuration
 
 		private void SetupFacebook()
 		{
-			injectionBinder.Bind<IFacebookManager>().To<SeldeRia>().ToSingleton();
+			injectionBinder.Bind<IFacebookManager>().To<FacebookManager>().ToSingleton();
 			injectionBinder.Bind<IBKFacebookService>().To<BKFacebookService>().ToSingleton();
 		}
 

@@ -12,13 +12,13 @@ namespace MideRel.Facebook
 	/// Initialize runs; most calls report "not initialized" through their fail callback instead of
 	/// throwing.
 	/// </summary>
-	public class SeldeRia : IFacebookManager, IFacebookWebInterface
+	public class FacebookManager : IFacebookManager, IFacebookWebInterface
 	{
 		private const string SDK_IS_NOT_INITIALIZED_ERROR_STRING = "Facebook SDK is not initialized";
 		private const string OPEN_GRAPH_REQUEST_IS_NULL = "Open graph request is null";
 		private IFacebookSdkMediator _sdkMediator;
 		public event Action<bool> UnityVisibilityChanged;
-		public SeldeRia()
+		public FacebookManager()
 		{
 		}
 		private void OnUnityVisibilityChanged(bool isVisible)
