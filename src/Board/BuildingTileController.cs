@@ -147,7 +147,7 @@ namespace BoardKings.Board
 		public IPromise ShowAllTiles()
 		{
 			var showPromise = new Promise();
-			DalbeNia.HelperGameObject.StartCoroutine(ShowBuildingsRoutine(showPromise));
+			JellyMonoHelper.HelperGameObject.StartCoroutine(ShowBuildingsRoutine(showPromise));
 			return showPromise;
 		}
 

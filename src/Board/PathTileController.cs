@@ -266,7 +266,7 @@ namespace BoardKings.Board
         public IPromise ShowAllTiles()
         {
             var showPromise = new Promise();
-            DalbeNia.HelperGameObject.StartCoroutine(ShowAllTilesRoutine(showPromise));
+            JellyMonoHelper.HelperGameObject.StartCoroutine(ShowAllTilesRoutine(showPromise));
 
             return showPromise;
         }
@@ -748,7 +748,7 @@ namespace BoardKings.Board
         public IPromise AnimatePathTilesVisualsVisibility(bool isVisible, int fromTileIndex, List<Economy.BKResource> tileResources = null)
         {
             var endPromise = new Promise();
-            DalbeNia.HelperGameObject.StartCoroutine(AnimatePathTilesVisualsVisibility(endPromise, isVisible, fromTileIndex, tileResources));
+            JellyMonoHelper.HelperGameObject.StartCoroutine(AnimatePathTilesVisualsVisibility(endPromise, isVisible, fromTileIndex, tileResources));
             return endPromise;
         }
 

@@ -300,7 +300,7 @@ namespace BoardKings.Building
 
             // Runs on a shared helper object so it can poll each frame; this class is not a
             // MonoBehaviour.
-            DalbeNia.HelperGameObject.StartCoroutine(WaitForBuildingImmediateAvailabilityCoroutine(promise, buildingDataCollectionToMonitor, timeoutDuration));
+            JellyMonoHelper.HelperGameObject.StartCoroutine(WaitForBuildingImmediateAvailabilityCoroutine(promise, buildingDataCollectionToMonitor, timeoutDuration));
 
             return promise;
         }

@@ -64,7 +64,7 @@ namespace BoardKings.Occupy
 				{
 					// Bounds can change once the frame has run, so the boxes are laid out again
 					// one frame later.
-					DalbeNia.HelperGameObject.StartCoroutine(FixBoxWrapHack(buildingModelRoot));
+					JellyMonoHelper.HelperGameObject.StartCoroutine(FixBoxWrapHack(buildingModelRoot));
 				}
 			}
 		}

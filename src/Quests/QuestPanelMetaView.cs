@@ -213,7 +213,7 @@ namespace BoardKings.Quests
             {
                 _waitForDestroy = 1;
                 //This New Fast Pool crashed when destroying in the same frame :/
-                DalbeNia.HelperGameObject.StartJellyCoroutine(ReturnCurrentToPool(_currentView, _currentPrefab));
+                JellyMonoHelper.HelperGameObject.StartJellyCoroutine(ReturnCurrentToPool(_currentView, _currentPrefab));
                 _currentView.OnQuestViewOpen.RemoveListener(OnCurrentViewOpen);
                 _currentView = null;
             }

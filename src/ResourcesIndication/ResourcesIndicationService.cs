@@ -40,7 +40,7 @@ namespace BoardKings.ResourcesIndication
             // Zero or negative delay dispatches synchronously within the call.
             if (indicationContext.Delay > 0)
             {
-                DalbeNia.HelperGameObject.StartCoroutine(IndicateDispatchRoutine(indicationContext));
+                JellyMonoHelper.HelperGameObject.StartCoroutine(IndicateDispatchRoutine(indicationContext));
             }
             else
             {
@@ -54,7 +54,7 @@ namespace BoardKings.ResourcesIndication
         /// </summary>
         public void IndicateResources(List<ResourceIndicationContext> indicatedResources)
         {
-            DalbeNia.HelperGameObject.StartCoroutine(IndicateRoutine(indicatedResources));
+            JellyMonoHelper.HelperGameObject.StartCoroutine(IndicateRoutine(indicatedResources));
         }
 
         public void IndicateResources(BKResource resources, ResourceIndicationContext indicationContext)

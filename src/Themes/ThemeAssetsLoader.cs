@@ -99,7 +99,7 @@ namespace BoardKings.Themes
             var skinDataPromise = new Promise<IBoardSkinData>();
             // The load runs as a coroutine on the shared helper object. The promise resolves in a
             // later frame, not during this call.
-            DalbeNia.HelperGameObject.StartCoroutine(LoadBoardSkinDataPromiseConcrete(themeChangeData, skinDataPromise));
+            JellyMonoHelper.HelperGameObject.StartCoroutine(LoadBoardSkinDataPromiseConcrete(themeChangeData, skinDataPromise));
             return skinDataPromise;
         }
 
@@ -230,53 +230,53 @@ namespace BoardKings.Themes
             boardSkinData.SkinId = themeChangeData.CurrentSkin;
             boardSkinData.Immediate = themeChangeData.Immediate;
 
-            var colorMapRoutine = DalbeNia.HelperGameObject.StartCoroutine(LoadAssetAsync<Material>(themeName, string.Format("Materials/{0}_ColorMap_2Set.mat", themeName), (mat) =>
+            var colorMapRoutine = JellyMonoHelper.HelperGameObject.StartCoroutine(LoadAssetAsync<Material>(themeName, string.Format("Materials/{0}_ColorMap_2Set.mat", themeName), (mat) =>
             {
                 boardSkinData.ColorMap = mat;
             }));
 
-            var colorMapDiffuseRoutine = DalbeNia.HelperGameObject.StartCoroutine(LoadAssetAsync<Material>(themeName, string.Format("Materials/{0}_ColorMap_Diffuse.mat", themeName), (mat) =>
+            var colorMapDiffuseRoutine = JellyMonoHelper.HelperGameObject.StartCoroutine(LoadAssetAsync<Material>(themeName, string.Format("Materials/{0}_ColorMap_Diffuse.mat", themeName), (mat) =>
             {
                 boardSkinData.ColorMapDiffuse = mat;
             }));
 
-            var colorMapUnlitRoutine = DalbeNia.HelperGameObject.StartCoroutine(LoadAssetAsync<Material>(themeName, string.Format("Materials/{0}_ColorMap_Unlit.mat", themeName), (mat) =>
+            var colorMapUnlitRoutine = JellyMonoHelper.HelperGameObject.StartCoroutine(LoadAssetAsync<Material>(themeName, string.Format("Materials/{0}_ColorMap_Unlit.mat", themeName), (mat) =>
             {
                 boardSkinData.ColorMapUnlit = mat;
             }));
 
-            var unlitRoutine = DalbeNia.HelperGameObject.StartCoroutine(LoadAssetAsync<Material>(themeName, string.Format("Materials/{0}_Unlit.mat", themeName), (mat) =>
+            var unlitRoutine = JellyMonoHelper.HelperGameObject.StartCoroutine(LoadAssetAsync<Material>(themeName, string.Format("Materials/{0}_Unlit.mat", themeName), (mat) =>
             {
                 boardSkinData.Unlit = mat;
             }));
 
-            var matcapGlassRoutine = DalbeNia.HelperGameObject.StartCoroutine(LoadAssetAsync<Material>(themeName, string.Format("Materials/{0}_Matcap_Glass.mat", themeName), (mat) =>
+            var matcapGlassRoutine = JellyMonoHelper.HelperGameObject.StartCoroutine(LoadAssetAsync<Material>(themeName, string.Format("Materials/{0}_Matcap_Glass.mat", themeName), (mat) =>
             {
                 boardSkinData.MatcapGlass = mat;
             }));
 
-            var shadowColorRoutine = DalbeNia.HelperGameObject.StartCoroutine(LoadAssetAsync<ScriptableColor>(themeName, string.Format("Colors/{0}_Shadows.asset", themeName), (color) =>
+            var shadowColorRoutine = JellyMonoHelper.HelperGameObject.StartCoroutine(LoadAssetAsync<ScriptableColor>(themeName, string.Format("Colors/{0}_Shadows.asset", themeName), (color) =>
             {
                 boardSkinData.ShadowColor = color;
             }));
 
-            var layoutNameColorRoutine = DalbeNia.HelperGameObject.StartCoroutine(LoadAssetAsync<ScriptableColor>(themeName, string.Format("Colors/{0}_LayoutName.asset", themeName), (color) =>
+            var layoutNameColorRoutine = JellyMonoHelper.HelperGameObject.StartCoroutine(LoadAssetAsync<ScriptableColor>(themeName, string.Format("Colors/{0}_LayoutName.asset", themeName), (color) =>
             {
                 boardSkinData.LayoutNameColor = color;
             }));
 
-            var layoutOutlineColorRoutine = DalbeNia.HelperGameObject.StartCoroutine(LoadAssetAsync<ScriptableColor>(themeName, string.Format("Colors/{0}_LayoutOutline.asset", themeName), (color) =>
+            var layoutOutlineColorRoutine = JellyMonoHelper.HelperGameObject.StartCoroutine(LoadAssetAsync<ScriptableColor>(themeName, string.Format("Colors/{0}_LayoutOutline.asset", themeName), (color) =>
             {
                 boardSkinData.LayoutOutlineColor = color;
             }));
 
 
-            var bgDataRoutine = DalbeNia.HelperGameObject.StartCoroutine(LoadAssetAsync<ScriptableBGData>(themeName, string.Format("Data/{0}_BG.asset", themeName), (bgData) =>
+            var bgDataRoutine = JellyMonoHelper.HelperGameObject.StartCoroutine(LoadAssetAsync<ScriptableBGData>(themeName, string.Format("Data/{0}_BG.asset", themeName), (bgData) =>
             {
                 boardSkinData.BGData = bgData;
             }));
 
-            var themeLayoutRoutine = DalbeNia.HelperGameObject.StartCoroutine(LoadAssetAsync<ScriptableThemeLayoutData>(themeName, "LayoutData/ThemeLayoutConnection.asset", (themeLayoutData) =>
+            var themeLayoutRoutine = JellyMonoHelper.HelperGameObject.StartCoroutine(LoadAssetAsync<ScriptableThemeLayoutData>(themeName, "LayoutData/ThemeLayoutConnection.asset", (themeLayoutData) =>
             {
                 // A missing layout asset leaves ThemeLayoutData unset, as in the synchronous load.
                 if (themeLayoutData != null)
@@ -508,7 +508,7 @@ namespace BoardKings.Themes
         {
             var themeName = GetThemeName(themeId);
             var loadGluePromise = new Promise<GameObject>();
-            DalbeNia.HelperGameObject.StartCoroutine(LoadAssetAsync<GameObject>(themeName, string.Format("Glue/Glue_{0}_{1}_inner.prefab", themeName, boardSize), (glue) =>
+            JellyMonoHelper.HelperGameObject.StartCoroutine(LoadAssetAsync<GameObject>(themeName, string.Format("Glue/Glue_{0}_{1}_inner.prefab", themeName, boardSize), (glue) =>
             {
                 if (glue != null)
                 {
@@ -532,7 +532,7 @@ namespace BoardKings.Themes
         {
             var themeName = GetThemeName(themeId);
             var loadGluePromise = new Promise<GameObject>();
-            DalbeNia.HelperGameObject.StartCoroutine(LoadAssetAsync<GameObject>(themeName, string.Format("Glue/Glue_{0}_{1}_outer.prefab", themeName, boardSize), (glue) =>
+            JellyMonoHelper.HelperGameObject.StartCoroutine(LoadAssetAsync<GameObject>(themeName, string.Format("Glue/Glue_{0}_{1}_outer.prefab", themeName, boardSize), (glue) =>
                 {
                     if (glue != null)
                     {

@@ -34,7 +34,7 @@ namespace BoardKings.Utils
                 return promise;
             }
 
-            var jellyCoroutine = DalbeNia.HelperGameObject.StartJellyCoroutine<TextureLoadData>(JellyTextureCacheManager.GetTexture(imageUrl, loadTimeout));
+            var jellyCoroutine = JellyMonoHelper.HelperGameObject.StartJellyCoroutine<TextureLoadData>(JellyTextureCacheManager.GetTexture(imageUrl, loadTimeout));
             // A coroutine exception and a failed load both surface as the same load error carrying
             // the URL.
             jellyCoroutine.CaughtException += () => { promise.ReportFail(new Exception(string.Format(ERROR_LOAD_FORMAT, imageUrl))); };
@@ -69,7 +69,7 @@ namespace BoardKings.Utils
                 return promise;
             }
 
-            var jellyCoroutine = DalbeNia.HelperGameObject.StartJellyCoroutine<TextureLoadData>(JellyTextureCacheManager.GetTexture(imageUrl, loadTimeout));
+            var jellyCoroutine = JellyMonoHelper.HelperGameObject.StartJellyCoroutine<TextureLoadData>(JellyTextureCacheManager.GetTexture(imageUrl, loadTimeout));
 
             jellyCoroutine.CaughtException += () =>
                                               {
@@ -109,7 +109,7 @@ namespace BoardKings.Utils
                 return promise;
             }
 
-            var jellyCoroutine = DalbeNia.HelperGameObject.StartJellyCoroutine<TexturesLoadData>(JellyTextureCacheManager.GetTextures(imageUrls, loadTimeout, cacheTextures: true, maxConcurrentRequests: 1));
+            var jellyCoroutine = JellyMonoHelper.HelperGameObject.StartJellyCoroutine<TexturesLoadData>(JellyTextureCacheManager.GetTextures(imageUrls, loadTimeout, cacheTextures: true, maxConcurrentRequests: 1));
             jellyCoroutine.CaughtException += () => promise.RejectWithGenericException(string.Format(ERROR_LOAD_MULTIPLE_FORMAT, string.Join(", ", imageUrls)));
             jellyCoroutine.GotValue += (TexturesLoadData data) =>
             {

@@ -24,7 +24,7 @@ namespace BoardKings.Utils
         {
             Promise<WWW> promise = new Promise<WWW>();
             float timeout = Time.time + timeoutSeconds;
-            DalbeNia.HelperGameObject.StartCoroutine(LoadCoroutine(url, timeout, promise, noCache));
+            JellyMonoHelper.HelperGameObject.StartCoroutine(LoadCoroutine(url, timeout, promise, noCache));
             return promise;
         }
 

@@ -74,7 +74,7 @@ namespace BoardKings.Analytics.Sender
 
             // The send runs on a coroutine started on the helper object, not in the caller's
             // frame.
-            DalbeNia.HelperGameObject.StartCoroutine(SendEventCoroutine(eventName, value, eventData));
+            JellyMonoHelper.HelperGameObject.StartCoroutine(SendEventCoroutine(eventName, value, eventData));
         }
         
         private IEnumerator SendEventCoroutine(string eventName, float? value, Dictionary<string, object> facebookParams)

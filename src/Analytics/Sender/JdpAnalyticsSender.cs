@@ -23,7 +23,7 @@ namespace BoardKings.Analytics.Sender
             // The event is sent as UTF-8 bytes.
             byte[] data = System.Text.Encoding.UTF8.GetBytes(eventToSend.SerializedEvent);
             
-            DalbeNia.HelperGameObject.StartCoroutine(SendEventCoroutine(eventToSend.SendToUrl, data));
+            JellyMonoHelper.HelperGameObject.StartCoroutine(SendEventCoroutine(eventToSend.SendToUrl, data));
         }
         
         private IEnumerator SendEventCoroutine(string url, byte[] data)

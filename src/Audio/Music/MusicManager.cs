@@ -31,7 +31,7 @@ namespace BoardKings.Audio.Music
             // The switch runs as a coroutine on a shared helper object, so the fade wait does not
             // block the caller.
             _changeRequestId++;
-            DalbeNia.HelperGameObject.StartCoroutine(ChangeMusic(musicName, fadeDuration));
+            JellyMonoHelper.HelperGameObject.StartCoroutine(ChangeMusic(musicName, fadeDuration));
         }
 
         public void Stop()

@@ -40,7 +40,7 @@ namespace BoardKings.Cutscenes.Action
             var promise = new Promise();
             IsCutscenePlaying = true;
             CutsceneHasStartPlayingSignal.Dispatch();
-            DalbeNia.HelperGameObject.StartCoroutine(PlayRoutine(actions, promise));
+            JellyMonoHelper.HelperGameObject.StartCoroutine(PlayRoutine(actions, promise));
             return promise;
         }
 
@@ -55,11 +55,11 @@ namespace BoardKings.Cutscenes.Action
                 }
                 if (action.ShouldWait)
                 {
-                    yield return DalbeNia.HelperGameObject.StartCoroutine(subsystem.HandleCutsceneAction(action));
+                    yield return JellyMonoHelper.HelperGameObject.StartCoroutine(subsystem.HandleCutsceneAction(action));
                 }
                 else
                 {
-                    DalbeNia.HelperGameObject.StartCoroutine(subsystem.HandleCutsceneAction(action));
+                    JellyMonoHelper.HelperGameObject.StartCoroutine(subsystem.HandleCutsceneAction(action));
                 }
             }
             IsCutscenePlaying = false;

@@ -192,7 +192,7 @@ namespace BoardKings.Game.Communication {
 			if (_startResourceClaimedSyncCoroutine != null) {
 				return;
 			}
-			_startResourceClaimedSyncCoroutine = DalbeNia.HelperGameObject.StartCoroutine(ResourceClaimedSyncCoroutine());
+			_startResourceClaimedSyncCoroutine = JellyMonoHelper.HelperGameObject.StartCoroutine(ResourceClaimedSyncCoroutine());
 		}
 		
 		private void StopResourceClaimedSyncCoroutine() {
@@ -201,7 +201,7 @@ namespace BoardKings.Game.Communication {
 			}
 			
 			// Stopping is a no-op when no sync is scheduled.
-			DalbeNia.HelperGameObject.StopCoroutine(_startResourceClaimedSyncCoroutine);
+			JellyMonoHelper.HelperGameObject.StopCoroutine(_startResourceClaimedSyncCoroutine);
 			_startResourceClaimedSyncCoroutine = null;
 		}
 		

@@ -966,7 +966,7 @@ namespace BoardKings.Game.Configuration
 
 			// The timer runner is added as a component on a helper GameObject so it receives Unity
 			// updates. It is destroyed again in TearDownTimeRunner.
-			var timeRunner = DalbeNia.HelperGameObject.gameObject.AddComponent<TimerRunner>();
+			var timeRunner = JellyMonoHelper.HelperGameObject.gameObject.AddComponent<TimerRunner>();
 			injectionBinder.Bind<ITimerRunner>().ToValue(timeRunner);
 
 			// Sequence bindings come last. BindTutorialSequence also binds ITutorialEventProvider,

@@ -41,8 +41,8 @@ namespace MideRel.Analytics
 			{
 				// Subscribed again on each event: the helper drops its subscribers on clean-up.
 				_listening = true;
-				DalbeNia.HelperGameObject.OnUpdateFrame -= OnUpdate;
-				DalbeNia.HelperGameObject.OnUpdateFrame += OnUpdate;
+				JellyMonoHelper.HelperGameObject.OnUpdateFrame -= OnUpdate;
+				JellyMonoHelper.HelperGameObject.OnUpdateFrame += OnUpdate;
 			}
 		}
 
@@ -75,7 +75,7 @@ namespace MideRel.Analytics
 			if (_listening)
 			{
 				_listening = false;
-				DalbeNia.HelperGameObject.OnUpdateFrame -= OnUpdate;
+				JellyMonoHelper.HelperGameObject.OnUpdateFrame -= OnUpdate;
 			}
 		}
 

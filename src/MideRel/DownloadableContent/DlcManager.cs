@@ -112,7 +112,7 @@ namespace MideRel.DownloadableContent
 				var bundleParams = _queue.First.Value;
 				_queue.RemoveFirst();
 				_runningDownloads++;
-				DalbeNia.HelperGameObject.StartCoroutine(Load(bundleParams));
+				JellyMonoHelper.HelperGameObject.StartCoroutine(Load(bundleParams));
 			}
 		}
 

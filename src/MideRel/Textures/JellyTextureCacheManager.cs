@@ -116,7 +116,7 @@ namespace MideRel.Textures
 
 				// The index is passed as the identifier so results land in their original slots
 				// even when loads finish out of order.
-				JellyCoroutine<TextureLoadDataWithIdentifier> coroutine = DalbeNia.HelperGameObject.StartJellyCoroutine<TextureLoadDataWithIdentifier>(GetTextureWithIdentifier(textureURLs[textureIndex], timeoutSeconds, fallbackTexture, loadFromWebIfNotCachced, textureIndex));
+				JellyCoroutine<TextureLoadDataWithIdentifier> coroutine = JellyMonoHelper.HelperGameObject.StartJellyCoroutine<TextureLoadDataWithIdentifier>(GetTextureWithIdentifier(textureURLs[textureIndex], timeoutSeconds, fallbackTexture, loadFromWebIfNotCachced, textureIndex));
 				coroutine.GotValue += (obj) =>
 				{
 					// The counters are changed only from this callback, which runs on the main

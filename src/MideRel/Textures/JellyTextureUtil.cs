@@ -37,7 +37,7 @@ namespace MideRel.Textures
 				loadingTextures++;
 
 				// The index is the identifier, so each result is written back into its URL's slot.
-				JellyCoroutine<TextureLoadDataWithIdentifier> coroutine = DalbeNia.HelperGameObject.StartJellyCoroutine<TextureLoadDataWithIdentifier>(LoadTextureFromUrlWithIdentifier(textureUrls[textureIndex], maxTimeoutSecondsPerTexture, fallbackTexture, textureIndex));
+				JellyCoroutine<TextureLoadDataWithIdentifier> coroutine = JellyMonoHelper.HelperGameObject.StartJellyCoroutine<TextureLoadDataWithIdentifier>(LoadTextureFromUrlWithIdentifier(textureUrls[textureIndex], maxTimeoutSecondsPerTexture, fallbackTexture, textureIndex));
 				coroutine.GotValue += (obj) =>
 				{
 					int idx = (int)obj.Identifier;

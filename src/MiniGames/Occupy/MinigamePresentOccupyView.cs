@@ -4,7 +4,7 @@ using BoardKings.GUI.MainPanel;
 using BoardKings.Occupy;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
-using static MideRel.Utils.DalbeNia;
+using static MideRel.Utils.JellyMonoHelper;
 using UnityEngine;
 
 namespace BoardKings.MiniGames.Occupy

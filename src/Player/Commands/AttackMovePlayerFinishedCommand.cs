@@ -220,7 +220,7 @@ namespace BoardKings.Player.Commands
             {
                 // The coroutine runs on a shared helper object because a Command is not a
                 // MonoBehaviour and cannot start coroutines itself.
-                DalbeNia.HelperGameObject.StartCoroutine(ShowSecondBonusIndicator(resource, context, BONUS_INDICATOR_DELAY));
+                JellyMonoHelper.HelperGameObject.StartCoroutine(ShowSecondBonusIndicator(resource, context, BONUS_INDICATOR_DELAY));
             }
             else
             {

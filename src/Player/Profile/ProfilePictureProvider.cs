@@ -97,7 +97,7 @@ namespace BoardKings.Player.Profile
                 // loop value.
                 int index = i;
 
-                JellyCoroutine<TextureLoadData> textureDataLoader = DalbeNia.HelperGameObject.StartJellyCoroutine<TextureLoadData>(
+                JellyCoroutine<TextureLoadData> textureDataLoader = JellyMonoHelper.HelperGameObject.StartJellyCoroutine<TextureLoadData>(
                     JellyTextureCacheManager.GetTexture(pictureUrls[index], SINGLE_BOT_IMAGE_LOAD_TIMEOUT)
                 );
 

@@ -28,7 +28,7 @@ namespace BoardKings.Utils.DelayDispatch
 		{
 			var token = SafeGetToken();
 
-			var coroutine = DalbeNia.HelperGameObject.StartCoroutine(DispatchDelay(targetAction, delaySeconds, token));
+			var coroutine = JellyMonoHelper.HelperGameObject.StartCoroutine(DispatchDelay(targetAction, delaySeconds, token));
 			// Stored after StartCoroutine returns, since a coroutine that finished during that
 			// call would already have removed its entry.
 			_corotines[token] = coroutine;
@@ -47,7 +47,7 @@ namespace BoardKings.Utils.DelayDispatch
 				return;
 			}
 
-			DalbeNia.HelperGameObject.StopCoroutine(coroutine);
+			JellyMonoHelper.HelperGameObject.StopCoroutine(coroutine);
 			_tokenManager.ReturnToken(token);
 
 			_corotines.Remove(token);
@@ -94,7 +94,7 @@ namespace BoardKings.Utils.DelayDispatch
 		{
 			var token = SafeGetToken();
 
-			var coroutine = DalbeNia.HelperGameObject.StartCoroutine(DispatchDelayEndOfFrame(targetAction, token));
+			var coroutine = JellyMonoHelper.HelperGameObject.StartCoroutine(DispatchDelayEndOfFrame(targetAction, token));
 			_corotines[token] = coroutine;
 
 			return token;

@@ -90,7 +90,7 @@ namespace BoardKings.Utils.GUI
         {
             float toPosition = -_rootWidth * _currentSideMultiplier;
 
-            DalbeNia.HelperGameObject.StartCoroutine(BKAnimationUtils.AnimateValue(
+            JellyMonoHelper.HelperGameObject.StartCoroutine(BKAnimationUtils.AnimateValue(
                 _contentAnimationTransitionSeconds,
                 (float val, bool isDone) =>
                 {

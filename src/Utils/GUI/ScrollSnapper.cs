@@ -63,7 +63,7 @@ namespace BoardKings.Utils.GUI
         public void ApplyContentPositionToIndex(int currentActiveIndex)
         {
             _currentIndex = currentActiveIndex;
-            DalbeNia.HelperGameObject.StartCoroutine(DelayedSetContentPosition());
+            JellyMonoHelper.HelperGameObject.StartCoroutine(DelayedSetContentPosition());
         }
 
         private IEnumerator DelayedSetContentPosition()

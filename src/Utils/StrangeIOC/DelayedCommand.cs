@@ -13,14 +13,14 @@ namespace BoardKings.Utils.StrangeIoc
         {
             // Retain keeps the command alive until Release runs at the end of the coroutine.
             Retain();
-            DalbeNia.HelperGameObject.StartCoroutine(InternalDelayedExecution());
+            JellyMonoHelper.HelperGameObject.StartCoroutine(InternalDelayedExecution());
         }
 
         private IEnumerator InternalDelayedExecution()
         {
             PreExecution();
             // Waits for the subclass coroutine to finish before PostExecution and Release run.
-            yield return DalbeNia.HelperGameObject.StartCoroutine(DelayedExecution());
+            yield return JellyMonoHelper.HelperGameObject.StartCoroutine(DelayedExecution());
             PostExecution();
             Release();
         }

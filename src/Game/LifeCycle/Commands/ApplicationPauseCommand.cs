@@ -75,7 +75,7 @@ namespace BoardKings.Game.LifeCycle.Commands
                 {
                     // Board events are re-registered only if the player was already set up; before
                     // that, registration is left to the normal start-up flow.
-                    DalbeNia.HelperGameObject.StartCoroutine(PostRemoteEventServiceReconnectCoroutine());
+                    JellyMonoHelper.HelperGameObject.StartCoroutine(PostRemoteEventServiceReconnectCoroutine());
                 }
             }
         }

@@ -83,7 +83,7 @@ namespace BoardKings.Game.StartupSequence.Commands
                 promise = GameServerMediatorService.RequestLogin(loginData);
                 // The fake progress is only visual: it fills the bar over FakeProgressTime while
                 // the real request is in flight.
-                _fakeProgressRoutine = DalbeNia.HelperGameObject.StartCoroutine(FakeLoginProgress());
+                _fakeProgressRoutine = JellyMonoHelper.HelperGameObject.StartCoroutine(FakeLoginProgress());
             }
             else
             {
@@ -180,7 +180,7 @@ namespace BoardKings.Game.StartupSequence.Commands
             // completion.
             if(_fakeProgressRoutine != null)
             {
-                DalbeNia.HelperGameObject.StopCoroutine(_fakeProgressRoutine);
+                JellyMonoHelper.HelperGameObject.StopCoroutine(_fakeProgressRoutine);
                 _fakeProgressRoutine = null;
             }
 

@@ -897,7 +897,7 @@ namespace BoardKings.Game.StartupSequence.Commands
         {
             // A coroutine runs on a helper game object, because the command itself cannot run
             // coroutines.
-            DalbeNia.HelperGameObject.StartCoroutine(OpeningSequence());
+            JellyMonoHelper.HelperGameObject.StartCoroutine(OpeningSequence());
         }
 
         private byte GetPiggyBankBuildingIndex()

@@ -97,7 +97,7 @@ namespace BoardKings.Game.StartupSequence.Commands
             var coroutine = PerformAuthenticationWithRetryCoroutine(SOCIAL_LOGIN_RETRY_AMOUNT, SOCIAL_LOGIN_RETRY_TIMEOUT, loginPromise);
             // Runs on a helper object so the wait can go on across frames after this command
             // returns.
-            DalbeNia.HelperGameObject.StartCoroutine(coroutine);
+            JellyMonoHelper.HelperGameObject.StartCoroutine(coroutine);
         }
 
         private bool TryPerformFakeThirdPartyLogin(IPromise loginPromise)

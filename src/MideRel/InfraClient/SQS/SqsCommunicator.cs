@@ -41,7 +41,7 @@ namespace MideRel.InfraClient.SQS
 			string body = JsonUtil.Serialize(new Dictionary<string, object> { { "Type", messageType }, { "Data", message } });
 			byte[] postData = Encoding.UTF8.GetBytes("Action=SendMessage&MessageBody=" + Uri.EscapeDataString(body));
 			var headers = new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
-			DalbeNia.HelperGameObject.StartCoroutine(Send(new WWW(url, postData, headers), onComplete));
+			JellyMonoHelper.HelperGameObject.StartCoroutine(Send(new WWW(url, postData, headers), onComplete));
 		}
 
 		private IEnumerator Send(WWW www, Action<bool> onComplete)

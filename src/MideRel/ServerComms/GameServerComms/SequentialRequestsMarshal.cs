@@ -30,8 +30,8 @@ namespace MideRel.ServerComms.GameServerComms
         public SequentialRequestsMarshal()
         {
             // Polling depends on the helper object's frame updates; Reset stops polling entirely.
-            DalbeNia.HelperGameObject.OnUpdateFrame += this.OnUpdate;
-            DalbeNia.HelperGameObject.Destroyed += this.Reset;
+            JellyMonoHelper.HelperGameObject.OnUpdateFrame += this.OnUpdate;
+            JellyMonoHelper.HelperGameObject.Destroyed += this.Reset;
         }
 
         public void SendRequest(IServerRequest gameServerRequest, Action<IServerRequest> callback)
@@ -49,8 +49,8 @@ namespace MideRel.ServerComms.GameServerComms
 
         public void Reset()
         {
-            DalbeNia.HelperGameObject.OnUpdateFrame -= this.OnUpdate;
-            DalbeNia.HelperGameObject.Destroyed -= this.Reset;
+            JellyMonoHelper.HelperGameObject.OnUpdateFrame -= this.OnUpdate;
+            JellyMonoHelper.HelperGameObject.Destroyed -= this.Reset;
         }
 
         protected void OnUpdate()

@@ -33,7 +33,7 @@ namespace BoardKings.Utils.StrangeIoc.ApplicationLifecycle
             base.OnDestroy();
             // Listeners of this signal run before the helper game object is cleaned up.
             ContextBeingDestroyedSignal.Dispatch();
-            DalbeNia.HelperGameObject.CleanUp();
+            JellyMonoHelper.HelperGameObject.CleanUp();
         }
 
         private void SaveSmartPreloadData()

@@ -42,7 +42,7 @@ namespace Assets.Scripts.Utils.GUI
 
 		public void UpdateResourceGradually(float newValue, float previousValue, Action<float, bool> onValueChanged)
 		{
-			var coroutine = DalbeNia.HelperGameObject.StartJellyCoroutine(UpdateResourceGraduallyInternal(newValue, previousValue, onValueChanged));
+			var coroutine = JellyMonoHelper.HelperGameObject.StartJellyCoroutine(UpdateResourceGraduallyInternal(newValue, previousValue, onValueChanged));
 			coroutine.StateChanged += OnCoroutineStateChanged;
 
 			// Added here as well as on Running, so the list can hold duplicates; StopAllCoroutines

@@ -215,11 +215,11 @@ namespace MideRel.VideoReward.Adapters.SupersonicVideo
 
 		/// <summary>
 		/// The rewarded event can arrive after close. The result is settled in a coroutine on
-		/// DalbeNia, since this class is not a MonoBehaviour.
+		/// JellyMonoHelper, since this class is not a MonoBehaviour.
 		/// </summary>
 		private void OnVideoAdClosed()
 		{
-			DalbeNia.HelperGameObject.StartCoroutine(HandlePostVideo(Time.time));
+			JellyMonoHelper.HelperGameObject.StartCoroutine(HandlePostVideo(Time.time));
 		}
 
 		private IEnumerator HandlePostVideo(float videoEndTime)

@@ -8,15 +8,15 @@ namespace MideRel.Utils
 	/// Static access point to one shared component that relays Unity lifecycle callbacks and runs
 	/// coroutines for code that is not itself a MonoBehaviour.
 	/// </summary>
-	public static class DalbeNia
+	public static class JellyMonoHelper
 	{
 		public const string HELPER_GAMEOBJECT_NAME = "Jelly Mono Helper";
 
 		#region Helper Methods
 
 		private static GameObject _coroutineHelperGameObject;
-		private static DalbeNiaConcrete _helperGameObject;
-		public static DalbeNiaConcrete HelperGameObject
+		private static JellyMonoHelperConcrete _helperGameObject;
+		public static JellyMonoHelperConcrete HelperGameObject
 		{
 			get
 			{
@@ -47,28 +47,28 @@ namespace MideRel.Utils
 			}
 
 			_coroutineHelperGameObject = helperGameObject;
-			var monoHelper = helperGameObject.GetComponent<DalbeNiaConcrete>();
+			var monoHelper = helperGameObject.GetComponent<JellyMonoHelperConcrete>();
 			if (monoHelper != null)
 			{
 				HelperGameObject = monoHelper;
 				return;
 			}
 
-			HelperGameObject = helperGameObject.AddComponent<DalbeNiaConcrete>();
+			HelperGameObject = helperGameObject.AddComponent<JellyMonoHelperConcrete>();
 		}
 
 		private static void SetupMonoHelper()
 		{
 			_coroutineHelperGameObject = new GameObject(HELPER_GAMEOBJECT_NAME);
 			MonoBehaviour.DontDestroyOnLoad(_coroutineHelperGameObject);
-			HelperGameObject = _coroutineHelperGameObject.AddComponent<DalbeNiaConcrete>();
+			HelperGameObject = _coroutineHelperGameObject.AddComponent<JellyMonoHelperConcrete>();
 		}
 
 		/// <summary>
 		/// A concrete JellyBehaviour to fascilitate subscribing to callbacks
 		/// that may otherwise be overridden
 		/// </summary>
-		public class DalbeNiaConcrete : JellyBehaviour
+		public class JellyMonoHelperConcrete : JellyBehaviour
 		{
 			public event Action LevelWasLoaded;
 			public event Action<bool> ApplicationPause;
