@@ -1218,7 +1218,7 @@ namespace BoardKings.Game.Configuration
 		/// </summary>
 		private void SetupPushNotifications(IConfigurationManager configurationManager)
 		{
-			var container = new GarriTo();
+			var container = new Container();
 			container.Register<IConfigurationManager, IConfigurationManager>(configurationManager);
 			container.RegisterPropertyInjector(new ConfigurationInjector(configurationManager));
 			container.Register(typeof(IPushNotificationsService), PushNotificationsServiceFactory.GetPushNotificationsType());

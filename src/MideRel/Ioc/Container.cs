@@ -11,7 +11,7 @@ namespace MideRel.Ioc
 	/// resolvable parameters is used, then settable properties of registered types are filled and
 	/// the property injectors run.
 	/// </summary>
-	public class GarriTo
+	public class Container
 	{
 		private readonly Dictionary<Type, Type> _types = new Dictionary<Type, Type>();
 		private readonly Dictionary<Type, object> _instances = new Dictionary<Type, object>();
