@@ -771,7 +771,7 @@ namespace BoardKings.Board
                     pathTile.UpdateResourceText(tileResources[tileIndex]);
                 }
                 pathTile.ChangeOnTopVisualsVisibility(isVisible);
-                pathTile.TweenHighlight(isVisible ? 0.7f : 0f, _onBoardVisualsRevealTime, delay: 0);
+                pathTile.TweenHighlight(isVisible ? LIT_TILE_VALUE : UNLIT_TILE_VALUE, _onBoardVisualsRevealTime, delay: 0);
 
                 // Adding Count keeps the index from going negative: with 20 tiles, going back from
                 // 0 gives (0-1+20)%20 = 19.

@@ -72,7 +72,7 @@ namespace BoardKings.Occupy
 		public void PrepareBoxForOccupyMinigame()
 		{
 			_topBox.localPosition = Vector3.zero;
-			_extraStuff.position = _topBox.TransformPoint(Vector3.forward * 0.485f);
+			_extraStuff.position = _topBox.TransformPoint(Vector3.forward * EXTRA_TOP_OFFSET);
 		}
 
 		private IEnumerator FixBoxWrapHack(Transform buildingModelRoot)
@@ -86,19 +86,19 @@ namespace BoardKings.Occupy
 			Bounds buildingBounds = BuildingUtils.GetBuildingBounds(buildingModelRoot);
 			SetupColors(buildingModelRoot);
 			// Width and depth get 10% extra so the wrap clears the walls; height is kept as is.
-			Vector3 vector = new Vector3(Mathf.Abs(buildingBounds.size.x) * 1.1f, Mathf.Abs(buildingBounds.size.y), Mathf.Abs(buildingBounds.size.z) * 1.1f);
+			Vector3 vector = new Vector3(Mathf.Abs(buildingBounds.size.x) * BOUND_WRAP_MUL, Mathf.Abs(buildingBounds.size.y), Mathf.Abs(buildingBounds.size.z) * BOUND_WRAP_MUL);
 			// Divides by the box mesh's own size, so a 2.2 wide building gives a bottom scale of
 			// 2.2 / 0.439 ≈ 5.0.
-			_bottomBox.localScale = new Vector3(vector.x / 0.439002693f, vector.y / 0.589240742f, vector.z / 0.423850983f);
-			_topBox.localScale = new Vector3(vector.x / 1.0508f + 0.15f, 1f, vector.z / 1.0226f + 0.15f);
+			_bottomBox.localScale = new Vector3(vector.x / X_BOUND, vector.y / Y_BOUND, vector.z / Z_BOUND);
+			_topBox.localScale = new Vector3(vector.x / X_TOP_BOUND + EXTRA_TOP_PAD, 1f, vector.z / Z_TOP_BOUND + EXTRA_TOP_PAD);
 			Vector3 vector2 = new Vector3(buildingBounds.center.x, buildingModelRoot.position.y, buildingBounds.center.z);
 			base.transform.position = vector2;
 			_bottomBox.transform.position = vector2;
 			// The lid sits half a unit below the building top, at root height + height - 0.5.
-			Vector3 vector3 = new Vector3(buildingBounds.center.x, buildingModelRoot.position.y + vector.y - 0.5f, buildingBounds.center.z);
+			Vector3 vector3 = new Vector3(buildingBounds.center.x, buildingModelRoot.position.y + vector.y - TOP_SIT_HEIGHT, buildingBounds.center.z);
 			_topVector = vector3;
 			_topBox.transform.position = vector3;
-			_extraStuff.position = _topBox.TransformPoint(Vector3.forward * 0.485f);
+			_extraStuff.position = _topBox.TransformPoint(Vector3.forward * EXTRA_TOP_OFFSET);
 		}
 
 		private void SetupColors(Transform buildingModelRoot)
@@ -110,7 +110,7 @@ namespace BoardKings.Occupy
 			MeshRenderer[] colorRenderers = _colorRenderers;
 			foreach (MeshRenderer meshRenderer in colorRenderers)
 			{
-				meshRenderer.material.SetTexture("_Color_Map", _colorVariations[num2]);
+				meshRenderer.material.SetTexture(TEXTURE_NAME, _colorVariations[num2]);
 			}
 		}
 

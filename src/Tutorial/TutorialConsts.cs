@@ -105,14 +105,14 @@ namespace BoardKings.Tutorial
 			{
 				Score = 150,
 				Resources = new BKResource() { Keys = 500 },
-				PublicPlayerId = "TutorialFakeId-5",
+				PublicPlayerId = FIRST_STEAL_VICTIM_PLAYER_ID,
 				AvatarSize = 1
 			}, 
 			new MinglePlayer()
 			{
 				Score = 150,
 				Resources = new BKResource() { Keys = 130 },
-				PublicPlayerId = "TutorialFakeId-6",
+				PublicPlayerId = SECOND_STEAL_VICTIM_PLAYER_ID,
 				AvatarSize = 1
 			} 
 		};

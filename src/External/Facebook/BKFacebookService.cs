@@ -199,7 +199,7 @@ namespace BoardKings.External.Facebook
 		[PostConstruct]
 		public void PostConstruction()
 		{
-			_logger = BKLoggingService.GetLogger("BKFacebook");
+			_logger = BKLoggingService.GetLogger(LOG_PREFIX);
 			// Wraps the live list, so friends added later by CachePlayers show through this view
 			// without reassigning it.
 			PlayingFriends = new ReadOnlyCollection<BasePlayer>(_playingFriends);
@@ -212,8 +212,8 @@ namespace BoardKings.External.Facebook
 
 		public IPromise<Sprite> LoadProfilePictureByFacebookId(string facebookId)
 		{
-			string text = string.Format("https://graph.facebook.com/v2.12/{0}/picture", facebookId);
-			return UrlImageUtil.LoadPictureByImageUrl(text, 5);
+			string text = string.Format(PROFILE_PICTURE_URL_TEMPLATE, facebookId);
+			return UrlImageUtil.LoadPictureByImageUrl(text, SINGLE_PROFILE_PIC_LOAD_TIMEOUT);
 		}
 
 		public void SetIsUsingCachedData(bool usingCachedData)
@@ -260,7 +260,7 @@ namespace BoardKings.External.Facebook
 		{
 			// Overwrites the saved credentials with the empty record, so a later fallback finds
 			// nothing usable.
-			LanviTor.SaveObject("CachedAccessToken", FacebookUserCachedData.Empty, true);
+			LanviTor.SaveObject(CACHED_ACCESS_TOKEN_KEY, FacebookUserCachedData.Empty, true);
 			if (_logoutFacebookProcessor.IsProcessing)
 			{
 				return _logoutFacebookProcessor.CurrentProcess;
@@ -400,7 +400,7 @@ namespace BoardKings.External.Facebook
 				FacebookId = UserData.ScopedId,
 				AccessToken = CurrentAccessToken
 			};
-			LanviTor.SaveObject("CachedAccessToken", data, true);
+			LanviTor.SaveObject(CACHED_ACCESS_TOKEN_KEY, data, true);
 			_loginPromise.Dispatch();
 			ClearLogin();
 			// Reset last so any handler run by Dispatch still sees the old count.
@@ -418,7 +418,7 @@ namespace BoardKings.External.Facebook
 			// credentials.
 			if (facebookSdkCallFailReason != FacebookSdkCallFailReason.LoginCanceled && FeatureFlagsModel.FacebookLoginRetriesBeforeUsingCached > -1 && _failCount >= FeatureFlagsModel.FacebookLoginRetriesBeforeUsingCached)
 			{
-				CachedUserData = LanviTor.Load("CachedAccessToken", (FacebookUserCachedData)null);
+				CachedUserData = LanviTor.Load(CACHED_ACCESS_TOKEN_KEY, (FacebookUserCachedData)null);
 				if (CachedUserData != null && !CachedUserData.IsEmpty)
 				{
 					_failCount = 0;

@@ -56,7 +56,7 @@ namespace BoardKings.GUI.Base
 			}
 			Material previousMaterial = _savedMaterial;
 			_savedMaterial = new Material(_sharedMaterial);
-			_savedMaterial.SetTexture("_MainTex", playerAvatarSprite.texture);
+			_savedMaterial.SetTexture(TEXTURE_NAME, playerAvatarSprite.texture);
 			_faceRenderer.material = _savedMaterial;
 			if (previousMaterial != null)
 			{

@@ -47,7 +47,7 @@ namespace BoardKings.External.Facebook.Processors.Login
 				IList<string> criticalDeclinedPermissions = GetCriticalDeclinedPermissions(loginResult.DeclinedPermissions, criticalReadPermissionScope);
 				if (criticalDeclinedPermissions.Count > 0)
 				{
-					JalsaVio.Log(string.Format("Critical permissions declined: {0}", string.Join(",", criticalDeclinedPermissions.ToArray())));
+					JalsaVio.Log(string.Format(PERMISSIONS_DECLINED_FORMAT, string.Join(",", criticalDeclinedPermissions.ToArray())));
 					return true;
 				}
 			}
