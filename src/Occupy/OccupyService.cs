@@ -48,16 +48,16 @@ namespace BoardKings.Occupy
 			// Resource names are built from the enum name, so renaming an OccupyType member needs
 			// matching files under Occupy.
 			Player3DProfileView player3DProfileView = Resources.Load<Player3DProfileView>(string.Format(OCCUPY_SIGN_PATH_FORMAT, _occupyType.ToString()));
-			GameObject original = Resources.Load<GameObject>(string.Format(OCCUPY_MINIGAME_PATH_FORMAT, _occupyType.ToString()));
-			GameObject original2 = Resources.Load<GameObject>(string.Format(TAKEBACK_MINIGAME_PATH_FORMAT, _occupyType.ToString()));
+			GameObject occupyMinigamePrefab = Resources.Load<GameObject>(string.Format(OCCUPY_MINIGAME_PATH_FORMAT, _occupyType.ToString()));
+			GameObject takebackMinigamePrefab = Resources.Load<GameObject>(string.Format(TAKEBACK_MINIGAME_PATH_FORMAT, _occupyType.ToString()));
 			_occupySignPool = FastPoolManager.CreatePool(player3DProfileView.gameObject, persist: true);
 			_occupySignPool.ParentOnCache = true;
-			_occupyMinigamePool = FastPoolManager.CreatePool(original, persist: true);
+			_occupyMinigamePool = FastPoolManager.CreatePool(occupyMinigamePrefab, persist: true);
 			_occupyMinigamePool.ParentOnCache = true;
 			// Only mini-game items are notified through the pool interface; take-back items get no
 			// notification and are cleaned by hand in ReturnTakebackMinigame.
 			_occupyMinigamePool.NotificationType = PoolItemNotificationType.Interface;
-			_takebackMinigamePool = FastPoolManager.CreatePool(original2, persist: true);
+			_takebackMinigamePool = FastPoolManager.CreatePool(takebackMinigamePrefab, persist: true);
 			_takebackMinigamePool.ParentOnCache = true;
 			_takebackMinigamePool.NotificationType = PoolItemNotificationType.None;
 		}

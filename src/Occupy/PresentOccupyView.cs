@@ -86,18 +86,18 @@ namespace BoardKings.Occupy
 			Bounds buildingBounds = BuildingUtils.GetBuildingBounds(buildingModelRoot);
 			SetupColors(buildingModelRoot);
 			// Width and depth get 10% extra so the wrap clears the walls; height is kept as is.
-			Vector3 vector = new Vector3(Mathf.Abs(buildingBounds.size.x) * BOUND_WRAP_MUL, Mathf.Abs(buildingBounds.size.y), Mathf.Abs(buildingBounds.size.z) * BOUND_WRAP_MUL);
+			Vector3 wrapSize = new Vector3(Mathf.Abs(buildingBounds.size.x) * BOUND_WRAP_MUL, Mathf.Abs(buildingBounds.size.y), Mathf.Abs(buildingBounds.size.z) * BOUND_WRAP_MUL);
 			// Divides by the box mesh's own size, so a 2.2 wide building gives a bottom scale of
 			// 2.2 / 0.439 ≈ 5.0.
-			_bottomBox.localScale = new Vector3(vector.x / X_BOUND, vector.y / Y_BOUND, vector.z / Z_BOUND);
-			_topBox.localScale = new Vector3(vector.x / X_TOP_BOUND + EXTRA_TOP_PAD, 1f, vector.z / Z_TOP_BOUND + EXTRA_TOP_PAD);
-			Vector3 vector2 = new Vector3(buildingBounds.center.x, buildingModelRoot.position.y, buildingBounds.center.z);
-			base.transform.position = vector2;
-			_bottomBox.transform.position = vector2;
+			_bottomBox.localScale = new Vector3(wrapSize.x / X_BOUND, wrapSize.y / Y_BOUND, wrapSize.z / Z_BOUND);
+			_topBox.localScale = new Vector3(wrapSize.x / X_TOP_BOUND + EXTRA_TOP_PAD, 1f, wrapSize.z / Z_TOP_BOUND + EXTRA_TOP_PAD);
+			Vector3 basePosition = new Vector3(buildingBounds.center.x, buildingModelRoot.position.y, buildingBounds.center.z);
+			base.transform.position = basePosition;
+			_bottomBox.transform.position = basePosition;
 			// The lid sits half a unit below the building top, at root height + height - 0.5.
-			Vector3 vector3 = new Vector3(buildingBounds.center.x, buildingModelRoot.position.y + vector.y - TOP_SIT_HEIGHT, buildingBounds.center.z);
-			_topVector = vector3;
-			_topBox.transform.position = vector3;
+			Vector3 topPosition = new Vector3(buildingBounds.center.x, buildingModelRoot.position.y + wrapSize.y - TOP_SIT_HEIGHT, buildingBounds.center.z);
+			_topVector = topPosition;
+			_topBox.transform.position = topPosition;
 			_extraStuff.position = _topBox.TransformPoint(Vector3.forward * EXTRA_TOP_OFFSET);
 		}
 
@@ -105,12 +105,11 @@ namespace BoardKings.Occupy
 		{
 			// The colour depends only on the building position, so the same spot always gets the
 			// same colour; Abs keeps the index from going negative.
-			int num = Mathf.RoundToInt(buildingModelRoot.position.x * 7f + buildingModelRoot.position.z);
-			int num2 = Mathf.Abs(num) % _colorVariations.Length;
-			MeshRenderer[] colorRenderers = _colorRenderers;
-			foreach (MeshRenderer meshRenderer in colorRenderers)
+			int positionHash = Mathf.RoundToInt(buildingModelRoot.position.x * 7f + buildingModelRoot.position.z);
+			int colorIndex = Mathf.Abs(positionHash) % _colorVariations.Length;
+			foreach (MeshRenderer meshRenderer in _colorRenderers)
 			{
-				meshRenderer.material.SetTexture(TEXTURE_NAME, _colorVariations[num2]);
+				meshRenderer.material.SetTexture(TEXTURE_NAME, _colorVariations[colorIndex]);
 			}
 		}
 

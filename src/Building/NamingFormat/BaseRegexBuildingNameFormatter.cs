@@ -31,8 +31,8 @@ namespace BoardKings.Building.NamingFormat
 			int buildingId;
 			int gridCellCount;
 			int level;
-			bool num = TryParseBuildingStatsWithRegex(filename, BuildingNameRegex, out buildingId, out gridCellCount, out level);
-			if (!num)
+			bool parsed = TryParseBuildingStatsWithRegex(filename, BuildingNameRegex, out buildingId, out gridCellCount, out level);
+			if (!parsed)
 			{
 				buildingPrefabData = default(BuildingPrefabData);
 				return false;

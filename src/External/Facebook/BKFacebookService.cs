@@ -212,8 +212,8 @@ namespace BoardKings.External.Facebook
 
 		public IPromise<Sprite> LoadProfilePictureByFacebookId(string facebookId)
 		{
-			string text = string.Format(PROFILE_PICTURE_URL_TEMPLATE, facebookId);
-			return UrlImageUtil.LoadPictureByImageUrl(text, SINGLE_PROFILE_PIC_LOAD_TIMEOUT);
+			string pictureUrl = string.Format(PROFILE_PICTURE_URL_TEMPLATE, facebookId);
+			return UrlImageUtil.LoadPictureByImageUrl(pictureUrl, SINGLE_PROFILE_PIC_LOAD_TIMEOUT);
 		}
 
 		public void SetIsUsingCachedData(bool usingCachedData)
@@ -302,8 +302,8 @@ namespace BoardKings.External.Facebook
 			_isOverridenLogin = false;
 			// A live session with a token is revalidated silently; otherwise the permissions
 			// dialog is shown.
-			bool flag = FacebookManager.IsInitialized && FacebookManager.IsLoggedIn && AccessToken.CurrentAccessToken != null;
-			iPromise = ((!flag) ? StartPermissionsLogin() : StartAccessTokenLogin());
+			bool hasLiveSession = FacebookManager.IsInitialized && FacebookManager.IsLoggedIn && AccessToken.CurrentAccessToken != null;
+			iPromise = ((!hasLiveSession) ? StartPermissionsLogin() : StartAccessTokenLogin());
 			iPromise.Then(OnLoginSuccess).Fail(OnLoginFailed);
 		}
 
@@ -409,7 +409,7 @@ namespace BoardKings.External.Facebook
 
 		private void FailLogin(Exception exception)
 		{
-			bool flag = false;
+			bool usedCachedData = false;
 			// An injected failure carries its own reason; otherwise the reason comes from
 			// whichever login processor ran last.
 			FacebookSdkCallFailReason facebookSdkCallFailReason = ((!_isOverridenLogin || !(exception is FacebookSdkCallFailException)) ? GetLoginProcessor().LastFailReason : ((FacebookSdkCallFailException)exception).FacebookSdkCallFailReason);
@@ -423,12 +423,12 @@ namespace BoardKings.External.Facebook
 				{
 					_failCount = 0;
 					_usingCachedData = true;
-					flag = true;
+					usedCachedData = true;
 					FacebookOverrideModel.Reset();
 					_loginPromise.Dispatch();
 				}
 			}
-			if (!flag)
+			if (!usedCachedData)
 			{
 				_failCount++;
 				// The count rises only when no fallback took place; the reason is rewrapped so
