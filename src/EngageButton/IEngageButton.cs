@@ -1,5 +1,9 @@
 namespace BoardKings.EngageButton
 {
+	/// <summary>
+	/// A state stack. Push and Pop take explicit states, and ChangeState replaces the current state
+	/// with the new one.
+	/// </summary>
 	public interface IEngageButton
 	{
 		void PushState(IEngageButtonState nextState);
