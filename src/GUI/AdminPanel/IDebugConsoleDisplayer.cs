@@ -1,9 +1,0 @@
-using BoardKings.Game.DisplayManager;
-
-namespace BoardKings.GUI.AdminPanel
-{
-    public interface IDebugConsoleDisplayer : IDisplayer
-    {
-        void ToggleVisibility();
-    }
-}
