@@ -44,7 +44,7 @@ namespace BoardKings.Layouts
 			{
 				// Parented to this board and placed at world origin, with local scale forced to
 				// one.
-				BoardModel = Instantiate(data.Board, Vector3.zero, Quaternion.identity, transform) as GameObject;
+				BoardModel = Instantiate(data.Board, Vector3.zero, Quaternion.identity, transform);
 				BoardModel.transform.localScale = Vector3.one;
 
 				BodyRenderer = LayoutToolHelper.FindInChilds(BoardModel.transform, data.RendererName).GetComponent<Renderer>();

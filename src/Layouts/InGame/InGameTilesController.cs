@@ -27,7 +27,7 @@ namespace BoardKings.Layouts.InGame
 
         public TileContext InitTile(DefinitionTile definition)
         {
-            GameObject tileObject = Instantiate(_tileControllerPrefab, definition.transform.position, definition.transform.rotation) as GameObject;
+            GameObject tileObject = Instantiate(_tileControllerPrefab, definition.transform.position, definition.transform.rotation);
             tileObject.transform.parent = transform;
             TileController controller = tileObject.GetComponent<TileController>();
 

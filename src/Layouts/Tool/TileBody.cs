@@ -287,14 +287,14 @@ namespace BoardKings.Layouts.Tool {
             // A UV-flipped tile turns the text 180 degrees about up so it reads the same way as
             // the tile.
             var newRot = Quaternion.Euler(Direction.rotation.eulerAngles + Vector3.up * 180 * (uvFlip ? 1 : 0));
-            var tileText = Instantiate(prefab.gameObject, transform.position, newRot, transform) as GameObject;
+            var tileText = Instantiate(prefab.gameObject, transform.position, newRot, transform);
             TileExtraObject = tileText.GetComponent<Extras.TileTextSteal>();
             (TileExtraObject as Extras.TileTextSteal).Init();
         }
 
         public void InitTileGachaText(GameObject prefab, bool uvFlip) {
             var newRot = Quaternion.Euler(Direction.rotation.eulerAngles + Vector3.up * 180 * (uvFlip ? 1 : 0));
-            var tileText = Instantiate(prefab.gameObject, transform.position, newRot, transform) as GameObject;
+            var tileText = Instantiate(prefab.gameObject, transform.position, newRot, transform);
             TileExtraObject = tileText.GetComponent<Extras.TileTextGacha>();
         }
 

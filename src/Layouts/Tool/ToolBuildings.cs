@@ -163,7 +163,7 @@ namespace BoardKings.Layouts.Tool
             var pos = tile.transform.position - tile.Controller.Body.Direction.right * INIT_DISTANCE;
             var rot = Quaternion.LookRotation(tile.Controller.Body.Direction.right);
 
-            var building = Instantiate(FabBuilding, pos, rot, transform) as GameObject;
+            var building = Instantiate(FabBuilding, pos, rot, transform);
 
             var script = building.GetComponent<ToolBuilding>();
             // The tile link is set before Init, because Init resets that building's
@@ -214,7 +214,7 @@ namespace BoardKings.Layouts.Tool
 
             foreach (var item in buildings)
             {
-                var building = Instantiate(FabBuilding, item.transform.position, item.transform.rotation, transform) as GameObject;
+                var building = Instantiate(FabBuilding, item.transform.position, item.transform.rotation, transform);
                 var script = building.GetComponent<ToolBuilding>();
                 script.Id = item.Id;
 

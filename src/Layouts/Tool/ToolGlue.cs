@@ -32,7 +32,7 @@ namespace BoardKings.Layouts.Tool
 
             if (prefabGlue != null)
             {
-                OuterGlue = Instantiate(prefabGlue, Vector3.zero, Quaternion.identity, transform) as GameObject;
+                OuterGlue = Instantiate(prefabGlue, Vector3.zero, Quaternion.identity, transform);
             }
         }
 

@@ -60,7 +60,7 @@ namespace BoardKings.Layouts.Tool
             Connections.Tiles.GetTiles();
             Connections.Glue.GetGlues();
             // Spawn and get refs for holders
-            GameObject fab = Instantiate(_fabLayout, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject fab = Instantiate(_fabLayout, Vector3.zero, Quaternion.identity);
             // The export prefab must carry both DefinitionLayout and ExportLayoutConnections,
             // since neither lookup is null-checked.
             DefinitionLayout exportLayout = fab.GetComponent<DefinitionLayout>();

@@ -25,7 +25,7 @@ namespace BoardKings.Layouts.Tool
             {
                 // Spawned as a child of this holder at its position, so ClearChilds removes it on
                 // the next Init.
-                GameObject fab = Instantiate(data.gameObject, transform.position, Quaternion.identity, transform) as GameObject;
+                GameObject fab = Instantiate(data.gameObject, transform.position, Quaternion.identity, transform);
                 fab.name = "MiniGamePrefab";
                 global::MiniGames.MiniGameDataHolderTool miniGameDataHolder = fab.AddComponent<global::MiniGames.MiniGameDataHolderTool>();
                 global::MiniGames.MiniGameExportData prefab = fab.GetComponent<global::MiniGames.MiniGameExportData>();

@@ -84,7 +84,7 @@ namespace BoardKings.Layouts.Tool
 		/// </summary>
 		private void AddTile(int id, Vector3 position, Quaternion rotation)
 		{
-			GameObject tileObj = Instantiate(BaseTileFab, position, rotation) as GameObject;
+			GameObject tileObj = Instantiate(BaseTileFab, position, rotation);
 			tileObj.transform.parent = transform;
 			ToolDefinitionTile tile = tileObj.AddComponent<ToolDefinitionTile>();
 			tile.Controller = tile.GetComponent<TileController>();
@@ -279,7 +279,7 @@ namespace BoardKings.Layouts.Tool
 			Clear();
 			PrepareThemedMaterials(themeData);
 			foreach (DefinitionTile tile in tiles) {
-				GameObject tileObj = Instantiate(BaseTileFab, tile.transform.position, tile.transform.rotation) as GameObject;
+				GameObject tileObj = Instantiate(BaseTileFab, tile.transform.position, tile.transform.rotation);
 				tileObj.transform.parent = transform;
 				TileController controller = tileObj.GetComponent<TileController>();
 				ToolDefinitionTile defTile = tileObj.AddComponent<ToolDefinitionTile>();
