@@ -189,7 +189,7 @@ namespace BoardKings.LayoutGame {
         private void CreateProxy() {
             // Parented under this view and reset to unit scale and zero local position, so the
             // prefab sits at the view origin.
-            _proxy = Instantiate(Resources.Load<LayoutGameUIProxy>(_proxyPath), transform) as LayoutGameUIProxy;
+            _proxy = Instantiate(Resources.Load<LayoutGameUIProxy>(_proxyPath), transform);
             _proxy.transform.localScale = Vector3.one;
             _proxy.transform.localPosition = Vector3.zero;
         }

@@ -46,7 +46,7 @@ namespace BoardKings.LayoutGame
         public void SetUpNotAvailableState(GameObject notAvailalbeObject)
         {
             // Keeps its world position while parented under this view.
-            _notAvailableInstance = Instantiate(notAvailalbeObject, transform, true) as GameObject;
+            _notAvailableInstance = Instantiate(notAvailalbeObject, transform, true);
 
             Animator _animator = _notAvailableInstance.GetComponent<Animator>();
             if (_animator != null)
@@ -59,7 +59,7 @@ namespace BoardKings.LayoutGame
         {
             // Anything already built is destroyed first, so only one instance exists at a time.
             Dispose();
-            _layoutInstance = Instantiate(layoutGameAsset, transform, true) as MiniGameExportData;
+            _layoutInstance = Instantiate(layoutGameAsset, transform, true);
             _flowManager.Init(_layoutInstance, ui, rootCameraController, null, ownBoard);
             // Returns the values of the copy, not the asset, so later changes reach only the
             // running game.

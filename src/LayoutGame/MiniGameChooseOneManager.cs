@@ -55,7 +55,7 @@ namespace BoardKings.LayoutGame
 				{
 					var item = _connections.ChooseOneData.InitPoints[i];
 					
-					GameObject itemGo = Instantiate (ItemBasePrefab.gameObject, item.Pos.position, item.Pos.rotation, transform) as GameObject;
+					GameObject itemGo = Instantiate (ItemBasePrefab.gameObject, item.Pos.position, item.Pos.rotation, transform);
 					var globeItem = itemGo.GetComponent<ChooseOneItem> ();
 					// The loop index becomes the item's Index, which is what OnSelect sends as the
 					// pick.

@@ -87,7 +87,7 @@ namespace BoardKings.LayoutTransition
 
         public IPromise<SO_LayoutConnections> CreateTransitionBoard(IBoardSkinData currentSkinData)
         {
-            TransitionBoardView transitionBoard = Instantiate(_transitionBoardPrefab, transform) as TransitionBoardView;
+            TransitionBoardView transitionBoard = Instantiate(_transitionBoardPrefab, transform);
             // Instantiate returns null here when the prefab is not a TransitionBoardView, so the
             // promise is rejected instead of failing later.
             if (transitionBoard == null)
@@ -126,7 +126,7 @@ namespace BoardKings.LayoutTransition
                 {
                     continue;
                 }
-                SimplePickupController pickup = Instantiate(_pickupControllerPrefab, _transitionBoardTransform) as SimplePickupController;
+                SimplePickupController pickup = Instantiate(_pickupControllerPrefab, _transitionBoardTransform);
                 // Step positions are relative to the transition board, so the board position is
                 // added to get the world position.
                 pickup.InitializePickup(BKResourceUtils.GetPurchaseItemType(step.TileResources.Value), step.StepPosition + TransitionBoardPosition, true);
@@ -140,7 +140,7 @@ namespace BoardKings.LayoutTransition
             _transitionBoardMediator = transitionBoard.GetComponent<TransitionBoardMediator>();
             _transitionBoardMediator.SetLayout(_transitionPathLayout).Then((layoutConfig) =>
             {
-                GameObject bunniesObj = Instantiate(_transitionBunniesPrefab, _transitionBoardTransform) as GameObject;
+                GameObject bunniesObj = Instantiate(_transitionBunniesPrefab, _transitionBoardTransform);
                 bunniesObj.transform.localPosition = _transitionBunniesOffset;
                 _transitionBunniesAnimator = bunniesObj.GetComponent<Animator>();
 

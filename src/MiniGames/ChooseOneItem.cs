@@ -35,7 +35,7 @@ public class ChooseOneItem : MonoBehaviour, IEventSystemHandler, IPointerClickHa
             // Old children are cleared first, so calling Init again replaces the body instead of
             // stacking bodies.
             MiniGameHelper.ClearChilds(BodyHolder);
-            GameObject body = Instantiate(bodyFab.gameObject, BodyHolder.position, BodyHolder.rotation, BodyHolder) as GameObject;
+            GameObject body = Instantiate(bodyFab.gameObject, BodyHolder.position, BodyHolder.rotation, BodyHolder);
             body.transform.localScale = Vector3.one;
             ChooseOneBoxData data = body.GetComponent<ChooseOneBoxData>();
             _bodyCtrl = body.AddComponent<ChooseOneItemBody>();
