@@ -139,7 +139,7 @@ namespace BoardKings.Board
 			// here removes the previous ones.
 			for (int i = 0; i < _currentLayoutConfig.Layout.Tiles.Length; i++)
 			{
-				var newTileView = Instantiate(_layoutTilePrefab, _tileContainer) as BaseTileView;
+				var newTileView = Instantiate(_layoutTilePrefab, _tileContainer);
 
 				var tileDefinition = _currentLayoutConfig.Layout.Tiles[i];
 				newTileView.Initialize(_inGameTilesController, tileDefinition);
@@ -152,7 +152,7 @@ namespace BoardKings.Board
 
 				if (tileAnimationPrefab != null)
 				{
-					var newTileAnimation = Instantiate(tileAnimationPrefab, newTileView.transform) as TileAnimationView;
+					var newTileAnimation = Instantiate(tileAnimationPrefab, newTileView.transform);
 					newTileAnimation.TileIndex = tileDefinition.Id;
 					newTileAnimation.transform.localPosition = Vector3.zero;
 					newTileAnimation.transform.localEulerAngles = Vector3.zero;

@@ -76,7 +76,7 @@ namespace BoardKings.Board
         {
             ReadyBoard();
             // The tutorial box is marked so SkinBox leaves it unskinned.
-            _layoutBox = Instantiate(_tutorialLayoutBoxPrefab, _boardBoxParent) as TutorialBoxView;
+            _layoutBox = Instantiate(_tutorialLayoutBoxPrefab, _boardBoxParent);
             _isTutorialBox = true;
         }
 
@@ -85,7 +85,7 @@ namespace BoardKings.Board
             // Hides the board and its tiles first, so they appear only after the box has opened.
             ReadyBoard();
 
-			_layoutBox = Instantiate(_layoutBoxPrefab, _boardBoxParent) as LayoutBox;
+			_layoutBox = Instantiate(_layoutBoxPrefab, _boardBoxParent);
 			if (_layoutBox.LayoutLabel != null && layoutName != null) 
 			{
 				_layoutBox.LayoutLabel.text = layoutName.ToUpper();

@@ -97,7 +97,7 @@ namespace BoardKings.Board
 		{
 			for (int i = 0; i < CurrentLayoutConfig.Layout.Buildings.Length; i++)
 			{
-				var newTileView = Instantiate(_buildingPrefab, _buildingContainer) as BuildingTileView;
+				var newTileView = Instantiate(_buildingPrefab, _buildingContainer);
 				newTileView.Initialize(CurrentLayoutConfig.Layout.Buildings[i]);
 			}
 		}
@@ -189,7 +189,7 @@ namespace BoardKings.Board
 			// PositionGatchaBox needs SetupGatchaBox to have run first.
 			if (_gatchaBox == null)
 			{
-				_gatchaBox = Instantiate(_gatchaBoxPrefab, TileContainer) as GameObject;
+				_gatchaBox = Instantiate(_gatchaBoxPrefab, TileContainer);
 			}
 
 			_gatchaBox.SafeSetActive(show);
