@@ -30,7 +30,7 @@ namespace BoardKings.GUI.AdminPanel {
 
             // Instantiated without keeping world position, and then reset to unit scale so it fits
             // under this panel.
-            _proxy = GameObject.Instantiate(resource, transform, false) as GameObject;
+            _proxy = GameObject.Instantiate(resource, transform, false);
             _proxy.transform.localScale = Vector3.one;
         }
     }

@@ -104,7 +104,7 @@ namespace BoardKings.GUI.ChooseAvatarPanel {
 
             var prefab = Resources.Load<ChooseAvatarProxy>(_proxyLoadPath);
             var instance = Instantiate(prefab, transform, false);
-            _proxy = instance as ChooseAvatarProxy;
+            _proxy = instance;
             _proxy.transform.localScale = Vector3.one;
             _proxy.InitializeButtons(OnRefreshClicked, OnSelectClicked);
             _proxy.AdjustUIToScreenSize(_canvasScreenManager);

@@ -76,7 +76,7 @@ namespace BoardKings.GUI.GetOutOfJailPanel
 			}
 
 			var newProxy = Resources.Load <GetOutOfJailProxy>(_proxyLoadPath);
-			_proxy = Instantiate(newProxy, transform, false) as GetOutOfJailProxy;
+			_proxy = Instantiate(newProxy, transform, false);
 
 			_proxy.transform.localScale = Vector3.one;
 

@@ -116,7 +116,7 @@ namespace BoardKings.GUI.Shop {
             
             // The instance is created once and reused on later calls, then hidden again by Reset.
             if (_partyBadge == null) {
-                var partyBadgeObject = Instantiate(_partyBadgePrefab, transform, false) as GameObject;
+                var partyBadgeObject = Instantiate(_partyBadgePrefab, transform, false);
                 _partyBadge = partyBadgeObject.transform as RectTransform;
             }
 

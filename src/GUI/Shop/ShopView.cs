@@ -202,7 +202,7 @@ namespace BoardKings.GUI.Shop
 			}
 
 			var proxyFromResources = Resources.Load<ShopProxy>(_proxyLoadPath);
-			_proxy = Instantiate(proxyFromResources, gameObject.transform, false) as ShopProxy;
+			_proxy = Instantiate(proxyFromResources, gameObject.transform, false);
 			// Forced to unit scale so the parent's scale does not compound on the instantiated
 			// prefab.
 			_proxy.transform.localScale = Vector3.one;

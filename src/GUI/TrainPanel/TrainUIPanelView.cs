@@ -222,7 +222,7 @@ public class TrainUIPanelView : View
 		{
 			// Load and Create prefabs instances.
 			TrainUIProxy proxyPrefab = Resources.Load<TrainUIProxy>(_proxyLoadPath);
-			_proxy = Instantiate(proxyPrefab, transform, false) as TrainUIProxy;
+			_proxy = Instantiate(proxyPrefab, transform, false);
 			
 			_proxy.transform.localScale = Vector3.one;
 
