@@ -115,8 +115,7 @@ namespace BoardKings.Effects
         private FastPool GetPoolOfBorrowedEffect(IEffect borrowedEffect)
         {
             var effectName = GetNameOfBorrowedEffect(borrowedEffect);
-            var pool = GetPoolForEffect(effectName);
-            return pool;
+            return GetPoolForEffect(effectName);
         }
     }
 }

@@ -86,8 +86,7 @@ namespace BoardKings.Scriptables
         /// </summary>
         public BKBuildingColorGroup GetBuildingTypeColorGroup(BuildingType type)
         {
-            BKBuildingColorGroup group =  _bkBuildingTypeColorGroups.Find(arg => arg.Type == type);
-            return group;
+            return _bkBuildingTypeColorGroups.Find(arg => arg.Type == type);
         }
 
         /// <summary>
@@ -95,8 +94,7 @@ namespace BoardKings.Scriptables
         /// </summary>
         public BKDistrictTypeColorPair GetDistrictTypeColorPair(DistrictType type)
         {
-            BKDistrictTypeColorPair pair = _bkDistrictTypeColorPairs.Find(arg => arg.Type == type);
-            return pair;
+            return _bkDistrictTypeColorPairs.Find(arg => arg.Type == type);
         }
     }
 }

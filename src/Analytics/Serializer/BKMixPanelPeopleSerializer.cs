@@ -78,8 +78,7 @@ namespace BoardKings.Analytics.Serializer
         private string ReformatAsMixPanelEvent(Dictionary<string, object> eventData,  IDictionary<string, object> sessionContext)
         {
             ReformatEventData(eventData, sessionContext);
-            string serializedEvent = JsonUtil.Serialize(eventData);
-            return serializedEvent;
+            return JsonUtil.Serialize(eventData);
         }
 
         /// <summary>

@@ -9,8 +9,7 @@ namespace BoardKings.Utils.Tokens
             var guid = Guid.NewGuid();
             // The 16 GUID bytes become 24 Base64 characters ending in "==", which may include '+'
             // and '/'.
-            var token = Convert.ToBase64String(guid.ToByteArray());
-            return token;
+            return Convert.ToBase64String(guid.ToByteArray());
         }
     }
 }

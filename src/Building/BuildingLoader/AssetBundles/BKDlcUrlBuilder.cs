@@ -10,8 +10,7 @@ namespace BoardKings.Building.BuildingLoader.AssetBundles
         public string BuildUrl(string serverUrl, string bundleName, int bundleVersion)
         {
             // For example, server "s" with bundle "W01_B03" gives "s/w01_b03".
-            var url = $"{serverUrl}/{bundleName.ToLower()}";
-            return url;
+            return $"{serverUrl}/{bundleName.ToLower()}";
         }
     }
 }

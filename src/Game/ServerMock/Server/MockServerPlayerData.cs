@@ -205,8 +205,7 @@ namespace BoardKings.Game.ServerMock.Server
 
         private static string GetPlayerStorageKey(string playerId)
         {
-            string key = String.Format(PLAYER_ID_FORMAT, playerId);
-            return key;
+            return String.Format(PLAYER_ID_FORMAT, playerId);
         }
 
         /// <summary>

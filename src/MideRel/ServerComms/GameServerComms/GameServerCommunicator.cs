@@ -239,8 +239,7 @@ namespace MideRel.ServerComms.GameServerComms
 
         protected virtual string GetRequestString(object request)
         {
-            var requestString = JsonUtil.Serialize(request);
-            return requestString;
+            return JsonUtil.Serialize(request);
         }
 
         public void Register<TResponse>(Action<Response<TResponse>> listenerMethod)
