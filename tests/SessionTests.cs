@@ -236,20 +236,23 @@ namespace Game.Tests
 			Assert.Equal("Dice count full. Start rolling!", notifications.ScheduledNotifications[0].Message);
 		}
 
-		// Job 13: losing focus with no resources claimed sends nothing; quitting marks the player offline.
+		// Job 13: losing focus with no resources claimed still marks the player offline; so does quitting.
 		[Fact]
-		public void FocusLossWithoutClaimsSendsNothingAndQuitMarksOffline()
+		public void FocusLossWithoutClaimsAndQuitMarkOffline()
 		{
 			var game = GameHarness.Boot();
 			var responses = CountResponses(game);
+			var sent = new List<string>();
+			game.Get<IServerCommunicator>().OnSendRequest += e => sent.Add(e.Url);
 
 			EngineHost.SendApplicationFocus(false);
 			game.RunFrames(60);
-			Assert.Equal(0, responses());
+			Assert.Equal(1, responses());
+			Assert.Contains("/MarkPlayerOffline/", sent.Single());
 
 			EngineHost.SendApplicationQuit();
 			game.RunFrames(60);
-			Assert.Equal(1, responses());
+			Assert.Equal(2, responses());
 		}
 
 		// Job 14: the device's push token is registered with the server (the plugin gives no token at startup).

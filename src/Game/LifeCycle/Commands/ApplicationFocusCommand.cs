@@ -24,13 +24,13 @@ namespace BoardKings.Game.LifeCycle.Commands
             // When game loses focus send commands
             if (!ParamIsFocused)
             {
-                // Offline is reported only when there were resources to claim. Otherwise losing
-                // focus leaves the player online.
+                // Resources are sent only when there were some to claim; offline is reported
+                // either way.
                 if (!PopulationService.ResourcesClaimed.IsZero)
                 {
                     GameServerMediatorService.CollectBunniesResources(PopulationService.ResourcesClaimed, PopulationService.CurrentResourcesType);
-                    GameServerMediatorService.NotifyPlayerAsOffline();
                 }
+                GameServerMediatorService.NotifyPlayerAsOffline();
             }
 
             ReportAnalytics();
