@@ -403,6 +403,24 @@ namespace Game.Tests
 			Assert.Equal(0, Saved().PlayerData.CurrentTile);
 		}
 
+		// Job 38: a layout quest request that the server answers only after its 20 s time-out is rejected, not left pending.
+		[Fact]
+		public void ALayoutQuestRequestThatTimesOutIsRejected()
+		{
+			var game = Reboot(GameHarness.Boot(), saved =>
+			{
+				saved.CurrentQuests.Add(new BuildingUpgradeData
+					{ QuestType = QuestType.NewLayout, QuestItemsRequired = 6, QuestItemsBalance = 2, Price = new BKResource { PremiumCurrency = 300 }, Enabled = true });
+				MideRel.SaveManger.LanviTor.SaveBool("LayoutQuestCutsceneWasSeen", true, true);
+			});
+			var layoutQuests = game.Get<ILayoutQuestService>();
+			Assert.True(game.RunUntil(() => !game.Get<IGameServerMediatorService>().HasRequestsInQueue));
+			game.Get<IConfigurationManager>().GetConfiguration<BoardKings.Tutorial.MockConfiguration>().MockServerResponseDelay = 30;
+
+			Assert.False(Settle(game, layoutQuests.RequestBuyQuestItems()));
+			Assert.False(Settle(game, layoutQuests.RequestLayoutTransition(BKAnalyticsEventLayoutMoved.LayoutMovedSourceType.Quest_Panel)));
+		}
+
 		// Job 40 (server part; the mini-game's values and views aren't in the headless scene): a hit near the mark scores
 		// high, a miss low, and reaching the end points completes the game and pays its prize.
 		[Fact]

@@ -318,8 +318,9 @@ namespace BoardKings.Game.Communication {
 
 		private void InternalProcessRegisterPushToken(Response<BaseServerResponse> response, Promise<BaseServerResponse> promise) {
 			if (!ResponseHandlingService.ValidateResponse(response, ServerEndpointsConsts.REGISTER_PUSH_TOKEN)) {
-				// This assumes ServerResponse is non-null whenever validation fails.
-				promise.Reject(new Exception(response.ServerResponse.ErrorMessage));
+				// The error message is read null-safely, because a failure can arrive without a
+				// server response.
+				promise.Reject(new Exception(response.ServerResponse == null ? null : response.ServerResponse.ErrorMessage));
 				return;
 			}
 
@@ -725,7 +726,7 @@ namespace BoardKings.Game.Communication {
 			if (!ResponseHandlingService.ValidateResponse(response, ServerEndpointsConsts.APPROVE_FRIEND_REQUEST)) {
 				// The server error text is appended to the rejection so callers can show or log
 				// it.
-				promise.Reject(new Exception("Could not approve friend " + response.ServerResponse.ErrorMessage));
+				promise.Reject(new Exception("Could not approve friend " + (response.ServerResponse == null ? null : response.ServerResponse.ErrorMessage)));
 				return;
 			}
 
@@ -735,7 +736,7 @@ namespace BoardKings.Game.Communication {
 		private void InternalProcessIgnoreFriendResponse(Response<ServerResponseIgnoreFriendRequest> response,
 		                                                 Promise<ServerResponseIgnoreFriendRequest> promise) {
 			if (!ResponseHandlingService.ValidateResponse(response, ServerEndpointsConsts.IGNORE_FRIEND_REQUEST)) {
-				promise.Reject(new Exception("Could not ignore friend " + response.ServerResponse.ErrorMessage));
+				promise.Reject(new Exception("Could not ignore friend " + (response.ServerResponse == null ? null : response.ServerResponse.ErrorMessage)));
 				return;
 			}
 
@@ -759,8 +760,8 @@ namespace BoardKings.Game.Communication {
 		}
 
 		private void InternalProcessBuyQuestItems(Response<ServerResponseBuyQuestItems> response, IPromise<ServerResponseBuyQuestItems> promise) {
-			// On validation failure, this returns without resolving or rejecting the promise.
 			if (!ResponseHandlingService.ValidateResponse(response, ServerEndpointsConsts.BUY_QUEST_ITEMS)) {
+				(promise as Promise<ServerResponseBuyQuestItems>).Reject(new Exception("Could not buy quest items " + (response.ServerResponse == null ? null : response.ServerResponse.ErrorMessage)));
 				return;
 			}
 			
@@ -780,8 +781,8 @@ namespace BoardKings.Game.Communication {
 		}
 		
 		private void InternalProcessLayoutTransition(Response<ServerResponseLayoutTransition> response, IPromise<ServerResponseLayoutTransition> promise) {
-			// On validation failure, this returns without resolving or rejecting the promise.
 			if (!ResponseHandlingService.ValidateResponse(response, ServerEndpointsConsts.LAYOUT_TRANSITION)) {
+				(promise as Promise<ServerResponseLayoutTransition>).Reject(new Exception("Could not move to the next layout " + (response.ServerResponse == null ? null : response.ServerResponse.ErrorMessage)));
 				return;
 			}
 
@@ -807,7 +808,7 @@ namespace BoardKings.Game.Communication {
 
 		private void InternalProcessClaimFriendPrizeResponse(Response<ServerResponseClaimFriendPrize> response, StrangePromiseApi.IPromise<ServerResponseClaimFriendPrize> promise) {
 			if (!ResponseHandlingService.ValidateResponse(response, ServerEndpointsConsts.CLAIM_FRIEND_PRIZE)) {
-				promise.ReportFail(new Exception(string.Format("Could not claim friend prize e:{0}", response.ServerResponse.ErrorMessage)));
+				promise.ReportFail(new Exception(string.Format("Could not claim friend prize e:{0}", response.ServerResponse == null ? null : response.ServerResponse.ErrorMessage)));
 				return;
 			}
 
@@ -1155,8 +1156,9 @@ namespace BoardKings.Game.Communication {
 					if (!this.ResponseHandlingService.ValidateResponse(res, endpoint, validationType,
 						FailedResponseRecoveryType.FullStateOrReconnect)) {
 
-						// This assumes ServerResponse is non-null whenever validation fails.
-						reject(new Exception("Response validation failed with error:" + res.ServerResponse.ErrorMessage));
+						// The error message is read null-safely, because a failure can arrive
+						// without a server response.
+						reject(new Exception("Response validation failed with error:" + (res.ServerResponse == null ? null : res.ServerResponse.ErrorMessage)));
 						return;
 					}
 					resolve(res.ResponseData);
