@@ -146,6 +146,11 @@ namespace BoardKings.Board
             GameObjectUtils.SafeSetActive(_proxy.Rubble, true);
         }
 
+        public void PlayUpgradeAnimation(UpgradeAnimationType animationType, float currentOffset, float nextOffset)
+        {
+            _proxy.UpgradeAnimationController.PlayUpgradeAnimation(animationType, currentOffset, nextOffset, transform.position.y);
+        }
+
         public void ShowOccupySequence(bool interactive, BasePlayer occupiedBy)
         {
             _proxy.OccupyHandler.ShowOccupySequence(interactive, occupiedBy);
