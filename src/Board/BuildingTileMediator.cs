@@ -362,14 +362,24 @@ namespace BoardKings.Board
                     // was set up on.
                     if(_dependencyDefinition != null)
                         MediatedView.SetupDependencyConstruction(_dependencyDefinition);
+
+                    BuildingOffsetData nextBuildingOffsetData = GetCurrentBuildingOffset();
+                    MediatedView.PlayUpgradeAnimation(upgradeAnimationType, currentBuildingOffset,
+                        nextBuildingOffsetData == null ? 0 : nextBuildingOffsetData.LocalQuestOffset.y);
+                    UpgradeAnimationStartedSignal.Dispatch(upgradeAnimationType, (byte)Id);
+                    callback.SafeInvoke();
                 })
                 .Catch(e =>
                 {
-                    // The callback is only invoked on failure, such as a load superseded by a
+                    // The callback is invoked on failure too, such as a load superseded by a
                     // newer one.
                     if (callback != null)
                         callback.SafeInvoke();
                 });
+
+            // Cached once the upgrade starts, so the next SetupBuilding compares against the
+            // upgraded state.
+            CacheBuildingData(buildingData);
         }
         
         private void HardSwitchBuilding(BuildingData buildingData, bool isRebuilding = false)
