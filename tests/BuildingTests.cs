@@ -3,6 +3,7 @@ using System.Linq;
 using BoardKings.Board;
 using BoardKings.Board.Data;
 using BoardKings.Building;
+using BoardKings.Building.BuildingLoader;
 using BoardKings.Building.Communication;
 using BoardKings.Building.Signals;
 using BoardKings.Analytics.Events.Landmarks;
@@ -16,6 +17,7 @@ using BoardKings.LevelUp.Signals;
 using BoardKings.LayoutGame;
 using BoardKings.Layouts;
 using BoardKings.Landmarks;
+using BoardKings.Landmarks.Data;
 using BoardKings.Game.Communication;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Game.StartupSequence.Context;
@@ -353,6 +355,29 @@ namespace Game.Tests
 			Assert.False(Settle(game, landmarks.BuyLandmark(99)));
 			Assert.Equal(50, Saved().PlayerData.Resources.PremiumCurrency);
 			Assert.False(game.Get<IPlayerEngagementService>().IsPlayerEngaged);
+		}
+
+		// Job 42: a landmark's model whose bundles aren't there is rejected; asked again once they are, it loads.
+		[Fact]
+		public void ALandmarkModelThatFailedToLoadLoadsWhenAskedAgain()
+		{
+			string bundles = System.IO.Directory.CreateTempSubdirectory("landmarks").FullName;
+			var game = GameHarness.Boot(setup: () => EngineHost.AddResource("Configuration/BuildingLoaderAssetBundleConfiguration",
+				new TextAsset($"{{ \"AssetBundleBaseUrl\": \"{bundles}\" }}")));
+			game.Get<IConfigurationManager>().GetConfiguration<LandmarkSettingsConfiguration>().RemoteLandmarks =
+				new[] { new LandmarkBundleData { Id = 1, AssetBundleName = "Landmark_Tower", Version = 1 } };
+			var provider = game.Get<IBuildingResourceProvider>();
+
+			Assert.False(Settle(game, provider.GetLandmark(1)));
+
+			string root = System.IO.Path.Combine(bundles, Application.platform.ToString(), "Landmarks");
+			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "landmarks_common"));
+			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "landmark_tower"));
+			System.IO.File.WriteAllText(System.IO.Path.Combine(root, "landmark_tower", "landmark_tower.prefab"), "");
+			ILoadedBuilding landmark = null;
+			Assert.True(Settle(game, provider.GetLandmark(1).Then(l => { landmark = l; })));
+			Assert.Equal("landmark_tower(Clone)", landmark.GameObject.name);
+			Assert.False(landmark.GameObject.activeSelf);
 		}
 
 		// Job 43: a placed landmark's produce is collected: the server pays its keys and both sides restart its timer.

@@ -57,6 +57,7 @@ namespace BoardKings.Building.BuildingLoader
 
         public void Reset()
         {
+            landmarkDic.Clear();
             _provider.Reset();
         }
 
@@ -82,12 +83,12 @@ namespace BoardKings.Building.BuildingLoader
 
 			if(pendingLandmarkDic.ContainsKey(landmarkId))
 			{
-				// Joins the load already in progress. A rejection is not forwarded here, so this
-				// promise stays pending if that load fails.
+				// Joins the load already in progress, and fails with it.
 				pendingLandmarkDic[landmarkId].Then(landmarkResource =>
 				{
 					landmarkPromise.Resolve(GetLoadedLandmark(landmarkResource));
-				});
+				})
+				.Catch(exception => landmarkPromise.Reject(exception));
 
 				return landmarkPromise;
 			}
@@ -97,14 +98,18 @@ namespace BoardKings.Building.BuildingLoader
 			// synchronously.
 			pendingLandmarkDic.Add(landmarkId, currentLandmarkPromise);
 
-			// On failure, the id stays in the pending map and no retry starts until the entry goes
-			// away. The returned promise is never rejected.
+			// On failure, the id leaves the pending map, so a later request loads it again.
 			currentLandmarkPromise.Then(landmarkResource =>
 			{
 				landmarkDic.Add(landmarkId, landmarkResource);
 				pendingLandmarkDic.Remove(landmarkId);
 
 				landmarkPromise.Resolve(GetLoadedLandmark(landmarkResource));
+			})
+			.Catch(exception =>
+			{
+				pendingLandmarkDic.Remove(landmarkId);
+				landmarkPromise.Reject(exception);
 			});
 
 			return landmarkPromise;
@@ -146,7 +151,7 @@ namespace BoardKings.Building.BuildingLoader
         /// </summary>
         private string _assetBundleBaseUrl;
 
-        private IPromise<BundlePackage> _commonPromise;
+        private Promise<BundlePackage> _commonPromise;
 
         private List<AssetBundle> _bundlesToReset = new List<AssetBundle>();
 
@@ -175,9 +180,9 @@ namespace BoardKings.Building.BuildingLoader
                 _bundlesToReset[i].Unload (true);
             }
 
-            // The common promise is kept, so later loads do not fetch the common bundle again
-            // after a reset.
+            // The common promise goes too, so the next load fetches the common bundle again.
             _bundlesToReset.Clear();
+            _commonPromise = null;
         }
 
         /// <summary>
@@ -186,9 +191,8 @@ namespace BoardKings.Building.BuildingLoader
         /// <param name="landmarkId">Identifier.</param>
         public IPromise<GameObject> LoadLandmark(int landmarkId)
         {
-            // The common bundle is requested only once. A rejected common promise stays cached, so
-            // later loads fail too.
-            if (_commonPromise == null)
+            // The common bundle is requested once, and again after it failed.
+            if (_commonPromise == null || _commonPromise.CurState == PromiseState.Rejected)
                 LoadCommon ();
 
             // Null for an unknown id; CreateBundleDownloadParams would then throw on
