@@ -82,15 +82,16 @@ namespace MideRel.Textures
 				}
 
 				// An 8x8 texture is treated as a failed download, as are any reported error text
-				// and an empty response.
-				if (string.IsNullOrEmpty(textureGetter.error) == false || (textureGetter.texture.width == 8 && textureGetter.texture.height == 8))
+				// and an empty response. Each read of texture makes a new one, so it is read once.
+				Texture2D texture = string.IsNullOrEmpty(textureGetter.error) ? textureGetter.texture : null;
+				if (texture == null || (texture.width == 8 && texture.height == 8))
 				{
 					JalsaVio.Log("Failed to load texture from URL.", LogLevelType.Error, textureUrl);
 					yield return new TextureLoadData(false, fallbackTexture);	
 					yield break;
 				}
 					
-				yield return new TextureLoadData(true, textureGetter.texture);
+				yield return new TextureLoadData(true, texture);
 			}
 		}
 	}
