@@ -84,7 +84,12 @@ namespace BoardKings.Utils.Animation
             Vector3 startScale = new Vector3(fromXScale, objectTransform.localScale.y, objectTransform.localScale.z);
             Vector3 endScale = new Vector3(toXScale, objectTransform.localScale.y, objectTransform.localScale.z);
             objectTransform.localScale = startScale;
-            // Uses the shared tweener, so a flip on another object replaces this one's callbacks.
+            // Uses the shared tweener, so a flip still running on another object is first
+            // completed at once; its callbacks would be replaced otherwise.
+            while (FlipTweener.IsRunning)
+            {
+                FlipTweener.Stop(true);
+            }
             FlipTweener.Play(0, 1, FlipAnimationTime, EaseType.linear);
             FlipTweener.OnValueChanged = currentValue =>
             {
