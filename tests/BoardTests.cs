@@ -8,6 +8,7 @@ using BoardKings.Building.Signals;
 using BoardKings.Cards;
 using BoardKings.Cards.Signals;
 using BoardKings.Dice;
+using BoardKings.Dice.Communication;
 using BoardKings.Dice.Signals;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
@@ -159,6 +160,24 @@ namespace Game.Tests
 
 			Assert.Equal(4, Assert.Single(cops));
 			Assert.Equal(keys, resources.Keys);
+		}
+
+		// Job 21: a move-to-piggy card moves the player by the card's throw, as the other move cards do.
+		[Fact]
+		public void AMoveToPiggyCardMovesThePlayer()
+		{
+			var game = Boot();
+			var piggy = Saved().BoardData.Tiles.FindIndex(t => Saved().BoardData.Buildings[t.LinkedBuildingIndex].Type == BuildingType.PiggyBank);
+			var ended = false;
+			game.Get<DiceFlowEndedSignal>().AddListener(_ => ended = true);
+			var throwResult = new ServerResponseDiceThrow { NewPosition = (byte)piggy, LandedTileBonus = new BKResource(), CurrentResources = Saved().PlayerData.Resources.Clone() };
+			throwResult.DiceResults.Add((byte)piggy);
+			throwResult.PassbyBonuses.AddRange(Enumerable.Range(0, piggy).Select(_ => new List<BKResource>()));
+
+			game.Get<ActivateCardSignal>().Dispatch(new CardData { Type = CardType.MoveToPiggy, GainedResources = new BKResource(), ThrowResult = throwResult });
+
+			Assert.True(game.RunUntil(() => ended, 2000));
+			Assert.Equal(piggy, game.Get<IPlayerModel>().CurrentOnBoardIndex);
 		}
 
 		// Job 22 (the claim; the sequence needs the overlay and card views): a watched video gives a card, paid on the server, and one video less.

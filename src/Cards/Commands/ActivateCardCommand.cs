@@ -95,6 +95,7 @@ namespace BoardKings.Cards.Commands
                 case CardType.MoveToSteal:
                 case CardType.MoveToOccupied:
                 case CardType.RainingDice:
+                case CardType.MoveToPiggy:
                     HandleMovementCard(cardType);
                     break;
 
