@@ -65,11 +65,12 @@ namespace BoardKings.Cutscenes.Subsystems
 
 		private IEnumerator HandleTrainMoveAction(bool shouldWait, System.Action dispatchMoveSignal)
 		{
-			// Subscribe before dispatching so an Idle report raised during the dispatch is not
-			// missed.
+			// Set and subscribe before dispatching so an Idle report raised during the dispatch is
+			// not missed.
 			bool haveToWaitForTrain = shouldWait;
 			if (shouldWait)
 			{
+				_trainIsMoving = true;
 				TrainSystemService.TrainSystemAnimatingSignal.AddListener(OnTrainSystemAnimating);
 			}
 
@@ -79,9 +80,6 @@ namespace BoardKings.Cutscenes.Subsystems
 			{
 				yield break;
 			}
-			// Set after the dispatch; an Idle report raised synchronously inside the dispatch
-			// would be overwritten here and the loop would not end on it.
-			_trainIsMoving = true;
 			while (_trainIsMoving)
 			{
 				yield return _waitForCheckTrain;
