@@ -228,10 +228,10 @@ namespace BoardKings.TrainSystem
                 return;
 
             Transform anchor = BoardModel.DefinitionLayout.Anchors.TrainWarp;
-            // The sign is placed from the track position before SetTrackOrientation moves the
-            // track. It therefore uses the old position, so changing this order moves the sign.
-            MediatedView.TrainStationMinglePlayerSign.PlaceForTrainStation(MediatedView.TrackPosition);
+            // The sign is placed from the track position after SetTrackOrientation moves the
+            // track, so it stands at this board's station.
             MediatedView.SetTrackOrientation(anchor);
+            MediatedView.TrainStationMinglePlayerSign.PlaceForTrainStation(MediatedView.TrackPosition);
         }
 
         private Vector3 GetTrainStationBuildingWorldPosition()
