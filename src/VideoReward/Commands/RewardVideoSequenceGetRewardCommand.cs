@@ -104,15 +104,14 @@ namespace BoardKings.VideoReward.Commands
             else
             {
                 Logger.Log("Reward Video result was: " + ParamVideoResultType, LogLevelType.Warn);
-                // Fail is called both right away and again after the hiding animation.
+                // Fail is called once the hiding animation ends or times out.
                 BKCardDeckService.PlayVideoCardHidingAnimation()
-                    .Then(() =>
+                    .Finally(() =>
                     {
                         Fail();
                     });
 
                 ReportAnalytics(null, null);
-                Fail();
             }
         }
 
