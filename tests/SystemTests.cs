@@ -201,11 +201,16 @@ namespace Game.Tests
 		}
 
 		// Job 66: named elements reach their handlers: out of gems opens the shop and closes, the video cap's play button
-		// closes it and starts a video, a disputed response's popup shows its error code and retries by reconnecting.
+		// closes it and starts a video, a disputed response's popup shows its error code and retries by reconnecting, and a
+		// named confirm popup reports its confirm as confirmed and its cancel as not.
 		[Fact]
 		public void PopupElementsReachTheirHandlersByName()
 		{
 			var game = GameHarness.Boot();
+			var analytics = DispatchProxy.Create<IBKAnalyticsManager, SocialTests.AnalyticsRecorder>();
+			((SocialTests.AnalyticsRecorder)(object)analytics).Real = game.Get<IBKAnalyticsManager>();
+			game.Context.injectionBinder.Unbind<IBKAnalyticsManager>();
+			game.Context.injectionBinder.Bind<IBKAnalyticsManager>().ToValue(analytics);
 			var shop = new System.Collections.Generic.List<PurchaseTriggerType>();
 			game.Get<OpenShopSignal>().AddListener(p => shop.Add(p.PurchaseTriggerType));
 			var videos = new System.Collections.Generic.List<RewardVideoSequenceTriggerType>();
@@ -233,6 +238,14 @@ namespace Game.Tests
 			Assert.Equal("Error code: 42", Shown().GetElement("errorCodeText").GetText());
 			Shown().GetElement("retryButton").OnPointerClick(null);
 			Assert.Equal(1, reconnects);
+
+			foreach (var button in new[] { "ConfirmButtonGem", "CancelButton" })
+			{
+				show.Dispatch(new ShowPopupData(PopupType.Confirm, new ConfirmPurchasePopupContext { ConfirmPopupAnalyticsName = "Confirm" }, PopupPriorityType.Critical));
+				game.RunFrames(1);
+				Shown().GetElement(button).OnPointerClick(null);
+			}
+			Assert.Equal(new[] { true, false }, ((SocialTests.AnalyticsRecorder)(object)analytics).Sent.OfType<BKAnalyticsEventConfirm>().Select(e => e.Confirmed));
 		}
 
 		// Job 66: a help popup pages back and forth by its buttons, and next stops at the last page; a popup asked for

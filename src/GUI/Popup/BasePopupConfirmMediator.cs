@@ -51,8 +51,7 @@ namespace BoardKings.GUI.Popup
 
         protected virtual void OnConfirm()
         {
-            // The argument passed here is false, and the cancel path passes true.
-            SendConfirmPopupAnalytics(false);
+            SendConfirmPopupAnalytics(true);
 
             // The caller's promise is resolved before the popup closes, and the close clears the
             // context.
@@ -63,7 +62,7 @@ namespace BoardKings.GUI.Popup
 
         protected virtual void OnCancel()
         {
-            SendConfirmPopupAnalytics(true);
+            SendConfirmPopupAnalytics(false);
 
             ConfirmPurchasePopupContext.ConfirmPromise.Dispatch(false);
 
