@@ -98,7 +98,8 @@ namespace Game.Tests
 			Assert.True(next.Get<IMusicManager>().Channel.IsMuted);
 		}
 
-		// Job 66: the popup manager opens the first popup asked for, queues the next and ignores one already queued; each close shows the next.
+		// Job 66: the popup manager opens the first popup asked for, queues the next and ignores one already queued (which
+		// keeps its caller's close context); each close shows the next.
 		[Fact]
 		public void PopupsOpenOneAtATimeInTheOrderAsked()
 		{
@@ -108,10 +109,14 @@ namespace Game.Tests
 			var emptied = 0;
 			queue.PopupQueueEmptiedSignal.AddListener(() => emptied++);
 			var show = game.Get<ShowPopupSignal>();
+			var credits = new ClosePopupContext();
+			var closed = false;
+			credits.ClosedPromise.Then(() => closed = true);
 
 			show.Dispatch(new ShowPopupData(PopupType.Exit));
-			show.Dispatch(new ShowPopupData(PopupType.Credits));
+			show.Dispatch(new ShowPopupData(PopupType.Credits, credits));
 			show.Dispatch(new ShowPopupData(PopupType.Exit));
+			show.Dispatch(new ShowPopupData(PopupType.Credits, new ClosePopupContext()));
 			game.RunFrames(1);
 
 			Assert.IsType<PopupManagerMediator>(manager);
@@ -122,6 +127,7 @@ namespace Game.Tests
 			game.RunFrames(1);
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupCreditsMediator>());
 			UnityEngine.Object.FindObjectOfType<PopupCreditsView>().Close();
+			Assert.True(closed);
 			Assert.Equal(0, queue.QueueCount);
 			Assert.Equal(1, emptied);
 		}

@@ -52,15 +52,15 @@ namespace BoardKings.GUI.Popup
                 popupCache.Add(popupType, popupInstance);
             }
             
-            // The context is replaced on every request, even for a cached instance.
-            popupInstance.Context = context;
-
-            // A type already queued is not queued twice; the context above has still been
-            // overwritten.
+            // A type already queued is not queued twice, and keeps the context it was queued with.
             if (popupQueue.Contains(popupInstance))
             {
                 return null;
             }
+
+            // The context is replaced on every request that queues the popup, even for a cached
+            // instance.
+            popupInstance.Context = context;
 
             popupQueue.Add(popupInstance);
 
