@@ -86,11 +86,14 @@ namespace BoardKings.GUI.MainPanel
             _bonusTab.SafeSetActive(false);
          }
 
-         // Only the SuperSize energy bar is ever set here, so the bar does not shrink back when
-         // the capacity bonus ends.
+         // The capacity bonus enlarges the energy bar; without it the bar goes back to normal size.
          if (energySettings != null && energySettings.SuperEnergyBaseActive)
          {
             _energyBar.SetSize(EnergyBarView.EnergyBarSizeType.SuperSize);
+         }
+         else
+         {
+            _energyBar.SetSize(EnergyBarView.EnergyBarSizeType.Normal);
          }
       }
 
