@@ -95,6 +95,7 @@ namespace BoardKings.GUI.BottomPanel
         /// </summary>
         private bool _partyStarting;
         private bool _gatchaIsShowing;
+        private string _somethingBigHappenedToken;
 
         public override void OnRegister()
         {
@@ -117,7 +118,7 @@ namespace BoardKings.GUI.BottomPanel
             
             // Listens to every "opened" event except this bar's own, so any other major screen
             // hides the bar.
-            SomethingBigHappenedService.RegisterToAllEventsExceptSome(SomethingBigHappenedActionType.Opened, new List<SomethingBigHappenedType>{ SomethingBigHappenedType.BottomPanel }, OnSomethingBigHappened);
+            _somethingBigHappenedToken = SomethingBigHappenedService.RegisterToAllEventsExceptSome(SomethingBigHappenedActionType.Opened, new List<SomethingBigHappenedType>{ SomethingBigHappenedType.BottomPanel }, OnSomethingBigHappened);
 
             MediatedView.AdjustUIToScreenSize(CanvasScreenManager);
         }
@@ -138,6 +139,7 @@ namespace BoardKings.GUI.BottomPanel
             InventoryDataChangedSignal.RemoveListener(UpdateInventoryIcon);
             ShowGatchaSignal.RemoveListener(DisableNonInventoryButtons);
             HideGatchaSignal.RemoveListener(EnableNonInventoryButtons);
+            SomethingBigHappenedService.UnregisterToAllEventsByToken(_somethingBigHappenedToken);
             
             base.OnRemove();
         }
