@@ -199,6 +199,34 @@ namespace Game.Tests
 			Assert.Equal(0, model.AffordableQuestsCount);
 		}
 
+		// Job 34: a quest bubble pooled as the quest panel pools them listens for big events once while taken, and no longer once given back.
+		[Fact]
+		public void APooledQuestBubbleListensForBigEventsOnlyWhileTaken()
+		{
+			var game = GameHarness.Boot();
+			var listeners = (System.Collections.IDictionary)typeof(SomethingBigHappenedService)
+				.GetField("_actionTypeToEventDictionary", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.GetValue(game.Get<ISomethingBigHappenedService>());
+			int ShopListeners() => ((System.Collections.ICollection)listeners[new KeyValuePair<SomethingBigHappenedActionType, SomethingBigHappenedType>(
+				SomethingBigHappenedActionType.Opened, SomethingBigHappenedType.Shop)]).Count;
+			var prefab = new GameObject("quest bubble", typeof(RectTransform));
+			prefab.SetActive(false);
+			EngineHost.AddPlaceholders(prefab.AddComponent<BuildingQuestView>());
+			var pool = new FastPool(prefab) { NotificationType = PoolItemNotificationType.TakeAndDo };
+			var parent = UnityEngine.Object.FindObjectOfType<BoardKings.Game.BKGameRoot>().transform;
+			var before = ShopListeners();
+			BuildingQuestView first = null;
+
+			for (var i = 0; i < 3; i++)
+			{
+				var bubble = pool.FastInstantiate<BuildingQuestView>(parent);
+				Assert.Same(first ??= bubble, bubble);
+				Assert.Equal(before + 1, ShopListeners());
+				pool.FastDestroy(bubble);
+				Assert.Equal(before, ShopListeners());
+			}
+		}
+
 		// Job 35: viewing a district moves the camera to that district's anchor in the current layout, each dispatch its own.
 		[Fact]
 		public void ViewingADistrictMovesTheCameraToItsAnchor()

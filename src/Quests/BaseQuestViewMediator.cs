@@ -40,6 +40,8 @@ namespace BoardKings.Quests
         {
             get { return null; }
         }
+
+        private string _somethingBigHappenedToken = string.Empty;
         #endregion
 
         #region Mediator Methods
@@ -62,8 +64,11 @@ namespace BoardKings.Quests
             // reports that it opened.
             QuestViewOpenedSignal.AddListener(CloseViewOnOtherViewOpened);
             BackPanelViewClickSignal.AddListener(OnClickedOutside);
-            // Something big opening on screen closes this bubble.
-            SomethingBigHappenedService.RegisterToAllEvents(SomethingBigHappenedActionType.Opened, OnSomethingIntervened);
+            // Something big opening on screen closes this bubble. A pooled bubble's first take
+            // registers it twice (once on register, once on instantiate), so the earlier
+            // registration is dropped first.
+            SomethingBigHappenedService.UnregisterToAllEventsByToken(_somethingBigHappenedToken);
+            _somethingBigHappenedToken = SomethingBigHappenedService.RegisterToAllEvents(SomethingBigHappenedActionType.Opened, OnSomethingIntervened);
             GameCameraService.CameraPositionUpdated.AddListener(SyncViewPosition);
         }
 
@@ -122,9 +127,6 @@ namespace BoardKings.Quests
         {
         }
 
-        /// <summary>
-        /// The SomethingBigHappened registration made in OnRegister is not removed here.
-        /// </summary>
         public override void OnRemove()
         {
             MediatedBaseQuestView.QuestBuyClickSignal.RemoveListener(OnRequestQuestBuyClick);
@@ -132,6 +134,7 @@ namespace BoardKings.Quests
             QuestViewOpenedSignal.RemoveListener(CloseViewOnOtherViewOpened);
             BackPanelViewClickSignal.RemoveListener(OnClickedOutside);
             GameCameraService.CameraPositionUpdated.RemoveListener(SyncViewPosition);
+            SomethingBigHappenedService.UnregisterToAllEventsByToken(_somethingBigHappenedToken);
         }
 
         #endregion
