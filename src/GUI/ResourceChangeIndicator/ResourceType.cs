@@ -1,6 +1,6 @@
 namespace BoardKings.GUI.ResourceChangeIndicator {
   /// <summary>
-  /// Resource kinds for change indicators; values start at 1, so 0 is not a member.
+  /// Resource kinds for change indicators; None (0) shows no icon, the kinds start at 1.
   /// </summary>
   public enum ResourceType {
     None = 0,
