@@ -62,7 +62,7 @@ namespace Game.Tests
 			Assert.False(game.Get<IPlayerEngagementService>().IsProcessingQuest);
 		}
 
-		// Job 32 rules: a quest the player can't pay is refused before any request; one the server doesn't know is rejected.
+		// Job 32 rules: a quest the player can't pay is refused before any request; one the server doesn't know is rejected, and so is its caller's promise.
 		[Fact]
 		public void AnUpgradeThePlayerCantPayOrTheServerRejectsChangesNothing()
 		{
@@ -77,8 +77,9 @@ namespace Game.Tests
 
 			GiveKeys(game, 100000);
 			Saved().CurrentQuests.RemoveAll(q => q.BuildingIndexToUpgrade == quest.BuildingIndexToUpgrade);
-			Upgrade(game, quest);
-			game.RunFrames(30);
+			var refused = new RSG.Promise();
+			game.Get<RequestBuildingUpgradeSignal>().Dispatch(new BuildingUpgradeRequestContext { QuestData = quest, VisualPrice = quest.Price, CallbackPromise = refused });
+			Assert.False(Settle(game, refused));
 			Assert.Equal(0, building.Level);
 			Assert.Equal(100000, Saved().PlayerData.Resources.Keys);
 			Assert.False(game.Get<IPlayerEngagementService>().IsProcessingQuest);

@@ -476,16 +476,20 @@ namespace BoardKings.Game.Communication {
 			SendSessionRequest<ServerRequestBuildingUpgrade, ServerResponseBuildingUpgrade>(
 			    ServerEndpointsConsts.BUILD, serverRequestBuildingUpgrade,
 			    (ServerRequestBuildingUpgrade originalRequest, Response<ServerResponseBuildingUpgrade> response) => {
-				// CallbackPromise is resolved after processing even when validation failed, so
-				// callers cannot tell success from failure through it.
-				ProcessUpgradeResponse(originalRequest, response, buildingUpgradeRequestData);
+				// CallbackPromise is settled after processing: resolved on success, rejected when
+				// validation failed.
+				bool upgraded = ProcessUpgradeResponse(originalRequest, response, buildingUpgradeRequestData);
 				if (context.CallbackPromise != null) {
-					context.CallbackPromise.Resolve();
+					if (upgraded) {
+						context.CallbackPromise.Resolve();
+					} else {
+						context.CallbackPromise.RejectWithGenericException("Building upgrade failed");
+					}
 				}
 			});
 		}
 
-		private void ProcessUpgradeResponse(ServerRequestBuildingUpgrade serverRequestBuildingUpgrade,
+		private bool ProcessUpgradeResponse(ServerRequestBuildingUpgrade serverRequestBuildingUpgrade,
 			Response<ServerResponseBuildingUpgrade> response, BuildingUpgradeRequestData buildingUpgradeRequestData) {
 			FullStateUpdate(response.ResponseData);
 			
@@ -501,10 +505,11 @@ namespace BoardKings.Game.Communication {
 					// The quest flag is cleared on failure so that the player can start a new
 					// quest action.
 					PlayerEngagementService.IsProcessingQuest = false;
-					return;
+					return false;
 			}
 
 			ResponseBuildingUpgradeSignal.Dispatch(response.ResponseData, buildingUpgradeRequestData);
+			return true;
 		}
 
 		public IPromise<ServerResponseLandingQuestPurchase> RequestLandingQuestPurchase() {
